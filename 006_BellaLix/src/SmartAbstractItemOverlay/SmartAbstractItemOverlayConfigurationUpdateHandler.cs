@@ -1,0 +1,4 @@
+namespace BellaLix.SmartAbstractItemOverlay
+{
+    public delegate void SmartAbstractItemOverlayConfigurationUpdateHandler(object sender, SmartAbstractItemOverlayConfigUpdateEventArgs e);
+}

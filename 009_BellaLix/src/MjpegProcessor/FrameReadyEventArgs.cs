@@ -1,0 +1,11 @@
+using System;
+using System.Drawing;
+
+namespace MjpegProcessor
+{
+    public class FrameReadyEventArgs : EventArgs
+    {
+        public byte[] FrameBuffer;
+        public Bitmap Bitmap;
+    }
+}

@@ -1,0 +1,7 @@
+namespace QuadeVik.SmartRCController.RestServer
+{
+    // Secure REST Server Host
+    public partial class SecureRestServer
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System.CodeDom.Compiler;
+
+namespace QuadeVik.SmartRCController.StatusAPI
+{
+    /// <remarks/>
+    [GeneratedCodeAttribute( "wsdl", "4.7.3081.0" )]
+    public delegate void GetVersionCompletedEventHandler( object sender, GetVersionCompletedEventArgs e );
+}

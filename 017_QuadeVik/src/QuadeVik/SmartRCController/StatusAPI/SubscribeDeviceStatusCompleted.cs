@@ -1,0 +1,9 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+
+namespace QuadeVik.SmartRCController.StatusAPI
+{
+    /// <remarks/>
+    [GeneratedCodeAttribute( "wsdl", "4.7.3081.0" )]
+    public delegate void SubscribeDeviceStatusCompletedEventHandler( object sender, AsyncCompletedEventArgs e );
+}
