@@ -1,0 +1,214 @@
+// Does the host's part for plug-ins built against the VideoOS.Platform stand-in:
+//   PluginHost <SmartClient|ManagementClient|EventServer> <plugin.dll> [<plugin.dll> ...] [--show <name>] [--seconds <n>]
+// It loads each assembly, creates its PluginDefinition, calls Init, starts the background plug-ins
+// meant for the environment, lists what the definitions hand the host, shows one WinForms control
+// on request (--show), and calls Close on Enter or after the given seconds.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using VideoOS.Platform;
+using VideoOS.Platform.Admin;
+using VideoOS.Platform.Background;
+
+namespace PluginHost
+{
+    public static class Program
+    {
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            List<string> files = new List<string>();
+            string show = null;
+            int seconds = -1;
+            for (int i = 1; i < args.Length; i++)
+            {
+                if (args[i] == "--show" && i + 1 < args.Length) show = args[++i];
+                else if (args[i] == "--seconds" && i + 1 < args.Length) seconds = int.Parse(args[++i]);
+                else files.Add(args[i]);
+            }
+            EnvironmentType environment;
+            if (args.Length < 2 || !TryEnvironment(args[0], out environment) || files.Count == 0)
+            {
+                Console.Error.WriteLine("usage: PluginHost <SmartClient|ManagementClient|EventServer> <plugin.dll> [<plugin.dll> ...] [--show <name>] [--seconds <n>]");
+                return 2;
+            }
+
+            List<PluginDefinition> definitions = Load(environment, files);
+            List<BackgroundPlugin> started = StartBackground(definitions, environment);
+            foreach (PluginDefinition definition in definitions)
+                List(definition);
+
+            Control control = show != null ? Create(definitions, show) : null;
+            if (control != null)
+                ShowWindow(control, show, seconds);
+            else
+                Wait(seconds);
+
+            foreach (BackgroundPlugin plugin in started)
+                plugin.Close();
+            foreach (PluginDefinition definition in definitions)
+                definition.Close();
+            Console.WriteLine("Closed.");
+            return 0;
+        }
+
+        public static bool TryEnvironment(string name, out EnvironmentType environment)
+        {
+            switch (name.ToLowerInvariant())
+            {
+                case "smartclient": environment = EnvironmentType.SmartClient; return true;
+                case "managementclient": case "administration": environment = EnvironmentType.Administration; return true;
+                case "eventserver": case "service": environment = EnvironmentType.Service; return true;
+                default: environment = EnvironmentType.Standalone; return false;
+            }
+        }
+
+        /// <summary>Creates and initialises the PluginDefinition of each assembly in the given environment.</summary>
+        public static List<PluginDefinition> Load(EnvironmentType environment, IEnumerable<string> files)
+        {
+            EnvironmentManager.Instance.EnvironmentType = environment;
+            List<PluginDefinition> definitions = new List<PluginDefinition>();
+            foreach (string file in files)
+            {
+                Assembly assembly = Assembly.LoadFrom(file);
+                foreach (Type type in assembly.GetTypes().Where(t => typeof(PluginDefinition).IsAssignableFrom(t) && !t.IsAbstract))
+                {
+                    PluginDefinition definition = (PluginDefinition)Activator.CreateInstance(type);
+                    lock (EnvironmentManager.Instance.AllPluginDefinitions)
+                        EnvironmentManager.Instance.AllPluginDefinitions.Add(definition);
+                    definition.Init();
+                    definitions.Add(definition);
+                    Console.WriteLine("Loaded {0} {1} ({2}) from {3}", definition.Name, definition.VersionString, definition.Manufacturer, file);
+                }
+            }
+            return definitions;
+        }
+
+        /// <summary>Calls Init on the background plug-ins whose target environments hold the environment.</summary>
+        public static List<BackgroundPlugin> StartBackground(IEnumerable<PluginDefinition> definitions, EnvironmentType environment)
+        {
+            List<BackgroundPlugin> started = new List<BackgroundPlugin>();
+            foreach (PluginDefinition definition in definitions)
+                foreach (BackgroundPlugin plugin in definition.BackgroundPlugins ?? new List<BackgroundPlugin>())
+                {
+                    if (!plugin.TargetEnvironments.Contains(environment))
+                        continue;
+                    plugin.Init();
+                    started.Add(plugin);
+                    Console.WriteLine("  background plug-in started: " + plugin.Name);
+                }
+            return started;
+        }
+
+        private static void List(PluginDefinition definition)
+        {
+            foreach (ItemNode node in Nodes(definition.ItemNodes))
+                Console.WriteLine("  item node: " + node.NamePlural);
+            Print("view item", definition.ViewItemPlugins, "Name");
+            Print("options dialog", definition.OptionsDialogPlugins, "Name");
+            Print("settings panel", definition.SettingsPanelPlugins, "Title");
+            Print("side panel", definition.SidePanelPlugins, "Name");
+            Print("toolbar plug-in", definition.WorkSpaceToolbarPlugins, "Name");
+            Print("security action", definition.SecurityActions, "Name");
+        }
+
+        private static IEnumerable<ItemNode> Nodes(IEnumerable<ItemNode> nodes)
+        {
+            foreach (ItemNode node in nodes ?? new List<ItemNode>())
+            {
+                yield return node;
+                foreach (ItemNode child in Nodes(node.Children))
+                    yield return child;
+            }
+        }
+
+        private static void Print(string what, IEnumerable list, string nameProperty)
+        {
+            foreach (object o in list ?? new object[0])
+                Console.WriteLine("  {0}: {1}", what, o.GetType().GetProperty(nameProperty).GetValue(o, null));
+        }
+
+        /// <summary>Creates the WinForms control of the item node, options dialog, view item or plug-in of that name.</summary>
+        public static Control Create(IEnumerable<PluginDefinition> definitions, string name)
+        {
+            foreach (PluginDefinition definition in definitions)
+            {
+                foreach (ItemNode node in Nodes(definition.ItemNodes).Where(n => n.Name == name || n.NamePlural == name))
+                {
+                    node.ItemManager.Init();
+                    Control detail = node.ItemManager.GenerateDetailUserControl();
+                    List<Item> items = node.ItemManager.GetItems();
+                    if (detail != null && items != null && items.Count > 0)
+                    {
+                        node.ItemManager.FillUserControl(items[0]);
+                        return detail;
+                    }
+                    ItemNodeUserControl overview = node.ItemManager.GenerateOverviewUserControl();
+                    if (overview != null)
+                        overview.Init(null);
+                    return (Control)overview ?? detail;
+                }
+                foreach (var dialog in (definition.OptionsDialogPlugins ?? new List<VideoOS.Platform.Client.OptionsDialogPlugin>()).Where(d => d.Name == name))
+                {
+                    dialog.Init();
+                    var control = dialog.GenerateUserControl();
+                    control.Init();
+                    return control;
+                }
+                foreach (var plugin in (definition.ViewItemPlugins ?? new List<VideoOS.Platform.Client.ViewItemPlugin>()).Where(v => v.Name == name))
+                {
+                    plugin.Init();
+                    var manager = plugin.GenerateViewItemManager();
+                    manager.PropertiesLoaded();
+                    var control = manager.GenerateViewItemUserControl();
+                    if (control == null)
+                        Console.WriteLine("  view item '{0}' has only a WPF control; WPF is not shown here.", name);
+                    else
+                        control.Init();
+                    return control;
+                }
+                if (definition.Name == name)
+                    return definition.GenerateUserControl();
+            }
+            Console.WriteLine("  no WinForms control named '{0}'.", name);
+            return null;
+        }
+
+        private static void ShowWindow(Control control, string title, int seconds)
+        {
+            Form form = new Form { Text = title, Width = 900, Height = 650 };
+            control.Dock = DockStyle.Fill;
+            form.Controls.Add(control);
+            if (seconds >= 0)
+            {
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, seconds * 1000) };
+                timer.Tick += (s, e) => { timer.Stop(); form.Close(); };
+                timer.Start();
+            }
+            else
+            {
+                new Thread(() => { Console.ReadLine(); form.BeginInvoke(new Action(form.Close)); }) { IsBackground = true }.Start();
+            }
+            Console.WriteLine(seconds >= 0 ? "Showing '" + title + "' for " + seconds + " s." : "Showing '" + title + "'; press Enter to close.");
+            Application.Run(form);
+        }
+
+        private static void Wait(int seconds)
+        {
+            if (seconds >= 0)
+            {
+                Console.WriteLine("Running for {0} s.", seconds);
+                Thread.Sleep(seconds * 1000);
+            }
+            else
+            {
+                Console.WriteLine("Running; press Enter to close.");
+                Console.ReadLine();
+            }
+        }
+    }
+}

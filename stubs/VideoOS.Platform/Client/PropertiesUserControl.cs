@@ -1,0 +1,9 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+namespace VideoOS.Platform.Client
+{
+    public class PropertiesUserControl : System.Windows.Forms.UserControl
+    {
+        public virtual void Init() { }
+        public virtual void Close() { }
+    }
+}

@@ -1,0 +1,46 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+using System.Collections.Generic;
+
+namespace VideoOS.Platform
+{
+    public class Item
+    {
+        internal List<Item> Children = new List<Item>();
+        internal List<Item> Related = new List<Item>();
+
+        public Item()
+        {
+            Properties = new Dictionary<string, string>();
+        }
+
+        public Item(FQID fqid, string name) : this()
+        {
+            FQID = fqid;
+            Name = name;
+        }
+
+        public FQID FQID { get; set; }
+        public string Name { get; set; }
+        public Dictionary<string, string> Properties { get; set; }
+
+        public virtual HasChildren HasChildren
+        {
+            get { return GetChildren().Count > 0 ? HasChildren.Yes : HasChildren.No; }
+        }
+
+        public virtual List<Item> GetChildren()
+        {
+            return new List<Item>(Children);
+        }
+
+        public virtual List<Item> GetRelated()
+        {
+            return new List<Item>(Related);
+        }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+namespace VideoOS.Platform.Login
+{
+    public static class LoginSettingsCache
+    {
+        /// <summary>The login to the site: the user Site.xml names as logged in (loginUser, loginFullName).</summary>
+        public static LoginSettings GetLoginSettings(FQID site)
+        {
+            return new LoginSettings { UserName = (string)SiteStore.Site.Attribute("loginUser"), FullyQualifiedUserName = (string)SiteStore.Site.Attribute("loginFullName") };
+        }
+    }
+}

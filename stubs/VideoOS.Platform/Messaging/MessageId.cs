@@ -1,0 +1,37 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+namespace VideoOS.Platform.Messaging
+{
+    /// <summary>The host's message ids the plug-ins name.</summary>
+    public static class MessageId
+    {
+        public static class System
+        {
+            public const string ApplicationLoggedOffIndication = "System.ApplicationLoggedOffIndication";
+            public const string ApplicationRefreshTreeViewCommand = "System.ApplicationRefreshTreeViewCommand";
+            public const string LoginTokenChangedIndication = "System.LoginTokenChangedIndication";
+            public const string ModeChangedIndication = "System.ModeChangedIndication";
+            public const string SystemConfigurationChangedIndication = "System.SystemConfigurationChangedIndication";
+        }
+
+        public static class SmartClient
+        {
+            public const string GetCurrentPlaybackTimeRequest = "SmartClient.GetCurrentPlaybackTimeRequest";
+            public const string MultiWindowCommand = "SmartClient.MultiWindowCommand";
+            public const string PlaybackCommand = "SmartClient.PlaybackCommand";
+            public const string PlaybackCurrentTimeIndication = "SmartClient.PlaybackCurrentTimeIndication";
+            public const string ThemeChangedIndication = "SmartClient.ThemeChangedIndication";
+        }
+
+        public static class Control
+        {
+            public const string StartRecordingCommand = "Control.StartRecordingCommand";
+            public const string StopRecordingCommand = "Control.StopRecordingCommand";
+            public const string TriggerCommand = "Control.TriggerCommand";
+        }
+
+        public static class Server
+        {
+            public const string NewEventCommand = "Server.NewEventCommand";
+        }
+    }
+}

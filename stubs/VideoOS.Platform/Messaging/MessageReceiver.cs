@@ -1,0 +1,5 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+namespace VideoOS.Platform.Messaging
+{
+    public delegate object MessageReceiver(Message message, FQID destination, FQID sender);
+}
