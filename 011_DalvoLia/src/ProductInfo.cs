@@ -19,8 +19,7 @@ namespace DalvoLia
 
         /// <summary>
         /// Maps a short or alternate product name to the display name used as the key in the tables
-        /// below. The "Smart Product Manager" value starts with a space, so it does not equal the
-        /// "SELRANO Smart Product Manager" key.
+        /// below.
         /// </summary>
         public static Dictionary<string, string> WellKnownProductNames { get; } = new Dictionary<string, string>
         {
@@ -39,7 +38,7 @@ namespace DalvoLia
             { "Smart Axis TU Keyboard", "SELRANO Smart Axis Keyboard TU 9001" },
             { "Delayed Playback", "SELRANO Smart Instant Rewind" },
             { "Smart Display Control", "Smart RC Display Controller" },
-            { "Smart Product Manager", " SELRANO Smart Product Manager" },
+            { "Smart Product Manager", "SELRANO Smart Product Manager" },
             { "Hikvision Temperature trend", "Smart Hikvision Temperature Trend" },
             { "SmartFikeClient", "SELRANO Smart Fike Client (Fike Version 4.X and 5.X)" },
             { "AeroScoutAsset Management", "SELRANO Smart Aeroscout" },

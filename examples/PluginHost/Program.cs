@@ -75,17 +75,38 @@ namespace PluginHost
             foreach (string file in files)
             {
                 Assembly assembly = Assembly.LoadFrom(file);
-                foreach (Type type in assembly.GetTypes().Where(t => typeof(PluginDefinition).IsAssignableFrom(t) && !t.IsAbstract))
+                foreach (Type type in Types(assembly).Where(IsDefinition))
                 {
                     PluginDefinition definition = (PluginDefinition)Activator.CreateInstance(type);
                     lock (EnvironmentManager.Instance.AllPluginDefinitions)
                         EnvironmentManager.Instance.AllPluginDefinitions.Add(definition);
-                    definition.Init();
-                    definitions.Add(definition);
                     Console.WriteLine("Loaded {0} {1} ({2}) from {3}", definition.Name, definition.VersionString, definition.Manufacturer, file);
+                    try
+                    {
+                        definition.Init();
+                        definitions.Add(definition);
+                    }
+                    catch (Exception e)
+                    {
+                        // As a host does, a plug-in whose Init fails is left out.
+                        Console.WriteLine("  Init failed, plug-in left out: " + e.Message);
+                    }
                 }
             }
             return definitions;
+        }
+
+        /// <summary>The assembly's types that load here (types built on WPF do not load under Mono).</summary>
+        private static IEnumerable<Type> Types(Assembly assembly)
+        {
+            try { return assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+        }
+
+        private static bool IsDefinition(Type type)
+        {
+            try { return typeof(PluginDefinition).IsAssignableFrom(type) && !type.IsAbstract; }
+            catch (TypeLoadException) { return false; }
         }
 
         /// <summary>Calls Init on the background plug-ins whose target environments hold the environment.</summary>
