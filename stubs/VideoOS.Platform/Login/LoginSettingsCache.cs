@@ -8,5 +8,11 @@ namespace VideoOS.Platform.Login
         {
             return new LoginSettings { UserName = (string)SiteStore.Site.Attribute("loginUser"), FullyQualifiedUserName = (string)SiteStore.Site.Attribute("loginFullName") };
         }
+
+        /// <summary>The Windows credential of the process: the stand-in's site logs in as the current user.</summary>
+        public static System.Net.NetworkCredential GetNetworkCredential(ServerId serverId)
+        {
+            return System.Net.CredentialCache.DefaultNetworkCredentials;
+        }
     }
 }

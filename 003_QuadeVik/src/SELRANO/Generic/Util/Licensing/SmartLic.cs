@@ -1,8 +1,6 @@
 using VideoOS.Platform;
 using VideoOS.Platform.Messaging;
 using SELRANO.Generic.Util.DomainHelp;
-using SELRANO.Util.ProgressForms;
-using SELRANO.Util.ServerRequest;
 using SELRANO.Util.ServerService;
 using System;
 using System.Collections.Generic;
@@ -179,6 +177,11 @@ namespace SELRANO.Generic.Util.Licensing
             {
             }
             return decryptedLicense;
+        }
+
+        public bool setLicenseInformation(string plc, XmlNode encryptedLicenseInformation)
+        {
+            return setLicenseInformation(plc, encryptedLicenseInformation, false);
         }
 
         public bool setLicenseInformation(string plc, XmlNode encryptedLicenseInformation, bool setExpirationDate)
