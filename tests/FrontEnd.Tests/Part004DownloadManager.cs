@@ -49,5 +49,22 @@ namespace FrontEnd.Tests
             string output = RunMain(dir);
             Assert.Equal(2, output.Split(new[] { "Internal error. Missing DLLs?" }, StringSplitOptions.None).Length - 1);
         }
+
+        [Fact]
+        public void MainRegistersEachInstallerWithTheEngineAndThePageListsThem()
+        {
+            Part012Engine.Install();
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "p004-" + Guid.NewGuid())).FullName;
+            File.WriteAllText(Path.Combine(dir, "a.exe"), "a");
+            File.WriteAllText(Path.Combine(dir, "b.msi"), "b");
+            File.WriteAllText(Path.Combine(dir, "args_1.xml"), Args(Path.Combine(dir, "a.exe")));
+            File.WriteAllText(Path.Combine(dir, "args_2.xml"), Args(Path.Combine(dir, "b.msi")).Replace("<product>Product</product>", "<product>Other</product>"));
+
+            Assert.Equal("", RunMain(dir));
+            string page = Part012Engine.Page("en-US");
+            Assert.Contains("<a href=\"Tools/1.0/Product/en-US/a.exe\">Product</a>", page);
+            Assert.Contains("<a href=\"Tools/1.0/Other/en-US/b.msi\">Other</a>", page);
+            Assert.True(File.Exists(Path.Combine(Part012Engine.Pages, "Tools", "1.0", "Other", "en-US", "b.msi")));
+        }
     }
 }

@@ -17,5 +17,15 @@ namespace FrontEnd.Tests
             Assert.Null(Factory.Retrieve10Interface("test"));
             Assert.Null(Factory.Retrieve11Interface("test"));
         }
+
+        [Fact]
+        public void RetrieveLoadsTheEngineNamedInTheRegistry()
+        {
+            Part012Engine.Register();
+            Assert.Equal("SSCM.PublicInterface", Factory.Retrieve11Interface("test").GetType().FullName);
+            var engine = Factory.Retrieve10Interface("test");
+            Assert.Equal("SSCM.PublicInterface", engine.GetType().FullName);
+            Assert.Equal("en-US", engine.GetCulture().Name);
+        }
     }
 }

@@ -8,10 +8,6 @@ namespace SELRANO.Milestone.DownloadManager.Handler
     class Installer
     {
         string argsfile = "args.xml";
-        /// <summary>
-        /// The current culture name, not the args language, is what gets passed to StartAddElement.
-        /// </summary>
-        string _lang = System.Globalization.CultureInfo.CurrentCulture.ToString();
 
         private string argGroup="";
         private string argProduct="";
@@ -89,7 +85,7 @@ namespace SELRANO.Milestone.DownloadManager.Handler
                     IDictionary<string, string> _groupHints = null;
                     IDictionary<string, string> _oldFileMap = null;
 
-                    _result = _SSCM.StartAddElement(argSourcefiles, "", argProduct, argGroup, argVersion, _lang, _productHints, _groupHints, _oldFileMap, argShowWithAllLanguages);
+                    _result = _SSCM.StartAddElement(System.IO.Path.GetFileName(argSourcefiles), "", argProduct, argGroup, argVersion, argLanguage, _productHints, _groupHints, _oldFileMap, argShowWithAllLanguages);
                     if(_result.Success)
                     {
                         try

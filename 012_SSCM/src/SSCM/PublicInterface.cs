@@ -705,7 +705,7 @@ namespace SSCM
             string pagename = parameters.SelectSingleNode("pagename").InnerText;
             string systemname = parameters.SelectSingleNode("systemname").InnerText;
 
-            DownloadSystem system = DownloadEngine.Engine.Systems[systemname];
+            DownloadServerSystem system = DownloadEngine.Engine.Systems.ContainsKey(systemname) ? DownloadEngine.Engine.Systems[systemname] : null;
             if (system == null)
             {
                 PublicInterface.RespondFailure(response, PublicInterface.ErrorCodeRemoveSystemDoesNotExist, String.Format(SSCM.Properties.Resources.UnableToRemovePage, pagename));
@@ -977,7 +977,7 @@ namespace SSCM
                 int MutexTimeoutMs2 = MutexTimeoutMs;
                 try
                 {
-                    if (Int32.TryParse(parameters.SelectSingleNode("waittimeout").Value, out MutexTimeoutMs2) == true)
+                    if (Int32.TryParse(parameters.SelectSingleNode("waittimeout").InnerText, out MutexTimeoutMs2) == false)
                     {
                         PublicInterface.RespondFailure(response, PublicInterface.ErrorCodeInvalidTimeoutValue, string.Format(SSCM.Properties.Resources.InvalidWaitTimeout));
                         return response;

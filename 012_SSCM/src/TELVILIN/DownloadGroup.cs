@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 
-namespace TELVILIN
+namespace SSCM
 {
     // Represents an item group
     // The same group can have multiple versions

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 
-namespace TELVILIN
+namespace SSCM
 {
     // Represents an item group version
     // A group version has a version identifier

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 
-namespace TELVILIN
+namespace SSCM
 {
     // This class represents a page on the disc
     // A page contains a list of groups. Groups can be represented

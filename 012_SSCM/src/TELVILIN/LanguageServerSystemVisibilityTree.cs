@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace TELVILIN
+namespace SSCM
 {
     /// <summary>
     /// Per-language, per-server-system check state for each level of the tree, plus a chosen
