@@ -22,10 +22,12 @@ namespace FrontEnd.Tests
             var timer = new Timer { Interval = 300 };
             timer.Tick += (s, e) =>
             {
+                // Wait for the manager window: a loaded machine may take longer to show it.
+                var form = Application.OpenForms.Cast<Form>().SingleOrDefault(f => f.Name == "ManagerForm" && f.Visible);
+                if (form == null) return;
                 timer.Stop();
                 try
                 {
-                    var form = Application.OpenForms.Cast<Form>().Single(f => f.Name == "ManagerForm");
                     var element = form.Controls.OfType<TreeView>().Single().Nodes[0].Nodes[0].Nodes[0].Nodes[0].Nodes[0].Nodes[0];
                     path = element.FullPath;
                     refused = Task.Run(() => engine.StartAddSystem(Part012Engine.Pages, "Other")).Result;
