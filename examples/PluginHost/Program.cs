@@ -37,6 +37,9 @@ namespace PluginHost
                 return 2;
             }
 
+            // In the Smart Client, the client itself takes the command messages the plug-ins send it.
+            if (environment == EnvironmentType.SmartClient)
+                VideoOS.Platform.Client.SmartClientStandIn.Start();
             List<PluginDefinition> definitions = Load(environment, files);
             List<BackgroundPlugin> started = StartBackground(definitions, environment);
             foreach (PluginDefinition definition in definitions)

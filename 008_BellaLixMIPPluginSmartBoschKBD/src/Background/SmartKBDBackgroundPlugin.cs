@@ -7,14 +7,12 @@ using BellaLix.MIPPlugin.SmartRC.BoschKeyboardHandler;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Drawing;
 using System.Threading;
 using System.Timers;
 using System.Windows.Forms;
 using VideoOS.Platform;
 using VideoOS.Platform.Background;
-using VideoOS.Platform.Data;
 
 #endregion Using Directives
 

@@ -1,6 +1,7 @@
 // Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
 using System;
 using System.Collections.Generic;
+using System.Xml;
 
 namespace VideoOS.Platform.Background
 {
@@ -15,6 +16,22 @@ namespace VideoOS.Platform.Background
 
         public virtual void ConfigurationChangedByServer()
         {
+        }
+
+        /// <summary>The properties read by Deserialize.</summary>
+        protected Dictionary<string, string> _properties = new Dictionary<string, string>();
+
+        /// <summary>Reads the properties of a stored options node (as OptionsDialogPlugin.SaveProperties writes it).</summary>
+        public void Deserialize(XmlNode node)
+        {
+            _properties = OptionsProperties.Read(node);
+        }
+
+        /// <summary>The property's value, null when it is not there.</summary>
+        public string GetProperty(string key)
+        {
+            string value;
+            return _properties.TryGetValue(key, out value) ? value : null;
         }
     }
 }

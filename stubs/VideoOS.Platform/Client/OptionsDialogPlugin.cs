@@ -1,5 +1,6 @@
 // Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
 using System;
+using System.Collections.Generic;
 
 namespace VideoOS.Platform.Client
 {
@@ -16,6 +17,34 @@ namespace VideoOS.Platform.Client
         public virtual string GetLastSaveError()
         {
             return "";
+        }
+
+        /// <summary>The page's properties, stored as the options configuration under the page's Id.</summary>
+        protected Dictionary<string, string> _properties = new Dictionary<string, string>();
+
+        /// <summary>Reads the stored properties; false when none were saved.</summary>
+        public bool LoadProperties(bool privateSetting)
+        {
+            System.Xml.XmlNode node = Configuration.Instance.GetOptionsConfiguration(Id, privateSetting);
+            _properties = OptionsProperties.Read(node);
+            return node != null;
+        }
+
+        public void SaveProperties(bool privateSetting)
+        {
+            Configuration.Instance.SaveOptionsConfiguration(Id, privateSetting, OptionsProperties.Write(_properties));
+        }
+
+        /// <summary>The property's value, null when it is not there.</summary>
+        public string GetProperty(string key)
+        {
+            string value;
+            return _properties.TryGetValue(key, out value) ? value : null;
+        }
+
+        public void SetProperty(string key, string value)
+        {
+            _properties[key] = value;
         }
     }
 }

@@ -16,14 +16,22 @@ namespace VideoOS.Platform.Messaging
         public static class SmartClient
         {
             public const string GetCurrentPlaybackTimeRequest = "SmartClient.GetCurrentPlaybackTimeRequest";
+            public const string MaximizeSelectedViewItemCommand = "SmartClient.MaximizeSelectedViewItemCommand";
             public const string MultiWindowCommand = "SmartClient.MultiWindowCommand";
             public const string PlaybackCommand = "SmartClient.PlaybackCommand";
             public const string PlaybackCurrentTimeIndication = "SmartClient.PlaybackCurrentTimeIndication";
+            public const string SelectedCameraChangedIndication = "SmartClient.SelectedCameraChangedIndication";
+            public const string SetCameraInViewCommand = "SmartClient.SetCameraInViewCommand";
+            public const string SetSelectedViewItemCommand = "SmartClient.SetSelectedViewItemCommand";
             public const string ThemeChangedIndication = "SmartClient.ThemeChangedIndication";
         }
 
         public static class Control
         {
+            public const string LensCommand = "Control.LensCommand";
+            public const string PTZMoveCommand = "Control.PTZMoveCommand";
+            public const string PTZMoveStartCommand = "Control.PTZMoveStartCommand";
+            public const string PTZMoveStopCommand = "Control.PTZMoveStopCommand";
             public const string StartRecordingCommand = "Control.StartRecordingCommand";
             public const string StopRecordingCommand = "Control.StopRecordingCommand";
             public const string TriggerCommand = "Control.TriggerCommand";
