@@ -1018,8 +1018,12 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
                             }
 
                             // Only one mode flag can be set at a time, because entering any mode
-                            // clears the others. At most one of the branches below is taken.
-                            if (viewSelectMode)
+                            // clears the others. At most one of the branches below is taken. An
+                            // empty entry in a mode confirms nothing; the reset below still runs.
+                            if (actualEnteredValue.Equals(string.Empty) && (viewSelectMode || presetSelectMode || insertCameraMode || eventSenderMode))
+                            {
+                            }
+                            else if (viewSelectMode)
                             {
                                 // An entry of "0" does not select a view. It closes the window on
                                 // the selected screen and moves the selection one screen down. On
@@ -1229,13 +1233,13 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
         }
 
         /// <summary>
-        /// Each call creates its own timer. The key's LED is set to state 1 once, after interval
-        /// ms, and the entry is then removed, so later ticks of the same timer find no entry and
-        /// send nothing.
+        /// Each call creates its own timer, which fires once: the key's LED is set to state 1
+        /// after interval ms and the entry is then removed.
         /// </summary>
         private void addKeyToBlinkingTimer(int key, int interval)
         {
             System.Timers.Timer monitorBlinkingTimer = new System.Timers.Timer();
+            monitorBlinkingTimer.AutoReset = false;
             monitorBlinkingTimer.Elapsed += new ElapsedEventHandler(blinkingTimer_Tick);
             monitorBlinkingTimer.Interval = interval;
             blinkingTimerHashtable.Add(monitorBlinkingTimer, key);

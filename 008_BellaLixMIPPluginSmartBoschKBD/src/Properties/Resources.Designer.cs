@@ -52,12 +52,12 @@ namespace BellaLix.MIPPlugin.BoschKBD.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        ///   The icon, kept in the resources as the bytes of a PNG file.
         /// </summary>
         internal static System.Drawing.Bitmap icon {
             get {
                 object obj = ResourceManager.GetObject("icon", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
+                return new System.Drawing.Bitmap(new global::System.IO.MemoryStream((byte[])(obj)));
             }
         }
     }
