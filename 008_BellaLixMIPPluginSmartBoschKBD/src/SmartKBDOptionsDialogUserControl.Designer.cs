@@ -63,10 +63,8 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD
             // 
             // _triggerColumn
             // 
-            this._triggerColumn.DisplayMember = "Value";
             this._triggerColumn.HeaderText = "Output / event";
             this._triggerColumn.Name = "_triggerColumn";
-            this._triggerColumn.ValueMember = "Key";
             this._triggerColumn.Width = 320;
             // 
             // _eventMappingGrid

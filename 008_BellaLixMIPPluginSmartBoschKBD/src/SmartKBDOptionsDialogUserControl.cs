@@ -19,7 +19,7 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD
         private SmartKBDOptionsDialogPlugin _plugin;
 
         /// <summary>
-        /// The outputs and user-defined events to pick from, by object id.
+        /// The outputs and user-defined events to pick from: object id and the text the table shows.
         /// </summary>
         private List<KeyValuePair<Guid, string>> _triggerItems;
 
@@ -32,7 +32,7 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD
             _triggerItems = Configuration.Instance.GetItemsByKind(Kind.Output)
                 .Concat(Configuration.Instance.GetItemsByKind(Kind.TriggerEvent))
                 .Select(i => new KeyValuePair<Guid, string>(i.FQID.ObjectId, new TaggedItem(i).ToString())).ToList();
-            _triggerColumn.DataSource = _triggerItems;
+            _triggerColumn.Items.AddRange(_triggerItems.Select(t => t.Value).ToArray());
         }
 
         /// <summary>
@@ -64,9 +64,10 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD
                 foreach (DataGridViewRow row in _eventMappingGrid.Rows)
                 {
                     int number;
-                    if (!row.IsNewRow && row.Cells[0].Value != null && int.TryParse(row.Cells[0].Value.ToString(), out number) && row.Cells[1].Value is Guid)
+                    int trigger = _triggerItems.FindIndex(t => t.Value.Equals(row.Cells[1].Value));
+                    if (!row.IsNewRow && row.Cells[0].Value != null && int.TryParse(row.Cells[0].Value.ToString(), out number) && trigger >= 0)
                     {
-                        list.Add(new EventBindingDefinition { KeyBoardNumber = number, TriggerEvent = (Guid)row.Cells[1].Value });
+                        list.Add(new EventBindingDefinition { KeyBoardNumber = number, TriggerEvent = _triggerItems[trigger].Key });
                     }
                 }
                 return EventBindingDefinition.CreateXmlStringFromList(list);
@@ -80,10 +81,9 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD
                     if (!_triggerItems.Any(t => t.Key == binding.TriggerEvent))
                     {
                         _triggerItems.Add(new KeyValuePair<Guid, string>(binding.TriggerEvent, binding.TriggerEvent.ToString()));
-                        _triggerColumn.DataSource = null;
-                        _triggerColumn.DataSource = _triggerItems;
+                        _triggerColumn.Items.Add(binding.TriggerEvent.ToString());
                     }
-                    _eventMappingGrid.Rows.Add(binding.KeyBoardNumber.ToString(), binding.TriggerEvent);
+                    _eventMappingGrid.Rows.Add(binding.KeyBoardNumber.ToString(), _triggerItems.First(t => t.Key == binding.TriggerEvent).Value);
                 }
             }
         }
