@@ -23,6 +23,8 @@ namespace FrontEnd.Tests
         public void ClientAsksForLatestVersionsAndOffersTheNewerOnes()
         {
             Environment.SetEnvironmentVariable("VIDEOOS_DATA", Path.Combine(Path.GetTempPath(), "frontend-tests-videoos"));
+            // The messages' endpoint is a Smart Client's, whichever test starts it first.
+            EnvironmentManager.Instance.EnvironmentType = EnvironmentType.SmartClient;
             lock (EnvironmentManager.Instance.AllPluginDefinitions)
                 if (!EnvironmentManager.Instance.AllPluginDefinitions.Any(d => d is SmartProductManagerDefinition))
                     EnvironmentManager.Instance.AllPluginDefinitions.Add(new SmartProductManagerDefinition());

@@ -4,7 +4,6 @@
 using System;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using System.ServiceModel.Description;
 using VideoOS.Platform;
 
 namespace VideoOS.Common.Proxy.Server.WCF
@@ -15,10 +14,10 @@ namespace VideoOS.Common.Proxy.Server.WCF
 
         public ServerCommandServiceClient(Binding binding, EndpointAddress remoteAddress)
         {
-            ClientCredentials = new ClientCredentials();
+            ClientCredentials = new ServerCommandServiceClientCredentials();
         }
 
-        public ClientCredentials ClientCredentials { get; private set; }
+        public ServerCommandServiceClientCredentials ClientCredentials { get; private set; }
 
         public CommunicationState State { get; private set; } = CommunicationState.Created;
 

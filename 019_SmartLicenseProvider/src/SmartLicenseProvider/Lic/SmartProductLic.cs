@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SELRANO.Generic.Util.Licensing;
 
 namespace SmartLicenseProvider.Lic
 {
@@ -21,7 +22,7 @@ namespace SmartLicenseProvider.Lic
         {
             _SmartServerCommandClient = serverClient;
             _ProductDefinition = productDefinition;
-            smartLic = SmartLic.Instance(_SmartServerCommandClient, _ProductDefinition);
+            smartLic = SmartLic.Instance(_ProductDefinition);
 
             actualizeLicenses();
         }

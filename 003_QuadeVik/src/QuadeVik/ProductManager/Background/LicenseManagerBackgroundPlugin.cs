@@ -1,4 +1,3 @@
-using QuadeVik.ProductManager.Logging;
 using SELRANO.ProductInfoHelper;
 using DalvoLia;
 using System;
