@@ -57,6 +57,8 @@ namespace FrontEnd.Tests
         private void StartKeyboard()
         {
             _plugin = _definition.BackgroundPlugins.Single();
+            // No message loop runs on the test thread: a WinForms context left by an earlier control would never deliver.
+            SynchronizationContext.SetSynchronizationContext(null);
             _plugin.Init();
             TcpClient client = _keyboardPort.AcceptTcpClient();
             _keyboard = client.GetStream();
