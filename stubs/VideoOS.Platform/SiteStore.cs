@@ -55,7 +55,8 @@ namespace VideoOS.Platform
             Guid id = new Guid((string)e.Attribute("id"));
             if (kind == Kind.Server)
                 serverId = new ServerId((string)e.Attribute("serverType"), (string)e.Attribute("host"), (int)e.Attribute("port"), id);
-            Item item = new Item(new FQID(serverId, parent != null ? parent.FQID.ObjectId : Guid.Empty, id, FolderType.No, kind), (string)e.Attribute("name"));
+            FQID fqid = new FQID(serverId, parent != null ? parent.FQID.ObjectId : Guid.Empty, id, FolderType.No, kind);
+            Item item = kind == Kind.View ? new Client.ViewAndLayoutItem(fqid, (string)e.Attribute("name"), e) : new Item(fqid, (string)e.Attribute("name"));
             foreach (XAttribute a in e.Attributes().Where(a => a.Name.LocalName.StartsWith("p.")))
                 item.Properties[a.Name.LocalName.Substring(2)] = a.Value;
             foreach (XElement c in e.Elements("item"))

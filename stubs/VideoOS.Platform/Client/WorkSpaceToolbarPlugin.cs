@@ -6,6 +6,7 @@ namespace VideoOS.Platform.Client
     public abstract class WorkSpaceToolbarPlugin
     {
         public abstract Guid Id { get; }
+        public WorkSpaceToolbarPlaceDefinition WorkSpaceToolbarPlaceDefinition { get; } = new WorkSpaceToolbarPlaceDefinition();
         public abstract string Name { get; }
         public abstract void Init();
         public abstract void Close();

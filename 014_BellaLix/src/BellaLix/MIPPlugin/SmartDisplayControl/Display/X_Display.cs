@@ -11,7 +11,6 @@ using VideoOS.Platform;
 using VideoOS.Platform.Client;
 
 using SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts;
-using BellaLix.MIPPlugin.SmartDisplayControl.Display.EventProcessing;
 using BellaLix.MIPPlugin.SmartDisplayControl.DisplayItems;
 
 namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
@@ -316,7 +315,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
         {
             fullScreenItemTracker = null;
             //is a view selected
-            Item v = Configuration.Instance.GetItem(RestoreViewId, Kind.View);
+            Item v = VideoOS.Platform.Configuration.Instance.GetItem(RestoreViewId, Kind.View);
             if (v != null)
             {
                 //store restore information
@@ -1712,7 +1711,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
                             currentDisplayedViewId = Guid.Parse(matrixcommand.Attributes["viewid"].InnerText);
                             if (!currentDisplayedViewId.Equals(Guid.Empty))
                             {
-                                Item v = Configuration.Instance.GetItem(currentDisplayedViewId, Kind.View);
+                                Item v = VideoOS.Platform.Configuration.Instance.GetItem(currentDisplayedViewId, Kind.View);
                                 if (v != null)
                                 {
                                     CurrentDisplayedSystemMonitorView = v as VideoOS.Platform.Client.ViewAndLayoutItem;
@@ -1902,7 +1901,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
                                 {
                                     string label = string.Empty;
                                     Guid camId = new Guid(viewItem.Attributes["CameraId"].InnerText);
-                                    Item camItem = Configuration.Instance.GetItem(camId, Kind.Camera);
+                                    Item camItem = VideoOS.Platform.Configuration.Instance.GetItem(camId, Kind.Camera);
                                     // Playback entries are shown as text labels built from the
                                     // camera name plus an optional play time.
                                     label = label + "Playback loop:\n" + camItem.Name;

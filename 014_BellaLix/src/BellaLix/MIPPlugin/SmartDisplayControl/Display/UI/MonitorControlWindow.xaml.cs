@@ -14,6 +14,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using VideoOS.Platform;
+using VideoOS.Platform.Client;
 using DragEventArgs = System.Windows.DragEventArgs;
 using MenuItem = System.Windows.Controls.MenuItem;
 using WFormBorderStyle = System.Windows.Forms.FormBorderStyle;
@@ -706,7 +707,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                     {
                         // view
                         Guid id = (Guid) e.Data.GetData(typeof(Guid));
-                        Item i = Configuration.Instance.GetItem(id, Kind.View);
+                        Item i = VideoOS.Platform.Configuration.Instance.GetItem(id, Kind.View);
                         if (detailControl.Monitor.Type == Monitor.DisplayType.Smart_X_Display)
                         {
                             (detailControl.Monitor as X_Display).sendActivateLiveViewCommand(i,
@@ -754,7 +755,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                             // Guid.Parse throws on text that is not a GUID. The catch below then
                             // ends the drop with no command sent.
                             Guid id = Guid.Parse((string) e.Data.GetData(DataFormats.StringFormat));
-                            Item item = Configuration.Instance.GetItem(id, Kind.Camera);
+                            Item item = VideoOS.Platform.Configuration.Instance.GetItem(id, Kind.Camera);
                             if (item != null && item is Item)
                             {
                                 droppedCams.Add(item);
@@ -766,7 +767,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                         {
                             foreach (Guid id in (IEnumerable) e.Data.GetData(formats[0]))
                             {
-                                Item item = Configuration.Instance.GetItem(id, Kind.Camera);
+                                Item item = VideoOS.Platform.Configuration.Instance.GetItem(id, Kind.Camera);
                                 if (item != null && item is Item)
                                 {
                                     droppedCams.Add(item);
@@ -849,7 +850,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                 {
                     // view
                     Guid id = (Guid) e.Data.GetData(typeof(Guid));
-                    Item i = Configuration.Instance.GetItem(id, Kind.View);
+                    Item i = VideoOS.Platform.Configuration.Instance.GetItem(id, Kind.View);
                     Monitor m = ((sender as CustomButton).Tag as Monitor);
                     if (m.Type == Monitor.DisplayType.Smart_X_Display)
                     {
@@ -891,7 +892,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                     if (e.Data.GetDataPresent(DataFormats.StringFormat))
                     {
                         Guid id = Guid.Parse((string) e.Data.GetData(DataFormats.StringFormat));
-                        Item item = Configuration.Instance.GetItem(id, Kind.Camera);
+                        Item item = VideoOS.Platform.Configuration.Instance.GetItem(id, Kind.Camera);
                         if (item != null)
                         {
                             droppedCams.Add(item);
@@ -903,7 +904,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                     {
                         foreach (Guid id in (IEnumerable) e.Data.GetData(formats[0]))
                         {
-                            Item item = Configuration.Instance.GetItem(id, Kind.Camera);
+                            Item item = VideoOS.Platform.Configuration.Instance.GetItem(id, Kind.Camera);
                             if (item != null)
                             {
                                 droppedCams.Add(item);
@@ -992,7 +993,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                                 {new System.Drawing.Rectangle(0, 0, 1000, 1000)};
 
                             System.Collections.Generic.Dictionary<string, string> viewItemProps = new System.Collections.Generic.Dictionary<string, string>();
-                            viewItemProps.Add("CameraId", presetCams.ToString());
+                            viewItemProps.Add("CameraId", droppedCams[0].FQID.ObjectId.ToString());
 
                             viewItem.InsertBuiltinViewItem(0, VideoOS.Platform.Client.ViewAndLayoutItem.CameraBuiltinId,
                                 viewItemProps);

@@ -1,5 +1,3 @@
-using BellaLix.MIPPlugin.SmartDisplayControl.Display.ObserversAndInspectors;
-
 namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
 {
     /// <summary>

@@ -1,0 +1,34 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+using System;
+using System.Collections.Generic;
+
+namespace VideoOS.Platform.Client
+{
+    /// <summary>The Smart Client's workspaces and its view groups (here: the temporary ones plug-ins create).</summary>
+    public class ClientControl
+    {
+        public static readonly Guid LiveBuildInWorkSpaceId = new Guid("0C000000-0000-4000-8000-000000000001");
+        public static readonly Guid PlaybackBuildInWorkSpaceId = new Guid("0C000000-0000-4000-8000-000000000002");
+
+        private static readonly ClientControl _instance = new ClientControl();
+        private readonly List<Item> _groups = new List<Item>();
+
+        public static ClientControl Instance
+        {
+            get { return _instance; }
+        }
+
+        /// <summary>A view group that lasts as long as the client runs.</summary>
+        public ConfigItem CreateTemporaryGroupItem(string name)
+        {
+            ConfigItem group = new ConfigItem(new FQID(EnvironmentManager.Instance.MasterSite.ServerId, Guid.Empty, Guid.NewGuid(), FolderType.UserDefined, Kind.View), name);
+            lock (_groups) _groups.Add(group);
+            return group;
+        }
+
+        public List<Item> GetViewGroupItems()
+        {
+            lock (_groups) return new List<Item>(_groups);
+        }
+    }
+}

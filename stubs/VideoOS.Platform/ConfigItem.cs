@@ -1,0 +1,29 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+using System;
+
+namespace VideoOS.Platform
+{
+    /// <summary>An item the client keeps in its own configuration, e.g. a view group and its views.</summary>
+    public class ConfigItem : Item
+    {
+        public ConfigItem(FQID fqid, string name) : base(fqid, name)
+        {
+        }
+
+        /// <summary>Adds a child: a view (kind View, no folder) or a group of views (a folder).</summary>
+        public ConfigItem AddChild(string name, Guid kind, FolderType folderType)
+        {
+            FQID fqid = new FQID(FQID.ServerId, FQID.ObjectId, Guid.NewGuid(), folderType, kind);
+            ConfigItem child = kind == Kind.View && folderType == FolderType.No
+                ? new Client.ViewAndLayoutItem(fqid, name)
+                : new ConfigItem(fqid, name);
+            Children.Add(child);
+            return child;
+        }
+
+        public void RemoveChild(Item item)
+        {
+            Children.Remove(item);
+        }
+    }
+}
