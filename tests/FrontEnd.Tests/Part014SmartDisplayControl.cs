@@ -30,9 +30,11 @@ namespace FrontEnd.Tests
     /// which do not load under Mono, so the configuration, the displays and their observers are used
     /// as the background plug-in's Init uses them (machine-dependent settings), and the peers (an
     /// X-Display or SmartRC on its port, the controller's REST API) are loopback listeners that record
-    /// what 014 sends and answer in the form its code parses.
+    /// what 014 sends and answer in the form its code parses. They keep machine-wide state (the
+    /// machine settings file and its DPAPI key), so they run in the collection of the other tests
+    /// that do.
     /// </summary>
-    [Collection("VideoOS host")]
+    [Collection("registry")]
     public class Part014SmartDisplayControl : IDisposable
     {
         private static readonly Guid Overview = new Guid("60000000-0000-0000-0000-000000000001");
@@ -141,7 +143,7 @@ namespace FrontEnd.Tests
                 d.InitializeObserver(true);
 
                 Assert.Equal("systeminfo", Xml(display.Next()).SelectSingleNode("systeminit").Attributes["request"].Value);
-                XmlElement poll = Xml(display.Next(10000));
+                XmlElement poll = Xml(display.Next());
                 Assert.Equal(new[] { "displaystatus", "Yes", "1" }, new[] { "request", "subscribe", "monitorid" }.Select(a => poll.SelectSingleNode("systeminit").Attributes[a].Value));
                 WaitFor(() => d.CurrentDisplayedCameras.Count == 4);
                 Assert.Equal(new object[] { Entrance, Parking }, d.CurrentDisplayedCameras.Take(2).Select(c => (object)((PresetCam)c).CameraGuid));
@@ -353,7 +355,7 @@ namespace FrontEnd.Tests
                 get { return ((IPEndPoint)_listener.LocalEndpoint).Port; }
             }
 
-            public string Next(int ms = 5000)
+            public string Next(int ms = 10000)
             {
                 string request;
                 Assert.True(_requests.TryTake(out request, ms), "no request");
