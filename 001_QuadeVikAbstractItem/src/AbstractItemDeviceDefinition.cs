@@ -3,9 +3,7 @@ using QuadeVik.AbstractItem.Background;
 using QuadeVik.AbstractItem.Configuration;
 using QuadeVik.AbstractItem.IconHelper;
 using QuadeVik.AbstractItem.Logging;
-using SELRANO.Generic.Util.ImageHelper;
 using SELRANO.Generic.Util.Licensing;
-using SELRANO.Generic.Util.Miscellaneous;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -41,8 +39,8 @@ namespace QuadeVik.AbstractItem
         /// Product definitions keep fixed ids, and each pairs a display name with a license key
         /// name.
         /// </summary>
-        public static ProductDefinition IoLogikDeviceProduct = new ProductDefinition("3fSmart Connectivity", "smartconnectivity", "abstractlic", String.Empty, new Guid("00B9A9D2-E179-4990-A5F9-ED32E3A19FAA"));
-        public static ProductDefinition SmartRCProduct = new ProductDefinition("3fSmart RC", "smartrc", "rclic", String.Empty, new Guid("00B9A9D2-E179-4990-A5F9-ED32E3A19F7C"));
+        public static ProductDefinition IoLogikDeviceProduct = new ProductDefinition("Smart Abstract Item", true, "3fSmart Connectivity", "smartconnectivity", "abstractlic", String.Empty, new Guid("00B9A9D2-E179-4990-A5F9-ED32E3A19FAA"));
+        public static ProductDefinition SmartRCProduct = new ProductDefinition("Smart RC", true, "3fSmart RC", "smartrc", "rclic", String.Empty, new Guid("00B9A9D2-E179-4990-A5F9-ED32E3A19F7C"));
 
         private static Image _treeNodeEvent;
         private static Image _topTreeNodePlugin;
@@ -119,10 +117,10 @@ namespace QuadeVik.AbstractItem
 
             AdminPlacementHint = AdminPlacementHint.SingleDevicePlacement;
 
-            System.Drawing.Icon abstractIcon = QuadeVik.AbstractItem.IconHelper.ImagingHelper.ConvertToIcon(QuadeVik.AbstractItem.Properties.Resources.abstractdevice_icon);
-            System.Drawing.Icon IOViewItemActive = QuadeVik.AbstractItem.IconHelper.ImagingHelper.ConvertToIcon(QuadeVik.AbstractItem.Properties.Resources.switch_on);
-            System.Drawing.Icon IOViewItemInactive = QuadeVik.AbstractItem.IconHelper.ImagingHelper.ConvertToIcon(QuadeVik.AbstractItem.Properties.Resources.switch_off);
-            System.Drawing.Icon resetIconI = QuadeVik.AbstractItem.IconHelper.ImagingHelper.ConvertToIcon(QuadeVik.AbstractItem.Properties.Resources.reset);
+            System.Drawing.Icon abstractIcon = QuadeVik.SmartRCController.SystemItems.ImagingHelper.ConvertToIcon(QuadeVik.AbstractItem.Properties.Resources.abstractdevice_icon);
+            System.Drawing.Icon IOViewItemActive = QuadeVik.SmartRCController.SystemItems.ImagingHelper.ConvertToIcon(QuadeVik.AbstractItem.Properties.Resources.switch_on);
+            System.Drawing.Icon IOViewItemInactive = QuadeVik.SmartRCController.SystemItems.ImagingHelper.ConvertToIcon(QuadeVik.AbstractItem.Properties.Resources.switch_off);
+            System.Drawing.Icon resetIconI = QuadeVik.SmartRCController.SystemItems.ImagingHelper.ConvertToIcon(QuadeVik.AbstractItem.Properties.Resources.reset);
             MapAlarmResetMenuEntry = new MapAlarmContextMenu("Reset Counter", "RESETCOUNTER", resetIconI);
             
             

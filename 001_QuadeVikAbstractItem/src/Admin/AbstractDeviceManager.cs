@@ -10,6 +10,7 @@ using VideoOS.Platform;
 using VideoOS.Platform.Admin;
 using VideoOS.Platform.Data;
 using VideoOS.Platform.Messaging;
+using Message = VideoOS.Platform.Messaging.Message;
 using QuadeVik.AbstractItem;
 using QuadeVik.AbstractItem.IOItems;
 using VideoOS.Platform.Util;

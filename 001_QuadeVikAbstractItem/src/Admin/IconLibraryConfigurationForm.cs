@@ -6,6 +6,7 @@ using System.ComponentModel;
 using VideoOS.Platform;
 using QuadeVik.AbstractItem.Configuration;
 using QuadeVik.AbstractItem.IconHelper;
+using QuadeVik.SmartRCController.SystemItems;
 using System.IO;
 using System.Reflection;
 using System.Xml;

@@ -1,10 +1,6 @@
-using QuadeVik.AbstractItem.AbstractItem;
 using QuadeVik.AbstractItem.Admin.EventServerService;
 using QuadeVik.AbstractItem.Device.Event;
-using QuadeVik.AbstractItem.Device.Event.EventDescriptions;
 using QuadeVik.AbstractItem.Device.MQTT;
-using QuadeVik.AbstractItem.Event;
-using QuadeVik.AbstractItem.Server;
 using MQTTnet;
 using MQTTnet.Client;
 using MQTTnet.Protocol;

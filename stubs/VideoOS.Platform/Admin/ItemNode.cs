@@ -42,5 +42,9 @@ namespace VideoOS.Platform.Admin
         public ItemManager ItemManager { get; private set; }
         public List<ItemNode> Children { get; private set; }
         public PlacementHint PlacementHint { get; set; }
+        public Dictionary<Guid, Icon> MapIconDictionary { get; set; }
+        public System.Collections.ObjectModel.Collection<MapAlarmContextMenu> ContextMenu { get; set; }
+        public List<SecurityAction> SecurityActions { get; set; }
+        public Icon MapIcon { get; set; }
     }
 }

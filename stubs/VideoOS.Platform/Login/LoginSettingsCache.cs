@@ -6,7 +6,20 @@ namespace VideoOS.Platform.Login
         /// <summary>The login to the site: the user Site.xml names as logged in (loginUser, loginFullName).</summary>
         public static LoginSettings GetLoginSettings(FQID site)
         {
-            return new LoginSettings { UserName = (string)SiteStore.Site.Attribute("loginUser"), FullyQualifiedUserName = (string)SiteStore.Site.Attribute("loginFullName") };
+            return new LoginSettings { UserName = (string)SiteStore.Site.Attribute("loginUser"), FullyQualifiedUserName = (string)SiteStore.Site.Attribute("loginFullName"),
+                UriCorporate = SiteStore.MasterItem.FQID.ServerId.Uri };
+        }
+
+        /// <summary>The login to the server of that address; the stand-in's site has one login.</summary>
+        public static LoginSettings GetLoginSettings(string serverAddress)
+        {
+            return GetLoginSettings(EnvironmentManager.Instance.MasterSite);
+        }
+
+        /// <summary>The Windows credential of the process: the stand-in's site logs in as the current user.</summary>
+        public static System.Net.NetworkCredential GetNetworkCredential(ServerId serverId)
+        {
+            return System.Net.CredentialCache.DefaultNetworkCredentials;
         }
     }
 }

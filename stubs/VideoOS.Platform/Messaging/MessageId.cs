@@ -32,6 +32,9 @@ namespace VideoOS.Platform.Messaging
         public static class Server
         {
             public const string NewEventCommand = "Server.NewEventCommand";
+            public const string NewEventIndication = "Server.NewEventIndication";
+            public const string NewAlarmIndication = "Server.NewAlarmIndication";
+            public const string ChangedAlarmIndication = "Server.ChangedAlarmIndication";
         }
     }
 }

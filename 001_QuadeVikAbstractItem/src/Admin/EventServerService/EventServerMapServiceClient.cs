@@ -1,5 +1,3 @@
-using QuadeVik.AbstractItem.Event;
-using QuadeVik.AbstractItem.Server;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
