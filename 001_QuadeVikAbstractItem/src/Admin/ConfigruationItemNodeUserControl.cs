@@ -246,7 +246,7 @@ namespace QuadeVik.AbstractItem.Admin
             {
                 if (form.ShowDialog(this) == DialogResult.OK)
                 {
-                    if (!ApplyDevice(form.Device))
+                    if (!ApplyDevice(form.EditedDevice))
                     {
                         MessageBox.Show(this, "The configuration could not be saved.", "Abstract Item Device", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }

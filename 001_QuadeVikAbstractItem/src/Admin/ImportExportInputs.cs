@@ -267,7 +267,7 @@ namespace QuadeVik.AbstractItem.Admin
         /// <summary>
         /// The edited device, with the device settings of the dialog written back on Apply.
         /// </summary>
-        public AbstractDevice Device
+        public AbstractDevice EditedDevice
         {
             get { return _Device; }
         }

@@ -355,7 +355,7 @@ namespace QuadeVik.AbstractItem.Admin {
 		}
 
 		private void createIODeviceItem( IIODevice ioDevice ) {
-			Guid serverId = VideoOS.Platform.EnvironmentManager.Instance.CurrentSite.ServerId;
+			ServerId serverId = VideoOS.Platform.EnvironmentManager.Instance.CurrentSite.ServerId;
 			FQID fqid = new FQID(VideoOS.Platform.EnvironmentManager.Instance.CurrentSite.ServerId,
 								Guid.Empty,
 								ioDevice.AbstractItemId,

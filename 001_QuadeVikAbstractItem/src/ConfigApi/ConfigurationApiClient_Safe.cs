@@ -637,7 +637,6 @@ namespace QuadeVik.AbstractItem.ConfigApi
             {
                 var binding = new BasicHttpBinding
                 {
-                    ReaderQuotas = { MaxStringContentLength = int.MaxValue },
                     MaxReceivedMessageSize = 2147483647L,
                     MaxBufferSize = int.MaxValue,
                     MaxBufferPoolSize = 2147483647L,

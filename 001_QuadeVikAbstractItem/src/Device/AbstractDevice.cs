@@ -427,14 +427,14 @@ namespace QuadeVik.AbstractItem.Device
                         msgType = MessageType.PayloadMsg;
                         jsonDoc = null;
                     }
-                    Logging.getLoggingInstance().printOut("Application message received: " + msgType.ToString(), false);
+                    Logging.Logging.getLoggingInstance().printOut("Application message received: " + msgType.ToString(), false);
                 }
                 catch
                 {
                     // Anything that is not valid JSON falls back to raw payload handling instead
                     // of being dropped.
                     msgType = MessageType.PayloadMsg;
-                    Logging.getLoggingInstance().printOut("Application message received: " + msgType.ToString(), false);
+                    Logging.Logging.getLoggingInstance().printOut("Application message received: " + msgType.ToString(), false);
                 }
             }
             // From here on, msgType is JSON only when jsonDoc holds a parsed object or array.
@@ -442,7 +442,7 @@ namespace QuadeVik.AbstractItem.Device
             {
                 System.Text.Json.JsonElement root = jsonDoc.RootElement;
                 var outputs = getOutputsByTopic(topic);
-                Logging.getLoggingInstance().printOut("Topic:" + topic + " JsonData: " + msg, false);
+                Logging.Logging.getLoggingInstance().printOut("Topic:" + topic + " JsonData: " + msg, false);
                 foreach (AbstractItemRegister aOutput in outputs)
                 {
                     try
@@ -521,7 +521,7 @@ namespace QuadeVik.AbstractItem.Device
                                         }
                                         catch
                                         {
-                                            Logging.getLoggingInstance().printOut("MQTT Message Value could not been parsed. Configured Dezimal expected...", false);
+                                            Logging.Logging.getLoggingInstance().printOut("MQTT Message Value could not been parsed. Configured Dezimal expected...", false);
                                         }
                                         if (dataVal != int.MinValue)
                                         {
@@ -594,7 +594,7 @@ namespace QuadeVik.AbstractItem.Device
                                             virtualDeviceConnector.TriggerOutput(aOutput, 0, "mqtt");
                                         }
 
-                                        Logging.getLoggingInstance().printOut("MQTT Message received for channel=" + aOutput.OutputAddress.ToString() + " Activate item: " + activate.ToString(), false);
+                                        Logging.Logging.getLoggingInstance().printOut("MQTT Message received for channel=" + aOutput.OutputAddress.ToString() + " Activate item: " + activate.ToString(), false);
                                     }
                                 }
                             }
@@ -604,7 +604,7 @@ namespace QuadeVik.AbstractItem.Device
                     {
                         // A failure while handling one output is logged, and the loop goes on with
                         // the remaining outputs on the same topic.
-                        Logging.getLoggingInstance().printOut("EX Parsing Json: " + ex.Message, false);
+                        Logging.Logging.getLoggingInstance().printOut("EX Parsing Json: " + ex.Message, false);
                     }
                 }
             }
@@ -612,7 +612,7 @@ namespace QuadeVik.AbstractItem.Device
             {
                 try
                 {
-                    Logging.getLoggingInstance().printOut($"MQTT Raw Payload received | Topic: '{topic}' | Payload: '{msg}'", false);
+                    Logging.Logging.getLoggingInstance().printOut($"MQTT Raw Payload received | Topic: '{topic}' | Payload: '{msg}'", false);
                     var outputs = getOutputsByTopic(topic);
                     if (outputs.Count > 0)
                     {
@@ -635,7 +635,7 @@ namespace QuadeVik.AbstractItem.Device
                                 }
                                 else
                                 {
-                                    Logging.getLoggingInstance().printOut("Failed to parse " + msg + " as boolean.", false);
+                                    Logging.Logging.getLoggingInstance().printOut("Failed to parse " + msg + " as boolean.", false);
                                     // An unparseable value skips only this output. Other outputs
                                     // on the same topic still get the message.
                                     continue;
@@ -646,18 +646,18 @@ namespace QuadeVik.AbstractItem.Device
                                     if (aOutput.MqttPacketSettingsSubscribe.IsTrigger)
                                     {
                                         TriggerOutputForSpecifiedTime(aOutput.OutputAddress, "mqtt");
-                                        Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Trigger item with value true", false);
+                                        Logging.Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Trigger item with value true", false);
                                     }
                                     else
                                     {
                                         virtualDeviceConnector.TriggerOutput(aOutput, 1, "mqtt");
-                                        Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Activate item with value true", false);
+                                        Logging.Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Activate item with value true", false);
                                     }
                                 }
                                 else
                                 {
                                     virtualDeviceConnector.TriggerOutput(aOutput, 0, "mqtt");
-                                    Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Deactivate item with value false", false);
+                                    Logging.Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Deactivate item with value false", false);
 
                                 }
                             }
@@ -672,7 +672,7 @@ namespace QuadeVik.AbstractItem.Device
                                 }
                                 catch
                                 {
-                                    Logging.getLoggingInstance().printOut("MQTT Message Payload could not been parsed. Configured is Dezimal...", false);
+                                    Logging.Logging.getLoggingInstance().printOut("MQTT Message Payload could not been parsed. Configured is Dezimal...", false);
                                 }
                                 if (payloadValue != int.MinValue)
                                 {
@@ -689,18 +689,18 @@ namespace QuadeVik.AbstractItem.Device
                                         if (aOutput.MqttPacketSettingsSubscribe.IsTrigger)
                                         {
                                             TriggerOutputForSpecifiedTime(aOutput.OutputAddress, "mqtt");
-                                            Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Trigger item with value {payloadValue}", false);
+                                            Logging.Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Trigger item with value {payloadValue}", false);
                                         }
                                         else
                                         {
                                             virtualDeviceConnector.TriggerOutput(aOutput, 1, "mqtt");
-                                            Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Activate item with value {payloadValue}", false);
+                                            Logging.Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Activate item with value {payloadValue}", false);
                                         }
                                     }
                                     else if (inactiveMatch)
                                     {
                                         virtualDeviceConnector.TriggerOutput(aOutput, 0, "mqtt");
-                                        Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Deactivate item with value {payloadValue}", false);
+                                        Logging.Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Deactivate item with value {payloadValue}", false);
                                     }
                                 }
 
@@ -715,18 +715,18 @@ namespace QuadeVik.AbstractItem.Device
                                     if (aOutput.MqttPacketSettingsSubscribe.IsTrigger)
                                     {
                                         TriggerOutputForSpecifiedTime(aOutput.OutputAddress, "mqtt");
-                                        Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Trigger item with value {msg}", false);
+                                        Logging.Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Trigger item with value {msg}", false);
                                     }
                                     else
                                     {
                                         virtualDeviceConnector.TriggerOutput(aOutput, 1, "mqtt");
-                                        Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Activate item with value {msg}", false);
+                                        Logging.Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Activate item with value {msg}", false);
                                     }
                                 }
                                 else if (inactiveLst.Contains(msg))
                                 {
                                     virtualDeviceConnector.TriggerOutput(aOutput, 0, "mqtt");
-                                    Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Deactivate item with value {msg}", false);
+                                    Logging.Logging.getLoggingInstance().printOut($"MQTT Message received for channel={aOutput.OutputAddress} Deactivate item with value {msg}", false);
                                 }
 
                             }
@@ -736,7 +736,7 @@ namespace QuadeVik.AbstractItem.Device
                 }
                 catch (Exception ex)
                 {
-                    Logging.getLoggingInstance().printOut("EXCEPTION in PayloadMsg Processing!\nTopic: " + topic + "\nPayload: " + msg + "\nError: " + ex.Message + "\nTrace: " + ex.StackTrace, false);
+                    Logging.Logging.getLoggingInstance().printOut("EXCEPTION in PayloadMsg Processing!\nTopic: " + topic + "\nPayload: " + msg + "\nError: " + ex.Message + "\nTrace: " + ex.StackTrace, false);
                 }
             }
         }
@@ -801,7 +801,7 @@ namespace QuadeVik.AbstractItem.Device
             _VirtualDeviceManager = deviceManager;
             try
             {
-                Logging.getLoggingInstance().printOut("Starting up Abstract Device ID=" + DeviceName + "...", false);
+                Logging.Logging.getLoggingInstance().printOut("Starting up Abstract Device ID=" + DeviceName + "...", false);
                 // The connector must exist before the read thread starts, because readCycle uses
                 // it on its first pass.
                 virtualDeviceConnector = new AbstractDeviceConnector(this);
@@ -812,10 +812,10 @@ namespace QuadeVik.AbstractItem.Device
             }
             catch (Exception error)
             {
-                Logging.getLoggingInstance().printOut("EX connecting to Abstract Device ID=" + DeviceName + " " + error.Message, false);
+                Logging.Logging.getLoggingInstance().printOut("EX connecting to Abstract Device ID=" + DeviceName + " " + error.Message, false);
                 return false;
             }
-            Logging.getLoggingInstance().printOut("Abstract Device ID=" + DeviceName + " connection started...", false);
+            Logging.Logging.getLoggingInstance().printOut("Abstract Device ID=" + DeviceName + " connection started...", false);
             return true;
         }
         /// <summary>
@@ -988,7 +988,7 @@ namespace QuadeVik.AbstractItem.Device
         /// </summary>
         public void stop(bool isRestart)
         {
-            Logging.getLoggingInstance().printOut("Stopping Abstract Device ID=" + DeviceName + "...", false);
+            Logging.Logging.getLoggingInstance().printOut("Stopping Abstract Device ID=" + DeviceName + "...", false);
             // Clearing the flag first lets the read loop leave on its own. The join below gives it
             // up to 2 seconds before the thread is aborted.
             isReading = false;
@@ -1038,7 +1038,7 @@ namespace QuadeVik.AbstractItem.Device
             {
             }
 
-            Logging.getLoggingInstance().printOut("Abstract Device ID=" + DeviceName + " connection stopped...", false);
+            Logging.Logging.getLoggingInstance().printOut("Abstract Device ID=" + DeviceName + " connection stopped...", false);
         }
 
         /// <summary>
@@ -1055,7 +1055,7 @@ namespace QuadeVik.AbstractItem.Device
                         // Marks the device as not initialized until the first successful read
                         // after a reconnect.
                         _IsInitialized = false;
-                        Logging.getLoggingInstance().printOut("Trying to connect Abstract Device ID=" + DeviceName+" on "+ _MQTTBrokerAddress+":"+_MQTTBrokerPort.ToString(), false);
+                        Logging.Logging.getLoggingInstance().printOut("Trying to connect Abstract Device ID=" + DeviceName+" on "+ _MQTTBrokerAddress+":"+_MQTTBrokerPort.ToString(), false);
                         virtualDeviceConnector.Connect();
 
                         if (!virtualDeviceConnector.Connected)
@@ -1071,7 +1071,7 @@ namespace QuadeVik.AbstractItem.Device
                                 {
                                     // The item is fetched fresh from the configuration so that the
                                     // status change reports the item as it is now.
-                                    VideoOS.Platform.Background.EventServerControl.Instance.ItemStatusChanged(Configuration.Instance.GetItem(_virtualDeviceItemId, AbstractItemDeviceDefinition.SmartAbstractDeviceKind));
+                                    VideoOS.Platform.Background.EventServerControl.Instance.ItemStatusChanged(VideoOS.Platform.Configuration.Instance.GetItem(_virtualDeviceItemId, AbstractItemDeviceDefinition.SmartAbstractDeviceKind));
                                 }
                                 catch (Exception e)
                                 {
@@ -1080,13 +1080,13 @@ namespace QuadeVik.AbstractItem.Device
                             // Waits 3 seconds between failed connection attempts, on top of the
                             // normal cycle time.
                             Thread.Sleep(3000);
-                            Logging.getLoggingInstance().printOut("Retrying to connect to Abstract Device ID=" + DeviceName + " on " + _MQTTBrokerAddress + ":" + _MQTTBrokerPort.ToString(), false);
+                            Logging.Logging.getLoggingInstance().printOut("Retrying to connect to Abstract Device ID=" + DeviceName + " on " + _MQTTBrokerAddress + ":" + _MQTTBrokerPort.ToString(), false);
                         }
                         else
                         {
                             if (!isConnected)
                             {
-                                Logging.getLoggingInstance().printOut("Connected to Abstract Device ID=" + DeviceName + " on " + _MQTTBrokerAddress + ":" + _MQTTBrokerPort.ToString(), false);
+                                Logging.Logging.getLoggingInstance().printOut("Connected to Abstract Device ID=" + DeviceName + " on " + _MQTTBrokerAddress + ":" + _MQTTBrokerPort.ToString(), false);
                                 TriggerConnectedEvent();
                                 isConnected = true;
                                 // The web server and MQTT connector are rebuilt on every
@@ -1099,14 +1099,14 @@ namespace QuadeVik.AbstractItem.Device
                                 }
                                 if (WebServerEnabled)
                                 {
-                                    Logging.getLoggingInstance().printOut("Starting Webserver for " + deviceName + " on Port: " + WebServerPort.ToString(), false);
+                                    Logging.Logging.getLoggingInstance().printOut("Starting Webserver for " + deviceName + " on Port: " + WebServerPort.ToString(), false);
                                     // The device instance is passed in so that HTTP requests can
                                     // call back into the trigger and reset methods.
                                     hTTPRequestServer = new HTTPRequestServer(_WebServerPort, true, false, this);
                                     hTTPRequestServer.startWebServer();
                                 }
                                 else
-                                    Logging.getLoggingInstance().printOut("Webserver for " + deviceName + " is Disabled!", false);
+                                    Logging.Logging.getLoggingInstance().printOut("Webserver for " + deviceName + " is Disabled!", false);
 
                                 if (mQTTConnector != null)
                                 {
@@ -1116,7 +1116,7 @@ namespace QuadeVik.AbstractItem.Device
                                 if (MQTTEnabled)
                                 {
 
-                                    Logging.getLoggingInstance().printOut("Starting MQTT Broker connection for " + deviceName + " on : " + _MQTTBrokerAddress+":"+_MQTTBrokerPort.ToString(), false);
+                                    Logging.Logging.getLoggingInstance().printOut("Starting MQTT Broker connection for " + deviceName + " on : " + _MQTTBrokerAddress+":"+_MQTTBrokerPort.ToString(), false);
                                     // The connector gets this device so it can read the broker
                                     // settings and the subscription list and hand messages to
                                     // EvaluateMQTTPackage.
@@ -1125,13 +1125,13 @@ namespace QuadeVik.AbstractItem.Device
                                 }
                                 else
                                 {
-                                    Logging.getLoggingInstance().printOut("MQTT connection for " + deviceName + " is Disabled!", false);
+                                    Logging.Logging.getLoggingInstance().printOut("MQTT connection for " + deviceName + " is Disabled!", false);
                                 }
 
                                 //Changed to source this from the current configuration to make sure its the current item state
                                 try
                                 {
-                                    VideoOS.Platform.Background.EventServerControl.Instance.ItemStatusChanged(Configuration.Instance.GetItem(_virtualDeviceItemId, AbstractItemDeviceDefinition.SmartAbstractDeviceKind));
+                                    VideoOS.Platform.Background.EventServerControl.Instance.ItemStatusChanged(VideoOS.Platform.Configuration.Instance.GetItem(_virtualDeviceItemId, AbstractItemDeviceDefinition.SmartAbstractDeviceKind));
                                 }
                                 catch (Exception e)
                                 {
@@ -1200,7 +1200,7 @@ namespace QuadeVik.AbstractItem.Device
                 // lets the event through on that first transition.
                 if (isConnected || isInitial)
                 {
-                    Logging.getLoggingInstance().printOut("Trigger Connected Event", false);
+                    Logging.Logging.getLoggingInstance().printOut("Trigger Connected Event", false);
                     EnvironmentManager.Instance.SendMessage(new VideoOS.Platform.Messaging.Message(
                         VideoOS.Platform.Messaging.MessageId.Control.TriggerCommand), reconnectEvent.FQID);
                 }
@@ -1214,7 +1214,7 @@ namespace QuadeVik.AbstractItem.Device
                 // the event through on that transition.
                 if (!isConnected || isInitial)
                 {
-                    Logging.getLoggingInstance().printOut("Trigger Disconnected Event", false);
+                    Logging.Logging.getLoggingInstance().printOut("Trigger Disconnected Event", false);
                     EnvironmentManager.Instance.SendMessage(new VideoOS.Platform.Messaging.Message(
                         VideoOS.Platform.Messaging.MessageId.Control.TriggerCommand), disconnectEvent.FQID);
                 }
@@ -1363,13 +1363,13 @@ namespace QuadeVik.AbstractItem.Device
                         }
                     }
                 }
-                Logging.getLoggingInstance().printOut("Publishing data:\nTopic: " + pkgSetting.Topic + "\n" + value, false);
+                Logging.Logging.getLoggingInstance().printOut("Publishing data:\nTopic: " + pkgSetting.Topic + "\n" + value, false);
                 // The last argument tells the connector whether the value is JSON.
                 mQTTConnector.publishMQTTValue(pkgSetting.Topic, value, pkgSetting.MsgType == MessageType.JSON);
             }
             else
             {
-                Logging.getLoggingInstance().printOut("No data publishing for: " + registerToSet.OutputName + " CH: " + registerToSet.OutputAddress.ToString(), false);
+                Logging.Logging.getLoggingInstance().printOut("No data publishing for: " + registerToSet.OutputName + " CH: " + registerToSet.OutputAddress.ToString(), false);
             }
         }
     }

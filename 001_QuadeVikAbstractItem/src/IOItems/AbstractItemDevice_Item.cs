@@ -20,7 +20,7 @@ namespace QuadeVik.AbstractItem.IOItems
 
         public override List<Item> GetChildren()
         {
-            List<Item> cameras = Configuration.Instance.GetItemConfigurations(AbstractItemDeviceDefinition.SmartAbstractItemPluginID, this, AbstractItemDeviceDefinition.SmartAbstractItemKind);
+            List<Item> cameras = VideoOS.Platform.Configuration.Instance.GetItemConfigurations(AbstractItemDeviceDefinition.SmartAbstractItemPluginID, this, AbstractItemDeviceDefinition.SmartAbstractItemKind);
             List<Item> children = new List<Item>();
             children.AddRange(cameras);
             return children;

@@ -70,6 +70,11 @@ namespace QuadeVik.AbstractItem.Logging
             return loggerObject;
         }
 
+        public void printOut(string toPrint)
+        {
+            printOut(toPrint, false);
+        }
+
         public void printOut(string toPrint, bool isLog)
         {
             if (this._DebugMode == true)

@@ -35,7 +35,10 @@ namespace VideoOS.Platform.ConfigurationItems
             {
                 Role role = new Role { Id = (string)r.Attribute("id"), Name = (string)r.Attribute("name"), RoleType = (string)r.Attribute("type") };
                 foreach (Item user in Configuration.Instance.GetItemsByKind(Kind.User).Where(u => u.Properties.ContainsKey("Role") && u.Properties["Role"] == role.Name))
+                {
                     role.Users.Add(user.Properties.ContainsKey("Sid") ? user.Properties["Sid"] : user.FQID.ObjectId.ToString());
+                    role.UserFolder.Users.Add(new User { AccountName = user.Name, Sid = user.Properties.ContainsKey("Sid") ? user.Properties["Sid"] : user.FQID.ObjectId.ToString() });
+                }
                 RoleFolder.Roles.Add(role);
             }
             foreach (XElement a in SiteStore.Site.Elements("alarmdefinition"))

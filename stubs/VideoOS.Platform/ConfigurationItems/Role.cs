@@ -10,5 +10,6 @@ namespace VideoOS.Platform.ConfigurationItems
         public string Name { get; set; }
         public string RoleType { get; set; }
         public List<string> Users { get; } = new List<string>();
+        public UserFolder UserFolder { get; } = new UserFolder();
     }
 }

@@ -6,5 +6,7 @@ namespace VideoOS.Platform.Data
         public Vendor Vendor { get; set; }
         public string Location { get; set; }
         public string Description { get; set; }
+        public ReferenceList ReferenceList { get; set; }
+        public AnalyticsObjectList ObjectList { get; set; }
     }
 }

@@ -94,7 +94,7 @@ namespace QuadeVik.AbstractItem.Admin.EventServerService
                 }
             }
 
-            _mapClient.GetPlugInItemChangesEvent += new MapClient.GetPlugInItemChangesHandler(_mapClient_GetPlugInItemChangesEvent);
+            _mapClient.GetPlugInItemChangesEvent += new GetPlugInItemChangesEventHandler(_mapClient_GetPlugInItemChangesEvent);
             _mapRequestedId = _mapClient.NextRequestId();
             // The first long poll reaches back 30 seconds, so changes made just before startup are
             // still delivered.
