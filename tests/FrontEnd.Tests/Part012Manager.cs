@@ -41,6 +41,8 @@ namespace FrontEnd.Tests
                     foreach (Form open in Application.OpenForms.Cast<Form>().ToList()) open.Close();
                 }
             };
+            // Mono fires a WinForms timer only on a thread that has created a control.
+            new Control().CreateControl();
             timer.Start();
 
             var shown = engine.ShowManager();
