@@ -183,7 +183,7 @@ namespace SELRANO.Milestone.SmartXDisplay
 
             MessageIdFilter LoginTokenFilter = new MessageIdFilter(MessageId.System.LoginTokenChangedIndication);
             tokenChangedMessageReceiver = EnvironmentManager.Instance.RegisterReceiver(tokenExpiredReceiver, LoginTokenFilter);
-            if (!(serverAddress.StartsWith("http://")))
+            if (!(serverAddress.StartsWith("http://")) && !(serverAddress.StartsWith("https://")))
             {
                 serverAddress = "http://" + serverAddress;
 
@@ -1193,7 +1193,7 @@ namespace SELRANO.Milestone.SmartXDisplay
                 {
                     showHeader = 1;
                 }
-                if (_ShowNameToolStripMenuItem.Checked)
+                if (_ShowIndicatorToolStripMenuItem.Checked)
                 {
                     showIndicator = 1;
                 }
@@ -1208,7 +1208,8 @@ namespace SELRANO.Milestone.SmartXDisplay
                 try
                 {
                     viewer.EnableVisibleHeader = (showHeader == 1);
-                    viewer.EnableVisibleCameraName = (showIndicator == 1);
+                    viewer.EnableVisibleCameraName = _ShowNameToolStripMenuItem.Checked;
+                    viewer.EnableVisibleLiveIndicator = (showIndicator == 1);
                     viewer.EnableVisibleTimeStamp = true;
                     viewer.MaintainImageAspectRatio = (maintainAspectRatio == 1);
                     if (showFPS == 1)
@@ -1358,7 +1359,7 @@ namespace SELRANO.Milestone.SmartXDisplay
                     {
                         Dispose();
                     }
-                    else if (contextMenuForm.CustomReturnResult == CustomMenuForm.CustomReturn.Configuration)
+                    else if (contextMenuForm.CustomReturnResult == CustomMenuForm.CustomReturn.Options)
                     {
                         openOptionsDialog(plainTextPassword);
                     }

@@ -28,6 +28,14 @@ namespace VideoOS.Platform
 
         public Dictionary<string, string> EnvironmentOptions { get; } = new Dictionary<string, string>();
 
+        public event EventHandler EnvironmentOptionsChangedEvent;
+
+        /// <summary>Tells the viewers and plug-ins that EnvironmentOptions changed.</summary>
+        public void FireEnvironmentOptionsChangedEvent()
+        {
+            EnvironmentOptionsChangedEvent?.Invoke(this, EventArgs.Empty);
+        }
+
         /// <summary>The plug-in definitions the host loaded.</summary>
         public List<PluginDefinition> AllPluginDefinitions { get; } = new List<PluginDefinition>();
 

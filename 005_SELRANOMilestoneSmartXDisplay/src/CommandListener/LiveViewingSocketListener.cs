@@ -1,11 +1,8 @@
 using System.Net.Sockets;
-using SELRANO.Milestone.SmartXDisplay.Azure;
 using VideoOS.Platform;
 using VideoOS.Platform.Messaging;
 using SELRANO.Milestone.SmartXDisplay.Carroussel;
 using SELRANO.Milestone.SmartXDisplay.UI;
-using SELRANO.Milestone.SmartXDisplay.Licensing;
-using SELRANO.Milestone.SmartXDisplay.ErHelper;
 using SELRANO.Milestone.SmartXDisplay.UI.ViewerControls;
 using System.Xml.Serialization;
 using System.Windows.Forms;

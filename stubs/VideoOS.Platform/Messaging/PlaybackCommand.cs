@@ -1,0 +1,11 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+namespace VideoOS.Platform.Messaging
+{
+    /// <summary>The commands of PlaybackCommandData.</summary>
+    public static class PlaybackCommand
+    {
+        public const string Goto = "Goto";
+        public const string PlayForward = "PlayForward";
+        public const string PlayStop = "PlayStop";
+    }
+}

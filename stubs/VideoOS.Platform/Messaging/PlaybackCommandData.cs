@@ -1,0 +1,12 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+using System;
+
+namespace VideoOS.Platform.Messaging
+{
+    public class PlaybackCommandData
+    {
+        public string Command { get; set; }
+        public DateTime DateTime { get; set; }
+        public double Speed { get; set; }
+    }
+}
