@@ -162,7 +162,7 @@ namespace SELRANO.Milestone.SmartXDisplay
             this.grpDisplay.Controls.Add(this.chkAudio);
             this.grpDisplay.Location = new System.Drawing.Point(12, 148);
             this.grpDisplay.Name = "grpDisplay";
-            this.grpDisplay.Size = new System.Drawing.Size(400, 105);
+            this.grpDisplay.Size = new System.Drawing.Size(400, 114);
             this.grpDisplay.TabIndex = 9;
             this.grpDisplay.Text = "Display";
             // 
@@ -230,7 +230,7 @@ namespace SELRANO.Milestone.SmartXDisplay
             this.grpStreams.Controls.Add(this.lblWiderThen);
             this.grpStreams.Controls.Add(this.numWiderThen);
             this.grpStreams.Controls.Add(this.chkOtherStreamForRule);
-            this.grpStreams.Location = new System.Drawing.Point(12, 259);
+            this.grpStreams.Location = new System.Drawing.Point(12, 268);
             this.grpStreams.Name = "grpStreams";
             this.grpStreams.Size = new System.Drawing.Size(400, 110);
             this.grpStreams.TabIndex = 16;
@@ -304,7 +304,7 @@ namespace SELRANO.Milestone.SmartXDisplay
             this.grpProtection.Controls.Add(this.txtProtectionPassword);
             this.grpProtection.Controls.Add(this.lblProtectionPasswordRepeat);
             this.grpProtection.Controls.Add(this.txtProtectionPasswordRepeat);
-            this.grpProtection.Location = new System.Drawing.Point(12, 375);
+            this.grpProtection.Location = new System.Drawing.Point(12, 384);
             this.grpProtection.Name = "grpProtection";
             this.grpProtection.Size = new System.Drawing.Size(400, 100);
             this.grpProtection.TabIndex = 23;
@@ -359,7 +359,7 @@ namespace SELRANO.Milestone.SmartXDisplay
             // 
             // btnOK
             // 
-            this.btnOK.Location = new System.Drawing.Point(256, 485);
+            this.btnOK.Location = new System.Drawing.Point(256, 494);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(75, 23);
             this.btnOK.TabIndex = 29;
@@ -369,7 +369,7 @@ namespace SELRANO.Milestone.SmartXDisplay
             // 
             // btnCancel
             // 
-            this.btnCancel.Location = new System.Drawing.Point(337, 485);
+            this.btnCancel.Location = new System.Drawing.Point(337, 494);
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Size = new System.Drawing.Size(75, 23);
             this.btnCancel.TabIndex = 30;
@@ -383,7 +383,7 @@ namespace SELRANO.Milestone.SmartXDisplay
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CancelButton = this.btnCancel;
-            this.ClientSize = new System.Drawing.Size(424, 520);
+            this.ClientSize = new System.Drawing.Size(424, 529);
             this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.btnOK);
             this.Controls.Add(this.grpProtection);

@@ -42,7 +42,16 @@ namespace SELRANO.Milestone.SmartXDisplay.UI
             this.lessThanXCams = lessThanXCams;
             this.widerThanXPercent = widerThanXPercent;
             MouseClick += fireMouseClicked;
-            Resize += (sender, e) => reorderViewers();
+        }
+
+        /// <summary>
+        /// Every layout (a new size, a tile docked or undocked by double-click) puts the undocked
+        /// tiles back on their rectangles.
+        /// </summary>
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            base.OnLayout(e);
+            reorderViewers();
         }
 
         void fireMouseClicked(object sender, MouseEventArgs e)
@@ -72,10 +81,23 @@ namespace SELRANO.Milestone.SmartXDisplay.UI
                 tile.BackColor = Color.Black;
                 tile.Padding = new Padding(1);
                 tile.MouseClick += fireMouseClicked;
-                // A tile maximised by double-click is docked; back to None it takes its place again.
-                tile.DockChanged += (sender, e) => reorderViewers();
+                tile.DockChanged += tile_DockChanged;
                 tiles.Add(tile);
                 Controls.Add(tile);
+            }
+        }
+
+        /// <summary>
+        /// A tile back from maximised (Dock None) keeps the docked size on screen under Mono,
+        /// which only resets the stored bounds; a bounds change makes it take its place again.
+        /// </summary>
+        void tile_DockChanged(object sender, EventArgs e)
+        {
+            Panel tile = sender as Panel;
+            if (tile.Dock == DockStyle.None)
+            {
+                tile.Width = tile.Width + 1;
+                reorderViewers();
             }
         }
 
