@@ -3,10 +3,11 @@ using System;
 
 namespace VideoOS.Platform.Messaging
 {
+    /// <summary>Data of SmartClient.PlaybackCommand.</summary>
     public class PlaybackCommandData
     {
         public string Command { get; set; }
-        public DateTime DateTime { get; set; }
         public double Speed { get; set; }
+        public DateTime DateTime { get; set; }
     }
 }
