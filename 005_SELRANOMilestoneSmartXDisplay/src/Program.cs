@@ -18,7 +18,7 @@ namespace SELRANO.Milestone.SmartXDisplay
             // option or mode is set; the form started below relies on that.
             VideoOS.Platform.SDK.Environment.Initialize();
             VideoOS.Platform.SDK.UI.Environment.Initialize();
-            VideoOS.Platform.ClientControl.Instance.Init();
+            VideoOS.Platform.Client.ClientControl.Instance.Init();
             VideoOS.Platform.EnvironmentManager.Instance.EnvironmentOptions["UseActiveX"] = "No";
             VideoOS.Platform.EnvironmentManager.Instance.Mode = Mode.ClientSetup;
             //Display the cool splash screen!

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace VideoOS.Platform.Client
 {
-    /// <summary>The Smart Client's workspaces and its view groups (here: the temporary ones plug-ins create).</summary>
+    /// <summary>The client side of the SDK: the Smart Client's workspaces and view groups (here: the temporary ones plug-ins create), and the viewers and audio players a stand-alone program makes.</summary>
     public class ClientControl
     {
         public static readonly Guid LiveBuildInWorkSpaceId = new Guid("0C000000-0000-4000-8000-000000000001");
@@ -16,6 +16,20 @@ namespace VideoOS.Platform.Client
         public static ClientControl Instance
         {
             get { return _instance; }
+        }
+
+        public void Init()
+        {
+        }
+
+        public ImageViewerControl GenerateImageViewerControl()
+        {
+            return new ImageViewerControl();
+        }
+
+        public AudioPlayerControl GenerateAudioPlayerControl()
+        {
+            return new AudioPlayerControl();
         }
 
         /// <summary>A view group that lasts as long as the client runs.</summary>
