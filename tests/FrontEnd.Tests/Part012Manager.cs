@@ -19,33 +19,42 @@ namespace FrontEnd.Tests
             string path = null;
             ISSCMResult1_0 refused = null;
             Exception failure = null;
-            var timer = new Timer { Interval = 300 };
-            timer.Tick += (s, e) =>
+            // Drives the modal manager window from another thread, through the window's own thread.
+            var driver = new System.Threading.Thread(() =>
             {
-                // Wait for the manager window: a loaded machine may take longer to show it.
-                var form = Application.OpenForms.Cast<Form>().SingleOrDefault(f => f.Name == "ManagerForm" && f.Visible);
+                Form form = null;
+                for (int i = 0; i < 600 && form == null; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    form = Application.OpenForms.Cast<Form>().ToList().SingleOrDefault(f => f.Name == "ManagerForm" && f.Visible && f.IsHandleCreated);
+                }
                 if (form == null) return;
-                timer.Stop();
-                try
+                form.Invoke(new Action(() =>
                 {
-                    var element = form.Controls.OfType<TreeView>().Single().Nodes[0].Nodes[0].Nodes[0].Nodes[0].Nodes[0].Nodes[0];
-                    path = element.FullPath;
-                    refused = Task.Run(() => engine.StartAddSystem(Part012Engine.Pages, "Other")).Result;
-                    element.Checked = false;
-                    form.Controls.OfType<Button>().Single(b => b.Name == "DialogOkButton").PerformClick();
-                }
-                catch (Exception ex)
-                {
-                    // Close the modal window, or the test would wait for it for ever.
-                    failure = ex;
-                    foreach (Form open in Application.OpenForms.Cast<Form>().ToList()) open.Close();
-                }
-            };
-            // Mono fires a WinForms timer only on a thread that has created a control.
-            new Control().CreateControl();
-            timer.Start();
+                    try
+                    {
+                        var element = form.Controls.OfType<TreeView>().Single().Nodes[0].Nodes[0].Nodes[0].Nodes[0].Nodes[0].Nodes[0];
+                        path = element.FullPath;
+                        refused = Task.Run(() => engine.StartAddSystem(Part012Engine.Pages, "Other")).Result;
+                        element.Checked = false;
+                        form.Controls.OfType<Button>().Single(b => b.Name == "DialogOkButton").PerformClick();
+                    }
+                    catch (Exception ex)
+                    {
+                        // Close the modal window, or the test would wait for it for ever.
+                        failure = ex;
+                        form.Close();
+                    }
+                }));
+            }) { IsBackground = true };
+            driver.Start();
 
-            var shown = engine.ShowManager();
+            // A fresh thread: one that ran another program's message loop may carry its quit state.
+            ISSCMResult1_0 shown = null;
+            var ui = new System.Threading.Thread(() => shown = engine.ShowManager());
+            ui.SetApartmentState(System.Threading.ApartmentState.STA);
+            ui.Start();
+            ui.Join();
             Assert.Null(failure);
             Assert.True(shown.Success, shown.ErrorDescription);
             Assert.Equal(@"Site\Installation\" + new CultureInfo("en-US").DisplayName + @"\Tools\1.0\Tool", path);
