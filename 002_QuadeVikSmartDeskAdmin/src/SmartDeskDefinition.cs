@@ -28,9 +28,10 @@ namespace QuadeVik.SmartDesk
         private List<string> _messageIdStrings = new List<string>();
 
         /// <summary>
-        /// The license of the Smart Alarm Desk, as the product list of the licensing names it.
+        /// The license of the Smart Alarm Desk: its entry in the product list of the licensing, which
+        /// the Product Manager shows as well.
         /// </summary>
-        public static ProductDefinition AlarmDeskProductDefinition = new ProductDefinition("Smart Alarm Desk", true, "3fSmart Desk", "smartdesk", "smartdesklic", String.Empty, new Guid("00B9A9D2-E179-EEDD-A5F9-ED32E3A19FAA"));
+        public static ProductDefinition AlarmDeskProductDefinition = ProductDefinition.defintions.Find(p => p.SmartPluginNameShort == "smartdesk");
 
         internal static Guid SmartDeskPluginId = new Guid("5d3a7c21-4e1b-4a52-9c0e-2f6b8d41a7e3");
         internal static Guid SmartDeskClientsKind = new Guid("5d3a7c21-deaa-4a52-8691-8cc48d84a7e3");
