@@ -37,7 +37,7 @@ namespace SELRANO.Milestone.SmartXDisplay
         private List<CustomLayout> layoutList;
         private VideoLayoutControl videoLayoutControl;
         private CommandServer _CommandServer;
-        private LiveViewingCommandItem _CommandItem;
+        private LiveViewingCommandItem _CommandItem = new LiveViewingCommandItem("", -1, new List<Object>(), -1); // empty wall until one is shown
         private LiveViewingCommandItem _StoredCommandItem;
         private CustomMenuForm contextMenuForm;
         private Panel viewerPane;

@@ -63,6 +63,10 @@ namespace SELRANO.Milestone.SmartXDisplay.Carroussel
             // Fallback of 5 s; ShowNext and ShowPrevious replace it with each item's own display
             // time.
             _loadCameraTimer.Interval = _defaultTime;
+            foreach (CarrousselItem item in _CarrousselItems)
+            {
+                if (item.MsTimeToShow <= 0) item.MsTimeToShow = _defaultTime; // a timer interval must be > 0
+            }
             _loadCameraTimer.Tick += new EventHandler(LoadCameraTimer_Tick);
 
             _hideToolPanelTimer.Tick += _hideToolPanelTimer_Tick;

@@ -1,20 +1,120 @@
+using System;
+using System.ComponentModel;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using SELRANO.Milestone.SmartXDisplay.InstallationConfig;
+using SELRANO.Milestone.SmartXDisplay.Logging;
+
 namespace SELRANO.Milestone.SmartXDisplay.CommandListener
 {
     /// <summary>
     /// Receives the videowallcommand requests on the command port of the installer configuration
     /// and raises liveViewingCommandHandler and remoteProcedureCommandHandler for them.
+    /// Each connection is served by a LiveViewingSocketListener of its own.
     /// </summary>
     public class CommandServer
     {
         public event LiveViewingCommandHandler liveViewingCommandHandler;
         public event RemoteProcedureCommandHandler remoteProcedureCommandHandler;
 
+        private TcpListener _Listener;
+        private volatile bool _IsListening;
+
+        /// <summary>
+        /// Listens on all addresses at the configured port; port 0 takes a free port and writes it
+        /// back to the installer configuration, where the senders' setup reads it. Without a port
+        /// (-1) nothing listens.
+        /// </summary>
         public CommandServer()
         {
+            int port = InstallationConfigReaderWriter.getCommandPort();
+            if (port < 0)
+            {
+                Log.getLoggingInstance().printOut("No command port configured: no commands are received");
+                return;
+            }
+            try
+            {
+                _Listener = new TcpListener(IPAddress.Any, port);
+                _Listener.Start();
+            }
+            catch (SocketException ex)
+            {
+                Log.getLoggingInstance().printOut("Command port " + port + " not available: " + ex.Message);
+                _Listener = null;
+                return;
+            }
+            if (port == 0)
+            {
+                InstallationConfigReaderWriter.setCommandPort(((IPEndPoint)_Listener.LocalEndpoint).Port);
+            }
+            _IsListening = true;
+            Thread listenThread = new Thread(listen);
+            listenThread.IsBackground = true;
+            listenThread.Start();
+        }
+
+        private void listen()
+        {
+            while (_IsListening)
+            {
+                try
+                {
+                    TcpClient client = _Listener.AcceptTcpClient();
+                    new LiveViewingSocketListener(this, client).startListen();
+                }
+                catch (Exception ex)
+                {
+                    if (_IsListening)
+                    {
+                        Log.getLoggingInstance().printOut("Command server: " + ex.Message);
+                    }
+                }
+            }
         }
 
         public void stopServerListen()
         {
+            _IsListening = false;
+            if (_Listener != null)
+            {
+                _Listener.Stop();
+            }
+        }
+
+        internal void fireLiveViewingCommand(LiveViewingCommandItem commandItem)
+        {
+            fireEvent(liveViewingCommandHandler, new LiveViewingCommandEvent(commandItem));
+        }
+
+        internal void fireRemoteProcedureCommand(string methodName, object[] arguments)
+        {
+            fireEvent(remoteProcedureCommandHandler, new RemoteProcedureCommandEvent(methodName, arguments));
+        }
+
+        /// <summary>
+        /// Each receiver gets the event on its own thread (a form on its UI thread) and has
+        /// handled it when this returns; its exceptions reach the caller.
+        /// </summary>
+        private void fireEvent(Delegate handler, EventArgs e)
+        {
+            if (handler == null)
+            {
+                return;
+            }
+            foreach (Delegate receiver in handler.GetInvocationList())
+            {
+                ISynchronizeInvoke obj = receiver.Target as ISynchronizeInvoke;
+                if (obj != null && obj.InvokeRequired)
+                {
+                    obj.Invoke(receiver, new object[] { this, e });
+                }
+                else
+                {
+                    receiver.DynamicInvoke(this, e);
+                }
+            }
         }
     }
 }

@@ -240,9 +240,9 @@ namespace SELRANO.Milestone.SmartXDisplay.CurrentDisplayedControl
                         viewItem.SetAttribute("bordercg", ((EmptyLabelViewer)item).Bordercolor.G.ToString());
                         viewItem.SetAttribute("bordercb", ((EmptyLabelViewer)item).Bordercolor.B.ToString());
 
-                        // The image address and layout are written only when an image is loaded,
-                        // so a reader has to treat both attributes as optional.
-                        if (((EmptyLabelViewer)item).BackImage != null)
+                        // The image address and layout are written only when the tile names an
+                        // image, so a reader has to treat both attributes as optional.
+                        if (!((EmptyLabelViewer)item).BackImageUrl.Equals(string.Empty))
                         {
                             viewItem.SetAttribute("backimage", ((EmptyLabelViewer)item).BackImageUrl);
                             viewItem.SetAttribute("backimagelayout", ((EmptyLabelViewer)item).BackImageLayoutString);

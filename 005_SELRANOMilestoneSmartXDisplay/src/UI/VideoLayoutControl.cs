@@ -68,13 +68,14 @@ namespace SELRANO.Milestone.SmartXDisplay.UI
         /// </summary>
         public void createControlBase(CustomLayout layout, int viewItemCount)
         {
-            customLayout = layout ?? CustomLayout.getAutoCalculatedLayout(viewItemCount);
+            // the old tiles go with the old layout: each removal lays out the tiles still there
             foreach (Panel tile in tiles)
             {
                 Controls.Remove(tile);
                 tile.Dispose();
             }
             tiles.Clear();
+            customLayout = layout ?? CustomLayout.getAutoCalculatedLayout(viewItemCount);
             foreach (Rectangle rectangle in customLayout.Rectangles)
             {
                 Panel tile = new Panel();
