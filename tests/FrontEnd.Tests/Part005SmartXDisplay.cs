@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using SELRANO.Milestone.SmartXDisplay;
 using SELRANO.Milestone.SmartXDisplay.UI;
@@ -48,7 +49,7 @@ namespace FrontEnd.Tests
             s.Save();
         }
 
-        static T Field<T>(object o, string name)
+        internal static T Field<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
@@ -58,12 +59,12 @@ namespace FrontEnd.Tests
             o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
         }
 
-        static List<Panel> Tiles(SmartXDisplayForm form)
+        internal static List<Panel> Tiles(SmartXDisplayForm form)
         {
             return Field<List<Panel>>(Field<VideoLayoutControl>(form, "videoLayoutControl"), "tiles");
         }
 
-        static ImageViewerControl ViewerIn(Panel tile)
+        internal static ImageViewerControl ViewerIn(Panel tile)
         {
             return tile.Controls.OfType<ImageViewerControl>().Single();
         }
@@ -74,8 +75,12 @@ namespace FrontEnd.Tests
             form.BeginInvoke(new MethodInvoker(() => Call(form, "_ConfigurationToolStripMenuItem_Click", form, EventArgs.Empty)));
         }
 
-        static void RunMain(Action<Form> onDialog, params Action<SmartXDisplayForm>[] steps)
+        /// <summary>A step's client (a loopback peer on a thread of its own) is waited for before the next step.</summary>
+        internal static Task Client;
+
+        internal static void RunMain(Action<Form> onDialog, params Action<SmartXDisplayForm>[] steps)
         {
+            Client = null;
             Exception error = null;
             SmartXDisplayForm shown = null;
             var thread = new Thread(() =>
@@ -96,7 +101,7 @@ namespace FrontEnd.Tests
                             idle = 0;
                             onDialog(dialog);
                         }
-                        else if (main != null && ++idle > 2)
+                        else if (main != null && (Client == null || Client.IsCompleted) && ++idle > 2)
                         {
                             shown = main;
                             idle = 0;

@@ -22,9 +22,8 @@ namespace SELRANO.Milestone.SmartXDisplay.CommandListener
         private volatile bool _IsListening;
 
         /// <summary>
-        /// Listens on all addresses at the configured port; port 0 takes a free port and writes it
-        /// back to the installer configuration, where the senders' setup reads it. Without a port
-        /// (-1) nothing listens.
+        /// Listens on all addresses at the configured port (0: any free port). Without a port (-1)
+        /// nothing listens.
         /// </summary>
         public CommandServer()
         {
@@ -44,10 +43,6 @@ namespace SELRANO.Milestone.SmartXDisplay.CommandListener
                 Log.getLoggingInstance().printOut("Command port " + port + " not available: " + ex.Message);
                 _Listener = null;
                 return;
-            }
-            if (port == 0)
-            {
-                InstallationConfigReaderWriter.setCommandPort(((IPEndPoint)_Listener.LocalEndpoint).Port);
             }
             _IsListening = true;
             Thread listenThread = new Thread(listen);
