@@ -78,25 +78,25 @@ namespace SELRANO.Milestone.SmartXDisplay.CommandListener
             }
         }
 
-        internal void fireLiveViewingCommand(LiveViewingCommandItem commandItem)
+        internal bool fireLiveViewingCommand(LiveViewingCommandItem commandItem)
         {
-            fireEvent(liveViewingCommandHandler, new LiveViewingCommandEvent(commandItem));
+            return fireEvent(liveViewingCommandHandler, new LiveViewingCommandEvent(commandItem));
         }
 
-        internal void fireRemoteProcedureCommand(string methodName, object[] arguments)
+        internal bool fireRemoteProcedureCommand(string methodName, object[] arguments)
         {
-            fireEvent(remoteProcedureCommandHandler, new RemoteProcedureCommandEvent(methodName, arguments));
+            return fireEvent(remoteProcedureCommandHandler, new RemoteProcedureCommandEvent(methodName, arguments));
         }
 
         /// <summary>
         /// Each receiver gets the event on its own thread (a form on its UI thread) and has
-        /// handled it when this returns; its exceptions reach the caller.
+        /// handled it when this returns; its exceptions reach the caller. False: no receiver yet.
         /// </summary>
-        private void fireEvent(Delegate handler, EventArgs e)
+        private bool fireEvent(Delegate handler, EventArgs e)
         {
             if (handler == null)
             {
-                return;
+                return false;
             }
             foreach (Delegate receiver in handler.GetInvocationList())
             {
@@ -110,6 +110,7 @@ namespace SELRANO.Milestone.SmartXDisplay.CommandListener
                     receiver.DynamicInvoke(this, e);
                 }
             }
+            return true;
         }
     }
 }

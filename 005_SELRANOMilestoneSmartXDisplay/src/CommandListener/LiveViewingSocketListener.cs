@@ -35,13 +35,14 @@ namespace SELRANO.Milestone.SmartXDisplay.CommandListener
     /// One connection to the command port: reads one videowallcommand (UTF-8 XML up to a newline
     /// or the end of the stream), applies the sending host's access rights, hands the command to
     /// the CommandServer's events and answers the way the senders read it, then closes:
-    /// OK, NOK (with the reason on the next line), BLOCKED, the layouts or the wall on show.
+    /// OK, NOK (with the reason on the next line), BLOCKED, NOTCONNECTED, the layouts or the wall on show.
     /// </summary>
     public class LiveViewingSocketListener
     {
         private const string OK = "OK";
         private const string NOK = "NOK";
         private const string BLOCKED = "BLOCKED";
+        private const string NOTCONNECTED = "NOTCONNECTED"; // the display has no receiver yet (starting)
         /// <summary>
         /// Requests of an older version get the displayed wall in the legacy format (plain camera
         /// nodes).
@@ -165,8 +166,7 @@ namespace SELRANO.Milestone.SmartXDisplay.CommandListener
                     {
                         return NOK + "\nno matrixcommand";
                     }
-                    _CommandServer.fireLiveViewingCommand(LiveViewingCommandItem.createCommandItemFromXml(doc));
-                    return OK;
+                    return _CommandServer.fireLiveViewingCommand(LiveViewingCommandItem.createCommandItemFromXml(doc)) ? OK : NOTCONNECTED;
                 }
                 else if (requestName.Equals("rpc"))
                 {
@@ -181,8 +181,7 @@ namespace SELRANO.Milestone.SmartXDisplay.CommandListener
                     }
                     string arguments = systemInitNode.Attributes["arguments"] == null ? "" : systemInitNode.Attributes["arguments"].InnerText;
                     string commandLine = methodName + ";" + arguments;
-                    _CommandServer.fireRemoteProcedureCommand(methodName, commandLine.Split(new char[] { ';', ' ' }, StringSplitOptions.RemoveEmptyEntries));
-                    return OK;
+                    return _CommandServer.fireRemoteProcedureCommand(methodName, commandLine.Split(new char[] { ';', ' ' }, StringSplitOptions.RemoveEmptyEntries)) ? OK : NOTCONNECTED;
                 }
                 else if (requestName.Equals("displaystatus"))
                 {
