@@ -148,6 +148,29 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void The014DisplaySenderShowsAViewAndReadsTheAnswer()
+        {
+            RunClient(dialog => dialog.Close(), form =>
+            {
+                TcpListener listener = Field<TcpListener>(Field<CommandServer>(form, "_CommandServer"), "_Listener");
+                var sender = new BellaLix.MIPPlugin.SmartDisplayControl.Display.X_Display(BellaLix.MIPPlugin.SmartDisplayControl.Monitor.DisplayType.Smart_X_Display,
+                    "Wall", Guid.NewGuid(), 1, 0, 0, true, "127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, false, false, false, "", "");
+                try
+                {
+                    sender.sendActivateLiveViewCommand(VideoOS.Platform.Configuration.Instance.GetItem(new Guid("60000000-0000-0000-0000-000000000001"), VideoOS.Platform.Kind.View), "Multi Camera live view", "");
+                    for (int i = 0; i < 100 && !sender.Initialized; i++)
+                        Thread.Sleep(100);
+                    Assert.True(sender.Initialized);
+                    Assert.Equal(new[] { Entrance, Parking, Lobby, null }, Cameras(form)); // the fourth: a web page
+                }
+                finally
+                {
+                    sender.shutDown();
+                }
+            });
+        }
+
+        [Fact]
         public void TheSendingHostsAccessRightsFromTheRegistryAreApplied()
         {
             Registry.CurrentUser.CreateSubKey("Software").Close();
