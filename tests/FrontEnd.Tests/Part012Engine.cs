@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Win32;
 using SSCM.Interface;
@@ -35,6 +36,9 @@ namespace FrontEnd.Tests
         /// <summary>The engine from the Factory, holding system "Site" with its "Default" page.</summary>
         internal static ISSCM_1_1 Install()
         {
+            // A window another test left open makes this process one with a main window, where the engine shows its notices in a dialog.
+            foreach (System.Windows.Forms.Form open in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
+                open.Invoke(new Action(open.Dispose));
             Register();
             var engine = Factory.Retrieve11Interface("tests");
             Done(engine, engine.StartAddSystem("site", Pages, "Site"));
