@@ -33,6 +33,8 @@ namespace VideoOS.Platform
         public Item GetItem(Guid objectId, Guid kind)
         {
             Item found = SiteStore.AllItems(SiteStore.MasterItem).FirstOrDefault(i => i.FQID.ObjectId == objectId && (kind == Guid.Empty || i.FQID.Kind == kind));
+            if (found == null && (kind == Kind.Window || kind == Guid.Empty))
+                found = ClientControl.Instance.Windows.FirstOrDefault(i => i.FQID.ObjectId == objectId);
             if (found != null)
                 return found;
             foreach (string file in Directory.GetFiles(Path.GetDirectoryName(SiteStore.DataFile("ItemConfigurations", "x")), "*.xml"))
@@ -51,7 +53,18 @@ namespace VideoOS.Platform
 
         public List<Item> GetItemsByKind(Guid kind)
         {
-            return SiteStore.AllItems(SiteStore.MasterItem).Where(i => i.FQID.Kind == kind).ToList();
+            List<Item> items = SiteStore.AllItems(SiteStore.MasterItem).Where(i => i.FQID.Kind == kind).ToList();
+            if (kind == Kind.Window)
+                items.AddRange(ClientControl.Instance.Windows);
+            return items;
+        }
+
+        /// <summary>The site items whose name contains the text (case-insensitive), at most maxCount.</summary>
+        public List<Item> GetItemsBySearch(string searchText, int maxCount, int timeoutSeconds, out SearchResult result)
+        {
+            List<Item> found = SiteStore.AllItems(SiteStore.MasterItem).Where(i => i.Name != null && i.Name.IndexOf(searchText ?? "", StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+            result = found.Count == 0 ? SearchResult.NotFound : found.Count == 1 ? SearchResult.FoundOne : found.Count > maxCount ? SearchResult.TooMany : SearchResult.OK;
+            return found.Take(maxCount).ToList();
         }
 
         public List<Item> GetItemsByKind(Guid kind, ItemHierarchy hierarchy)

@@ -38,6 +38,11 @@ namespace VideoOS.Platform
             return new List<Item>(Related);
         }
 
+        public virtual HasRelated HasRelated
+        {
+            get { return Related.Count > 0 ? HasRelated.Yes : HasRelated.No; }
+        }
+
         public override string ToString()
         {
             return Name;

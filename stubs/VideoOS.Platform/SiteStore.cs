@@ -55,12 +55,20 @@ namespace VideoOS.Platform
             Guid id = new Guid((string)e.Attribute("id"));
             if (kind == Kind.Server)
                 serverId = new ServerId((string)e.Attribute("serverType"), (string)e.Attribute("host"), (int)e.Attribute("port"), id);
-            Item item = new Item(new FQID(serverId, parent != null ? parent.FQID.ObjectId : Guid.Empty, id, FolderType.No, kind), (string)e.Attribute("name"));
+            FQID fqid = new FQID(serverId, parent != null ? parent.FQID.ObjectId : Guid.Empty, id, FolderType.No, kind);
+            if (kind == Kind.Screen)
+                fqid.ObjectIdString = id.ToString();
+            Item item = IsDevice(kind) ? new DeviceItem(fqid, (string)e.Attribute("name")) : new Item(fqid, (string)e.Attribute("name"));
             foreach (XAttribute a in e.Attributes().Where(a => a.Name.LocalName.StartsWith("p.")))
                 item.Properties[a.Name.LocalName.Substring(2)] = a.Value;
             foreach (XElement c in e.Elements("item"))
                 item.Children.Add(Build(c, serverId, item));
             return item;
+        }
+
+        private static bool IsDevice(Guid kind)
+        {
+            return kind == Kind.Camera || kind == Kind.Microphone || kind == Kind.Speaker || kind == Kind.Metadata || kind == Kind.InputEvent || kind == Kind.Output;
         }
 
         internal static IEnumerable<Item> AllItems(Item root)

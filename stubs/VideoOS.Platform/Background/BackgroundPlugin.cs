@@ -16,5 +16,19 @@ namespace VideoOS.Platform.Background
         public virtual void ConfigurationChangedByServer()
         {
         }
+
+        private readonly Dictionary<string, string> _properties = new Dictionary<string, string>();
+
+        /// <summary>Takes the properties from options the plug-in read (Configuration.GetOptionsConfiguration).</summary>
+        public void Deserialize(System.Xml.XmlNode node)
+        {
+            PluginProperties.FromXml(node, _properties);
+        }
+
+        public string GetProperty(string key)
+        {
+            string value;
+            return _properties.TryGetValue(key, out value) ? value : null;
+        }
     }
 }

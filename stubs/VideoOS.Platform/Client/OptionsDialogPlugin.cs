@@ -17,5 +17,31 @@ namespace VideoOS.Platform.Client
         {
             return "";
         }
+
+        private readonly System.Collections.Generic.Dictionary<string, string> _properties = new System.Collections.Generic.Dictionary<string, string>();
+
+        /// <summary>Reads the properties saved under the Id; false when none were saved.</summary>
+        public bool LoadProperties(bool privateSetting)
+        {
+            System.Xml.XmlNode node = Configuration.Instance.GetOptionsConfiguration(Id, privateSetting);
+            PluginProperties.FromXml(node, _properties);
+            return node != null;
+        }
+
+        public string GetProperty(string key)
+        {
+            string value;
+            return _properties.TryGetValue(key, out value) ? value : null;
+        }
+
+        public void SetProperty(string key, string value)
+        {
+            _properties[key] = value;
+        }
+
+        public void SaveProperties(bool privateSetting)
+        {
+            Configuration.Instance.SaveOptionsConfiguration(Id, privateSetting, PluginProperties.ToXml(_properties));
+        }
     }
 }

@@ -6,7 +6,7 @@ namespace VideoOS.Platform.Client
     /// <summary>One placed view item: its properties and the controls that show it.</summary>
     public class ViewItemManager
     {
-        private readonly Dictionary<string, string> _properties = new Dictionary<string, string>();
+        protected readonly Dictionary<string, string> _properties = new Dictionary<string, string>();
 
         public ViewItemManager(string type)
         {
@@ -24,6 +24,11 @@ namespace VideoOS.Platform.Client
         public void SetProperty(string key, string value)
         {
             _properties[key] = value;
+        }
+
+        /// <summary>The view item's properties are kept with the view in the client; nothing else to write.</summary>
+        public void SaveProperties()
+        {
         }
 
         public virtual void PropertiesLoaded() { }

@@ -5,5 +5,7 @@ namespace VideoOS.Platform.Login
     {
         public string UserName { get; set; }
         public string FullyQualifiedUserName { get; set; }
+        public bool IsBasicUser { get; set; }
+        public System.Net.NetworkCredential NetworkCredential { get; set; }
     }
 }

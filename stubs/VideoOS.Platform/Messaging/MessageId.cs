@@ -10,6 +10,7 @@ namespace VideoOS.Platform.Messaging
             public const string ApplicationRefreshTreeViewCommand = "System.ApplicationRefreshTreeViewCommand";
             public const string LoginTokenChangedIndication = "System.LoginTokenChangedIndication";
             public const string ModeChangedIndication = "System.ModeChangedIndication";
+            public const string ModeChangeCommand = "System.ModeChangeCommand";
             public const string SystemConfigurationChangedIndication = "System.SystemConfigurationChangedIndication";
         }
 
@@ -20,6 +21,12 @@ namespace VideoOS.Platform.Messaging
             public const string PlaybackCommand = "SmartClient.PlaybackCommand";
             public const string PlaybackCurrentTimeIndication = "SmartClient.PlaybackCurrentTimeIndication";
             public const string ThemeChangedIndication = "SmartClient.ThemeChangedIndication";
+            public const string ApplicationControlCommand = "SmartClient.ApplicationControlCommand";
+            public const string SelectedViewChangedIndication = "SmartClient.SelectedViewChangedIndication";
+            public const string SelectedCameraChangedIndication = "SmartClient.SelectedCameraChangedIndication";
+            public const string SetSelectedViewItemCommand = "SmartClient.SetSelectedViewItemCommand";
+            public const string ViewItemFullscreenCommand = "SmartClient.ViewItemFullscreenCommand";
+            public const string SmartClientMessageCommand = "SmartClient.SmartClientMessageCommand";
         }
 
         public static class Control
@@ -27,6 +34,7 @@ namespace VideoOS.Platform.Messaging
             public const string StartRecordingCommand = "Control.StartRecordingCommand";
             public const string StopRecordingCommand = "Control.StopRecordingCommand";
             public const string TriggerCommand = "Control.TriggerCommand";
+            public const string PTZMoveCommand = "Control.PTZMoveCommand";
         }
 
         public static class Server

@@ -1,4 +1,3 @@
-using BellaLix.MIPPlugin.SmartRC.ViewLayoutPlugin;
 using System;
 using VideoOS.Platform;
 

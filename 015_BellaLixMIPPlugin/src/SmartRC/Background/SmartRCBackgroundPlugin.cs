@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Xml;
 using VideoOS.Platform;
 using VideoOS.Platform.Background;
-using BellaLix.MIPPlugin.SmartRC.HttpApi.Controllers;
 using BellaLix.MIPPlugin.SmartRC.Background.Export;
 using BellaLix.MIPPlugin.SmartRC.LocalSettings;
 using BellaLix.MIPPlugin.SmartRC.Logging;

@@ -366,7 +366,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                 // target stays on a local drive path that was named explicitly.
                 if (normalizedPath.StartsWith("\\\\") || normalizedPath.StartsWith("//") || normalizedPath.Contains(".."))
                 {
-                    Logging.Logging.getLoggingInstance().printOut($"Blocked unsafe export path: {path}", throwException: false, logError: true);
+                    Logging.Logging.getLoggingInstance().printOut($"Blocked unsafe export path: {path}", false, true);
                     return (-1);
                 }
 
@@ -384,7 +384,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                 // RAM drives.
                 if (driveInfo.DriveType != DriveType.Fixed && driveInfo.DriveType != DriveType.Removable)
                 {
-                    Logging.Logging.getLoggingInstance().printOut($"Blocked non-local export drive: {rootPath}", throwException: false, logError: true);
+                    Logging.Logging.getLoggingInstance().printOut($"Blocked non-local export drive: {rootPath}", false, true);
                     return (-1);
                 }
 
@@ -417,7 +417,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                     if (resolvedDirectory.Equals(rootPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar), StringComparison.OrdinalIgnoreCase) ||
                         resolvedDirectory.StartsWith(protectedPath, StringComparison.OrdinalIgnoreCase))
                     {
-                        Logging.Logging.getLoggingInstance().printOut($"Blocked export to protected system directory: {resolvedPath}", throwException: false, logError: true);
+                        Logging.Logging.getLoggingInstance().printOut($"Blocked export to protected system directory: {resolvedPath}", false, true);
                         return (-1);
                     }
                 }
@@ -452,7 +452,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
             }
             catch (Exception ex)
             {
-                Logging.Logging.getLoggingInstance().printOut("Export validation failed: " + ex.Message, throwException: false, logError: true);
+                Logging.Logging.getLoggingInstance().printOut("Export validation failed: " + ex.Message, false, true);
                 return (-1);
             }
         }

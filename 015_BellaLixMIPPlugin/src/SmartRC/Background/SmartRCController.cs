@@ -7,14 +7,8 @@ using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Messaging;
 using BellaLix.MIPPlugin.SmartRC.Logging;
-using BellaLix.MIPPlugin.SmartRC.HTTPRequest;
-using BellaLix.MIPPlugin.SmartRC.JsonModification;
-using BellaLix.MIPPlugin.SmartRC.EncryptionEngine;
 using System.Net.Http;
 using BellaLix.MIPPlugin.SmartRC.Background.ScreenHelper;
-using BellaLix.MIPPlugin.SmartRC.Model;
-using VideoOS.Platform.Live;
-using BellaLix.MIPPlugin.SmartRC.BouncyCastle;
 
 namespace BellaLix.MIPPlugin.SmartRC.Background
 {

@@ -48,7 +48,13 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
             // Once this is set, the Generate methods no longer fall back to reading _properties
             // directly.
             propertiesAreLoaded = true;
+            PropertyChangedEvent?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>
+        /// Raised when the properties have been (re)loaded, so the controls show them.
+        /// </summary>
+        public event EventHandler PropertyChangedEvent;
 
         /// <summary>
         /// Fallback for when PropertiesLoaded has not run. A missing "imagepath" entry throws here

@@ -7,7 +7,6 @@ using System.Drawing;
 using System.IO;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Data;
-using VideoOS.Platform.UI;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Drawing.Imaging;

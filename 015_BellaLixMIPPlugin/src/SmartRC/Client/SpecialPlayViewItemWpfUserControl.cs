@@ -116,7 +116,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
             _PanelBG.SizeChanged += new SizeChangedEventHandler(_ViewItemUserControl_SizeChanged);
 
             _themeChangedReceiver = VideoOS.Platform.EnvironmentManager.Instance.RegisterReceiver(
-                new VideoOS.Platform.MessageReceiver(ThemeChangedIndicationHandler),
+                new VideoOS.Platform.Messaging.MessageReceiver(ThemeChangedIndicationHandler),
                 new VideoOS.Platform.Messaging.MessageIdFilter(VideoOS.Platform.Messaging.MessageId.SmartClient.ThemeChangedIndication));
 
             Guid cameraId = _viewItemManager.CameraId;
@@ -512,7 +512,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                 if (_playbackTimeReceiver == null)
                 {
                     _playbackTimeReceiver = VideoOS.Platform.EnvironmentManager.Instance.RegisterReceiver(
-                            new VideoOS.Platform.MessageReceiver(this.PlaybackTimeChangedHandler),
+                            new VideoOS.Platform.Messaging.MessageReceiver(this.PlaybackTimeChangedHandler),
                         new VideoOS.Platform.Messaging.MessageIdFilter(VideoOS.Platform.Messaging.MessageId.SmartClient.PlaybackCurrentTimeIndication));
                 }
             }

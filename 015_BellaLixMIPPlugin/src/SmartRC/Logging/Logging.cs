@@ -153,6 +153,14 @@ namespace BellaLix.MIPPlugin.SmartRC.Logging
             return loggerObject;
         }
         /// <summary>
+        /// Writes a timestamped line to the logfile, also when debug mode is off.
+        /// </summary>
+        public void printOut(string toPrint)
+        {
+            printOut(toPrint, false, true);
+        }
+
+        /// <summary>
         /// Writes a string to the logfile.
         /// </summary>
         /// <param name="toPrint"></param>

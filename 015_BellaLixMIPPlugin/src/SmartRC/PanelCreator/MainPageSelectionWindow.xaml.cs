@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using BellaLix.MIPPlugin.SmartRC.Config;
 
 namespace BellaLix.MIPPlugin.SmartRC.PanelCreator
 {

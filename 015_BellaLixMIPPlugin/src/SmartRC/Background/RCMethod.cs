@@ -1,4 +1,4 @@
-namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
+namespace BellaLix.MIPPlugin.SmartRC.Background
 {
     /// <summary>
     /// Internal to this assembly by default. It only stores command data; IsExecutable is kept as

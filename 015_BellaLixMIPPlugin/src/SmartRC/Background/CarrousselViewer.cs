@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using VideoOS.Platform;
 
-namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
+namespace BellaLix.MIPPlugin.SmartRC.Background
 {
     /// <summary>
     /// Each item is an object[] where [0] is a camera GUID or name, [1] is the show time in
@@ -24,13 +24,20 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
         }
 
         private int displayIndex = -1;
+        private bool keepAspectRatio = true;
+
+        public bool KeepAspectRatio
+        {
+            get { return keepAspectRatio; }
+            set { keepAspectRatio = value; }
+        }
 
         public CarrousselViewer(List<object[]> carrouselItems)
         {
             _carrouselItems = carrouselItems;
         }
 
-        public string CarrousselItemsXml(SmartKBDController smartRCController)
+        public string CarrousselItemsXml(SmartRCController smartRCController)
         {
             StringBuilder carrouselXml = new StringBuilder();
             carrouselXml.Append("<carousel-items>");

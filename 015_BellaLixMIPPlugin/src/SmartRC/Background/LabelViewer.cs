@@ -1,6 +1,6 @@
 using System;
 
-namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
+namespace BellaLix.MIPPlugin.SmartRC.Background
 {
     /// <summary>
     /// Pairs an image path and layout string with a CameraLabel, storing the label reference as
