@@ -244,17 +244,22 @@ namespace VideoOS.Platform
             }
             EnvironmentManager.Instance.Log(false, "SmartClient", window.Name + " shows view '" + view.Name + "'");
             EnvironmentManager.Instance.SendMessage(new Message(MessageId.SmartClient.SelectedViewChangedIndication, view), null, window.FQID);
+            // The tiles are built after the view is shown, on the client's own time.
             List<Item> viewItems = view.GetChildren();
-            for (int i = 0; i < viewItems.Count; i++)
+            System.Threading.Tasks.Task.Delay(200).ContinueWith(t =>
             {
-                string cameraId;
-                if (viewItems[i].Properties.TryGetValue("CameraId", out cameraId) && NewImageViewerControlEvent != null)
+                for (int i = 0; i < viewItems.Count; i++)
                 {
-                    Item camera = Configuration.Instance.GetItem(new Guid(cameraId), Kind.Camera);
-                    if (camera != null)
-                        NewImageViewerControlEvent(new ImageViewerAddOn(camera.FQID, window.FQID, i, new Size(1920, 1080)));
+                    string cameraId;
+                    NewImageViewerControlHandler handler = NewImageViewerControlEvent;
+                    if (viewItems[i].Properties.TryGetValue("CameraId", out cameraId) && handler != null)
+                    {
+                        Item camera = Configuration.Instance.GetItem(new Guid(cameraId), Kind.Camera);
+                        if (camera != null)
+                            handler(new ImageViewerAddOn(camera.FQID, window.FQID, i, new Size(1920, 1080)));
+                    }
                 }
-            }
+            });
         }
 
         private object ApplicationControlCommandHandler(Message message, FQID destination, FQID sender)

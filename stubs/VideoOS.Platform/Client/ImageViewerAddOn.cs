@@ -12,7 +12,7 @@ namespace VideoOS.Platform.Client
     public class ImageViewerAddOn
     {
         private readonly Dictionary<int, Bitmap> _overlays = new Dictionary<int, Bitmap>();
-        private readonly Dictionary<Guid, List<System.Windows.FrameworkElement>> _activeElements = new Dictionary<Guid, List<System.Windows.FrameworkElement>>();
+        private readonly Dictionary<Guid, object> _activeElements = new Dictionary<Guid, object>();
 
         internal ImageViewerAddOn(FQID cameraFQID, FQID windowFQID, int layoutIndex, Size size)
         {

@@ -52,10 +52,13 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                 Stream stream = new NetworkStream(_socket, true);
                 if (_server.UseSSL)
                 {
-                    // A client speaking plain text to the TLS port is told so in plain text.
+                    // A client speaking plain text to the TLS port is told so in plain text, after
+                    // its request has been read (closing on unread data would reset the connection).
                     byte[] first = new byte[1];
                     if (_socket.Receive(first, 0, 1, SocketFlags.Peek) == 1 && first[0] != 0x16)
                     {
+                        _stream = stream;
+                        readRequest();
                         writeText(stream, "NOK PROTOCOL ERROR: this SmartRC uses SSL/TLS.");
                         return;
                     }

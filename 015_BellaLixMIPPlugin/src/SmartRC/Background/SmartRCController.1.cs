@@ -147,7 +147,14 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                 Item window = Configuration.Instance.GetItem(imageViewerAddOn.WindowFQID);
                 if (camera == null || window == null)
                     return;
-                string labelkeystring = "<name>" + camera.Name + "</name><mon>" + getScreenOfFullScreenWindow(window).ToString() + "</mon><itemindex>" + imageViewerAddOn.LayoutIndex.ToString() + "</itemindex>";
+                // Labels are kept by display index, which does not count a visible hidden item.
+                int itemIndex = imageViewerAddOn.LayoutIndex;
+                lock (viewTrackingDictionary)
+                {
+                    if (viewTrackingDictionary.ContainsKey(window.FQID.ObjectId) && isHidenViewItemVisible(viewTrackingDictionary[window.FQID.ObjectId].ViewItems.LastOrDefault()))
+                        itemIndex--;
+                }
+                string labelkeystring = "<name>" + camera.Name + "</name><mon>" + getScreenOfFullScreenWindow(window).ToString() + "</mon><itemindex>" + itemIndex.ToString() + "</itemindex>";
                 CameraLabel label = null;
                 lock (cameraLableList)
                 {
@@ -651,8 +658,8 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
             List<Rectangle> rectangles = new List<Rectangle> { new Rectangle(-1, -1, 1, 1) };
             rectangles.AddRange(layoutItem.Rectangles);
             ViewAndLayoutItem view = newDynamicView(rectangles.ToArray());
+            // changeViewItems saves the view, as its hidden slot is visible
             changeViewItems(new Object[] { cameraViewers, view });
-            view.Save();
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.Text;
 using System.Xml;
 using BellaLix.MIPPlugin.SmartRC.Logging;
 using BellaLix.MIPPlugin.ServerCommandServiceWrapper;
+using SELRANO.Generic.Util.DomainHelp;
 
 using VideoOS.Platform;
 

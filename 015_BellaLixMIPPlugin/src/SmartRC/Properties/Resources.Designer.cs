@@ -10,67 +10,46 @@ namespace BellaLix.MIPPlugin.SmartRC.Properties {
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     internal class Resources {
         
-        private static global::System.Resources.ResourceManager resourceMan;
-        
-        private static global::System.Globalization.CultureInfo resourceCulture;
-        
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         internal Resources() {
         }
         
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
-            get {
-                if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("BellaLix.MIPPlugin.SmartRC.Properties.Resources", typeof(Resources).Assembly);
-                    resourceMan = temp;
-                }
-                return resourceMan;
-            }
-        }
-        
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
-            get {
-                return resourceCulture;
-            }
-            set {
-                resourceCulture = value;
+        /// <summary>
+        ///   The bitmap embedded as Resources/name.png.
+        /// </summary>
+        private static System.Drawing.Bitmap GetBitmap(string name) {
+            using (global::System.IO.Stream stream = typeof(Resources).Assembly.GetManifestResourceStream("BellaLix.MIPPlugin.SmartRC.Resources." + name + ".png")) {
+                return new System.Drawing.Bitmap(stream);
             }
         }
         
         internal static System.Drawing.Bitmap border_red {
             get {
-                object obj = ResourceManager.GetObject("border_red", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
+                return GetBitmap("border_red");
             }
         }
         
         internal static System.Drawing.Bitmap icon {
             get {
-                object obj = ResourceManager.GetObject("icon", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
+                return GetBitmap("icon");
             }
         }
         
         internal static System.Drawing.Bitmap play {
             get {
-                object obj = ResourceManager.GetObject("play", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
+                return GetBitmap("play");
             }
         }
         
         internal static System.Drawing.Bitmap repeat {
             get {
-                object obj = ResourceManager.GetObject("repeat", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
+                return GetBitmap("repeat");
             }
         }
         
         internal static System.Drawing.Bitmap trash {
             get {
-                object obj = ResourceManager.GetObject("trash", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
+                return GetBitmap("trash");
             }
         }
     }
