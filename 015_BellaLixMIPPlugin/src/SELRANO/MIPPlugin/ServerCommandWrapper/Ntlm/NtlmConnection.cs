@@ -6,16 +6,10 @@ using VideoOS.Platform.Login;
 namespace SELRANO.MIPPlugin.ServerCommandWrapper.Ntlm
 {
     /// <summary>
-    /// Connection to the management server's ServerCommandService for a Windows user: HTTP on the
-    /// server's port with Windows (NTLM) authentication of the current process user.
+    /// Connection for a Windows user: HTTP on the server's port with Windows (NTLM) authentication.
     /// </summary>
-    public class NtlmConnection
+    public class NtlmConnection : ServerCommandConnection
     {
-        private readonly Guid _instanceId = Guid.NewGuid();
-        private LoginInfo _loginInfo;
-
-        public global::ServerCommandService.ServerCommandServiceClient Server { get; private set; }
-
         public NtlmConnection(LoginSettings loginSettings, ServerId serverId)
         {
             BasicHttpBinding binding = new BasicHttpBinding(BasicHttpSecurityMode.TransportCredentialOnly);
@@ -25,17 +19,6 @@ namespace SELRANO.MIPPlugin.ServerCommandWrapper.Ntlm
             Server = new global::ServerCommandService.ServerCommandServiceClient(binding, new EndpointAddress(uri));
             if (loginSettings.NetworkCredential != null)
                 Server.ClientCredentials.Windows.ClientCredential = loginSettings.NetworkCredential;
-        }
-
-        public LoginInfo Login(bool isRenew)
-        {
-            _loginInfo = LoginInfo.CreateFrom(Server.Login(_instanceId, isRenew && _loginInfo != null ? _loginInfo.Token : string.Empty));
-            return _loginInfo;
-        }
-
-        public global::ServerCommandService.ConfigurationInfo GetConfiguration(string token)
-        {
-            return Server.GetConfiguration(token);
         }
     }
 }
