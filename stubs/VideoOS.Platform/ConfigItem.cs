@@ -3,27 +3,27 @@ using System;
 
 namespace VideoOS.Platform
 {
-    /// <summary>An item the client configures and that holds children: a view group, a view.</summary>
+    /// <summary>An item the client keeps in its own configuration, e.g. a view group and its views.</summary>
     public class ConfigItem : Item
     {
         public ConfigItem(FQID fqid, string name) : base(fqid, name)
         {
         }
 
-        /// <summary>Adds a folder (ConfigItem) or, for Kind.View without folder, a view (ViewAndLayoutItem).</summary>
-        public virtual Item AddChild(string name, Guid kind, FolderType folderType)
+        /// <summary>Adds a child: a view (kind View, no folder) or a group of views (a folder).</summary>
+        public ConfigItem AddChild(string name, Guid kind, FolderType folderType)
         {
             FQID fqid = new FQID(FQID.ServerId, FQID.ObjectId, Guid.NewGuid(), folderType, kind);
-            Item child = kind == Kind.View && folderType == FolderType.No ? new Client.SCViewAndLayoutItem(fqid, name) : new ConfigItem(fqid, name);
-            lock (Children)
-                Children.Add(child);
+            ConfigItem child = kind == Kind.View && folderType == FolderType.No
+                ? new Client.ViewAndLayoutItem(fqid, name)
+                : new ConfigItem(fqid, name);
+            Children.Add(child);
             return child;
         }
 
-        public virtual void RemoveChild(Item child)
+        public void RemoveChild(Item item)
         {
-            lock (Children)
-                Children.Remove(child);
+            Children.Remove(item);
         }
 
         /// <summary>Tells the client that the item changed; the stand-in keeps everything in memory, so nothing is to be written.</summary>

@@ -34,7 +34,7 @@ namespace VideoOS.Platform
         {
             Item found = SiteStore.AllItems(SiteStore.MasterItem).FirstOrDefault(i => i.FQID.ObjectId == objectId && (kind == Guid.Empty || i.FQID.Kind == kind));
             if (found == null && (kind == Kind.Window || kind == Guid.Empty))
-                found = ClientControl.Instance.Windows.FirstOrDefault(i => i.FQID.ObjectId == objectId);
+                found = Client.ClientControl.Instance.Windows.FirstOrDefault(i => i.FQID.ObjectId == objectId);
             if (found != null)
                 return found;
             foreach (string file in Directory.GetFiles(Path.GetDirectoryName(SiteStore.DataFile("ItemConfigurations", "x")), "*.xml"))
@@ -55,7 +55,7 @@ namespace VideoOS.Platform
         {
             List<Item> items = SiteStore.AllItems(SiteStore.MasterItem).Where(i => i.FQID.Kind == kind).ToList();
             if (kind == Kind.Window)
-                items.AddRange(ClientControl.Instance.Windows);
+                items.AddRange(Client.ClientControl.Instance.Windows);
             return items;
         }
 

@@ -26,7 +26,18 @@ namespace VideoOS.Platform
 
         public bool TraceFunctionCalls { get; set; }
 
+        /// <summary>Set by a plug-in that wants the Management Client's configuration-changed messages.</summary>
+        public bool EnableConfigurationChangedService { get; set; }
+
         public Dictionary<string, string> EnvironmentOptions { get; } = new Dictionary<string, string>();
+
+        public event EventHandler EnvironmentOptionsChangedEvent;
+
+        /// <summary>Tells the viewers and plug-ins that EnvironmentOptions changed.</summary>
+        public void FireEnvironmentOptionsChangedEvent()
+        {
+            EnvironmentOptionsChangedEvent?.Invoke(this, EventArgs.Empty);
+        }
 
         /// <summary>The plug-in definitions the host loaded.</summary>
         public List<PluginDefinition> AllPluginDefinitions { get; } = new List<PluginDefinition>();

@@ -58,7 +58,8 @@ namespace VideoOS.Platform
             FQID fqid = new FQID(serverId, parent != null ? parent.FQID.ObjectId : Guid.Empty, id, FolderType.No, kind);
             if (kind == Kind.Screen)
                 fqid.ObjectIdString = id.ToString();
-            Item item = IsDevice(kind) ? new DeviceItem(fqid, (string)e.Attribute("name")) : new Item(fqid, (string)e.Attribute("name"));
+            Item item = kind == Kind.View ? new Client.SCViewAndLayoutItem(fqid, (string)e.Attribute("name"), e)
+                : IsDevice(kind) ? new DeviceItem(fqid, (string)e.Attribute("name")) : new Item(fqid, (string)e.Attribute("name"));
             foreach (XAttribute a in e.Attributes().Where(a => a.Name.LocalName.StartsWith("p.")))
                 item.Properties[a.Name.LocalName.Substring(2)] = a.Value;
             foreach (XElement c in e.Elements("item"))

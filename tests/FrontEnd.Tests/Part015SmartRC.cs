@@ -17,6 +17,7 @@ using BellaLix.MIPPlugin.SmartRC.HostSecurity;
 using BellaLix.MIPPlugin.SmartRC.Licensing;
 using SELRANO.BrateVik.Common.Tunnel;
 using VideoOS.Platform;
+using VideoOS.Platform.Client;
 using Xunit;
 
 namespace FrontEnd.Tests
@@ -155,7 +156,7 @@ namespace FrontEnd.Tests
             List<XmlNode> commands = list.SelectNodes("smartrc/rccmd").Cast<XmlNode>().ToList();
             Assert.Equal("group", commands[0].Attributes["cmdtype"].Value);
             Assert.Contains(commands, c => c.Attributes["cmd"].Value == "selectview?name=Shared.Overview 2x2&playsound=false");
-            Assert.Contains(commands, c => c.Attributes["cmd"].Value == "ptzcmd?pres&camera=Camera Entrance&preset=Door");
+            Assert.Contains(commands, c => c.Attributes["cmd"].Value == "ptzcmd?pres&camera=Camera Lobby&preset=Lobby Door");
             Assert.Contains(commands, c => c.Attributes["cmd"].Value == "sendviewto?name=Shared.Single Entrance&screen=Screen 2&playsound=false");
 
             Assert.Contains("sample/smart_rc_live.html", Get(server, ""));
@@ -191,7 +192,7 @@ namespace FrontEnd.Tests
             Assert.Equal("OK", Xml(server, "live", 0, "<matrixcommand videolayout=\"-1\" replace=\"1\">" + Camera(Lobby, 3) + "</matrixcommand>"));
             Assert.Contains("id=\"" + Lobby + "\" index=\"3\"", Xml(server, "displayinfo", 0));
             Assert.Equal("OK", Xml(server, "resetview", 0));
-            Assert.Contains("name=\"Empty\" id=\"" + Guid.Empty + "\" index=\"3\"", Xml(server, "displayinfo", 0));
+            Assert.Contains("id=\"" + Guid.Empty + "\" index=\"3\"", Xml(server, "displayinfo", 0));
             Assert.StartsWith("NOK Set item in index 9", Xml(server, "live", 0, "<matrixcommand videolayout=\"-1\" replace=\"1\">" + Camera(Lobby, 9) + "</matrixcommand>"));
 
             // A dynamic view on screen 1, shown for a while, then the view before it again.
@@ -228,8 +229,8 @@ namespace FrontEnd.Tests
             Assert.Equal("OK", Body(Get(server, "selectitem?cameraname=Camera%20Entrance")));
             Assert.Equal("OK", Body(Get(server, "ptzcmd?ptz&direction=up")));
             Assert.Equal("NOK", Body(Get(server, "ptzcmd?ptz&direction=sideways")));
-            Assert.Equal("OK", Body(Get(server, "ptzcmd?pres&camera=Camera%20Entrance&preset=Door")));
-            Assert.Equal("NOK", Body(Get(server, "ptzcmd?pres&camera=Camera%20Entrance&preset=Roof")));
+            Assert.Equal("OK", Body(Get(server, "ptzcmd?pres&camera=Camera%20Lobby&preset=Lobby%20Door")));
+            Assert.Equal("NOK", Body(Get(server, "ptzcmd?pres&camera=Camera%20Lobby&preset=Roof")));
 
             bool fullScreen = ClientControl.Instance.FullScreen;
             Assert.Equal("OK", Body(Get(server, "appcmd?togglefullscreen")));

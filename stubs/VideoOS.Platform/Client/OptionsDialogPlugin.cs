@@ -1,5 +1,6 @@
 // Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
 using System;
+using System.Collections.Generic;
 
 namespace VideoOS.Platform.Client
 {
@@ -18,16 +19,23 @@ namespace VideoOS.Platform.Client
             return "";
         }
 
-        private readonly System.Collections.Generic.Dictionary<string, string> _properties = new System.Collections.Generic.Dictionary<string, string>();
+        /// <summary>The page's properties, stored as the options configuration under the page's Id.</summary>
+        protected Dictionary<string, string> _properties = new Dictionary<string, string>();
 
-        /// <summary>Reads the properties saved under the Id; false when none were saved.</summary>
+        /// <summary>Reads the stored properties; false when none were saved.</summary>
         public bool LoadProperties(bool privateSetting)
         {
             System.Xml.XmlNode node = Configuration.Instance.GetOptionsConfiguration(Id, privateSetting);
-            PluginProperties.FromXml(node, _properties);
+            _properties = OptionsProperties.Read(node);
             return node != null;
         }
 
+        public void SaveProperties(bool privateSetting)
+        {
+            Configuration.Instance.SaveOptionsConfiguration(Id, privateSetting, OptionsProperties.Write(_properties));
+        }
+
+        /// <summary>The property's value, null when it is not there.</summary>
         public string GetProperty(string key)
         {
             string value;
@@ -37,11 +45,6 @@ namespace VideoOS.Platform.Client
         public void SetProperty(string key, string value)
         {
             _properties[key] = value;
-        }
-
-        public void SaveProperties(bool privateSetting)
-        {
-            Configuration.Instance.SaveOptionsConfiguration(Id, privateSetting, PluginProperties.ToXml(_properties));
         }
     }
 }

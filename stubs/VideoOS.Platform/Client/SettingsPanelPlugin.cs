@@ -20,7 +20,8 @@ namespace VideoOS.Platform.Client
         public bool LoadProperties(bool privateSetting)
         {
             System.Xml.XmlNode node = Configuration.Instance.GetOptionsConfiguration(Id, privateSetting);
-            PluginProperties.FromXml(node, _properties);
+            foreach (System.Collections.Generic.KeyValuePair<string, string> p in OptionsProperties.Read(node))
+                _properties[p.Key] = p.Value;
             return node != null;
         }
 
@@ -37,7 +38,7 @@ namespace VideoOS.Platform.Client
 
         public void SaveProperties(bool privateSetting)
         {
-            Configuration.Instance.SaveOptionsConfiguration(Id, privateSetting, PluginProperties.ToXml(_properties));
+            Configuration.Instance.SaveOptionsConfiguration(Id, privateSetting, OptionsProperties.Write(_properties));
         }
     }
 }

@@ -4,18 +4,10 @@ using System.Collections.Generic;
 
 namespace VideoOS.Platform.Data
 {
-    /// <summary>A stream a device offers; Properties["Default"] is "Yes" for its default stream.</summary>
     public class DataType
     {
-        public DataType(Guid id, string name)
-        {
-            Id = id;
-            Name = name;
-            Properties = new Dictionary<string, string>();
-        }
-
-        public Guid Id { get; private set; }
-        public string Name { get; private set; }
-        public Dictionary<string, string> Properties { get; private set; }
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public Dictionary<string, string> Properties { get; } = new Dictionary<string, string>();
     }
 }

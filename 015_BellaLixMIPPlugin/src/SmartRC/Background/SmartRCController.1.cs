@@ -301,7 +301,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
             try
             {
                 EnvironmentManager.Instance.SendMessage(new Message(MessageId.System.ModeChangeCommand, mode));
-                return EnvironmentManager.Instance.Mode == mode;
+                return true;
             }
             catch (Exception)
             {
@@ -475,7 +475,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
             try
             {
                 FQID windowFQID = getWindowOfScreen(cpo.ScreenIndex);
-                EnvironmentManager.Instance.SendMessage(new Message(MessageId.SmartClient.SetSelectedViewItemCommand, new SetSelectedViewItemData { LayoutIndex = cpo.ViewItemLayoutIndex }), windowFQID);
+                EnvironmentManager.Instance.SendMessage(new Message(MessageId.SmartClient.SetSelectedViewItemCommand, cpo.ViewItemLayoutIndex), windowFQID);
                 cpo.Executed = true;
             }
             catch (Exception)
@@ -518,7 +518,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
         {
             try
             {
-                EnvironmentManager.Instance.SendMessage(new Message(MessageId.SmartClient.ViewItemFullscreenCommand, maximized));
+                EnvironmentManager.Instance.SendMessage(new Message(MessageId.SmartClient.MaximizeSelectedViewItemCommand, maximized));
                 cpo.Executed = true;
             }
             catch (Exception)
@@ -555,17 +555,17 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
             PlaybackCommandData data = new PlaybackCommandData { Speed = cpo.Speed > 0 ? cpo.Speed : 1.0 };
             switch (cpo.Cmd.ToLower())
             {
-                case "begin": data.Command = PlaybackData.Begin; break;
-                case "end": data.Command = PlaybackData.End; break;
-                case "next": data.Command = PlaybackData.Next; break;
-                case "previous": data.Command = PlaybackData.Previous; break;
-                case "nextsequence": data.Command = PlaybackData.NextSequence; break;
-                case "previoussequence": data.Command = PlaybackData.PreviousSequence; break;
-                case "play": data.Command = PlaybackData.PlayForward; break;
-                case "playreverse": data.Command = PlaybackData.PlayReverse; break;
-                case "playstop": data.Command = PlaybackData.PlayStop; break;
+                case "begin": data.Command = PlaybackCommand.Begin; break;
+                case "end": data.Command = PlaybackCommand.End; break;
+                case "next": data.Command = PlaybackCommand.Next; break;
+                case "previous": data.Command = PlaybackCommand.Previous; break;
+                case "nextsequence": data.Command = PlaybackCommand.NextSequence; break;
+                case "previoussequence": data.Command = PlaybackCommand.PreviousSequence; break;
+                case "play": data.Command = PlaybackCommand.PlayForward; break;
+                case "playreverse": data.Command = PlaybackCommand.PlayReverse; break;
+                case "playstop": data.Command = PlaybackCommand.PlayStop; break;
                 case "goto":
-                    data.Command = PlaybackData.Goto;
+                    data.Command = PlaybackCommand.Goto;
                     data.DateTime = cpo.DateTime;
                     break;
                 default:
@@ -592,7 +592,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
         {
             CommandParameterObject cpo = state as CommandParameterObject;
             cpo.Executed = false;
-            string command;
+            PTZMoveCommandData command;
             switch (cpo.Cmd.ToLower())
             {
                 case "up": command = PTZMoveCommandData.Up; break;

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 
 using VideoOS.Platform;
+using VideoOS.Platform.Client;
 
 namespace BellaLix.MIPPlugin.SmartRC.Background
 {

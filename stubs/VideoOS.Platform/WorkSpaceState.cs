@@ -1,9 +1,0 @@
-// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
-namespace VideoOS.Platform
-{
-    public enum WorkSpaceState
-    {
-        Normal,
-        Setup
-    }
-}
