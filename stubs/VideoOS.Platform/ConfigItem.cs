@@ -25,5 +25,10 @@ namespace VideoOS.Platform
         {
             Children.Remove(item);
         }
+
+        /// <summary>Tells the client that the item changed; the stand-in keeps everything in memory, so nothing is to be written.</summary>
+        public virtual void PropertiesModified()
+        {
+        }
     }
 }

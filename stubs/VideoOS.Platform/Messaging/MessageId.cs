@@ -10,6 +10,7 @@ namespace VideoOS.Platform.Messaging
             public const string ApplicationRefreshTreeViewCommand = "System.ApplicationRefreshTreeViewCommand";
             public const string LoginTokenChangedIndication = "System.LoginTokenChangedIndication";
             public const string ModeChangedIndication = "System.ModeChangedIndication";
+            public const string ModeChangeCommand = "System.ModeChangeCommand";
             public const string SystemConfigurationChangedIndication = "System.SystemConfigurationChangedIndication";
         }
 
@@ -24,6 +25,9 @@ namespace VideoOS.Platform.Messaging
             public const string SetCameraInViewCommand = "SmartClient.SetCameraInViewCommand";
             public const string SetSelectedViewItemCommand = "SmartClient.SetSelectedViewItemCommand";
             public const string ThemeChangedIndication = "SmartClient.ThemeChangedIndication";
+            public const string ApplicationControlCommand = "SmartClient.ApplicationControlCommand";
+            public const string SelectedViewChangedIndication = "SmartClient.SelectedViewChangedIndication";
+            public const string SmartClientMessageCommand = "SmartClient.SmartClientMessageCommand";
         }
 
         public static class Control

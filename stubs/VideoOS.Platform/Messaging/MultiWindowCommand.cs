@@ -6,5 +6,8 @@ namespace VideoOS.Platform.Messaging
     {
         public const string OpenFullScreenWindow = "OpenFullScreenWindow";
         public const string SetViewInWindow = "SetViewInWindow";
+        public const string OpenFloatingWindow = "OpenFloatingWindow";
+        public const string CloseSelectedWindow = "CloseSelectedWindow";
+        public const string CloseAllWindows = "CloseAllWindows";
     }
 }

@@ -44,7 +44,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                 }
             }
 
-            VideoOS.Platform.ClientControl.Instance.CallOnUiThread(() =>
+            VideoOS.Platform.Client.ClientControl.Instance.CallOnUiThread(() =>
             {
                 StopPlayer();
                 _SoundReader = CreateSoundReader(soundFile);
