@@ -61,6 +61,9 @@ namespace QuadeVik.AbstractItem.Admin
 
         private void InitializeComponent()
         {
+            // The size comes first: the anchored controls keep their distances to the edges they
+            // have when added.
+            Size = new Size(860, 480);
             _LblTitle = new Label { Text = "Abstract Item Devices", Font = new Font("Microsoft Sans Serif", 12F, FontStyle.Bold), Location = new Point(12, 12), AutoSize = true };
             _ListDevices = new ListView { Location = new Point(12, 44), Size = new Size(640, 420), View = View.Details, FullRowSelect = true, HideSelection = false, MultiSelect = false, Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Bottom | AnchorStyles.Right };
             _ListDevices.Columns.Add("Device", 200);
@@ -77,7 +80,6 @@ namespace QuadeVik.AbstractItem.Admin
             _BtnRestore = NewButton("Restore configuration", 256, _BtnRestore_Click);
             Controls.AddRange(new Control[] { _LblTitle, _ListDevices, _BtnAddDevice, _BtnConfigureDevice, _BtnDeleteDevice, _BtnIconLibrary, _BtnSmartRCLayout, _BtnBackup, _BtnRestore });
             Name = "ConfigruationItemNodeUserControl";
-            Size = new Size(860, 480);
         }
 
         private Button NewButton(string text, int top, EventHandler click)
