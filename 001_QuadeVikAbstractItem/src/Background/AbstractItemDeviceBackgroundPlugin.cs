@@ -7,6 +7,7 @@ using VideoOS.Platform.Messaging;
 using QuadeVik.AbstractItem.Admin;
 using QuadeVik.AbstractItem.Configuration;
 using QuadeVik.AbstractItem.Device;
+using QuadeVik.AbstractItem.SmartRC;
 
 namespace QuadeVik.AbstractItem.Background
 {
@@ -62,6 +63,11 @@ namespace QuadeVik.AbstractItem.Background
 
         private void startDevices()
         {
+            // The SmartRC displays are watched so that their connection lost / reconnected events fire.
+            foreach (SmartRCInstance smartRC in AbstractItemDeviceConfiguration.Instance().SmartRCInstances)
+            {
+                smartRC.startObserver();
+            }
             foreach (IIODevice device in AbstractItemDeviceConfiguration.Instance().Devices)
             {
                 device.DeviceManager = _DeviceManager;
@@ -74,6 +80,10 @@ namespace QuadeVik.AbstractItem.Background
             foreach (IIODevice device in AbstractItemDeviceConfiguration.Instance().Devices)
             {
                 device.stop(false);
+            }
+            foreach (SmartRCInstance smartRC in AbstractItemDeviceConfiguration.Instance().SmartRCInstances)
+            {
+                smartRC.stopObserver();
             }
         }
 

@@ -286,14 +286,13 @@ namespace QuadeVik.AbstractItem.Device
                     outputWriteList[output.OutputAddress][1] = 0;
                     outputWriteList[output.OutputAddress][2] = resetCounterValue;
                     outputWriteList[output.OutputAddress][3] = unixTimestampSeconds;
-                    // The register counter is set to 0 here, while the database gets
-                    // rule.ResetValue, so the two agree only when ResetValue is 0.
-                    setOutputRegister(output, value, 0, DateTime.Now, user);
+                    // The register counter gets rule.ResetValue as the database does.
+                    setOutputRegister(output, value, resetCounterValue, DateTime.Now, user);
                 }
                 else
                 {
                     outputWriteList.Add(output.OutputAddress, new long[] { value, 0, resetCounterValue, unixTimestampSeconds });
-                    setOutputRegister(output, value, 0, DateTime.Now, user);
+                    setOutputRegister(output, value, resetCounterValue, DateTime.Now, user);
                 }
             }
         }

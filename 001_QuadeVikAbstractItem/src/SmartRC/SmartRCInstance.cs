@@ -497,7 +497,7 @@ namespace QuadeVik.AbstractItem.SmartRC
                         bRead.CopyTo(rsp, pos);
                         pos = pos + read;
                     }
-                    response = System.Text.Encoding.UTF8.GetString(rsp);
+                    response = System.Text.Encoding.UTF8.GetString(rsp, 0, pos);
                     if (!response.Equals(string.Empty))
                     {
                         if (isObserver)

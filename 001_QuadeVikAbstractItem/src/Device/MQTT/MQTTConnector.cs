@@ -59,7 +59,7 @@ namespace QuadeVik.AbstractItem.Device.MQTT
                             X509Certificate2 sscClient = C509CertificationHelper.GenerateSelfSignedCertificate(
                                "CN=" + Dns.GetHostName(),
                                "CN=Abstract Item Device MQTT", keyPairCA, 2048);
-                            System.IO.File.WriteAllBytes(certFile, sscClient.Export(X509ContentType.Pfx));
+                            System.IO.File.WriteAllBytes(certFile, sscClient.Export(X509ContentType.Pfx, certPass));
                         }
                         mqttClientCertificate = new X509Certificate2(certFile, certPass);
                     }

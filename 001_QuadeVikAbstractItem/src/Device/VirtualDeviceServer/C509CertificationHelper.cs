@@ -3,6 +3,7 @@ using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Utilities;
 using Org.BouncyCastle.X509;
@@ -59,15 +60,18 @@ namespace QuadeVik.AbstractItem.Device.VirtualDeviceServer {
             var signatureFactory = new Asn1SignatureFactory(signatureAlgorithm, issuerPrivKey, random);
             // The certificate is signed with issuerPrivKey, not with the new subject key. The
             // subject key pair only supplies the public key and the private key attached below.
-            var certificate = new X509Certificate2(certificateGenerator.Generate(signatureFactory).GetEncoded());
+            var bcCertificate = certificateGenerator.Generate(signatureFactory);
 
-            // The subject private key is attached so the certificate can be exported as PFX with
-            // its key and used for server-side TLS. The cast holds because the RSA generator
-            // yields CRT private keys.
-            RSA rsa = DotNetUtilities.ToRSA((RsaPrivateCrtKeyParameters)subjectKeyPair.Private);
-            certificate.PrivateKey = rsa;
-
-            return certificate;
+            // The subject private key comes with the certificate (a PKCS#12 of both, read back), so
+            // the certificate can be exported as PFX with its key and used for server-side TLS.
+            // Mono cannot set X509Certificate2.PrivateKey, but reads keys from PKCS#12.
+            var store = new Pkcs12StoreBuilder().Build();
+            store.SetKeyEntry("certificate", new AsymmetricKeyEntry(subjectKeyPair.Private), new[] { new X509CertificateEntry(bcCertificate) });
+            using (var pfx = new System.IO.MemoryStream())
+            {
+                store.Save(pfx, new char[0], random);
+                return new X509Certificate2(pfx.ToArray(), string.Empty, X509KeyStorageFlags.Exportable);
+            }
         }
 
         /// <summary>

@@ -68,7 +68,7 @@ namespace QuadeVik.AbstractItem.Device.VirtualDeviceServer {
                         {
                             AsymmetricKeyParameter rootKeyParameters = C509CertificationHelper.GenerateCACertificate("CN=" + Dns.GetHostName(), 2048);
                             var certificate = C509CertificationHelper.GenerateSelfSignedCertificate("CN=" + Dns.GetHostName(), @"CN=Abstract Item Device WS", rootKeyParameters, 2048);
-                            File.WriteAllBytes(certpath, certificate.Export(X509ContentType.Pfx));
+                            File.WriteAllBytes(certpath, certificate.Export(X509ContentType.Pfx, certpass));
                         }
 
                         serverCertificate = new X509Certificate2(certpath, certpass);

@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Xml;
+using MQTTnet;
+using MQTTnet.Client;
+using QuadeVik.AbstractItem;
+using QuadeVik.AbstractItem.Admin;
+using QuadeVik.AbstractItem.Background;
+using QuadeVik.AbstractItem.ConfigApi;
+using QuadeVik.AbstractItem.Configuration;
+using QuadeVik.AbstractItem.Device;
+using QuadeVik.AbstractItem.Device.Event;
+using QuadeVik.AbstractItem.Device.MQTT;
+using QuadeVik.AbstractItem.SmartRC;
+using VideoOS.Platform;
+using VideoOS.Platform.Data;
+using VideoOS.Platform.Messaging;
+using Xunit;
+using Message = VideoOS.Platform.Messaging.Message;
+
+namespace FrontEnd.Tests
+{
+    /// <summary>
+    /// Part 001's device runtime as the Event Server runs it: a device configured through the
+    /// overview is started by the background plug-in, keeps its states in its SQLite file, is
+    /// switched by MQTT (Debian's mosquitto on loopback: MQTT_BROKER_PORT, else one started here),
+    /// by its HTTPS server and by events, and drives SmartRC displays (a loopback peer here).
+    /// </summary>
+    [Collection("VideoOS host")]
+    public class Part001DeviceRuntime : IDisposable
+    {
+        private static readonly Guid AlarmOn = new Guid("50000000-0000-0000-0000-000000000001");
+        private static readonly Guid AlarmOff = new Guid("50000000-0000-0000-0000-000000000002");
+        private readonly AbstractItemDeviceDefinition _definition = new AbstractItemDeviceDefinition();
+        private readonly AbstractDeviceManager _devices;
+        private readonly AbstractItemDeviceBackgroundPlugin _background;
+        private readonly string _name = "Hall " + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly List<string> _received = new List<string>();
+        private Process _broker;
+        private AbstractDevice _device;
+
+        public Part001DeviceRuntime()
+        {
+            Environment.SetEnvironmentVariable("VIDEOOS_DATA", Path.Combine(Path.GetTempPath(), "frontend-tests-videoos"));
+            SynchronizationContext.SetSynchronizationContext(null);
+            EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
+            _definition.Init();
+            _devices = (AbstractDeviceManager)_definition.ItemNodes[0].ItemManager;
+            _background = (AbstractItemDeviceBackgroundPlugin)_definition.BackgroundPlugins.Single();
+        }
+
+        public void Dispose()
+        {
+            _background.Close();
+            EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
+            using (ConfigruationItemNodeUserControl overview = (ConfigruationItemNodeUserControl)_devices.GenerateOverviewUserControl())
+            {
+                AbstractItemDeviceConfiguration.Instance().SmartRCInstances.Clear();
+                overview.DeleteDevice(AbstractItemDeviceConfiguration.Instance().Devices.Single(d => d.AbstractItemId == _device.AbstractItemId));
+            }
+            _definition.Close();
+            File.Delete(StateFile);
+            if (_broker != null)
+                _broker.Kill();
+        }
+
+        private string StateFile
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "QuadeVik.AbstractItem", "AbstractDevice", _name.Replace(' ', '_') + ".sqlite"); }
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private int BrokerPort()
+        {
+            string port = Environment.GetEnvironmentVariable("MQTT_BROKER_PORT");
+            if (!string.IsNullOrEmpty(port))
+                return int.Parse(port);
+            int free = FreePort();
+            string conf = Path.Combine(Path.GetTempPath(), "mosquitto-" + free + ".conf");
+            File.WriteAllText(conf, "listener " + free + " 127.0.0.1\nallow_anonymous true\n");
+            _broker = Process.Start(new ProcessStartInfo("mosquitto", "-c " + conf) { UseShellExecute = false });
+            Thread.Sleep(500);
+            return free;
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition() && watch.ElapsedMilliseconds < 15000)
+                Thread.Sleep(50);
+            Assert.True(condition(), "waited 15 s");
+        }
+
+        private static AbstractItemRegister Register(int address, string name, MQTTPacketSettings subscribe, MQTTPacketSettings publish, string counterRule, List<Item> cameras, List<SmartRCCommands> smartRC)
+        {
+            return new AbstractItemRegister(Guid.NewGuid(), address, name, string.Empty, 300, null, false, null, null, Guid.Empty, Guid.Empty, AbstractItemRegister.ALL,
+                counterRule, -1, false, -1, cameras, subscribe, publish, new List<RuleBaseConfigItem>(), new List<AlarmDefintionBaseConfigItem>(), false, smartRC);
+        }
+
+        /// <summary>
+        /// "Door": JSON {"data":{"id":"door","on":…}} on hall/door/set, its state published on hall/door/state;
+        /// "Level": raw decimal payloads on hall/level, active for >5&amp;&lt;9 or ==0, inactive for &lt;6;
+        /// "Visitors": a counter, +1 on "Alarm On", active at 3 or more, reset to 1 by "Alarm Off".
+        /// </summary>
+        private void StartDevice(int mqttPort, int webPort, List<Item> cameras, List<SmartRCCommands> smartRC)
+        {
+            string topic = _name.Replace(' ', '/');
+            List<AbstractItemRegister> registers = new List<AbstractItemRegister>
+            {
+                Register(1, "Door", new MQTTPacketSettings(topic + "/door/set", MessageType.JSON, true, false, "data", AttributeType.String, "id", "door", AttributeType.Boolean, "on", "", "", false),
+                    new MQTTPacketSettings(topic + "/door/state", MessageType.JSON, false, true, "data", AttributeType.String, "id", "door", AttributeType.Boolean, "on", "", "", false), "", cameras, smartRC),
+                Register(2, "Level", new MQTTPacketSettings(topic + "/level", MessageType.PayloadMsg, true, false, "", AttributeType.None, "", "", AttributeType.Dezimal, "", ">5&<9,==0", "<6", false), null, "", null, new List<SmartRCCommands>()),
+                Register(3, "Visitors", new MQTTPacketSettings("3") { DoSubscribe = false, DoPublish = false }, null, "2;3;0;10;1;" + AlarmOff, null, new List<SmartRCCommands>())
+            };
+            registers[2].TriggerActive = Configuration.Instance.GetItem(AlarmOn, Kind.TriggerEvent);
+            _device = new AbstractDevice(Guid.NewGuid(), "127.0.0.1", mqttPort, false, "", "", false, false, "", "", "", "", _name, null, null, registers,
+                webPort > 0, webPort, "", "", mqttPort > 0, "", false, 1, topic + "/status", 1, true, 30, "offline", "online", false);
+            using (ConfigruationItemNodeUserControl overview = (ConfigruationItemNodeUserControl)_devices.GenerateOverviewUserControl())
+            {
+                Assert.True(overview.ApplyDevice(_device));
+            }
+            EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Service;
+            _background.Init();
+            WaitFor(() => Running.ConnectionStatus && Running.OutputRegisterList.All(r => r.IsInitialized));
+        }
+
+        private IIODevice Running
+        {
+            get { return AbstractItemDeviceConfiguration.Instance().Devices.Single(d => d.AbstractItemId == _device.AbstractItemId); }
+        }
+
+        private AbstractItemRegister Item(int address)
+        {
+            return Running.OutputRegisterList.Single(r => r.OutputAddress == address);
+        }
+
+        private IMqttClient Peer(int port)
+        {
+            IMqttClient client = new MqttFactory().CreateMqttClient();
+            client.ApplicationMessageReceivedAsync += e =>
+            {
+                lock (_received) _received.Add(e.ApplicationMessage.Topic + " " + Encoding.UTF8.GetString(e.ApplicationMessage.Payload));
+                return System.Threading.Tasks.Task.FromResult(0);
+            };
+            client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build(), CancellationToken.None).Wait();
+            client.SubscribeAsync(new MqttFactory().CreateSubscribeOptionsBuilder().WithTopicFilter(new MQTTnet.Packets.MqttTopicFilter { Topic = _name.Replace(' ', '/') + "/#" }).Build(), CancellationToken.None).Wait();
+            return client;
+        }
+
+        private static void Publish(IMqttClient client, string topic, string payload)
+        {
+            client.PublishAsync(new MqttFactory().CreateApplicationMessageBuilder().WithTopic(topic).WithPayload(payload).Build(), CancellationToken.None).Wait();
+        }
+
+        private bool Received(string message)
+        {
+            lock (_received) return _received.Contains(message);
+        }
+
+        [Fact]
+        public void Mqtt_packets_switch_the_items_the_state_is_published_and_kept_in_the_SQLite_file_over_a_restart()
+        {
+            int port = BrokerPort();
+            using (IMqttClient peer = Peer(port))
+            {
+                StartDevice(port, 0, null, new List<SmartRCCommands>());
+                string topic = _name.Replace(' ', '/');
+                WaitFor(() => Received(topic + "/status online") && Received(topic + "/door/state {\"data\":{\"id\":\"door\",\"on\":false}}"));
+
+                Publish(peer, topic + "/door/set", "{\"data\":{\"id\":\"window\",\"on\":true}}");
+                Publish(peer, topic + "/door/set", "{\"data\":{\"id\":\"door\",\"on\":true}}");
+                WaitFor(() => Received(topic + "/door/state {\"data\":{\"id\":\"door\",\"on\":true}}"));
+                Assert.Equal(1, Item(1).IsActiveState);
+
+                // Decimal conditions ">5&<9,==0" switch on, "<6" off, anything else leaves the item.
+                foreach (string payload in new[] { "7", "12", "3", "0" })
+                {
+                    Publish(peer, topic + "/level", payload + "\r\n");
+                    Thread.Sleep(300);
+                }
+                Assert.Equal(1, Item(2).IsActiveState);
+                Publish(peer, topic + "/level", "4");
+                WaitFor(() => Item(2).IsActiveState == 0);
+
+                // A restart with the configuration read again takes the states from the device's SQLite file.
+                _background.Close();
+                AbstractItemDeviceConfiguration.Instance().LoadConfiguration(false);
+                _background.Init();
+                WaitFor(() => Running.ConnectionStatus && Item(1).IsInitialized);
+                Assert.Equal(new[] { 1, 0 }, new[] { Item(1).IsActiveState, Item(2).IsActiveState });
+            }
+        }
+
+        [Fact]
+        public void Https_server_switches_items_for_users_with_the_right_and_refuses_others()
+        {
+            int webPort = FreePort();
+            StartDevice(0, webPort, null, new List<SmartRCCommands>());
+            Func<string, string> body = html => html.Substring(html.IndexOf("<body>") + 6, html.IndexOf("</body>") - html.IndexOf("<body>") - 6).Trim();
+            Func<string, string, string> get = (user, page) =>
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://127.0.0.1:" + webPort + "/" + page);
+                request.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+                request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user));
+                try
+                {
+                    using (WebResponse response = request.GetResponse())
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                        return reader.ReadToEnd();
+                }
+                catch (WebException ex) when (ex.Response != null)
+                {
+                    return ((HttpWebResponse)ex.Response).StatusCode.ToString();
+                }
+            };
+            WaitFor(() => get("administrator:admin-pw", "info?out=1").Contains("name=\"Door\""));
+
+            Assert.Equal("OK", body(get("administrator:admin-pw", "activate?out=1")));
+            Assert.Equal(1, Item(1).IsActiveState);
+            XmlDocument status = new XmlDocument();
+            status.LoadXml(get("administrator:admin-pw", "getstatus?output=-1&random=4711"));
+            Assert.Equal("Activated", status.SelectSingleNode("OutputList/output[@id='1']/@activestring").Value);
+            Assert.Equal("NOK Restricted access", body(get("operator:operator-pw", "deactivate?out=1")));
+            Assert.Equal("Unauthorized", get("administrator:wrong", "deactivate?out=1"));
+            Assert.Equal(1, Item(1).IsActiveState);
+            Assert.Contains("Virtual Output Device:  " + _name, get("administrator:admin-pw", ""));
+            Assert.Contains("function doEvent", get("administrator:admin-pw", "script.js"));
+        }
+
+        [Fact]
+        public void Events_count_up_a_counter_item_and_its_reset_event_sets_the_reset_value()
+        {
+            StartDevice(0, 0, null, new List<SmartRCCommands>());
+            Item alarmOn = Configuration.Instance.GetItem(AlarmOn, Kind.TriggerEvent), alarmOff = Configuration.Instance.GetItem(AlarmOff, Kind.TriggerEvent);
+            Action<Item> raise = source => EnvironmentManager.Instance.SendMessage(new Message(MessageId.Server.NewEventIndication,
+                new AnalyticsEvent { EventHeader = new EventHeader { Source = new EventSource { FQID = source.FQID, Name = source.Name } } }));
+
+            raise(alarmOn);
+            raise(alarmOn);
+            Assert.Equal(new[] { 2, 0 }, new[] { Item(3).CounterValue, Item(3).IsActiveState });
+            raise(alarmOn);
+            Assert.Equal(new[] { 3, 1 }, new[] { Item(3).CounterValue, Item(3).IsActiveState });
+            raise(alarmOff);
+            Assert.Equal(new[] { 1, 0 }, new[] { Item(3).CounterValue, Item(3).IsActiveState });
+        }
+
+        [Fact]
+        public void SmartRC_display_is_observed_and_gets_the_cameras_of_an_activated_item()
+        {
+            TcpListener display = new TcpListener(IPAddress.Loopback, 0);
+            display.Start();
+            List<string> commands = new List<string>();
+            Thread peer = new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        using (TcpClient client = display.AcceptTcpClient())
+                        {
+                            StreamReader reader = new StreamReader(client.GetStream());
+                            string command = reader.ReadLine();
+                            lock (commands) commands.Add(command);
+                            byte[] answer = Encoding.UTF8.GetBytes("<videowallresponse status=\"OK\" />");
+                            client.GetStream().Write(answer, 0, answer.Length);
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true };
+            peer.Start();
+            Guid reconnected = Guid.Empty;
+            object receiver = EnvironmentManager.Instance.RegisterReceiver((m, dest, s) => { reconnected = dest.ObjectId; return null; }, new MessageIdFilter(MessageId.Control.TriggerCommand));
+            try
+            {
+                SmartRCInstance smartRC = new SmartRCInstance(Guid.NewGuid(), "Wall", "127.0.0.1", ((IPEndPoint)display.LocalEndpoint).Port, false, true, "op", "pw",
+                    Configuration.Instance.GetItem(AlarmOff, Kind.TriggerEvent), Configuration.Instance.GetItem(AlarmOn, Kind.TriggerEvent));
+                AbstractItemDeviceConfiguration.Instance().SmartRCInstances.Add(smartRC);
+                Assert.True(AbstractItemDeviceConfiguration.Instance().Save());
+                List<Item> cameras = Configuration.Instance.GetItemsByKind(Kind.Camera).Take(2).ToList();
+                StartDevice(0, 0, cameras, new List<SmartRCCommands> { new SmartRCCommands(smartRC.SmartRCInstanceId, 1, Guid.Empty, true) });
+
+                WaitFor(() => { lock (commands) return commands.Any(c => c.Contains("request=\"displaystatus\"")); });
+                WaitFor(() => reconnected == AlarmOn);
+                Running.TriggerOutput(Item(1), null, true, "test");
+                WaitFor(() => { lock (commands) return commands.Any(c => c.Contains("request=\"live\"")); });
+                // The item started inactive, which already restored the cameras once.
+                Running.TriggerOutput(Item(1), null, false, "test");
+                WaitFor(() => { lock (commands) return commands.Count(c => c.Contains("request=\"normalize\"")) == 2; });
+
+                XmlDocument live = new XmlDocument();
+                lock (commands) live.LoadXml(commands.First(c => c.Contains("request=\"live\"")));
+                Assert.Equal("1", live.SelectSingleNode("videowallcommand/systeminit/@monitorid").Value);
+                Assert.Equal(Convert.ToBase64String(Encoding.UTF8.GetBytes("op:pw")), live.SelectSingleNode("videowallcommand/@authorization").Value);
+                Assert.Equal(cameras.Select(c => c.FQID.ObjectId.ToString()), live.SelectNodes("videowallcommand/matrixcommand/viewItem/@id").Cast<XmlNode>().Select(n => n.Value));
+            }
+            finally
+            {
+                EnvironmentManager.Instance.UnRegisterReceiver(receiver);
+                display.Stop();
+            }
+        }
+    }
+}
