@@ -39,6 +39,8 @@ namespace FrontEnd.Tests
     {
         private static readonly Guid AlarmOn = new Guid("50000000-0000-0000-0000-000000000001");
         private static readonly Guid AlarmOff = new Guid("50000000-0000-0000-0000-000000000002");
+        private static readonly Guid RecordEntrance = new Guid("91000000-0000-0000-0000-000000000001");
+        private static readonly Guid DoorAlarm = new Guid("92000000-0000-0000-0000-000000000001");
         private readonly AbstractItemDeviceDefinition _definition = new AbstractItemDeviceDefinition();
         private readonly AbstractDeviceManager _devices;
         private readonly AbstractItemDeviceBackgroundPlugin _background;
@@ -116,7 +118,8 @@ namespace FrontEnd.Tests
         /// <summary>
         /// "Door": JSON {"data":{"id":"door","on":…}} on hall/door/set, its state published on hall/door/state;
         /// "Level": raw decimal payloads on hall/level, active for >5&amp;&lt;9 or ==0, inactive for &lt;6;
-        /// "Visitors": a counter, +1 on "Alarm On", active at 3 or more, reset to 1 by "Alarm Off".
+        /// "Visitors": a counter, +1 on "Alarm On", active at 3 or more, reset to 1 by "Alarm Off",
+        /// enabling the rule "Record entrance" and the alarm definition "Door alarm" while active.
         /// </summary>
         private void StartDevice(int mqttPort, int webPort, List<Item> cameras, List<SmartRCCommands> smartRC)
         {
@@ -129,12 +132,16 @@ namespace FrontEnd.Tests
                 Register(3, "Visitors", new MQTTPacketSettings("3") { DoSubscribe = false, DoPublish = false }, null, "2;3;0;10;1;" + AlarmOff, null, new List<SmartRCCommands>())
             };
             registers[2].TriggerActive = Configuration.Instance.GetItem(AlarmOn, Kind.TriggerEvent);
+            registers[2].RuleBaseConfigItems.Add(new RuleBaseConfigItem(RecordEntrance));
+            registers[2].AlarmDefinitionBaseConfigItems.Add(new AlarmDefintionBaseConfigItem(DoorAlarm));
             _device = new AbstractDevice(Guid.NewGuid(), "127.0.0.1", mqttPort, false, "", "", false, false, "", "", "", "", _name, null, null, registers,
                 webPort > 0, webPort, "", "", mqttPort > 0, "", false, 1, topic + "/status", 1, true, 30, "offline", "online", false);
             using (ConfigruationItemNodeUserControl overview = (ConfigruationItemNodeUserControl)_devices.GenerateOverviewUserControl())
             {
                 Assert.True(overview.ApplyDevice(_device));
             }
+            // The Event Server's threads have no WinForms context (the overview left one behind).
+            SynchronizationContext.SetSynchronizationContext(null);
             EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Service;
             _background.Init();
             WaitFor(() => Running.ConnectionStatus && Running.OutputRegisterList.All(r => r.IsInitialized));
@@ -244,9 +251,13 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
-        public void Events_count_up_a_counter_item_and_its_reset_event_sets_the_reset_value()
+        public void Events_count_up_a_counter_item_which_sends_its_event_and_switches_its_rule_and_alarm_definition()
         {
+            List<AnalyticsEvent> sent = new List<AnalyticsEvent>();
+            object receiver = EnvironmentManager.Instance.RegisterReceiver((m, d, s) => { lock (sent) sent.Add((AnalyticsEvent)m.Data); return null; }, new MessageIdFilter(MessageId.Server.NewEventCommand));
             StartDevice(0, 0, null, new List<SmartRCCommands>());
+            Func<bool> ruleEnabled = () => ConfigurationApiClient_Safe.Instance.getRuleItem(RecordEntrance).EnableProperty.Enabled;
+            Func<bool> alarmEnabled = () => ConfigurationApiClient_Safe.Instance.getAlarmDefinitionItem(DoorAlarm).EnableProperty.Enabled;
             Item alarmOn = Configuration.Instance.GetItem(AlarmOn, Kind.TriggerEvent), alarmOff = Configuration.Instance.GetItem(AlarmOff, Kind.TriggerEvent);
             Action<Item> raise = source => EnvironmentManager.Instance.SendMessage(new Message(MessageId.Server.NewEventIndication,
                 new AnalyticsEvent { EventHeader = new EventHeader { Source = new EventSource { FQID = source.FQID, Name = source.Name } } }));
@@ -254,10 +265,15 @@ namespace FrontEnd.Tests
             raise(alarmOn);
             raise(alarmOn);
             Assert.Equal(new[] { 2, 0 }, new[] { Item(3).CounterValue, Item(3).IsActiveState });
+            Assert.False(ruleEnabled() || alarmEnabled());
             raise(alarmOn);
             Assert.Equal(new[] { 3, 1 }, new[] { Item(3).CounterValue, Item(3).IsActiveState });
+            Assert.True(ruleEnabled() && alarmEnabled());
+            lock (sent) Assert.Equal("Visitors activated ", sent.Single(e => e.EventHeader.Message == "Abstract item active").Description);
             raise(alarmOff);
             Assert.Equal(new[] { 1, 0 }, new[] { Item(3).CounterValue, Item(3).IsActiveState });
+            Assert.False(ruleEnabled() || alarmEnabled());
+            EnvironmentManager.Instance.UnRegisterReceiver(receiver);
         }
 
         [Fact]

@@ -3,11 +3,11 @@ namespace VideoOS.Platform.Login
 {
     public static class LoginSettingsCache
     {
-        /// <summary>The login to the site: the user Site.xml names as logged in (loginUser, loginFullName).</summary>
+        /// <summary>The login to the site: the user Site.xml names as logged in (loginUser, loginFullName), with an OAuth token.</summary>
         public static LoginSettings GetLoginSettings(FQID site)
         {
             return new LoginSettings { UserName = (string)SiteStore.Site.Attribute("loginUser"), FullyQualifiedUserName = (string)SiteStore.Site.Attribute("loginFullName"),
-                UriCorporate = SiteStore.MasterItem.FQID.ServerId.Uri };
+                UriCorporate = SiteStore.MasterItem.FQID.ServerId.Uri, IsOAuthConnection = true, IdentityTokenCache = new IdentityTokenCache { Token = "stand-in login" } };
         }
 
         /// <summary>The login to the server of that address; the stand-in's site has one login.</summary>

@@ -9,9 +9,10 @@ namespace VideoOS.Platform.Util
     /// <summary>Address and binding of the Configuration API for a login with an OAuth token.</summary>
     public static class ConfigApiServiceOAuthHelper
     {
+        /// <summary>The stand-in's management server answers on its own loopback address.</summary>
         public static Uri CalculateServiceUrl(string address, int port)
         {
-            return new UriBuilder(port == 443 ? "https" : "http", address, port, "ManagementServer/ConfigurationApiService.svc").Uri;
+            return VideoOS.ConfigurationAPI.ConfigurationApiService.Url;
         }
 
         public static Binding GetOAuthBinding(bool https)
