@@ -66,7 +66,8 @@ namespace FrontEnd.Tests
             using (ConfigruationItemNodeUserControl overview = (ConfigruationItemNodeUserControl)_devices.GenerateOverviewUserControl())
             {
                 AbstractItemDeviceConfiguration.Instance().SmartRCInstances.Clear();
-                overview.DeleteDevice(AbstractItemDeviceConfiguration.Instance().Devices.Single(d => d.AbstractItemId == _device.AbstractItemId));
+                if (_device != null)
+                    overview.DeleteDevice(Running);
             }
             _definition.Close();
             File.Delete(StateFile);
@@ -121,7 +122,7 @@ namespace FrontEnd.Tests
         /// "Visitors": a counter, +1 on "Alarm On", active at 3 or more, reset to 1 by "Alarm Off",
         /// enabling the rule "Record entrance" and the alarm definition "Door alarm" while active.
         /// </summary>
-        private void StartDevice(int mqttPort, int webPort, List<Item> cameras, List<SmartRCCommands> smartRC)
+        private void StartDevice(int mqttPort, int webPort, List<Item> cameras, List<SmartRCCommands> smartRC, Action<AbstractDevice> configure = null)
         {
             string topic = _name.Replace(' ', '/');
             List<AbstractItemRegister> registers = new List<AbstractItemRegister>
@@ -136,6 +137,8 @@ namespace FrontEnd.Tests
             registers[2].AlarmDefinitionBaseConfigItems.Add(new AlarmDefintionBaseConfigItem(DoorAlarm));
             _device = new AbstractDevice(Guid.NewGuid(), "127.0.0.1", mqttPort, false, "", "", false, false, "", "", "", "", _name, null, null, registers,
                 webPort > 0, webPort, "", "", mqttPort > 0, "", false, 1, topic + "/status", 1, true, 30, "offline", "online", false);
+            if (configure != null)
+                configure(_device);
             using (ConfigruationItemNodeUserControl overview = (ConfigruationItemNodeUserControl)_devices.GenerateOverviewUserControl())
             {
                 Assert.True(overview.ApplyDevice(_device));
@@ -157,7 +160,7 @@ namespace FrontEnd.Tests
             return Running.OutputRegisterList.Single(r => r.OutputAddress == address);
         }
 
-        private IMqttClient Peer(int port)
+        private IMqttClient Peer(int port, MqttClientTlsOptions tls = null, string user = null, string password = null)
         {
             IMqttClient client = new MqttFactory().CreateMqttClient();
             client.ApplicationMessageReceivedAsync += e =>
@@ -165,7 +168,7 @@ namespace FrontEnd.Tests
                 lock (_received) _received.Add(e.ApplicationMessage.Topic + " " + Encoding.UTF8.GetString(e.ApplicationMessage.Payload));
                 return System.Threading.Tasks.Task.FromResult(0);
             };
-            client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build(), CancellationToken.None).Wait();
+            client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).WithTlsOptions(tls).WithCredentials(user, password).Build(), CancellationToken.None).Wait();
             client.SubscribeAsync(new MqttFactory().CreateSubscribeOptionsBuilder().WithTopicFilter(new MQTTnet.Packets.MqttTopicFilter { Topic = _name.Replace(' ', '/') + "/#" }).Build(), CancellationToken.None).Wait();
             return client;
         }
@@ -211,6 +214,57 @@ namespace FrontEnd.Tests
                 _background.Init();
                 WaitFor(() => Running.ConnectionStatus && Item(1).IsInitialized);
                 Assert.Equal(new[] { 1, 0 }, new[] { Item(1).IsActiveState, Item(2).IsActiveState });
+            }
+        }
+
+        private static void Run(string folder, string program, string arguments)
+        {
+            Process process = Process.Start(new ProcessStartInfo(program, arguments) { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardError = true });
+            process.StandardError.ReadToEnd();
+            process.WaitForExit();
+            Assert.Equal(0, process.ExitCode);
+        }
+
+        [Fact]
+        public void Mqtt_over_tls_with_a_client_certificate_and_credentials()
+        {
+            // A broker of its own: TLS with a CA of this test, client certificates required, a password file
+            // (read as root: the test's temporary folder is closed to the user mosquitto drops to).
+            string folder = Path.Combine(Path.GetTempPath(), "mqtt-tls-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            Run(folder, "openssl", "req -x509 -newkey rsa:2048 -nodes -keyout ca.key -out ca.crt -subj /CN=TestCA -days 2");
+            foreach (string name in new[] { "server", "client" })
+            {
+                Run(folder, "openssl", "req -newkey rsa:2048 -nodes -keyout " + name + ".key -out " + name + ".csr -subj /CN=" + name);
+                Run(folder, "openssl", "x509 -req -in " + name + ".csr -CA ca.crt -CAkey ca.key -CAcreateserial -out " + name + ".crt -days 2");
+            }
+            Run(folder, "openssl", "pkcs12 -export -in client.crt -inkey client.key -out client.pfx -passout pass:pfx-pw -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1");
+            Run(folder, "mosquitto_passwd", "-b -c passwd hall hall-pw");
+            int port = FreePort();
+            File.WriteAllText(Path.Combine(folder, "mosquitto.conf"), "listener " + port + " 127.0.0.1\ncafile " + folder + "/ca.crt\ncertfile " + folder + "/server.crt\nkeyfile " + folder + "/server.key\n"
+                + "require_certificate true\npassword_file " + folder + "/passwd\nallow_anonymous false\nuser root\n");
+            _broker = Process.Start(new ProcessStartInfo("mosquitto", "-c " + folder + "/mosquitto.conf") { UseShellExecute = false });
+            Thread.Sleep(500);
+
+            string pfx = Path.Combine(folder, "client.pfx");
+            MqttClientTlsOptions tls = new MqttClientTlsOptions { UseTls = true, AllowUntrustedCertificates = true,
+                ClientCertificatesProvider = new DefaultMqttCertificatesProvider(new[] { new System.Security.Cryptography.X509Certificates.X509Certificate2(pfx, "pfx-pw") }) };
+            using (IMqttClient peer = Peer(port, tls, "hall", "hall-pw"))
+            {
+                StartDevice(port, 0, null, new List<SmartRCCommands>(), d =>
+                {
+                    d.MQTTBrokerUseTLS = true;
+                    d.MQTT_ValidateCertificate = false;
+                    d.MqttClientCertPath = pfx;
+                    d.MqttClientCertPass = "pfx-pw";
+                    d.MqttUseCredentials = true;
+                    d.MqttUserName = "hall";
+                    d.MqttPassword = "hall-pw";
+                });
+                string topic = _name.Replace(' ', '/');
+                WaitFor(() => Received(topic + "/status online"));
+                Publish(peer, topic + "/door/set", "{\"data\":{\"id\":\"door\",\"on\":true}}");
+                WaitFor(() => Received(topic + "/door/state {\"data\":{\"id\":\"door\",\"on\":true}}"));
             }
         }
 
