@@ -63,6 +63,11 @@ namespace VideoOS.Platform
 
         #region Plug-in item configurations
 
+        /// <summary>Drops what is cached for the kind, so the next read comes from the store (this store caches nothing).</summary>
+        public void RefreshConfiguration(Guid kind)
+        {
+        }
+
         public List<Item> GetItemConfigurations(Guid pluginId, Item parentItem, Guid kind)
         {
             Guid parentId = parentItem != null ? parentItem.FQID.ObjectId : Guid.Empty;

@@ -26,6 +26,9 @@ namespace VideoOS.Platform
 
         public bool TraceFunctionCalls { get; set; }
 
+        /// <summary>Set by a plug-in that wants the Management Client's configuration-changed messages.</summary>
+        public bool EnableConfigurationChangedService { get; set; }
+
         public Dictionary<string, string> EnvironmentOptions { get; } = new Dictionary<string, string>();
 
         /// <summary>The plug-in definitions the host loaded.</summary>

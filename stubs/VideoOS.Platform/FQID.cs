@@ -23,6 +23,15 @@ namespace VideoOS.Platform
             Kind = kind;
         }
 
+        public FQID(ServerId serverId, Guid parentId, string objectIdString, FolderType folderType, Guid kind)
+        {
+            ServerId = serverId;
+            ParentId = parentId;
+            ObjectIdString = objectIdString;
+            FolderType = folderType;
+            Kind = kind;
+        }
+
         public ServerId ServerId { get; set; }
         public Guid ParentId { get; set; }
         public Guid ObjectId { get; set; }

@@ -22,6 +22,21 @@ namespace VideoOS.Platform
         public FQID FQID { get; set; }
         public string Name { get; set; }
         public Dictionary<string, string> Properties { get; set; }
+        public System.Guid MapIconKey { get; set; }
+
+        /// <summary>Replaces the item's children (as the host shows them).</summary>
+        public void SetChildren(List<Item> children)
+        {
+            Children = new List<Item>(children);
+        }
+
+        /// <summary>The item its FQID names as parent (site item or stored plug-in item), null when none.</summary>
+        public virtual Item GetParent()
+        {
+            if (FQID == null || FQID.ParentId == System.Guid.Empty)
+                return null;
+            return Configuration.Instance.GetItem(FQID.ParentId, System.Guid.Empty);
+        }
 
         public virtual HasChildren HasChildren
         {

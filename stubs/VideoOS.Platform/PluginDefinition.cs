@@ -32,5 +32,7 @@ namespace VideoOS.Platform
         public virtual Collection<SettingsPanelPlugin> SettingsPanelPlugins { get { return null; } }
         public virtual List<SidePanelPlugin> SidePanelPlugins { get { return null; } }
         public virtual List<WorkSpaceToolbarPlugin> WorkSpaceToolbarPlugins { get { return null; } }
+        public virtual VideoOS.Platform.RuleAction.ActionManager ActionManager { get { return null; } }
+        public AdminPlacementHint AdminPlacementHint { get; set; }
     }
 }

@@ -27,5 +27,8 @@ namespace VideoOS.Platform.Admin
         public virtual List<Item> GetItems() { return new List<Item>(); }
         public virtual List<Item> GetItems(Item parentItem) { return new List<Item>(); }
         public virtual void DeleteItem(Item item) { }
+        public virtual OperationalState GetOperationalState(Item item) { return OperationalState.Ok; }
+        public virtual System.Collections.ObjectModel.Collection<VideoOS.Platform.Data.EventGroup> GetKnownEventGroups(System.Globalization.CultureInfo culture) { return new System.Collections.ObjectModel.Collection<VideoOS.Platform.Data.EventGroup>(); }
+        public virtual System.Collections.ObjectModel.Collection<VideoOS.Platform.Data.EventType> GetKnownEventTypes(System.Globalization.CultureInfo culture) { return new System.Collections.ObjectModel.Collection<VideoOS.Platform.Data.EventType>(); }
     }
 }

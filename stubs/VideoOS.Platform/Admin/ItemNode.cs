@@ -15,6 +15,12 @@ namespace VideoOS.Platform.Admin
         }
 
         public ItemNode(Guid kind, Guid parentKind, string name, Image image, string namePlural, Image imagePlural,
+            Category category, bool includeInExport, ItemsAllowed itemsAllowed, ItemManager itemManager, List<ItemNode> children, string securityNamespace)
+            : this(kind, parentKind, name, image, namePlural, imagePlural, category, includeInExport, itemsAllowed, itemManager, children)
+        {
+        }
+
+        public ItemNode(Guid kind, Guid parentKind, string name, Image image, string namePlural, Image imagePlural,
             Category category, bool includeInExport, ItemsAllowed itemsAllowed, ItemManager itemManager, List<ItemNode> children)
         {
             Kind = kind;
@@ -42,5 +48,9 @@ namespace VideoOS.Platform.Admin
         public ItemManager ItemManager { get; private set; }
         public List<ItemNode> Children { get; private set; }
         public PlacementHint PlacementHint { get; set; }
+        public Dictionary<Guid, Icon> MapIconDictionary { get; set; }
+        public System.Collections.ObjectModel.Collection<MapAlarmContextMenu> ContextMenu { get; set; }
+        public List<SecurityAction> SecurityActions { get; set; }
+        public Icon MapIcon { get; set; }
     }
 }

@@ -5,5 +5,6 @@ namespace VideoOS.Platform.Login
     {
         public string UserName { get; set; }
         public string FullyQualifiedUserName { get; set; }
+        public string Token { get; set; }
     }
 }

@@ -4,6 +4,11 @@ namespace VideoOS.Platform.Login
     public static class LoginSettingsCache
     {
         /// <summary>The login to the site: the user Site.xml names as logged in (loginUser, loginFullName).</summary>
+        public static LoginSettings GetLoginSettings(ServerId serverId)
+        {
+            return GetLoginSettings(EnvironmentManager.Instance.MasterSite);
+        }
+
         public static LoginSettings GetLoginSettings(FQID site)
         {
             return new LoginSettings { UserName = (string)SiteStore.Site.Attribute("loginUser"), FullyQualifiedUserName = (string)SiteStore.Site.Attribute("loginFullName") };

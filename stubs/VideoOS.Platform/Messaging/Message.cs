@@ -16,5 +16,6 @@ namespace VideoOS.Platform.Messaging
 
         public string MessageId { get; set; }
         public object Data { get; set; }
+        public FQID RelatedFQID { get; set; }
     }
 }

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using VideoOS.Platform;
 using VideoOS.Platform.Admin;
-using VideoOS.Platform.Proxy.AlarmClient;
 using QuadeVik.SmartRCController.AlarmDispatcher;
 using BellaLix.MIPPlugin.SmartRC.Licensing;
 using QuadeVik.SmartRCController.ControlItems;
@@ -21,14 +20,10 @@ using QuadeVik.SmartRCController.RestServer;
 
 using System.Security.Policy;
 using VideoOS.Platform.Client;
-using org.openapitools.codegen;
 
 
-using BellaLix.MIPPlugin.SmartRC.ViewItemPlugin;
 using VideoOS.Platform.Messaging;
-using VideoOS.Platform.PlayList;
 
-using OpenSSL.X509Certificate2Provider;
 using System.IO;
 using System.Text;
 using Newtonsoft.Json;
@@ -40,14 +35,11 @@ using System.Threading;
 using System.Runtime.InteropServices;
 
 
-using System.IdentityModel.Tokens.Jwt;
 using System.Security.Cryptography;
 using Newtonsoft.Json.Linq;
 using VideoOS.Platform.Background;
 
 
-using YamlDotNet.Serialization.NamingConventions;
-using YamlDotNet.Serialization;
 
 
 

@@ -10,6 +10,7 @@ namespace QuadeVik.SmartRCController.AlarmDispatcher
         ShiftToRow,
         ShareWithMonitors,
         ShareInSingleView,
-        ShareWithMonitorsFixedSequence
+        ShareWithMonitorsFixedSequence,
+        ShiftToAssetServer
     }
 }

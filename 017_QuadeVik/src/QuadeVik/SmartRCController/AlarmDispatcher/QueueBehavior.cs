@@ -8,6 +8,7 @@ namespace QuadeVik.SmartRCController.AlarmDispatcher
         Override,
         PrioritizedQueued,
         PrioritizedQueueOverride,
-        SimpleQueued
+        SimpleQueued,
+        LIFOQueue
     }
 }

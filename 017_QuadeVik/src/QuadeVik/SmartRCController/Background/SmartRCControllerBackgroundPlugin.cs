@@ -1,5 +1,4 @@
 using QuadeVik.SmartRCController.AlarmScenarioController;
-using QuadeVik.SmartRCController.CommunicationHandler;
 using QuadeVik.SmartRCController.Configuration;
 using QuadeVik.SmartRCController.Event;
 using QuadeVik.SmartRCController.Logging;

@@ -5,7 +5,6 @@ using QuadeVik.SmartRCController.ControlItems;
 using QuadeVik.SmartRCController.ControlItems.Layout;
 using QuadeVik.SmartRCController.Event;
 using QuadeVik.SmartRCController.Logging;
-using QuadeVik.SmartRCController.Plugin;
 using QuadeVik.SmartRCController.RestAPIServer;
 using QuadeVik.SmartRCController.RestServer.Model;
 using QuadeVik.SmartRCController.SystemItems;
@@ -879,7 +878,7 @@ namespace QuadeVik.SmartRCController.Configuration
                                 }
                             }
 
-                            currentResponse = await rcInstance.sendViewPointREST(monitorNum, viewPoint, true, isSmartRcCallback: false);
+                            currentResponse = await rcInstance.sendViewPointREST(monitorNum, viewPoint, true);
                         }
                     }
                     else if (scenarioMonitor.MapPresetCamera != null && scenarioMonitor.MapPresetCamera.CameraGuid != Guid.Empty)

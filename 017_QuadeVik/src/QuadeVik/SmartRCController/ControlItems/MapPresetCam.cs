@@ -59,7 +59,7 @@ namespace QuadeVik.SmartRCController.ControlItems
                 {
                     try
                     {
-                        Item preset = Configuration.Instance.GetItem(presetId, Kind.Preset);
+                        Item preset = VideoOS.Platform.Configuration.Instance.GetItem(presetId, Kind.Preset);
                         if (preset != null) return preset.Name;
                     }
                     catch { }
@@ -90,7 +90,7 @@ namespace QuadeVik.SmartRCController.ControlItems
         {
             try
             {
-                Item camItem = Configuration.Instance.GetItem(camGuid, Kind.Camera);
+                Item camItem = VideoOS.Platform.Configuration.Instance.GetItem(camGuid, Kind.Camera);
                 if (camItem != null)
                 {
                     // Look among the camera's children for an item with the given name

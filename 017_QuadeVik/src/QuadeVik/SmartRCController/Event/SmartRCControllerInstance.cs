@@ -147,7 +147,7 @@ namespace QuadeVik.SmartRCController.Event
             try
             {
 
-                Item FoundItemAsset = Configuration.Instance.GetItem(rcControllerInstanceId, SmartRCControllerDefinition.SmartRCInstance_Kind);
+                Item FoundItemAsset = VideoOS.Platform.Configuration.Instance.GetItem(rcControllerInstanceId, SmartRCControllerDefinition.SmartRCInstance_Kind);
                 if (FoundItemAsset != null)
                 {
                     EventHeader header = new EventHeader
@@ -181,7 +181,7 @@ namespace QuadeVik.SmartRCController.Event
         {
             try
             {
-                Item FoundItemAsset = Configuration.Instance.GetItem(rcControllerInstanceId, SmartRCControllerDefinition.SmartRCInstance_Kind);
+                Item FoundItemAsset = VideoOS.Platform.Configuration.Instance.GetItem(rcControllerInstanceId, SmartRCControllerDefinition.SmartRCInstance_Kind);
                 if (FoundItemAsset != null)
                 {
                     EventHeader header = new EventHeader
@@ -461,7 +461,7 @@ namespace QuadeVik.SmartRCController.Event
             }
         }
 
-        internal void sendActivateAlarmCameraCommand(int viewIndex, bool needToSendUpdate, string label, List<Item> cameras, SmartRCAlarmDispatcherRule rule, RectangleF ruleRect, RectangleF objectRect)
+        internal void sendActivateAlarmCameraCommand(int viewIndex, bool needToSendUpdate, string label, List<Item> cameras, SmartRCAlarmDispatcherRule rule, RectangleF ruleRect = default(RectangleF), RectangleF objectRect = default(RectangleF))
         {
             string serverAddress = (this._isSSL ? "https://" : "http://") + this._SmartRCAddress + ":" + this._SmartRCPort.ToString();
 
@@ -531,7 +531,7 @@ namespace QuadeVik.SmartRCController.Event
                 }
             }
         }
-        internal void sendDeactivateAlarmCameraCommand(int viewIndex, bool needToSendUpdate, string label, List<Item> cameras, SmartRCAlarmDispatcherRule rule, RectangleF ruleRect, RectangleF objectRect)
+        internal void sendDeactivateAlarmCameraCommand(int viewIndex, bool needToSendUpdate, string label, List<Item> cameras, SmartRCAlarmDispatcherRule rule, RectangleF ruleRect = default(RectangleF), RectangleF objectRect = default(RectangleF))
         {
             string serverAddress = (this._isSSL ? "https://" : "http://") + this._SmartRCAddress + ":" + this._SmartRCPort.ToString();
 
@@ -1811,7 +1811,7 @@ namespace QuadeVik.SmartRCController.Event
                                     {
                                         try
                                         {
-                                            viewItem.Name = Configuration.Instance.GetItem(viewItem.Id, Kind.Camera)?.Name ?? "Unknown Camera";
+                                            viewItem.Name = VideoOS.Platform.Configuration.Instance.GetItem(viewItem.Id, Kind.Camera)?.Name ?? "Unknown Camera";
                                         }
                                         catch (Exception)
                                         {

@@ -52,6 +52,11 @@ namespace QuadeVik.SmartRCController.Logging
             return loggerObject;
         }
 
+        public void printOut(String toPrint)
+        {
+            printOut(toPrint, false);
+        }
+
         public void printOut(String toPrint, bool isLog)
         {
             if (_DebugMode)

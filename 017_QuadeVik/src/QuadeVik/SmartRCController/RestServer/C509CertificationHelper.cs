@@ -54,7 +54,7 @@ namespace QuadeVik.SmartRCController.RestServer
             certGen.SetPublicKey(subjectKeyPair.Public);
 
             Org.BouncyCastle.Crypto.ISignatureFactory signatureFactory = new Asn1SignatureFactory("SHA256WithRSA", subjectKeyPair.Private, random);
-            X509Certificate stdCert = certGen.Generate(signatureFactory);
+            Org.BouncyCastle.X509.X509Certificate stdCert = certGen.Generate(signatureFactory);
             privateKey = subjectKeyPair.Private;
 
             X509Certificate2 finalCert = new X509Certificate2(stdCert.GetEncoded());
@@ -150,7 +150,7 @@ namespace QuadeVik.SmartRCController.RestServer
             certGen.SetPublicKey(subjectKeyPair.Public);
 
             Org.BouncyCastle.Crypto.ISignatureFactory signatureFactory = new Asn1SignatureFactory("SHA256WithRSA", issuerPrivKey, random);
-            X509Certificate stdCert = certGen.Generate(signatureFactory);
+            Org.BouncyCastle.X509.X509Certificate stdCert = certGen.Generate(signatureFactory);
 
             X509Certificate2 finalCert = new X509Certificate2(stdCert.GetEncoded());
 

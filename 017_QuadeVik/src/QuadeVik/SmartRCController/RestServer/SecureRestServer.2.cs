@@ -1,10 +1,6 @@
-using QuadeVik.NOC.Local;
-using QuadeVik.SmartRCController.AlarmDefinitions;
 using QuadeVik.SmartRCController.Background;
 using QuadeVik.SmartRCController.Configuration;
-using QuadeVik.SmartRCController.Extentions;
 using QuadeVik.SmartRCController.RestAPIServer;
-using QuadeVik.SmartRCController.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -19,21 +15,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
-using QuadeVik.SmartRCController.AlarmComposer;
 using QuadeVik.SmartRCController.Event;
 using QuadeVik.SmartRCController.Logging;
-using QuadeVik.SmartRCController.Scenarios;
-using QuadeVik.SmartRCController.Scenarios.Action;
-using QuadeVik.SmartRCController.UI;
-using ER.Shared;
-using ER.Shared.AlarmComposerlib.Controller;
-using ER.Shared.MetadataLib;
-using ER.Shared.MetadataLib.Intern;
-using ER.Shared.AlarmComposerLib.Model.ScriptObject;
-using ER.Shared.SmartRCControllerState;
-using ER.Shared.SmartRCControllerState.StateEntries;
-using ER.Shared.SmartRCControllerState.StateEvents;
-using MediaLib.Entries;
 
 namespace QuadeVik.SmartRCController.RestServer
 {

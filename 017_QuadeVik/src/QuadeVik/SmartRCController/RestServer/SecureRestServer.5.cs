@@ -347,7 +347,7 @@ namespace QuadeVik.SmartRCController.RestServer
         {
             try
             {
-                Item cameraItem = Configuration.Instance.GetItem(cameraId, Kind.Camera);
+                Item cameraItem = VideoOS.Platform.Configuration.Instance.GetItem(cameraId, Kind.Camera);
                 if (cameraItem != null)
                 {
                     LoginSettings loginSettings = VideoOS.Platform.Login.LoginSettingsCache.GetLoginSettings(VideoOS.Platform.EnvironmentManager.Instance.MasterSite);

@@ -11,7 +11,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Security.Cryptography;
 using VideoOS.Platform;
-using VideoOS.Platform.PlaybackData;
 using System.Web;
 using QuadeVik.SmartRCController.ControlItems;
 using QuadeVik.SmartRCController.Event;

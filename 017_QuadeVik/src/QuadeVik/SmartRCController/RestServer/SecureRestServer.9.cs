@@ -1,7 +1,4 @@
-using QuadeVik.SmartRCController.ConfigurationItems;
-using QuadeVik.SmartRCController.Devices;
 using QuadeVik.SmartRCController.Event;
-using QuadeVik.SmartRCController.Files;
 using QuadeVik.SmartRCController.RestAPIServer;
 using QuadeVik.SmartRCController.StatusAPI;
 using Newtonsoft.Json;

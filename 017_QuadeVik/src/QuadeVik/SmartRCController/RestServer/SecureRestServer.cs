@@ -21,7 +21,6 @@ using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.X509;
 using Org.BouncyCastle.Math;
-using Oode;
 using Org.BouncyCastle.OpenSsl;
 using Newtonsoft.Json.Linq;
 

@@ -63,7 +63,7 @@ namespace QuadeVik.SmartRCController.StatusAPI
         {
             List<Item> servers = new List<Item>();
 
-            Item masterSite = Configuration.Instance.GetItem(EnvironmentManager.Instance.MasterSite);
+            Item masterSite = VideoOS.Platform.Configuration.Instance.GetItem(EnvironmentManager.Instance.MasterSite);
 
             AddSiteServer(masterSite, servers);
 

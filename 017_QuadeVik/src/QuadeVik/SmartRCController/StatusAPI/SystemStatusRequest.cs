@@ -4,7 +4,6 @@ using System.Collections.Concurrent;
 using System;
 using VideoOS.Platform;
 using VideoOS.EventServer.Communication;
-using VideoOS.EventServer.Communication.Events;
 using VideoOS.Common.Integration.Definition;
 using VideoOS.Common.Integration;
 using QuadeVik.SmartRCController.RestServer;
@@ -379,7 +378,7 @@ namespace QuadeVik.SmartRCController.StatusAPI
         public static List<TaggedItemOwn> GetCameraList()
         {
             List<TaggedItemOwn> cameraItemList = new List<TaggedItemOwn>();
-            List<Item> cameraList = Configuration.Instance.GetItemsByKind(Kind.Camera);
+            List<Item> cameraList = VideoOS.Platform.Configuration.Instance.GetItemsByKind(Kind.Camera);
 
             foreach (Item cameraItem in cameraList)
             {
@@ -421,7 +420,7 @@ namespace QuadeVik.SmartRCController.StatusAPI
         public static List<TaggedItemOwn> GetInputList()
         {
             List<TaggedItemOwn> targetList = new List<TaggedItemOwn>();
-            List<Item> inputList = Configuration.Instance.GetItemsByKind(Kind.InputEvent);
+            List<Item> inputList = VideoOS.Platform.Configuration.Instance.GetItemsByKind(Kind.InputEvent);
 
             if (inputList == null)
             {
@@ -474,7 +473,7 @@ namespace QuadeVik.SmartRCController.StatusAPI
         public static List<TaggedItemOwn> GetOutputList()
         {
             List<TaggedItemOwn> targetList = new List<TaggedItemOwn>();
-            List<Item> inputList = Configuration.Instance.GetItemsByKind(Kind.Output);
+            List<Item> inputList = VideoOS.Platform.Configuration.Instance.GetItemsByKind(Kind.Output);
 
             if (inputList == null)
             {
@@ -524,7 +523,7 @@ namespace QuadeVik.SmartRCController.StatusAPI
         public static List<TaggedItemOwn> GetAllRecordingServerItems()
         {
             List<TaggedItemOwn> serverItemList = new List<TaggedItemOwn>();
-            List<Item> serverList = Configuration.Instance.GetItemsByKind(Kind.Server);
+            List<Item> serverList = VideoOS.Platform.Configuration.Instance.GetItemsByKind(Kind.Server);
                
             if (serverList !=null)
             {

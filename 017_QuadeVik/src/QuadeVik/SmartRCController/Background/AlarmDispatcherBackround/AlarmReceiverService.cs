@@ -347,12 +347,12 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
                             bool match = scRule.CheckCategoryMatch(alarmLine.Category);
                             if (scRule.Enabled && scRule.DispatchTypeBehavior == DispatchTypeBehavior.ShiftToRow && match)
                             {
-                                scr.AddNewAlarmToShiftToRoleQueue(alarmLine, alarm, scRule);
+                                scr.AddNewAlarmToShiftToRoleQueue(alarmLine, cameras, scRule);
                                 Logging.Logging.getLoggingInstance().printOut("New Alarm dispatchted to shift row rule: " + alarmLine.Id + " " + alarmLine.Message + " " + alarmLine.SourceName, false);
                             }
                             else if (scRule.Enabled && scRule.DispatchTypeBehavior == DispatchTypeBehavior.ShareInSingleView && match)
                             {
-                                scr.AddNewAlarmToShareInSingleView(alarmLine, alarm, scRule);
+                                scr.AddNewAlarmToShareInSingleView(alarmLine, cameras, scRule);
                                 Logging.Logging.getLoggingInstance().printOut("New Alarm dispatchted to share in view rule: " + alarmLine.Id + " " + alarmLine.Message + " " + alarmLine.SourceName, false);
                             }
                         }

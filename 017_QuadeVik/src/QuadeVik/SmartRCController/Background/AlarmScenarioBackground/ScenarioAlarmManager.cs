@@ -77,7 +77,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
                         
                         if (!string.Equals(targetDefName, triggerName, StringComparison.OrdinalIgnoreCase))
                         {
-                            Logging.getLoggingInstance().printOut($"[Scenario Debug] '{scenario.ScenarioName}' rejected. Alarm Def Mismatch. Expected: '{targetDefName}', Got: '{triggerName}'", false);
+                            Logging.Logging.getLoggingInstance().printOut($"[Scenario Debug] '{scenario.ScenarioName}' rejected. Alarm Def Mismatch. Expected: '{targetDefName}', Got: '{triggerName}'", false);
                             continue;
                         }
                     }
@@ -97,7 +97,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
 
                     if (!textMatch)
                     {
-                        Logging.getLoggingInstance().printOut($"[Scenario Debug] '{scenario.ScenarioName}' rejected. Text filter '{scenario.AlarmFilterText}' not found in event payload.", false);
+                        Logging.Logging.getLoggingInstance().printOut($"[Scenario Debug] '{scenario.ScenarioName}' rejected. Text filter '{scenario.AlarmFilterText}' not found in event payload.", false);
                         continue;
                     }
 
@@ -257,7 +257,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
                     if (isClosed)
                     {
                         // Remove from queue since the alarm was closed
-                        Logging.getLoggingInstance().printOut($"[Scenario Engine] Alarm {data.AlarmId} was closed. Cleaning up queue.", false);
+                        Logging.Logging.getLoggingInstance().printOut($"[Scenario Engine] Alarm {data.AlarmId} was closed. Cleaning up queue.", false);
                         
                         lock (_queueLock)
                         {
@@ -370,7 +370,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
 
         private void TakeSnapshots(ScenarioView scenario)
         {
-            Logging.getLoggingInstance().printOut($"[Scenario Engine] Taking snapshots before Scenario: {scenario.ScenarioName}", false);
+            Logging.Logging.getLoggingInstance().printOut($"[Scenario Engine] Taking snapshots before Scenario: {scenario.ScenarioName}", false);
 
             if (scenario.ScenarioViewMonitors == null) return;
 
@@ -401,7 +401,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
                                 MonitorIndex = monIndex,
                                 SavedStatus = status
                             });
-                            Logging.getLoggingInstance().printOut($"[Scenario Engine] Snapshotted {rcInst.Name} (Mon {monIndex}) - ViewId: {status.ViewId}", false);
+                            Logging.Logging.getLoggingInstance().printOut($"[Scenario Engine] Snapshotted {rcInst.Name} (Mon {monIndex}) - ViewId: {status.ViewId}", false);
                         }
                     }
                 }
@@ -412,7 +412,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
         {
             // This runs under _queueLock. The REST work below is moved to tasks so the lock is not
             // held during network calls.
-            Logging.getLoggingInstance().printOut($"[Scenario Engine] Alarm queue empty. Restoring {_preAlarmSnapshots.Count} monitors.", false);
+            Logging.Logging.getLoggingInstance().printOut($"[Scenario Engine] Alarm queue empty. Restoring {_preAlarmSnapshots.Count} monitors.", false);
 
             // Group snapshots by the RC Instance to fetch its valid views once per controller
             var snapshotsByClient = _preAlarmSnapshots.GroupBy(s => s.RCInstanceId).ToList();
@@ -450,20 +450,20 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
                                 // rebuild from the saved items; otherwise the monitor is closed.
                                 if (snap.SavedStatus.ViewId != Guid.Empty && validSystemViews.Contains(snap.SavedStatus.ViewId))
                                 {
-                                    Logging.getLoggingInstance().printOut($"[Scenario Engine] Restoring System View {snap.SavedStatus.ViewId} to {snap.SmartRCName} Mon {snap.MonitorIndex}", false);
+                                    Logging.Logging.getLoggingInstance().printOut($"[Scenario Engine] Restoring System View {snap.SavedStatus.ViewId} to {snap.SmartRCName} Mon {snap.MonitorIndex}", false);
                                     await rcInst.sendViewREST(snap.MonitorIndex, snap.SavedStatus.ViewName, snap.SavedStatus.ViewId);
                                 }
                                 else if (!savedViewIsDynamic && snap.SavedStatus.ViewId != Guid.Empty && _backgroundPlugin.Config.ViewPoints.Any(v => v.ViewPointId == snap.SavedStatus.ViewId))
                                 {
                                     // Restore to ViewPoint
                                     var matchingViewPoint = _backgroundPlugin.Config.ViewPoints.First(v => v.ViewPointId == snap.SavedStatus.ViewId);
-                                    Logging.getLoggingInstance().printOut($"[Scenario Engine] Restoring ViewPoint '{matchingViewPoint.ViewPointName}' to {snap.SmartRCName} Mon {snap.MonitorIndex}", false);
+                                    Logging.Logging.getLoggingInstance().printOut($"[Scenario Engine] Restoring ViewPoint '{matchingViewPoint.ViewPointName}' to {snap.SmartRCName} Mon {snap.MonitorIndex}", false);
                                     await rcInst.sendViewPointREST(snap.MonitorIndex, matchingViewPoint, false, false);
                                 }
                                 else if (snap.SavedStatus.Items != null && snap.SavedStatus.Items.Count > 0)
                                 {
                                     // Dynamically rebuild "fake" layouts from the RawDisplayStatus
-                                    Logging.getLoggingInstance().printOut($"[Scenario Engine] Snapshot {snap.SavedStatus.ViewId} is a dynamic layout. Rebuilding MapViewPoint wrappers...", false);
+                                    Logging.Logging.getLoggingInstance().printOut($"[Scenario Engine] Snapshot {snap.SavedStatus.ViewId} is a dynamic layout. Rebuilding MapViewPoint wrappers...", false);
                                     
                                     List<object> reconstructedMapItems = new List<object>();
                                     for (int i = 0; i < snap.SavedStatus.Items.Count; i++)
@@ -589,7 +589,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
                                     if (matchingLayout == null)
                                     {
                                         // Fallback to auto-calculated layout if the exact manual layout got purged
-                                        Logging.getLoggingInstance().printOut($"[Scenario Engine] Exact layout geometry not found in system. Falling back to auto-layout.", false);
+                                        Logging.Logging.getLoggingInstance().printOut($"[Scenario Engine] Exact layout geometry not found in system. Falling back to auto-layout.", false);
                                         // The fallback is an auto layout sized to the item count,
                                         // or a single cell if none exists for that count.
                                         matchingLayout = 
@@ -619,7 +619,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
                     }
                     catch (Exception ex)
                     {
-                        Logging.getLoggingInstance().printOut($"[Scenario Engine] Error restoring {rcInst.Name}: {ex.Message}", true);
+                        Logging.Logging.getLoggingInstance().printOut($"[Scenario Engine] Error restoring {rcInst.Name}: {ex.Message}", true);
                     }
                 });
             }

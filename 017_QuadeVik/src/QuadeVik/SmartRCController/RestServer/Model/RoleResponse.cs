@@ -1,0 +1,11 @@
+using System;
+
+namespace QuadeVik.SmartRCController.RestServer.Model
+{
+    public class RoleResponse
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public bool IsAdmin { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Xml.Serialization;
+
+namespace QuadeVik.SmartRCController.StatusAPI
+{
+    /// <remarks/>
+    [Serializable]
+    [XmlType(Namespace = "http://videoos.net/2/XProtectCSRecorderStatus2")]
+    public class ConfigurationChangedStatus
+    {
+        public Guid[] ChangedItemIds { get; set; }
+    }
+}

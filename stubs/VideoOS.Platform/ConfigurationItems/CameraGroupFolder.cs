@@ -1,0 +1,10 @@
+// Stands in for the host SDK (VideoOS.Platform.ConfigurationItems); written from the calls the plug-ins make.
+using System.Collections.Generic;
+
+namespace VideoOS.Platform.ConfigurationItems
+{
+    public class CameraGroupFolder
+    {
+        public List<CameraGroup> CameraGroups { get; } = new List<CameraGroup>();
+    }
+}

@@ -1,0 +1,10 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+namespace VideoOS.Platform.Data
+{
+    public class AnalyticsEvent : BaseEvent
+    {
+        public Vendor Vendor { get; set; }
+        public string Location { get; set; }
+        public string Description { get; set; }
+    }
+}

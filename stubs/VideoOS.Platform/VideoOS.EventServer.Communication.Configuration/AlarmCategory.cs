@@ -1,0 +1,9 @@
+// Stands in for the host SDK (the Event Server's communication clients); written from the calls the plug-ins make.
+namespace VideoOS.EventServer.Communication.Configuration
+{
+    public class AlarmCategory
+    {
+        public int Number { get; set; }
+        public string Name { get; set; }
+    }
+}
