@@ -71,6 +71,14 @@ namespace PluginHost
         public static List<PluginDefinition> Load(EnvironmentType environment, IEnumerable<string> files)
         {
             EnvironmentManager.Instance.EnvironmentType = environment;
+            // As a host does, a plug-in's own dependencies are found in the plug-in's folder.
+            List<string> folders = files.Select(f => System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(f))).Distinct().ToList();
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+            {
+                string name = new AssemblyName(e.Name).Name + ".dll";
+                string found = folders.Select(d => System.IO.Path.Combine(d, name)).FirstOrDefault(System.IO.File.Exists);
+                return found != null ? Assembly.LoadFrom(found) : null;
+            };
             List<PluginDefinition> definitions = new List<PluginDefinition>();
             foreach (string file in files)
             {
