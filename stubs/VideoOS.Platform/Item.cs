@@ -22,9 +22,12 @@ namespace VideoOS.Platform
         public FQID FQID { get; set; }
         public string Name { get; set; }
         public Dictionary<string, string> Properties { get; set; }
+        /// <summary>The map icon the item shows: a key of its node's MapIconDictionary.</summary>
         public System.Guid MapIconKey { get; set; }
 
-        /// <summary>Replaces the item's children (as the host shows them).</summary>
+        /// <summary>The map context menu the item shows.</summary>
+        public System.Collections.ObjectModel.Collection<VideoOS.Platform.Admin.MapAlarmContextMenu> ContextMenu { get; set; }
+
         public void SetChildren(List<Item> children)
         {
             Children = new List<Item>(children);

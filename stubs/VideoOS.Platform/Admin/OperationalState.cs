@@ -7,6 +7,7 @@ namespace VideoOS.Platform.Admin
         Warning,
         Error,
         Disabled,
-        OkActive
+        OkActive,
+        WarningActive
     }
 }

@@ -1,11 +1,12 @@
 // Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
 using System;
 using System.Collections.Generic;
+using System.Xml;
 
 namespace VideoOS.Platform.Background
 {
     /// <summary>Runs in the environments it names; the host calls Init once and Close on exit.</summary>
-    public abstract class BackgroundPlugin
+    public abstract class BackgroundPlugin : PropertyClass
     {
         public abstract Guid Id { get; }
         public abstract string Name { get; }
@@ -13,32 +14,29 @@ namespace VideoOS.Platform.Background
         public abstract void Init();
         public abstract void Close();
 
+        internal override Guid PropertiesId
+        {
+            get { return Id; }
+        }
+
         public virtual void ConfigurationChangedByServer()
         {
         }
 
-        private readonly Dictionary<string, string> _properties = new Dictionary<string, string>();
+        /// <summary>The properties read by Deserialize.</summary>
+        protected Dictionary<string, string> _properties = new Dictionary<string, string>();
 
-        /// <summary>Reads the plug-in's stored properties (a file named after its Id under the data folder: property elements with key attribute).</summary>
-        public void LoadProperties(bool reload)
+        /// <summary>Reads the properties of a stored options node (as OptionsDialogPlugin.SaveProperties writes it).</summary>
+        public void Deserialize(XmlNode node)
         {
-            string file = SiteStore.DataFile("BackgroundPluginProperties", Id.ToString());
-            lock (_properties)
-            {
-                _properties.Clear();
-                if (System.IO.File.Exists(file))
-                    foreach (System.Xml.Linq.XElement p in System.Xml.Linq.XElement.Load(file).Elements("property"))
-                        _properties[(string)p.Attribute("key")] = p.Value;
-            }
+            _properties = OptionsProperties.Read(node);
         }
 
-        public string GetProperty(string key)
+        /// <summary>The property's value (read by Deserialize, else by LoadProperties), null when it is not there.</summary>
+        public new string GetProperty(string key)
         {
-            lock (_properties)
-            {
-                string value;
-                return _properties.TryGetValue(key, out value) ? value : null;
-            }
+            string value;
+            return _properties.TryGetValue(key, out value) ? value : base.GetProperty(key);
         }
     }
 }

@@ -4,6 +4,7 @@ namespace VideoOS.Platform.ConfigurationItems
     public interface IConfigurationChildItem
     {
         string DisplayName { get; }
+        string Name { get; }
         string GetProperty(string key);
     }
 }

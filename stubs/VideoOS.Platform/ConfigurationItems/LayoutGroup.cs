@@ -4,6 +4,11 @@ namespace VideoOS.Platform.ConfigurationItems
     public class LayoutGroup
     {
         public string Name { get; set; }
-        public LayoutFolder LayoutFolder { get; } = new LayoutFolder();
+        public LayoutGroupItemFolder LayoutFolder { get; } = new LayoutGroupItemFolder();
+
+        /// <summary>The layouts of one layout group.</summary>
+        public class LayoutGroupItemFolder : LayoutFolder
+        {
+        }
     }
 }

@@ -20,5 +20,6 @@ namespace VideoOS.Platform.Proxy.Alarm
         public int State { get; set; }
         public string StateName { get; set; }
         public DateTime Timestamp { get; set; }
+        public string CustomTag { get; set; }
     }
 }
