@@ -5,6 +5,7 @@ namespace VideoOS.Platform
     public enum AdminPlacementHint
     {
         TopLeft,
-        SingleDevicePlacement
+        SingleDevicePlacement,
+        ServerPluginGroup
     }
 }

@@ -94,7 +94,7 @@ namespace QuadeVik.AbstractItem.Background
                 open.StateName = "Closed";
             }
             Logging.Logging.getLoggingInstance().printOut("Alarm " + line.Id + " closed: " + comment, false);
-            EnvironmentManager.Instance.PostMessage(new Message(MessageId.Server.ChangedAlarmIndication, new ChangedAlarmData { AlarmId = line.Id, ChangeHint = ALARM_STATE_CLOSED }), null, null);
+            EnvironmentManager.Instance.PostMessage(new Message(MessageId.Server.ChangedAlarmIndication, new ChangedAlarmData { AlarmId = line.Id, ChangeHint = "SingleAlarm" }), null, null);
             return true;
         }
 

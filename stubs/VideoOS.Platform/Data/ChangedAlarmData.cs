@@ -3,10 +3,10 @@ using System;
 
 namespace VideoOS.Platform.Data
 {
-    /// <summary>Sent with Server.ChangedAlarmIndication: which alarm changed and what (ChangeHint).</summary>
+    /// <summary>Sent with Server.ChangedAlarmIndication: which alarm changed and what (ChangeHint, e.g. "SingleAlarm": one alarm changed, read it again).</summary>
     public class ChangedAlarmData
     {
         public Guid AlarmId { get; set; }
-        public int ChangeHint { get; set; }
+        public string ChangeHint { get; set; }
     }
 }

@@ -125,8 +125,10 @@ namespace QuadeVik.SmartRCController.Admin
 
         private void _LblLicInfo_Click(object sender, EventArgs e)
         {
+#if PART015_LICENSING
             LicenseListForm licForm = new LicenseListForm();
             licForm.ShowDialog();
+#endif
             // Refreshes the licence display after the modal list is closed.
             updateLicense();
         }

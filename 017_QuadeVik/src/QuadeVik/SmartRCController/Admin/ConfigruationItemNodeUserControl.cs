@@ -7,7 +7,9 @@ using System.Windows.Forms;
 using VideoOS.Platform;
 using VideoOS.Platform.Admin;
 using QuadeVik.SmartRCController.AlarmDispatcher;
+#if PART015_LICENSING
 using BellaLix.MIPPlugin.SmartRC.Licensing;
+#endif
 using QuadeVik.SmartRCController.ControlItems;
 using QuadeVik.SmartRCController.Background;
 using QuadeVik.SmartRCController.Configuration;
@@ -300,6 +302,7 @@ namespace QuadeVik.SmartRCController.Admin
 
         private void updateLicense()
         {
+#if PART015_LICENSING
             SmartRCLicense lic = new SmartRCLicense();
             var mipLicSLC = lic.MilestoneSLC;
             var licenseType = lic.LicenseType;
@@ -372,6 +375,12 @@ namespace QuadeVik.SmartRCController.Admin
                 _LblLicInfo.Text += "\nYou need at least 1 valid SmartRC License to enable the Smart RC Controller";
                 this.Enabled = false;
             }
+#else
+            // Part 015's licence classes are not in this build yet: no licence can be read, so the
+            // control stays locked as without a valid licence.
+            _LblLicInfo.Text = "SmartRC Licenses: Unknown / Expired\nYou need at least 1 valid SmartRC License to enable the Smart RC Controller";
+            this.Enabled = false;
+#endif
         }
 
 

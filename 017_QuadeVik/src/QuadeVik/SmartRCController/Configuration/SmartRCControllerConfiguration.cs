@@ -1027,7 +1027,7 @@ namespace QuadeVik.SmartRCController.Configuration
                 Logging.getLoggingInstance().printOut($"Exception triggering PTZ: {ex.Message}");
             }
         }
-        private async Task ExecuteScenarioAction(RestServer.Model.ScenarioAction action, string effectiveSid)
+        internal async Task ExecuteScenarioAction(RestServer.Model.ScenarioAction action, string effectiveSid)
         {
             try
             {

@@ -138,8 +138,8 @@ namespace QuadeVik.SmartRCController.RestServer
                                 // holding the slot would starve new clients.
                                 releaseLimiterForLongLivedStream?.Invoke();
                                 // The tunnel takes over the raw SslStream, so nothing may be
-                                // written through the StreamWriter after this call.
-                                await HandleSmartRCTunnelUpgradeAsync(client, sslStream, writer, authenticatedUser);
+                                // written through the StreamWriter after the handshake reply.
+                                await HandleTunnelHandshakeAsync(client, writer, sslStream);
                                 return; // Connection permanently hijacked
                             }
 
@@ -617,6 +617,9 @@ namespace QuadeVik.SmartRCController.RestServer
 
         #endregion
 
+        // A reverse-session design whose session class and registration exist nowhere; the
+        // tunnel route serves HandleTunnelHandshakeAsync (.9), which the tunnel client speaks.
+#if SMARTRC_REVERSE_TUNNEL_SESSION
         private async Task HandleSmartRCTunnelUpgradeAsync(TcpClient client, Stream rawStream, StreamWriter writer, SmartRCControllerSecurityManager.CachedUser authenticatedUser)
         {
             try
@@ -652,6 +655,7 @@ namespace QuadeVik.SmartRCController.RestServer
                 QuadeVik.SmartRCController.Logging.Logging.getLoggingInstance().printOut("Tunnel Upgrade failed: " + ex.Message, false);
             }
         }
+#endif
 
         /// <summary>
         /// Relays an XML command unchanged to one SmartRC instance over its tunnel and returns the

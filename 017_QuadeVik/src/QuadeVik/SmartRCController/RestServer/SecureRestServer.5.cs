@@ -17,6 +17,7 @@ using VideoOS.Platform.Data;
 using VideoOS.Platform.SDK.Proxy.RecorderServices;
 using VideoOS.Platform.Messaging;
 using VideoOS.Platform.Login;
+using StatusEventHandler = QuadeVik.SmartRCController.StatusAPI.StatusEventHandler;
 
 namespace QuadeVik.SmartRCController.RestServer
 {

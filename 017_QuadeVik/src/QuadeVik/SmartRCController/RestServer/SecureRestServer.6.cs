@@ -63,7 +63,7 @@ namespace QuadeVik.SmartRCController.RestServer
             EventHandler deviceIoInHandler = null;
 
             Action<VideoOS.Platform.Data.Alarm> newAlarmHandler = null;
-            Action<VideoOS.Platform.Messaging.ChangedAlarmData> changedAlarmHandler = null;
+            Action<VideoOS.Platform.Data.ChangedAlarmData> changedAlarmHandler = null;
             Action<string> metadataHandler = null;
 
             try
@@ -110,25 +110,24 @@ namespace QuadeVik.SmartRCController.RestServer
                     // These handlers run on the event source's threads, so they only enqueue. The
                     // string is built at event time, so later changes to id or status are not
                     // seen.
-                    outputHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Output\",\"id\":\"" + id + "\",\"val\":\"" + status + "\"}\n");
-                    inputHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Input\",\"id\":\"" + id + "\",\"val\":\"" + status + "\"}\n");
-                    camRecHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Recording\",\"id\":\"" + id + "\",\"val\":\"" + status + "\"}\n");
-                    camErrHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Error\",\"id\":\"" + id + "\",\"val\":\"" + status + "\"}\n");
+                    outputHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Output\",\"id\":\"" + status.OutputId + "\",\"val\":\"" + status.IsActivated + "\"}\n");
+                    inputHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Input\",\"id\":\"" + status.OutputId + "\",\"val\":\"" + status.IsActivated + "\"}\n");
+                    camRecHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Recording\",\"id\":\"" + status.CameraId + "\",\"val\":\"" + status.RecordingStatus + "\"}\n");
+                    camErrHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Error\",\"id\":\"" + status.CameraId + "\",\"val\":\"" + status.HasError + "\"}\n");
                     // Live, PTZ and Started send the value unquoted and lowercased, so true
                     // becomes the JSON boolean true. Output, Input, Recording, Error and Motion
                     // send quoted strings.
-                    camLiveHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Live\",\"id\":\"" + id + "\",\"val\":" + status.ToString().ToLower() + "}\n");
-                    camMotHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Motion\",\"id\":\"" + id + "\",\"val\":\"" + status + "\"}\n");
-                    camPtzHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"PTZ\",\"id\":\"" + id + "\",\"val\":" + status.ToString().ToLower() + "}\n");
-                    camStartedHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Started\",\"id\":\"" + id + "\",\"val\":" + status.ToString().ToLower() + "}\n");
+                    camLiveHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Live\",\"id\":\"" + status.CameraId + "\",\"val\":" + status.LiveRequested.ToString().ToLower() + "}\n");
+                    camMotHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Motion\",\"id\":\"" + status.CameraId + "\",\"val\":\"" + status.MotionStarted + "\"}\n");
+                    camPtzHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"PTZ\",\"id\":\"" + status.CameraId + "\",\"val\":" + status.PTZSessionStarted.ToString().ToLower() + "}\n");
+                    camStartedHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Started\",\"id\":\"" + status.CameraId + "\",\"val\":" + status.LiveRequested.ToString().ToLower() + "}\n");
 
-                    // The sender is cast to the event args type, and the second argument's
-                    // ToString() becomes the "type" field. A null Value is sent as JSON null, and
-                    // any other value is quoted.
-                    abstractItemHandler = (s, d) => messageQueue.Enqueue("{\"type\":\"" + d + "\",\"id\":\"" + ((AbstractItemChangedEventArgs)s).Data.GUID + "\",\"val\":" + (((AbstractItemChangedEventArgs)s).Data.Value == null ? "null" : "\"" + ((AbstractItemChangedEventArgs)s).Data.Value + "\"") + "}\n");
-                    // The state is lowercased and sent unquoted, for example True becomes true.
-                    deviceIoOutHandler = (s, d) => messageQueue.Enqueue("{\"type\":\"Output\",\"id\":\"" + ((DeviceIOOutputChangedEventArgs)s).Data.DeviceId + "\",\"val\":" + ((DeviceIOOutputChangedEventArgs)s).Data.State.ToString().ToLower() + "}\n");
-                    deviceIoInHandler = (s, d) => messageQueue.Enqueue("{\"type\":\"Input\",\"id\":\"" + ((DeviceIOInputChangedEventArgs)s).Data.DeviceId + "\",\"val\":" + ((DeviceIOInputChangedEventArgs)s).Data.State.ToString().ToLower() + "}\n");
+                    // The map client raises these with the item's id string as sender. The value
+                    // is the item's activation state as the map service reports it (-1 when the
+                    // item is unknown); a device IO input only flashes, so it is sent as 1.
+                    abstractItemHandler = (s, d) => messageQueue.Enqueue("{\"type\":\"AbstractItem\",\"id\":\"" + s + "\",\"val\":" + MapItemActivation(s, SmartRCControllerDefinition.SmartAbstractItemKind) + "}\n");
+                    deviceIoOutHandler = (s, d) => messageQueue.Enqueue("{\"type\":\"Output\",\"id\":\"" + s + "\",\"val\":" + MapItemActivation(s, SmartRCControllerDefinition.SmartIODeviceOutputKind) + "}\n");
+                    deviceIoInHandler = (s, d) => messageQueue.Enqueue("{\"type\":\"Input\",\"id\":\"" + s + "\",\"val\":1}\n");
 
                     var statusService = SystemStatusRequest.getInstance();
                     statusService.outputStatusChanged += outputHandler;
@@ -307,6 +306,12 @@ namespace QuadeVik.SmartRCController.RestServer
                 if (metadataHandler != null)
                     OnMetadataReceived -= metadataHandler;
             }
+        }
+
+        private static int MapItemActivation(object sender, Guid kind)
+        {
+            VideoOS.Platform.Item item = Guid.TryParse(sender as string, out Guid id) ? VideoOS.Platform.Configuration.Instance.GetItem(id, kind) : null;
+            return item == null ? -1 : EventServerMapServiceMultiServer.Instance.getItemActivationStatusOf(item);
         }
 
         private async Task HandlePostSetPlaybackCommand(Dictionary<string, string> headers, StreamReader reader, StreamWriter writer)

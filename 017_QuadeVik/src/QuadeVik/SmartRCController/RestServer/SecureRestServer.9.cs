@@ -81,7 +81,7 @@ namespace QuadeVik.SmartRCController.RestServer
                                 // 1. Match by reported ID
                                 if (clientReportedId != Guid.Empty)
                                 {
-                                    matchedProfile = profiles.FirstOrDefault(p => p.SmartRCControllerId == clientReportedId);
+                                    matchedProfile = profiles.FirstOrDefault(p => p.rcControllerInstanceId == clientReportedId);
                                 }
                                 
                                 // 2. Determine if this is a local localhost loopback connection or matches our hostname
@@ -197,6 +197,10 @@ namespace QuadeVik.SmartRCController.RestServer
                 Logging.Logging.getLoggingInstance().printOut("SmartRC Tunnel Handshake Error: " + ex.Message);
             }
         }
+
+        // The rest of this file is an older stream design that calls members existing nowhere;
+        // it stays out of the build (README). The handshake above is what the tunnel route serves.
+#if SMARTRC_OLDER_STREAM_DESIGN
 
         // EventStreaming
         private void SaveStreamMessage(string streamName, object payloadData, ConcurrentQueue<string> messageQueue)
@@ -438,5 +442,6 @@ namespace QuadeVik.SmartRCController.RestServer
             AlarmListUpdateWatcher.Instance().registerAlarmChanged(arg => OnAlarmChanged(arg, messageQueue));
             // --------  End of SDK Alarm with Event ------- //
         }
+#endif
     }
 }
