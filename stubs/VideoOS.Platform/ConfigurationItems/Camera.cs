@@ -6,7 +6,7 @@ namespace VideoOS.Platform.ConfigurationItems
 {
     /// <summary>
     /// A camera's configuration, read from the site item: presets are its child items of kind Preset,
-    /// the shortcut its property Shortcut, Enabled its property Enabled (default true).
+    /// the shortcut its property ShortCut (as the site's camera items carry it; none is 0), Enabled its property Enabled (default true).
     /// </summary>
     public class Camera
     {
@@ -21,7 +21,8 @@ namespace VideoOS.Platform.ConfigurationItems
             Enabled = !item.Properties.TryGetValue("Enabled", out value) || bool.Parse(value);
             foreach (Item preset in item.GetChildren().Where(c => c.FQID.Kind == Kind.Preset))
                 PtzPresetFolder.PtzPresets.Add(new PtzPreset { Id = preset.FQID.ObjectId.ToString(), Name = preset.Name });
-            ClientSettingsFolder.ClientSettings.Add(new ClientSettings { Shortcut = item.Properties.TryGetValue("Shortcut", out value) ? int.Parse(value) : 0 });
+            int shortcut;
+            ClientSettingsFolder.ClientSettings.Add(new ClientSettings { Shortcut = item.Properties.TryGetValue("ShortCut", out value) && int.TryParse(value, out shortcut) ? shortcut : 0 });
         }
 
         public string Id { get; private set; }

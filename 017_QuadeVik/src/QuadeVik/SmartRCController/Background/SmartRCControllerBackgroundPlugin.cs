@@ -212,6 +212,8 @@ namespace QuadeVik.SmartRCController.Background
 
         public override void Close()
         {
+            // A reload still waiting out its debounce would start the services again after Close.
+            _debounceTokenSource?.Cancel();
             if (this._RestServerHost != null)
             {
                 try
