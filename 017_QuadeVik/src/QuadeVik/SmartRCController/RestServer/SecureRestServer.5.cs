@@ -312,9 +312,15 @@ namespace QuadeVik.SmartRCController.RestServer
                     width = reqWidth;
                 }
 
+                int height = 720;
+                if (int.TryParse(queryParams["height"], out int reqHeight) && reqHeight > 0)
+                {
+                    height = reqHeight;
+                }
+
                 // Call the recording server for a live image
 
-                byte[] imageBytes = getImageFromRecordingServer(cameraId, width, width);
+                byte[] imageBytes = getImageFromRecordingServer(cameraId, width, height);
 
                 if (imageBytes == null || imageBytes.Length == 0)
                 {
