@@ -148,6 +148,15 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Screenshot_of_a_screen_comes_from_the_SmartRC_over_the_tunnel()
+        {
+            Response shot = _c.Send("GET", "/api/smartrc/screenshot?instance=Wall1&width=320&height=180&cursor=false&screenindex=1", Controller.Admin);
+            Assert.Contains("Content-Type: image/jpeg", shot.Head);
+            Assert.Equal("JPEG of 320|180|False|1", shot.Body);
+            Assert.Equal(404, _c.Send("GET", "/api/smartrc/screenshot?instance=Nowhere", Controller.Admin).Status);
+        }
+
+        [Fact]
         public void History_back_and_forward_show_the_monitors_earlier_and_later_state_again()
         {
             _c.Peer.SendStatus(Status(1, "First", Entrance, "<rect x=\"0\" y=\"0\" w=\"1000\" h=\"1000\" />"));
@@ -309,6 +318,8 @@ namespace FrontEnd.Tests
                 TunnelFrame frame;
                 while ((frame = await SmartRCTunnelProtocol.ReadFrameAsync(_ssl, _stop.Token)) != null)
                 {
+                    if (frame.FrameType == TunnelFrameType.ScreenshotRequest)
+                        Write(new TunnelFrame { FrameType = TunnelFrameType.ScreenshotResponse, CorrelationId = frame.CorrelationId, Payload = Encoding.ASCII.GetBytes("JPEG of " + frame.GetPayloadAsString()) });
                     if (frame.FrameType != TunnelFrameType.XmlCommandRequest)
                         continue;
                     Commands.Add(frame.GetPayloadAsString());
