@@ -15,6 +15,12 @@ namespace VideoOS.Platform.Admin
         }
 
         public ItemNode(Guid kind, Guid parentKind, string name, Image image, string namePlural, Image imagePlural,
+            Category category, bool includeInExport, ItemsAllowed itemsAllowed, ItemManager itemManager, List<ItemNode> children, string securityNamespace)
+            : this(kind, parentKind, name, image, namePlural, imagePlural, category, includeInExport, itemsAllowed, itemManager, children)
+        {
+        }
+
+        public ItemNode(Guid kind, Guid parentKind, string name, Image image, string namePlural, Image imagePlural,
             Category category, bool includeInExport, ItemsAllowed itemsAllowed, ItemManager itemManager, List<ItemNode> children)
         {
             Kind = kind;

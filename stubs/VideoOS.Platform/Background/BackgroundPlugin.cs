@@ -32,11 +32,11 @@ namespace VideoOS.Platform.Background
             _properties = OptionsProperties.Read(node);
         }
 
-        /// <summary>The property's value, null when it is not there.</summary>
-        public string GetProperty(string key)
+        /// <summary>The property's value (read by Deserialize, else by LoadProperties), null when it is not there.</summary>
+        public new string GetProperty(string key)
         {
             string value;
-            return _properties.TryGetValue(key, out value) ? value : null;
+            return _properties.TryGetValue(key, out value) ? value : base.GetProperty(key);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
 // The stand-alone login: the site of Site.xml answers a login to its management server's host
-// and port with the user and password Site.xml names (loginUser, loginPassword).
+// and port with the user and password Site.xml names (loginUser, loginPassword). A basic user
+// logs in when Site.xml holds that user with the same Password property.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,6 +54,15 @@ namespace VideoOS.Platform.SDK
         {
             lock (_servers)
                 _servers.Clear();
+        }
+
+        /// <summary>Logs the basic user in to the site at the uri; throws NotAuthorizedMIPException on wrong credentials.</summary>
+        public static void Login(Uri uri, NetworkCredential credential)
+        {
+            Item user = VideoOS.Platform.Util.SecurityAccess.FindUser(credential.UserName);
+            string password;
+            if (user == null || !user.Properties.TryGetValue("Password", out password) || password != credential.Password)
+                throw new NotAuthorizedMIPException("Login failed for '" + credential.UserName + "' at " + uri);
         }
     }
 }

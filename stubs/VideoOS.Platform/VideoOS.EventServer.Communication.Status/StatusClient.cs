@@ -34,7 +34,7 @@ namespace VideoOS.EventServer.Communication.Status
         public VideoOS.EventServer.Communication.Map.MapObjectState[] GetStatus(string itemId)
         {
             Guid id;
-            if (!Guid.TryParse(itemId, out id) || Configuration.Instance.GetItem(id, Guid.Empty) == null)
+            if (!Guid.TryParse(itemId, out id) || VideoOS.Platform.Configuration.Instance.GetItem(id, Guid.Empty) == null)
                 return new VideoOS.EventServer.Communication.Map.MapObjectState[0];
             return new[] { new VideoOS.EventServer.Communication.Map.MapObjectState { State = new Guid("8f889129-4002-49be-9a35-34b4a9afd465") } };
         }

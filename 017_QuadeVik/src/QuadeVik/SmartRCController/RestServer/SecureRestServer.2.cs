@@ -1,10 +1,6 @@
-using QuadeVik.NOC.Local;
-using QuadeVik.SmartRCController.AlarmDefinitions;
 using QuadeVik.SmartRCController.Background;
 using QuadeVik.SmartRCController.Configuration;
-using QuadeVik.SmartRCController.Extentions;
 using QuadeVik.SmartRCController.RestAPIServer;
-using QuadeVik.SmartRCController.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -19,21 +15,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
-using QuadeVik.SmartRCController.AlarmComposer;
 using QuadeVik.SmartRCController.Event;
 using QuadeVik.SmartRCController.Logging;
-using QuadeVik.SmartRCController.Scenarios;
-using QuadeVik.SmartRCController.Scenarios.Action;
-using QuadeVik.SmartRCController.UI;
-using ER.Shared;
-using ER.Shared.AlarmComposerlib.Controller;
-using ER.Shared.MetadataLib;
-using ER.Shared.MetadataLib.Intern;
-using ER.Shared.AlarmComposerLib.Model.ScriptObject;
-using ER.Shared.SmartRCControllerState;
-using ER.Shared.SmartRCControllerState.StateEntries;
-using ER.Shared.SmartRCControllerState.StateEvents;
-using MediaLib.Entries;
 
 namespace QuadeVik.SmartRCController.RestServer
 {
@@ -155,8 +138,8 @@ namespace QuadeVik.SmartRCController.RestServer
                                 // holding the slot would starve new clients.
                                 releaseLimiterForLongLivedStream?.Invoke();
                                 // The tunnel takes over the raw SslStream, so nothing may be
-                                // written through the StreamWriter after this call.
-                                await HandleSmartRCTunnelUpgradeAsync(client, sslStream, writer, authenticatedUser);
+                                // written through the StreamWriter after the handshake reply.
+                                await HandleTunnelHandshakeAsync(client, writer, sslStream);
                                 return; // Connection permanently hijacked
                             }
 
@@ -634,6 +617,9 @@ namespace QuadeVik.SmartRCController.RestServer
 
         #endregion
 
+        // A reverse-session design whose session class and registration exist nowhere; the
+        // tunnel route serves HandleTunnelHandshakeAsync (.9), which the tunnel client speaks.
+#if SMARTRC_REVERSE_TUNNEL_SESSION
         private async Task HandleSmartRCTunnelUpgradeAsync(TcpClient client, Stream rawStream, StreamWriter writer, SmartRCControllerSecurityManager.CachedUser authenticatedUser)
         {
             try
@@ -669,6 +655,7 @@ namespace QuadeVik.SmartRCController.RestServer
                 QuadeVik.SmartRCController.Logging.Logging.getLoggingInstance().printOut("Tunnel Upgrade failed: " + ex.Message, false);
             }
         }
+#endif
 
         /// <summary>
         /// Relays an XML command unchanged to one SmartRC instance over its tunnel and returns the

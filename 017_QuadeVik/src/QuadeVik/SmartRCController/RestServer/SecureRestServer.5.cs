@@ -17,6 +17,7 @@ using VideoOS.Platform.Data;
 using VideoOS.Platform.SDK.Proxy.RecorderServices;
 using VideoOS.Platform.Messaging;
 using VideoOS.Platform.Login;
+using StatusEventHandler = QuadeVik.SmartRCController.StatusAPI.StatusEventHandler;
 
 namespace QuadeVik.SmartRCController.RestServer
 {
@@ -311,9 +312,15 @@ namespace QuadeVik.SmartRCController.RestServer
                     width = reqWidth;
                 }
 
+                int height = 720;
+                if (int.TryParse(queryParams["height"], out int reqHeight) && reqHeight > 0)
+                {
+                    height = reqHeight;
+                }
+
                 // Call the recording server for a live image
 
-                byte[] imageBytes = getImageFromRecordingServer(cameraId, width, width);
+                byte[] imageBytes = getImageFromRecordingServer(cameraId, width, height);
 
                 if (imageBytes == null || imageBytes.Length == 0)
                 {
@@ -347,7 +354,7 @@ namespace QuadeVik.SmartRCController.RestServer
         {
             try
             {
-                Item cameraItem = Configuration.Instance.GetItem(cameraId, Kind.Camera);
+                Item cameraItem = VideoOS.Platform.Configuration.Instance.GetItem(cameraId, Kind.Camera);
                 if (cameraItem != null)
                 {
                     LoginSettings loginSettings = VideoOS.Platform.Login.LoginSettingsCache.GetLoginSettings(VideoOS.Platform.EnvironmentManager.Instance.MasterSite);
