@@ -34,6 +34,21 @@ namespace FrontEnd.Tests
         }
 
         /// <summary>The engine from the Factory, holding system "Site" with its "Default" page.</summary>
+        /// <summary>Answers the engine's notice dialog with OK, as a user would, wherever this process shows it.</summary>
+        static Part012Engine()
+        {
+            new System.Threading.Thread(() =>
+            {
+                while (true)
+                {
+                    System.Threading.Thread.Sleep(200);
+                    foreach (System.Windows.Forms.Form open in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
+                        if (open.Name == "InstallationNotificationDialog" && open.IsHandleCreated)
+                            open.BeginInvoke(new Action(open.Close));
+                }
+            }) { IsBackground = true }.Start();
+        }
+
         internal static ISSCM_1_1 Install()
         {
             // A window another test left open makes this process one with a main window, where the engine shows its notices in a dialog.
