@@ -27,6 +27,9 @@ namespace FrontEnd.Tests
                 {
                     System.Threading.Thread.Sleep(100);
                     form = Application.OpenForms.Cast<Form>().ToList().SingleOrDefault(f => f.Name == "ManagerForm" && f.Visible && f.IsHandleCreated);
+                    // ... and for its tree to be filled down to the elements.
+                    if (form != null && !(bool)form.Invoke(new Func<bool>(() => form.Controls.OfType<TreeView>().Single().GetNodeCount(true) >= 6)))
+                        form = null;
                 }
                 if (form == null) return;
                 form.Invoke(new Action(() =>
