@@ -380,6 +380,11 @@ namespace FrontEnd.Tests
                 main.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
                 VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(new Guid("123b10e7-AADE-4d7e-b750-573edb8d25af"), main);
 
+                // The stand-in keeps one message communication a process, typed by the environment
+                // that starts it, and the client tests share it; so it is started as by the
+                // Management Client that stored the configuration before the process plays the Event Server.
+                EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
+                MessageCommunicationManager.Start(EnvironmentManager.Instance.MasterSite.ServerId);
                 EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Service;
                 _definition.Init();
                 _background = _definition.BackgroundPlugins[0];
