@@ -5,6 +5,13 @@ namespace VideoOS.Platform.Messaging
     public static class PlaybackCommand
     {
         public const string Goto = "Goto";
+        public const string Begin = "Begin";
+        public const string End = "End";
+        public const string Next = "Next";
+        public const string Previous = "Previous";
+        public const string NextSequence = "NextSequence";
+        public const string PreviousSequence = "PreviousSequence";
+        public const string PlayReverse = "PlayReverse";
         public const string PlayForward = "PlayForward";
         public const string PlayStop = "PlayStop";
     }
