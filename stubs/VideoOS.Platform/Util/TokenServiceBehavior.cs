@@ -17,7 +17,7 @@ namespace VideoOS.Platform.Util
 
         public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
         {
-            clientRuntime.ClientMessageInspectors.Add(this);
+            clientRuntime.MessageInspectors.Add(this);
         }
 
         public object BeforeSendRequest(ref Message request, System.ServiceModel.IClientChannel channel)
