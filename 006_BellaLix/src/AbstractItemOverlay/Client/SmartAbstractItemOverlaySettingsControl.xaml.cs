@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using VideoOS.Platform.Configuration;
 
 namespace BellaLix.AbstractItemOverlay.Client
 {

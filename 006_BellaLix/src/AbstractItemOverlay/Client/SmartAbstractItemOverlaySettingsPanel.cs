@@ -16,11 +16,8 @@ namespace BellaLix.AbstractItemOverlay.Client
 
         public SmartAbstractItemOverlaySettingsPanel(SmartAbstractItemOverlayConfigUpdate CommunicationObject)
         {
-            // The control is built before the field is assigned, so it receives a null
-            // communication object here; GenerateUserControl does not rebuild it, because the
-            // field is already non-null.
-            this._userControl = new SmartAbstractItemOverlaySettingsControl(_communicationObject, this);
             this._communicationObject = CommunicationObject;
+            this._userControl = new SmartAbstractItemOverlaySettingsControl(_communicationObject, this);
         }
 
         public override Guid Id

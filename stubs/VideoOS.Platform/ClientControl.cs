@@ -1,8 +1,11 @@
 // Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using VideoOS.Platform.Client;
 
-namespace VideoOS.Platform.Client
+namespace VideoOS.Platform
 {
     /// <summary>The Smart Client's workspaces and its view groups (here: the temporary ones plug-ins create).</summary>
     public class ClientControl
@@ -29,6 +32,26 @@ namespace VideoOS.Platform.Client
         public List<Item> GetViewGroupItems()
         {
             lock (_groups) return new List<Item>(_groups);
+        }
+
+        public delegate void NewImageViewerControlHandler(ImageViewerAddOn imageViewerAddOn);
+
+        /// <summary>Raised for each camera tile the client shows.</summary>
+        public event NewImageViewerControlHandler NewImageViewerControlEvent;
+
+        /// <summary>Runs the action on the UI thread: an open form's thread when there is one, else the caller's.</summary>
+        public void CallOnUiThread(Action action)
+        {
+            Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.IsHandleCreated);
+            if (form != null && form.InvokeRequired)
+                form.Invoke(action);
+            else
+                action();
+        }
+
+        /// <summary>The stand-in's theme never changes, so a registered control keeps its own colours.</summary>
+        public void RegisterUIControlForAutoTheming(Control control)
+        {
         }
     }
 }
