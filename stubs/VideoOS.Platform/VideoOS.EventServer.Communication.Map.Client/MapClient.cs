@@ -1,8 +1,8 @@
 // Stands in for the host SDK (the Event Server's communication clients); written from the calls the plug-ins make.
 // In-process: the plug-in items are the items of the loaded plug-ins' item nodes that carry map
-// icons or a context menu; a long poll answers with the items whose icon or status details changed
-// since the previous answer; a plug-in action is the TriggerCommand the host sends to the item, with
-// the logged-in user as sender.
+// icons or a context menu (an item's own menu before its node's); a long poll answers with the
+// items whose icon or status details changed since the previous answer; a plug-in action is the
+// TriggerCommand the host sends to the item, with the logged-in user as sender.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -108,6 +108,16 @@ namespace VideoOS.EventServer.Communication.Map.Client
             }
         }
 
+        /// <summary>The node's items: its top-level ones and those under each item of its parent node.</summary>
+        private static List<Item> ItemsOf(ItemNode node)
+        {
+            List<Item> items = new List<Item>(node.ItemManager.GetItems() ?? new List<Item>());
+            foreach (ItemNode parent in Nodes().Where(n => n.ItemManager != null && n.Children.Contains(node)))
+                foreach (Item parentItem in ItemsOf(parent))
+                    items.AddRange((node.ItemManager.GetItems(parentItem) ?? new List<Item>()).Where(i => !items.Any(x => x.FQID.ObjectId == i.FQID.ObjectId)));
+            return items;
+        }
+
         /// <summary>Each map plug-in item with what tells a change: its icon key and status details.</summary>
         private static List<Tuple<MapPlugInItem, string>> Snapshot()
         {
@@ -115,7 +125,7 @@ namespace VideoOS.EventServer.Communication.Map.Client
             foreach (ItemNode node in Nodes().Where(n => n.ItemManager != null && (n.MapIconDictionary != null || n.ContextMenu != null)))
             {
                 List<Item> items;
-                try { items = node.ItemManager.GetItems(); }
+                try { items = ItemsOf(node); }
                 catch (Exception) { continue; }
                 foreach (Item item in items ?? new List<Item>())
                 {
@@ -129,7 +139,7 @@ namespace VideoOS.EventServer.Communication.Map.Client
                         Name = item.Name,
                         ItemType = node.Kind,
                         Icon = icon,
-                        ContextMenu = (node.ContextMenu ?? new System.Collections.ObjectModel.Collection<MapAlarmContextMenu>()).Select(m => new MapPlugInContextMenuItem { ID = m.Command, Text = m.Text }).ToArray()
+                        ContextMenu = (item.ContextMenu ?? node.ContextMenu ?? new System.Collections.ObjectModel.Collection<MapAlarmContextMenu>()).Select(m => new MapPlugInContextMenuItem { ID = m.Command, Text = m.Text }).ToArray()
                     };
                     result.Add(Tuple.Create(mapItem, icon + "|" + details));
                 }
