@@ -7,7 +7,7 @@ using VideoOS.Platform.Client;
 
 namespace VideoOS.Platform
 {
-    /// <summary>The Smart Client's workspaces and its view groups (here: the temporary ones plug-ins create).</summary>
+    /// <summary>The client side of the SDK: the Smart Client's workspaces and view groups (here: the temporary ones plug-ins create), and the viewers and audio players a stand-alone program makes.</summary>
     public class ClientControl
     {
         public static readonly Guid LiveBuildInWorkSpaceId = new Guid("0C000000-0000-4000-8000-000000000001");
@@ -19,6 +19,20 @@ namespace VideoOS.Platform
         public static ClientControl Instance
         {
             get { return _instance; }
+        }
+
+        public void Init()
+        {
+        }
+
+        public ImageViewerControl GenerateImageViewerControl()
+        {
+            return new ImageViewerControl();
+        }
+
+        public AudioPlayerControl GenerateAudioPlayerControl()
+        {
+            return new AudioPlayerControl();
         }
 
         /// <summary>A view group that lasts as long as the client runs.</summary>
