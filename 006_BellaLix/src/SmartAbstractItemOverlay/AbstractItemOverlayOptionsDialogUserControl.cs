@@ -231,10 +231,10 @@ namespace BellaLix.SmartAbstractItemOverlay
       private void setControlToAutoTheming(Control control)
       {
 
-          VideoOS.Platform.ClientControl.Instance.RegisterUIControlForAutoTheming(control);
+          VideoOS.Platform.Client.ClientControl.Instance.RegisterUIControlForAutoTheming(control);
           // Add all controls in the Form
           foreach (Control c in this.Controls)
-              VideoOS.Platform.ClientControl.Instance.RegisterUIControlForAutoTheming(c);
+              VideoOS.Platform.Client.ClientControl.Instance.RegisterUIControlForAutoTheming(c);
 
       }
 
@@ -246,7 +246,7 @@ namespace BellaLix.SmartAbstractItemOverlay
       public override void Close()
       {
 
-          VideoOS.Platform.ClientControl.Instance.CallOnUiThread(new Action(delegate ()
+          VideoOS.Platform.Client.ClientControl.Instance.CallOnUiThread(new Action(delegate ()
           {}));
 
       }

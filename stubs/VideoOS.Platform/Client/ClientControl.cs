@@ -3,9 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using VideoOS.Platform.Client;
 
-namespace VideoOS.Platform
+namespace VideoOS.Platform.Client
 {
     /// <summary>The client side of the SDK: the Smart Client's workspaces and view groups (here: the temporary ones plug-ins create), and the viewers and audio players a stand-alone program makes.</summary>
     public class ClientControl
