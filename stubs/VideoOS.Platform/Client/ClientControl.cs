@@ -377,5 +377,10 @@ namespace VideoOS.Platform.Client
         }
 
         #endregion
+
+        /// <summary>The stand-in's theme never changes, so a registered control keeps its own colours.</summary>
+        public void RegisterUIControlForAutoTheming(System.Windows.Forms.Control control)
+        {
+        }
     }
 }

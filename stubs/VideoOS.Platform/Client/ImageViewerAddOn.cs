@@ -20,12 +20,21 @@ namespace VideoOS.Platform.Client
             WindowFQID = windowFQID;
             LayoutIndex = layoutIndex;
             Size = size;
+            WindowInformation = new WindowInformation { Window = windowFQID, ViewAndLayoutItem = ClientControl.Instance.GetViewInWindow(windowFQID), LayoutIndex = layoutIndex };
         }
 
         public FQID CameraFQID { get; private set; }
         public FQID WindowFQID { get; private set; }
         public int LayoutIndex { get; private set; }
         public Size Size { get; private set; }
+        public WindowInformation WindowInformation { get; private set; }
+
+        public event EventHandler<PassRequestEventArgs> StartLiveEvent;
+        public event EventHandler<PassRequestEventArgs> StopLiveEvent;
+        public event EventHandler CloseEvent;
+        public event EventHandler PropertyChangedEvent;
+        public event EventHandler UserControlSizeOrLocationChangedEvent;
+        public event EventHandler<ImageDisplayedEventArgs> ImageDisplayedEvent;
 
         /// <summary>The overlay layers set so far.</summary>
         public IEnumerable<int> OverlayLayers
@@ -60,6 +69,12 @@ namespace VideoOS.Platform.Client
             lock (_activeElements)
                 _activeElements[id] = elements;
             return id;
+        }
+
+        public void ActiveElementsOverlayRemove(Guid id)
+        {
+            lock (_activeElements)
+                _activeElements.Remove(id);
         }
     }
 }
