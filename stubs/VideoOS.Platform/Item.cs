@@ -33,6 +33,11 @@ namespace VideoOS.Platform
             return new List<Item>(Children);
         }
 
+        public virtual HasRelated HasRelated
+        {
+            get { return GetRelated().Count > 0 ? HasRelated.Yes : HasRelated.No; }
+        }
+
         public virtual List<Item> GetRelated()
         {
             return new List<Item>(Related);

@@ -10,5 +10,17 @@ namespace VideoOS.Platform.Client
         public virtual bool ShowToolbar { get { return true; } }
         public virtual bool Maximized { get; set; }
         public virtual bool Selected { get; set; }
+
+        /// <summary>Tells the client the view item was clicked: it becomes the selected one.</summary>
+        public void FireClickEvent()
+        {
+            Selected = true;
+        }
+
+        /// <summary>Tells the client the view item was double-clicked: it is maximized, or restored.</summary>
+        public void FireDoubleClickEvent()
+        {
+            Maximized = !Maximized;
+        }
     }
 }

@@ -14,8 +14,6 @@ using BellaLix.Plugin.Map.MapContentType;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
 using BellaLix.Plugin.Map.MapContentType.MapItems.ViewItems;
-using BellaLix.ControlRoom.ServerCommandLib.DataContract;
-using VideoOS.Platform.Live;
 
 namespace BellaLix.MIPPlugin.SmartControlRoom
 {
@@ -248,7 +246,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom
                     myCommandData.MultiWindowCommand = windowCmd;
                     // An empty result collection makes result[0] throw. That exception, like any
                     // other here, is caught below.
-                    Collection<object> result = EnvironmentManager.Instance.SendMessage(new Message("SmartClient.MultiWindowCommand", myCommandData), null, null);
+                    Collection<object> result = EnvironmentManager.Instance.SendMessage(new VideoOS.Platform.Messaging.Message("SmartClient.MultiWindowCommand", myCommandData), null, null);
                     return result[0] as FQID;
 
                 }));

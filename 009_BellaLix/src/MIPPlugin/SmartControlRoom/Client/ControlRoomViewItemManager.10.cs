@@ -1,4 +1,3 @@
-using BellaLix.ControlRoom.ServerCommandLib;
 using BellaLix.Plugin.Map;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
@@ -7,20 +6,12 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using BellaLix.Plugin.Map.MapContentType.MainWindows;
 using VideoOS.EventServer.Communication;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Data;
 using VideoOS.Platform.Messaging;
-using VideoOS.Platform.SmartMap;
-using VideoOS.Platform.SmartMapManager;
-using BellaLix.MIPPlugin.SmartControlRoom.UI.EventConfiguration;
 using SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts;
-using BellaLix.MIPPlugin.SmartControlRoom.SmartActions.Display;
-using BellaLix.Plugin.Map.MapContentType.MapItems.Map;
-using BellaLix.Plugin.Map.MapContentType.MapItems.Devices;
-using MIPSDK_Samples_UIEventGenerator;
 using BellaLix.Plugin.Map.MapHandler;
 using SELRANO.Milestone.SmartXDisplay;
 using Message = VideoOS.Platform.Messaging.Message;
@@ -132,7 +123,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                     Message msg = new Message("SmartClient.SmartClientMessageCommand");
                                     msg.Data = new SmartClientMessageData
                                     {
-                                        MessageId = "19771",
+                                        MessageId = new Guid("00019771-0000-0000-0000-000000000000"),
                                         Message = "Information: Smart Control Room " + LicenseText,
                                         IsClosable = true,
                                         MessageType = SmartClientMessageDataType.Information,
@@ -182,7 +173,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                         Message msg = new Message("SmartClient.SmartClientMessageCommand");
                         msg.Data = new SmartClientMessageData
                         {
-                            MessageId = "19771",
+                            MessageId = new Guid("00019771-0000-0000-0000-000000000000"),
                             Message = "Information: " + LicenseText,
                             IsClosable = true,
                             MessageType = SmartClientMessageDataType.Information,

@@ -9,7 +9,7 @@ using VideoOS.Platform.Client;
 using BellaLix.Plugin.Map;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapProperties;
-using BellaLix.Plugin.Map.MapEditor;
+using MapHandler = BellaLix.Plugin.Map.MapHandler;
     
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 {

@@ -1,8 +1,4 @@
-using BellaLix.ControlRoom;
-using BellaLix.ControlRoom.Enums;
-using BellaLix.Plugin.Map.Background;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
-using MIP;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -14,8 +10,6 @@ using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
-using VideoOS.Platform.Util;
-using Rotation = VideoOS.Platform.Client.Rotation;
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 {

@@ -400,7 +400,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                             // configuration by the alert object's ParentId. A null
                                             // result would throw on .Name, and this block has no
                                             // try/catch around it.
-                                            Item ioDevice = Configuration.Instance.GetItemConfiguration(anDeviceInputAlert.FQID.ServerId, SmartControlRoomDefinition.SmartControlRoom_PluginId, SmartControlRoomDefinition.SmartIODeviceKind, anDeviceInputAlert.FQID.ParentId);
+                                            Item ioDevice = Configuration.Instance.GetItemConfiguration(anDeviceInputAlert.FQID.ServerId, SmartControlRoomDefinition.SmartIODevicePluginID, SmartControlRoomDefinition.SmartIODeviceKind, anDeviceInputAlert.FQID.ParentId);
 
                                             TreeNode ioDeviceParentNode = new TreeNode();
                                             ioDeviceParentNode.Text = ioDevice.Name;
@@ -439,7 +439,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                         }
                                         else if (anDeviceOutputAlert != null)
                                         {
-                                            Item ioDevice = Configuration.Instance.GetItemConfiguration(anDeviceOutputAlert.FQID.ServerId, SmartControlRoomDefinition.SmartControlRoom_PluginId, SmartControlRoomDefinition.SmartIODeviceKind, anDeviceOutputAlert.FQID.ParentId);
+                                            Item ioDevice = Configuration.Instance.GetItemConfiguration(anDeviceOutputAlert.FQID.ServerId, SmartControlRoomDefinition.SmartIODevicePluginID, SmartControlRoomDefinition.SmartIODeviceKind, anDeviceOutputAlert.FQID.ParentId);
 
                                             TreeNode ioDeviceParentNode = new TreeNode();
                                             ioDeviceParentNode.Text = ioDevice.Name;

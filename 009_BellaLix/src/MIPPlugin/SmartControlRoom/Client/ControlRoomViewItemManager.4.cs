@@ -5,9 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Forms;
 using BellaLix.MIPPlugin.SmartControlRoom.MapAction;
-using BellaLix.Plugin.Map.Classes;
 using BellaLix.Plugin.Map.Licensing;
-using BellaLix.Plugin.Map.Localization;
 using BellaLix.Plugin.Map.MapContentType.MapContent;
 using BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback;
 using BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback.Export;
@@ -15,17 +13,11 @@ using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
 using BellaLix.Plugin.Map.MapContentType.MapItems.SlidingPanel;
 using BellaLix.Plugin.Map.MapHandler;
-using BellaLix.Plugin.Map.Metadata;
-using BellaLix.Plugin.Map.MipPanes;
-using BellaLix.Plugin.Map.Presentation.Themes;
 using BellaLix.Plugin.Map.StatusApi;
-using BellaLix.Plugin.Map.XDisplay;
+using StatusEventHandler = BellaLix.Plugin.Map.StatusApi.StatusEventHandler;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
-using VideoOS.Platform.Live;
 using VideoOS.Platform.Messaging;
-using VideoOS.Platform.Util;
-using VideoOS.UI.Notification;
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 {

@@ -1,18 +1,17 @@
 using SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts;
-using BellaLix.MIPPlugin.SmartControlRoom.Helper;
 using BellaLix.MIPPlugin.SmartControlRoom.Logging;
 using BellaLix.Plugin;
 using BellaLix.Plugin.Map;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
 using BellaLix.Plugin.Map.MapContentType.MapItems.ViewItems;
+using MapHandler = BellaLix.Plugin.Map.MapHandler;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Messaging;
-using VideoOS.Platform.SDK.Macros;
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 {
     public partial class ControlRoomViewItemManager : ViewItemManager

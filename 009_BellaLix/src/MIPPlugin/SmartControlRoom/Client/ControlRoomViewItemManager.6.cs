@@ -7,8 +7,6 @@ using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
 using BellaLix.Plugin.Map.MapHandler;
 using BellaLix.Plugin.Map.StatusApi;
-using BellaLix.MIPPlugin.SmartControlRoom.Client.PropertyForm;
-using BellaLix.MIPPlugin.SmartControlRoom.Client.StatusApi;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Messaging;
@@ -19,7 +17,6 @@ using Timer = System.Windows.Forms.Timer;
 using Message = VideoOS.Platform.Messaging.Message;
 using BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback;
 using BellaLix.Plugin.Map.DPIExtension;
-using BellaLix.ControlRoom.ServerCommandLib;
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 {

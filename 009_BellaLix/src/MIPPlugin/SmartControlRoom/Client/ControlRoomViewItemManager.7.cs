@@ -5,20 +5,12 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts;
-using BellaLix.ControlRoom.ServerCommandLib;
-using BellaLix.ControlRoom.ServerCommandLib.CommunicationClasses;
-using BellaLix.ControlRoom.ServerCommandLib.MessageClasses;
-using BellaLix.Plugin.Map.ClientControls;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapHandler;
 using BellaLix.MIPPlugin.SmartControlRoom;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Messaging;
-using VideoOS.Platform.Security;
-using VideoOS.RemoteClient.ClientToClient;
-using VideoOS.RemoteClient.Plugin;
-using VideoOS.RemoteClient.ViewItem.Interfaces;
 using MessageBox = System.Windows.Forms.MessageBox;
 using Timer = System.Windows.Forms.Timer;
 
@@ -576,7 +568,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                     }
                 }
                 //get old values and change selected view point to new values
-                MapViewPoint newMapViewPoint = new MapViewPoint(maps[selectedMap].MapViewPoints[position].ViewPointId, maps[selectedMap].MapViewPoints[position].ViewPointName, maps[selectedMap].MapViewPoints[position].ViewPointItem, maps[selectedMap].MapViewPoints[position].ViewId, maps[selectedMap].MapViewPoints[position].SystemMonitorLayout, maps[selectedMap].MapViewPoints[position].MivaTorMonitorLayout, maps[selectedMap].MapViewPoints[position].SecondsToShow, relX, relY, maps[selectedMap].MapViewPoints[position].MapObjectItemSize, maps[selectedMap].MapViewPoints[position].IconImagePath_active, MapObjectItem.DEFAULT_IMAGE_PATH_INACTIVE);
+                MapViewPoint newMapViewPoint = new MapViewPoint(maps[selectedMap].MapViewPoints[position].ViewPointId, maps[selectedMap].MapViewPoints[position].ViewPointName, maps[selectedMap].MapViewPoints[position].ViewPointItem, maps[selectedMap].MapViewPoints[position].ViewId, maps[selectedMap].MapViewPoints[position].SystemMonitorLayout, maps[selectedMap].MapViewPoints[position].JohnLayMonitorLayout, maps[selectedMap].MapViewPoints[position].SecondsToShow, relX, relY, maps[selectedMap].MapViewPoints[position].MapObjectItemSize, maps[selectedMap].MapViewPoints[position].IconImagePath_active, MapObjectItem.DEFAULT_IMAGE_PATH_INACTIVE);
                 maps[selectedMap].MapViewPoints[position] = newMapViewPoint;
                 _mapViewItem.Maps = maps;
                 viewItemUserControl.replaceViewPointOnMap(newMapViewPoint, _mapViewItem.ShowItemLabels);
@@ -700,7 +692,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             else if (e.ViewType.Equals("POINTVIEW"))
             {
                 CustomViewLayout layout = getSystemMonitorViewLayoutOfPoint(e.SelectedSource[0]);
-                CustomLayout layoutLay = getMivaTorMonitorViewLayoutOfPoint(e.SelectedSource[0]);
+                CustomLayout layoutLay = getJohnLayMonitorViewLayoutOfPoint(e.SelectedSource[0]);
                 List<object> items = getViewPointItemsOfPoint(e.SelectedSource[0]);
                 startRecordingMultiCamera(items, e.SecondsToRecord);
             }
@@ -724,7 +716,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             else if (e.ViewType.Equals("POINTVIEW"))
             {
                 CustomViewLayout layout = getSystemMonitorViewLayoutOfPoint(e.SelectedSource[0]);
-                CustomLayout layoutLay = getMivaTorMonitorViewLayoutOfPoint(e.SelectedSource[0]);
+                CustomLayout layoutLay = getJohnLayMonitorViewLayoutOfPoint(e.SelectedSource[0]);
                 List<object> items = getViewPointItemsOfPoint(e.SelectedSource[0]);
                 stopRecordingMultiCamera(items);
             }
@@ -735,7 +727,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             // A TriggerCommand sent to the preset's FQID moves the camera to that preset. A null
             // preset is ignored.
             if (e.PresetToGo != null)
-                EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand), e.PresetToGo.FQID);
+                EnvironmentManager.Instance.SendMessage(new VideoOS.Platform.Messaging.Message(MessageId.Control.TriggerCommand), e.PresetToGo.FQID);
         }
     }
 }

@@ -10,21 +10,12 @@ using VideoOS.Platform.Data;
 using VideoOS.Platform.ConfigurationItems;
 using System.Web.Services;
 using System.Net.Sockets;
-using VideoOS.Platform.Live;
 using BellaLix.Plugin.Map.MapHandler;
-using BellaLix.Plugin.Map.MapContentType.MapHandler;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
-using BellaLix.MIPPlugin.SmartControlRoom.Client.Config.Communication;
 using VideoOS.Platform.Messaging;
-using SELRANO.AlarmServerLib;
-using BellaLix.ControlRoom.ServerCommandLib;
-using VideoOS.ConfigurationAPI;
-using SELRANO.Milestone.SmartXDisplay.UI.ViewLayout;
 using SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts;
-using BellaLix.MIPPlugin.SmartControlRoom.Client.CoreClasses;
 using SELRANO.Milestone.SmartXDisplay.UI;
 using VideoOS.Platform.Proxy.AlarmClient;
-using VideoOS.Platform.Proxy.ConfigApi;
 
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client
@@ -51,16 +42,6 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
     /// </summary>        
     public partial class ControlRoomViewItemManager : ViewItemManager
     {
-        /// <summary>
-        /// Hosted WPF control that draws the map; each removal below is mirrored into it after the
-        /// stored map list changes, so the drawn map and the saved list stay in step.
-        /// </summary>
-        private ControlRoomViewItemUserControl viewItemUserControl;
-        /// <summary>
-        /// Holds the maps, scenario views and selected map; every change below goes through its
-        /// Maps, ScenarioViews or SelectedMap setters, or through SaveAndTransmitProperties.
-        /// </summary>
-        private MapViewItem _mapViewItem;
 
 
         #region Events handling

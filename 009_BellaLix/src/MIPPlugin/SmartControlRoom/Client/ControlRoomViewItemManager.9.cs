@@ -1,20 +1,15 @@
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
 using SELRANO.Milestone.SmartXDisplay;
-using SELRANO.Milestone.SmartXDisplay.View;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using BellaLix.Plugin.SmartControlRoom.Library;
-using SELRANO.Milestone.SmartXDisplay.Core.Destktop.Windows;
 using VideoOS.Platform.Client;
 using VideoOS.Platform;
 using VideoOS.Platform.Messaging;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using System.Windows.Forms;
 using SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts;
-using BellaLix.ControlRoom.Server.Library;
 using BellaLix.Plugin.Map.MapHandler;
-using BellaLix.Plugin.SmartControlRoom.Sounds_MethodLib;
 
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client

@@ -1,8 +1,5 @@
-using BellaLix.MIPPlugin.SmartControlRoom.property;
 using BellaLix.MIPPlugin.SmartControlRoom.Properties;
-using BellaLix.MIPPlugin.SmartControlRoom.UCs;
 using BellaLix.Plugin.Map.MapContentType.MapContent;
-using BellaLix.Plugin.Map.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,9 +15,7 @@ using System.Windows.Forms.Integration;
 using System.Xml;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
-using VideoOS.Platform.Config;
 using VideoOS.Platform.ConfigurationItems;
-using VideoOS.Platform.Controls;
 using TreeNode = System.Windows.Forms.TreeNode;
 using TreeView = System.Windows.Forms.TreeView;
 
@@ -277,7 +272,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
         {
             try
             {
-                List<object> viewItems = ControllerManagerExtension.Instance.GetAllOldViewItems();
+                IList viewItems = ControllerManagerExtension.Instance.GetAllOldViewItems();
 
                 foreach (var currentView in viewItems)
                 {
@@ -348,7 +343,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
         {
             // Starts from not licensed so any path that sets no flag leaves the item unlicensed.
             _IsLicenseOkey = false;
-            BellaLix.Plugin.Map.Licensing.SmartProductLic licInfo = new BellaLix.Plugin.Map.Licensing.SmartProductLic(BellaLix.Plugin.Map.Licensing.ProductDefinition.SmartMapProduct);
+            BellaLix.Plugin.Map.Licensing.SmartProductLic licInfo = new BellaLix.Plugin.Map.Licensing.SmartProductLic(SELRANO.Generic.Util.Licensing.ProductDefinition.SmartMapProduct);
             // A product key of "Unknown" means no key was read; the key must also pass checkPLC
             // before the expiry date is looked at.
             if (!licInfo.ProductKey.Equals("Unknown") && licInfo.SmartLic.checkPLC(licInfo.ProductKey))

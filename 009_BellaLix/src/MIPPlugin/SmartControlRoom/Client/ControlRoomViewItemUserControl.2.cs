@@ -2,8 +2,6 @@ using BellaLix.Plugin.Map;
 using BellaLix.Plugin.Map.ImageProcess;
 using BellaLix.Plugin.Map.MapContentType.MapContent.MapControls;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
-using BellaLix.Plugin.SmartControlRoom;
-using BellaLix.Plugin.SmartControlRoom.Client;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,9 +1,5 @@
-using BellaLix.ControlRoom.ServerCommandLib;
-using BellaLix.ControlRoom.ServerCommandLib.EventTypes;
 using BellaLix.Plugin.Map;
-using BellaLix.Plugin.Map.Export;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
-using BellaLix.Server;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VideoOS.Platform.Live;
 using VideoOS.Platform;
 using VideoOS.Platform.UI;
 using VideoOS.Platform.Messaging;
@@ -10,21 +9,11 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Printing;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
-using VideoOS.Platform.SDK.Platform;
 using BellaLix.Plugin.Map.MapContentType;
 using VideoOS.Platform.Client;
-using VideoOS.Platform.SDK.Environment;
-using VideoOS.Platform.SDK.Proxy.Alarm._2018_R2;
 using System.ServiceModel.Channels;
 using System.ServiceModel;
 
-using VideoOS.Platform.Util;
-using VideoOS.Platform.Live.LiveContent;
-using BellaLix.ControlRoom.ServerCommandLib.AlarmService;
-using BellaLix.ControlRoom.ServerCommandLib.BookmarkService;
-using BellaLix.ControlRoom.ServerCommandLib.IOService;
-using BellaLix.ControlRoom.ServerCommandLib.AbstractItemService;
-using BellaLix.ControlRoom.ServerCommandLib.DeviceService;
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 {

@@ -9,37 +9,20 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 
-using ERUI = BellaLix.Plugin.Map.UI;
-using MVPUI = MVP.UI;
 
-using MVP;
-using MVP.UI;
-using MVP.UI.NET;
 
 using VideoOS.Platform;
-using VideoOS.Platform.Config;
-using VideoOS.Platform.Util;
 using VideoOS.Platform.Data;
 using VideoOS.Platform.Messaging;
 
 using BellaLix.Plugin.Map;
 using BellaLix.Plugin.Map.Action;
-using BellaLix.Plugin.Map.Add;
-using BellaLix.Plugin.Map.Data;
-using BellaLix.Plugin.Map.DragDrop;
-using BellaLix.Plugin.Map.Item;
-using BellaLix.Plugin.Map.Proxy;
-using BellaLix.Plugin.Map.UI;
 
 using VideoOS.Platform.Client;
-using BellaLix.Plugin.Map.Item.SubMenu;
 using BellaLix.Plugin.Map.ImageProcess;
-using BellaLix.Plugin.Map.ClientSetting;
-using BellaLix.Plugin.Map.PlaybackControls;
 using BellaLix.Plugin.Map.MapContentType.MapContent;
 using BellaLix.Plugin.Map.MapContentType.MapContent.MapControls;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
-using BellaLix.MIPPlugin.SmartControlRoom.ServerCommandLib;
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 {

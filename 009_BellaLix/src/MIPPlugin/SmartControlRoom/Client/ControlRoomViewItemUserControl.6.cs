@@ -1,12 +1,8 @@
-using BellaLix.ControlRoom.ServerCommandLib;
 using BellaLix.Plugin.Map;
-using BellaLix.Plugin.Map.MapContentControl;
-using BellaLix.Plugin.Map.MapContentControl.MapObjectSource;
 using BellaLix.Plugin.Map.MapContentType;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display.UI;
 using BellaLix.Plugin.Map.MapHandler;
-using BellaLix.Plugin.Map.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,16 +6,11 @@ using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Messaging;
 using VideoOS.Platform.UI;
-using VideoOS.Platform.Util;
 using VideoOS.EventServer.Communication.Map.Client;
-using BellaLix.Plugin.SmartControlRoom;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapHandler;
-using BellaLix.Plugin.SmartControlRoom.MapHandler;
 using BellaLix.Plugin.Map.MapContentType.MapContent.MapControls;
-using ER.SmartControlRoomLibrary;
 using BellaLix.Plugin.Map.MapContentType;
-using BellaLix.MIPPlugin.SmartControlRoom.MIPSetup;
 using System.Security.Policy;
 using Monitor = BellaLix.Plugin.Map.MapContentType.MapItems.Display.Monitor;
 

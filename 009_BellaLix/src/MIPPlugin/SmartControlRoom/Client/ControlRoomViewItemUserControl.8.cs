@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Forms;
 using BellaLix.MIPPlugin.SmartControlRoom.Client;
-using BellaLix.Plugin.ControlRoomSM.Helper;
 using BellaLix.Plugin.Map.MapContentType.MapContent.MapControls;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display.UI;

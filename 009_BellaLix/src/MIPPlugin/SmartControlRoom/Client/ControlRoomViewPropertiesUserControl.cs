@@ -6,6 +6,7 @@ using System.Drawing;
 using BellaLix.Plugin.Map;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using System.Reflection;
+using MapHandler = BellaLix.Plugin.Map.MapHandler;
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BellaLix.ControlRoom.ServerCommandLib;
 using VideoOS.EventServer.Communication.Map;
 using System.ServiceModel;
 using VideoOS.EventServer.Communication;

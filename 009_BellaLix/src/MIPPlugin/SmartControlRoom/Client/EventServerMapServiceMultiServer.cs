@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BellaLix.ControlRoom.ServerCommandLib;
 using VideoOS.Platform;
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client

@@ -1264,9 +1264,9 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                     {
                                         _xmlWriter.WriteAttributeString("systemlayoutid", mapvp.SystemMonitorLayout.Id.ToString());
                                     }
-                                    if (mapvp.MivaTorMonitorLayout != null)
+                                    if (mapvp.JohnLayMonitorLayout != null)
                                     {
-                                        _xmlWriter.WriteAttributeString("jlemonitorlayoutid", mapvp.MivaTorMonitorLayout.ID.ToString());
+                                        _xmlWriter.WriteAttributeString("jlemonitorlayoutid", mapvp.JohnLayMonitorLayout.ID.ToString());
                                     }
                                     string posx = mapvp.PositionX.ToString(System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
                                     string posy = mapvp.PositionY.ToString(System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
@@ -1872,9 +1872,9 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                             {
                                 _xmlWriter.WriteAttributeString("systemlayoutid", mapvp.SystemMonitorLayout.Id.ToString());
                             }
-                            if (mapvp.MivaTorMonitorLayout != null)
+                            if (mapvp.JohnLayMonitorLayout != null)
                             {
-                                _xmlWriter.WriteAttributeString("jlemonitorlayoutid", mapvp.MivaTorMonitorLayout.ID.ToString());
+                                _xmlWriter.WriteAttributeString("jlemonitorlayoutid", mapvp.JohnLayMonitorLayout.ID.ToString());
                             }
                             string posx = mapvp.PositionX.ToString(System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
                             string posy = mapvp.PositionY.ToString(System.Globalization.CultureInfo.InvariantCulture.NumberFormat);

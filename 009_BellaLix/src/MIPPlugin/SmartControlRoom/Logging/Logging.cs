@@ -74,6 +74,14 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Logging
             }
         }
 
+        /// <summary>
+        /// Writes the text with its time stamp.
+        /// </summary>
+        public void printOut(String toPrint)
+        {
+            printOut(toPrint, false);
+        }
+
         public void printOut(String toPrint, bool isLog)
         {
             if (_DebugMode)

@@ -1,4 +1,3 @@
-using BellaLix.Plugin.Map.MapContentType.MapItems.Persistence;
 using System;
 
 namespace BellaLix.Plugin.Map.Action

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace BellaLix.Plugin.Map.ImageProcess
 {
-    internal class ImageProcessor
+    internal static class ImageProcessor
     {
         /// <summary>
         /// Synchronized on a static method locks the class type, so this method and the other two
@@ -68,7 +68,7 @@ namespace BellaLix.Plugin.Map.ImageProcess
         /// shrink the image.
         /// </summary>
         [MethodImplAttribute(MethodImplOptions.Synchronized)]
-        public static Image resizeImage(Image imgToResize, Size size)
+        public static Image resizeImage(this Image imgToResize, Size size)
         {
             int sourceWidth = imgToResize.Width;
             int sourceHeight = imgToResize.Height;

@@ -12,6 +12,7 @@ using VideoOS.Platform.Client;
 using BellaLix.MIPPlugin;
 using VideoOS.Platform.Messaging;
 using BellaLix.MIPPlugin.ServerCommandServiceWrapper;
+using SELRANO.Generic.Util.Licensing;
 using System.Security;
 using System.ComponentModel;
 using Message = VideoOS.Platform.Messaging.Message;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
+using SELRANO.Generic.Util.Licensing;
 
 namespace BellaLix.Plugin.Map.Licensing
 {

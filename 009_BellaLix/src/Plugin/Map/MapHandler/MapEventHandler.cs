@@ -3,15 +3,11 @@ using System.Drawing;
 using System.Collections.Generic;
 using VideoOS.Platform;
 using System.ServiceModel;
-using VideoOS.Platform.Live;
 using VideoOS.Platform.Messaging;
-using VideoOS.Recorder;
-using VideoOS.Platform.Util;
 using BellaLix.Plugin.Map.MapContentType;
 using BellaLix.Plugin.Map.StatusApi.StatusEventHandler;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapItems.ViewItems;
-using d = BellaLix.ControlRoom.ServerCommandLib;
 
 namespace BellaLix.Plugin.Map.MapHandler
 {

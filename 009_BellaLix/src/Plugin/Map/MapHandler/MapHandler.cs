@@ -1,6 +1,5 @@
 using BellaLix.Plugin.Map.Action;
 using System.Windows.Forms;
-using BellaLix.ControlRoom.ServerCommandLib;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 
 namespace BellaLix.Plugin.Map.MapHandler

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using VideoOS.Platform;
-using VideoOS.Platform.Proxy.Status;
 using VideoOS.Platform.Messaging;
 using VideoOS.Platform.Client;
-using VideoOS.Platform.Live;
-using VideoOS.Platform.Util;
 using BellaLix.Plugin.Map.StatusApi.StatusEventHandler;
 
 

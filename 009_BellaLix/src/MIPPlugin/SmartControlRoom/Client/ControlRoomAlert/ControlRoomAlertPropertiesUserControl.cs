@@ -5,9 +5,7 @@ using System.ComponentModel;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using BellaLix.Plugin.Alert.AlertContentType.AlertItem;
-using BellaLix.Plugin.Alert.AlertContentType.AlertList;
 using System.Drawing;
-using VideoOS.EventServer.Communication.Structures;
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
 {

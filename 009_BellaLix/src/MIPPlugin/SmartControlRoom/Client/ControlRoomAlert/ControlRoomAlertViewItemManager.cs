@@ -3,7 +3,7 @@ using BellaLix.Plugin.Alert.AlertContentType.AlertContent;
 using BellaLix.Plugin.Alert.AlertContentType.AlertHandler;
 using BellaLix.Plugin.Alert.AlertContentType.AlertItem;
 using BellaLix.Plugin.Map.Licensing;
-using MIPPlugin.SmartControlRoom.MapImageAdmin.MapAdmin.MapDesignerRelated.MyMapContent;
+using SELRANO.Generic.Util.Licensing;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -497,7 +497,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
                 VideoOS.Platform.Messaging.Message alertMessage = new VideoOS.Platform.Messaging.Message("SmartClient.SmartClientMessageCommand");
 
                 SmartClientMessageData messageHeader = new SmartClientMessageData();
-                messageHeader.MessageId = "19772";
+                messageHeader.MessageId = new Guid("00019772-0000-0000-0000-000000000000");
                 messageHeader.Message = "Information: " + LicenseText;
                 messageHeader.IsClosable = true;
                 messageHeader.MessageType = SmartClientMessageDataType.Warning;

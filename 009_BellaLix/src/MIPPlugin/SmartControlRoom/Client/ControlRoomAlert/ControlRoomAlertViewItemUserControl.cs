@@ -9,7 +9,6 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
     using BellaLix.Plugin.Alert.AlertContentType.AlertContent;
     using BellaLix.Plugin.Alert.AlertContentType.AlertHandler;
     using BellaLix.Plugin.Alert.AlertContentType.AlertItem;
-    using BellaLix.ClientPlugin.ControlRoom.DataModel;
     using VideoOS.Platform;
 
     /// <summary>

@@ -178,5 +178,36 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertHandler
         }
         public delegate void AlertChangeHandler(object sender, AlertChangeEvent e);
 
+        /// <summary>
+        /// Event data carrying a connection flag and the server it refers to; both properties stay
+        /// writable after construction.
+        /// </summary>
+        public class StatusChangedEvent : EventArgs
+        {
+            private bool isConnected;
+            /// <summary>
+            /// The placeholder object is replaced by the constructor argument, so Server ends up null
+            /// if null is passed in.
+            /// </summary>
+            private Object server = new Object();
+
+            public StatusChangedEvent(bool isConnected, Object server)
+            {
+                this.server = server;
+                this.isConnected = isConnected;
+            }
+
+            public bool IsConnected
+            {
+                get { return isConnected; }
+                set { isConnected = value; }
+            }
+
+            public Object Server
+            {
+                get { return server; }
+                set { server = value; }
+            }
+        }
         public delegate void StatusChangedHandler(object sender, StatusChangedEvent e);
 }

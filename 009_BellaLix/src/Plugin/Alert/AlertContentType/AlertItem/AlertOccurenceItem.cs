@@ -1,5 +1,4 @@
 using BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert;
-using BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomVideo;
 using System;
 using System.Runtime.InteropServices;
 using VideoOS.Platform;
@@ -12,6 +11,12 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertItem
     [Serializable]
     public class AlertOccurenceItem
     {
+        /// <summary>
+        /// The states a whole type of alarms is set to (the handle and keep-open types).
+        /// </summary>
+        public const int HANDLED = 0;
+        public const int UNHANDLED = 1;
+
         
         private ServerId alertServerSource;
 		private Guid alertId;

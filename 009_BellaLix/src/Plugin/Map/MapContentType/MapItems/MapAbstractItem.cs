@@ -58,7 +58,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems
                 VideoOS.Platform.Item retVal = null;
                 if (AbstractItemObject != null)
                 {
-                    retVal = VideoOS.Platform.Configuration.Instance.GetItemConfiguration(AbstractItemObject.FQID.ServerId, MIPPlugin.SmartControlRoom.SmartControlRoomDefinition.SmartControlRoom_PluginId, MIPPlugin.SmartControlRoom.SmartControlRoomDefinition.SmartAbstractDeviceKind, AbstractItemObject.FQID.ParentId);
+                    retVal = VideoOS.Platform.Configuration.Instance.GetItemConfiguration(AbstractItemObject.FQID.ServerId, MIPPlugin.SmartControlRoom.SmartControlRoomDefinition.SmartAbstractItemPluginID, MIPPlugin.SmartControlRoom.SmartControlRoomDefinition.SmartAbstractDeviceKind, AbstractItemObject.FQID.ParentId);
                 }
                 
                 return retVal;

@@ -56,7 +56,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems
                 if (OutputObject != null)
                 {
                     // The same lookup as the abstract item's parent, but with the I/O device kind.
-                    retVal = VideoOS.Platform.Configuration.Instance.GetItemConfiguration(OutputObject.FQID.ServerId, MIPPlugin.SmartControlRoom.SmartControlRoomDefinition.SmartControlRoom_PluginId, MIPPlugin.SmartControlRoom.SmartControlRoomDefinition.SmartIODeviceKind, OutputObject.FQID.ParentId);
+                    retVal = VideoOS.Platform.Configuration.Instance.GetItemConfiguration(OutputObject.FQID.ServerId, MIPPlugin.SmartControlRoom.SmartControlRoomDefinition.SmartIODevicePluginID, MIPPlugin.SmartControlRoom.SmartControlRoomDefinition.SmartIODeviceKind, OutputObject.FQID.ParentId);
                 }
                 
                 return retVal;

@@ -412,14 +412,14 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
                         }
                         else
                         {
-                            if (monViewPoint.MivaTorMonitorLayout == null)
+                            if (monViewPoint.JohnLayMonitorLayout == null)
                             {
                                 layoutRects = SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts.CustomLayout.getAutoCalculatedLayout(iCount).Rectangles;
                             }
                             else
                             {
                                 useMivaTorCustomLayout = true;
-                                layoutRects = monViewPoint.MivaTorMonitorLayout.Rectangles;
+                                layoutRects = monViewPoint.JohnLayMonitorLayout.Rectangles;
                             }
                         }
                     }

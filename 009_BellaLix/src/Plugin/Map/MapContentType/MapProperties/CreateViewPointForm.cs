@@ -10,13 +10,12 @@ using BellaLix.Plugin.Map.MapContentType;
 
 using BellaLix.MIPPlugin.SmartControlRoom;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
-using BellaLix.Plugin.Map.MapContentType.MapItems.Display.Monitor;
+using static BellaLix.Plugin.Map.MapContentType.MapItems.Display.Monitor;
 
 using VideoOS.Platform;
 using VideoOS.Platform.UI;
 using VideoOS.Platform.Client;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display.UI;
-using VideoOS.Platform.SmartClient.Application;
 using BellaLix.Plugin.Map.MapHandler;
 using SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts;
 using BellaLix.Plugin.Map.MapContentType.MapItems.ViewItems;
@@ -228,7 +227,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
                 setViewpointName(viewPoint.ViewPointName);
                 setViewpointId(viewPoint.ViewPointId);
                 setSystemMonitorViewLayout(viewPoint.SystemMonitorLayout);
-                setMivaTorMonitorViewLayout(viewPoint.MivaTorMonitorLayout);
+                setMivaTorMonitorViewLayout(viewPoint.JohnLayMonitorLayout);
                 setViewpointPosition(viewPoint.PositionX, viewPoint.PositionY);
                 setViewpointSize(viewPoint.MapObjectItemSize);
                 imageActive = viewPoint.IconImagePath_active;

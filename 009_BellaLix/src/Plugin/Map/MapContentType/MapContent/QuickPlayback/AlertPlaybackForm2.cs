@@ -10,7 +10,6 @@ using VideoOS.Platform.Client;
 
 using VideoOS.Platform.Login;
 using VideoOS.Platform.Messaging;
-using VideoOS.Platform.Util;
 
 using BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback.Export;
 using BellaLix.Plugin.Map.MapContentType.MapItems;

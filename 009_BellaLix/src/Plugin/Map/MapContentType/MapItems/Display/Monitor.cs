@@ -132,7 +132,14 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display
             Primary,
             Secondary,
             MilestoneMatrix,
-            Smart_X_Display
+            Smart_X_Display,
+            // Names other versions give the Smart Client's own screen (the callers pair them with Secondary).
+            Local = Primary,
+            System_Monitor = Primary,
+            Workstation = Primary,
+            Bottom_Monitor = Primary,
+            Immix = Primary,
+            Smart = Primary
         };
 
         System.Drawing.Image _ImageNotInitializedMonitor;

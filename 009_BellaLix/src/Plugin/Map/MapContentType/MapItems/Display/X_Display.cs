@@ -1,10 +1,7 @@
 using SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts;
-using BellaLix.Administration.Control;
-using BellaLix.Administration.Interface.Utilities;
 using BellaLix.MIPPlugin.SmartControlRoom;
 using BellaLix.MIPPlugin.SmartControlRoom.Client;
 using BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoom.MapItems.Display;
-using BellaLix.MIPPlugin.SmartControlRoom.CustomItems;
 using BellaLix.MIPPlugin.SmartControlRoom.Logging;
 using BellaLix.Plugin.Map.MapContentType.MapItems.ViewItems;
 using VideoOS.Platform;
@@ -646,14 +643,14 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display
         internal string sendActivateLiveCameraCommand(string viewName, int secondsToShow, List<object> viewPointItems, string videoLayout, string displayedType, Guid layoutId, string sourceReason)
         {
             fullScreenItemTracker = null;
-            Logging.Logging.Instance.printOut("sendActivateLiveCameraCommand " + viewName + "  " + sourceReason, false);
+            Logging.Instance.printOut("sendActivateLiveCameraCommand " + viewName + "  " + sourceReason, false);
             return this.tcpCommunicator.sendCommandXml(_MonitorAddress, createLiveViewXmlCommand(viewName, secondsToShow, viewPointItems, videoLayout, layoutId, sourceReason).InnerXml);
         }
 
         internal string sendActivateLiveViewCommand(Item viewItem, string displayedType, string sourceReason)
         {
             fullScreenItemTracker = null;
-            Logging.Logging.Instance.printOut("sendActivateLiveViewCommand " + viewItem.Name + "  " + sourceReason, false);
+            Logging.Instance.printOut("sendActivateLiveViewCommand " + viewItem.Name + "  " + sourceReason, false);
             return this.tcpCommunicator.sendCommandXml(_MonitorAddress, createLiveViewXmlCommandFromView(viewItem, sourceReason).InnerXml);
         }
 

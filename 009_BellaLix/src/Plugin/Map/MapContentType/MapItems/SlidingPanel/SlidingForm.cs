@@ -11,7 +11,6 @@ using DrawingBrush = System.Drawing.Brush;
 using System.Windows.Interop;
 using BellaLix.MIPPlugin.SmartControlRoom;
 using BellaLix.MIPPlugin.SmartControlRoom.Properties;
-using BellaLix.MIPPlugin.SmartControlRoom.Responses;
 using System.Reflection;
 
 namespace BellaLix.Plugin.Map.MapContentType.MapItems.SlidingPanel

@@ -9,7 +9,6 @@ using System.Drawing.Drawing2D;
 using DrawingBrush = System.Drawing.Brush;
 using BellaLix.MIPPlugin.SmartControlRoom.Properties;
 using BellaLix.MIPPlugin.SmartControlRoom;
-using BellaLix.MIPPlugin.SmartControlRoom.Responses;
 
 namespace BellaLix.Plugin.Map.MapContentType.MapItems.SlidingPanel
 {

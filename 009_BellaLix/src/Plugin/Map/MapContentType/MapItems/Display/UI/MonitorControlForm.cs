@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Xml;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
-using BellaLix.ControlRoom.ServerCommandLib;
 using BellaLix.Plugin.Map.DPIExtension;
 using BellaLix.MIPPlugin.SmartControlRoom;
 using BellaLix.MIPPlugin.SmartControlRoom.Client;
@@ -189,10 +188,10 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display.UI
             // recreating the form.
             _sizeFactor = Properties.Settings.Default.MonitorSizeFactor;
 
-            this.headerPictureLeft.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)this.headerPictureLeft).BeginInit();
             this._monitorContextMenu.SuspendLayout();
             this.topPanel.SuspendLayout();
-            this.pictureBoxPin.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)this.pictureBoxPin).BeginInit();
             this.SuspendLayout();
 
             // The list is kept so that Dispose and GetToolTipPreviewForms cover the same monitors
@@ -357,10 +356,10 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display.UI
 
             this.tableMonitors.ResumeLayout();
 
-            this.headerPictureLeft.EndInit();
+            ((System.ComponentModel.ISupportInitialize)this.headerPictureLeft).EndInit();
             this._monitorContextMenu.ResumeLayout(false);
             this.topPanel.ResumeLayout(false);
-            this.pictureBoxPin.EndInit();
+            ((System.ComponentModel.ISupportInitialize)this.pictureBoxPin).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -1,0 +1,13 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+using VideoOS.Platform;
+
+namespace VideoOS.EventServer.Communication.Status
+{
+    public class StatusClientManager
+    {
+        public StatusClient GetStatusClient(ServerId serverId)
+        {
+            return new StatusClient(serverId);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+// Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
+namespace VideoOS.Platform.Proxy.Alarm
+{
+    public enum Target
+    {
+        Timestamp,
+        Priority,
+        State,
+        Message,
+        SourceName,
+        Type,
+        Name
+    }
+}
