@@ -41,6 +41,12 @@ namespace VideoOS.Platform
             get { return SiteStore.MasterItem.FQID; }
         }
 
+        /// <summary>The Smart Client's own controllers (not SDK: plug-ins reach them by reflection).</summary>
+        internal SmartClientInternals.ControllerManager ControllerManager
+        {
+            get { return SmartClientInternals.ControllerManager.Instance; }
+        }
+
         public SystemLicense SystemLicense
         {
             get { return new SystemLicense { SLC = (string)SiteStore.Site.Attribute("slc") }; }

@@ -55,12 +55,25 @@ namespace VideoOS.Platform
             Guid id = new Guid((string)e.Attribute("id"));
             if (kind == Kind.Server)
                 serverId = new ServerId((string)e.Attribute("serverType"), (string)e.Attribute("host"), (int)e.Attribute("port"), id);
-            Item item = new Item(new FQID(serverId, parent != null ? parent.FQID.ObjectId : Guid.Empty, id, FolderType.No, kind), (string)e.Attribute("name"));
+            Item item = NewItem(new FQID(serverId, parent != null ? parent.FQID.ObjectId : Guid.Empty, id, FolderType.No, kind), (string)e.Attribute("name"));
             foreach (XAttribute a in e.Attributes().Where(a => a.Name.LocalName.StartsWith("p.")))
                 item.Properties[a.Name.LocalName.Substring(2)] = a.Value;
             foreach (XElement c in e.Elements("item"))
                 item.Children.Add(Build(c, serverId, item));
             return item;
+        }
+
+        /// <summary>The item of the host's own class for its kind (devices, recording servers and views have their own).</summary>
+        private static Item NewItem(FQID fqid, string name)
+        {
+            Guid kind = fqid.Kind;
+            if (kind == Kind.Camera || kind == Kind.Microphone || kind == Kind.Speaker || kind == Kind.Metadata || kind == Kind.InputEvent || kind == Kind.Output)
+                return new DeviceItem(fqid, name);
+            if (kind == Kind.Server && fqid.ServerId.ServerType != "XPCO")
+                return new RecorderItem(fqid, name);
+            if (kind == Kind.View)
+                return new SCViewAndLayoutItem(fqid, name);
+            return new Item(fqid, name);
         }
 
         internal static IEnumerable<Item> AllItems(Item root)

@@ -109,6 +109,18 @@ namespace SELRANO.Generic.Util.Licensing
             }
         }
 
+        /// <summary>The map and video-wall product of Smart Control Room (its entry in defintions).</summary>
+        public static ProductDefinition SmartMapProduct
+        {
+            get { return defintions.Find(d => d.ReadableProductName == "Smart CR Map"); }
+        }
+
+        /// <summary>The alarm product of Smart Control Room (its entry in defintions).</summary>
+        public static ProductDefinition SmartAlarmProduct
+        {
+            get { return defintions.Find(d => d.ReadableProductName == "Smart CR Alarm"); }
+        }
+
         public static List<ProductDefinition> defintions = new List<ProductDefinition>
         {
             new ProductDefinition("Smart RC", true, "3fSmart RC","smartrc","rclic","client",new Guid("00B9A9D2-E179-4990-A5F9-ED32E3A19F7C")),

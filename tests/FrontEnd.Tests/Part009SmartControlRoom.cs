@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using BellaLix.MIPPlugin.SmartControlRoom;
+using BellaLix.MIPPlugin.SmartControlRoom.Client;
+using BellaLix.Plugin.Map.Licensing;
+using BellaLix.Plugin.Map.MapContentType.MapItems;
+using BellaLix.Plugin.Map.MapContentType.MapProperties;
+using MjpegProcessor;
+using SELRANO.Generic.Util.Licensing;
+using VideoOS.EventServer.Communication.Map;
+using VideoOS.Platform;
+using VideoOS.Platform.Messaging;
+using Xunit;
+
+namespace FrontEnd.Tests
+{
+    /// <summary>
+    /// Part 009, the Smart Control Room plug-in. Its map view item (manager, map control, map
+    /// item) cannot be loaded under Mono: the manager holds its WPF host in a field. So these
+    /// tests run the classes the map's jobs call, made as the map makes them: the licence check,
+    /// the command form and its command, the viewpoint grid, the IO device lookup and action
+    /// through the Event Server's map service, and the monitor preview's MJPEG decoder.
+    /// </summary>
+    [Collection("VideoOS host")]
+    public class Part009SmartControlRoom
+    {
+        public Part009SmartControlRoom()
+        {
+            Environment.SetEnvironmentVariable("VIDEOOS_DATA", Path.Combine(Path.GetTempPath(), "frontend-tests-videoos"));
+            EnvironmentManager.Instance.EnvironmentType = EnvironmentType.SmartClient;
+        }
+
+        [Fact]
+        public void MapLicenceIsRefusedWithoutAValidKey()
+        {
+            // No licence stored for the map product: no key, so no licence and no video-wall monitors.
+            SmartProductLic lic = new SmartProductLic(ProductDefinition.SmartMapProduct);
+            Assert.Equal("Unknown", lic.ProductKey);
+            Assert.Equal("Unlicensed", lic.LicenseType);
+            SmartMapLicense map = SmartMapLicense.getSmartMapLicense();
+            Assert.True(map.LicenseError);
+            Assert.Equal(0, map.TotalVideoWallLicenses);
+
+            // An activation code made up is refused.
+            using (var form = new ActivationCodeForm(4711, EnvironmentManager.Instance.SystemLicense.SLC, DateTime.Now.AddDays(14).Ticks))
+                Assert.False(form.isValidCode("1234-ABCD"));
+        }
+
+        [Fact]
+        public void CommandMadeInTheFormIsSentOverTcpAndAgainWhenItsTimerElapses()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            MapCMD command = null;
+            var map = new MapItem(Guid.NewGuid(), "Ground floor", "", new List<MapCamera>(), new List<MapOutput>(), new List<MapViewPoint>(), new List<MapAlert>(),
+                new List<MapOnMap>(), new List<MapEvent>(), 30, new List<MapCMD>(), new List<MapDeviceIOOutput>(), new List<MapAbstractItem>());
+            using (var form = new CreateMapCommandForm(map, new MapCMD(), 0.25f, 0.5f))
+            {
+                form._NewMapCommandHandler += (s, e) => command = (MapCMD)e.MapCommand;
+                Set(form, "_TxtName", "Gate");
+                ((ComboBox)Field(form, "_CmbProtocol")).SelectedIndex = 1;
+                Set(form, "_TxtIP", "127.0.0.1");
+                ((NumericUpDown)Field(form, "_NumPort")).Value = port;
+                Set(form, "_TxtCommand", "OPEN GATE");
+                ((NumericUpDown)Field(form, "_NumTimerTime")).Value = 1;
+                Set(form, "_TxtElapsedCommand", "CLOSE GATE");
+                form.Show();
+                ((Button)Field(form, "applySettings")).PerformClick();
+            }
+            Assert.NotNull(command);
+            Assert.Equal(0.25f, command.PositionX);
+            Assert.Equal(new Size(30, 30), command.MapObjectItemSize);
+
+            command.triggerCommand();
+            Assert.Equal("OPEN GATE\n", ReadConnection(listener));
+            Assert.Equal("CLOSE GATE\n", ReadConnection(listener));
+            listener.Stop();
+        }
+
+        [Fact]
+        public void HttpCommandRequestsItsUrl()
+        {
+            int port = FreePort();
+            var http = new HttpListener();
+            http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            http.Start();
+            var command = new MapCMD(Guid.NewGuid(), "Light", 0, "", 0, "", 0, "", "http://127.0.0.1:" + port + "/light.cgi?on=1", "", 0.5f, 0.5f, new Size(30, 30), "DEFAULT", "DEFAULT");
+            var got = http.BeginGetContext(null, null);
+            command.triggerCommand();
+            Assert.True(got.AsyncWaitHandle.WaitOne(5000));
+            var context = http.EndGetContext(got);
+            Assert.Equal("/light.cgi?on=1", context.Request.RawUrl);
+            context.Response.Close();
+            http.Stop();
+        }
+
+        [Theory]
+        [InlineData(1, 1, 1000, 1000)]
+        [InlineData(4, 4, 500, 500)]
+        [InlineData(5, 6, 333, 333)]
+        public void ViewpointLayoutIsTheSmallestGridForTheCameras(int cameras, int cells, int width, int height)
+        {
+            Rectangle[] layout = CustomViewLayout.getAutoCalculatedLayout(cameras).Rectangles;
+            Assert.Equal(cells, layout.Length);
+            Assert.All(layout, r => Assert.Equal(new Size(width, height), r.Size));
+            Assert.All(layout, r => Assert.True(r.Bottom <= 1000 && r.Right <= 1000));
+        }
+
+        [Fact]
+        public void IoDeviceOutputIsFoundByIdAndItsActionGoesToTheMapService()
+        {
+            Item server = Configuration.Instance.GetItem(EnvironmentManager.Instance.MasterSite);
+            var output = new Item(new FQID(server.FQID.ServerId, Guid.NewGuid(), Guid.NewGuid(), FolderType.No, SmartControlRoomDefinition.SmartIODeviceOutputKind), "Barrier relay");
+            Configuration.Instance.SaveItemConfiguration(SmartControlRoomDefinition.SmartIODevicePluginID, output);
+            Assert.Null(SmartControlRoomDefinition.GetDeviceIObyId(SmartControlRoomDefinition.SmartIODeviceInputKind, output.FQID.ObjectId));
+            Item found = SmartControlRoomDefinition.GetDeviceIObyId(SmartControlRoomDefinition.SmartIODeviceOutputKind, output.FQID.ObjectId);
+            Assert.Equal("Barrier relay", found.Name);
+
+            MapPlugInAction action = null;
+            var got = new ManualResetEventSlim();
+            object receiver = EnvironmentManager.Instance.RegisterReceiver((m, d, s) => { action = (MapPlugInAction)m.Data; got.Set(); return null; },
+                new MessageIdFilter(MapClient.PlugInActionCommand));
+            try
+            {
+                // The map service connects on its own thread; the action is sent once it has.
+                for (int i = 0; i < 50 && !got.IsSet; i++)
+                {
+                    EventServerMapServiceMultiServer.Instance.doActivatePlugInAction(found, "ACTIVATEOUTPUT");
+                    got.Wait(200);
+                }
+            }
+            finally
+            {
+                EnvironmentManager.Instance.UnRegisterReceiver(receiver);
+            }
+            Assert.True(got.IsSet);
+            Assert.Equal(output.FQID.ObjectId.ToString(), action.ItemId);
+            Assert.Equal(SmartControlRoomDefinition.SmartIODeviceOutputKind, action.Kind);
+            Assert.Equal("ACTIVATEOUTPUT", action.ActionId);
+        }
+
+        [Fact]
+        public void MjpegDecoderReadsTheFramesOfAStream()
+        {
+            int port = FreePort();
+            var http = new HttpListener();
+            http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            http.Start();
+            new Thread(() =>
+            {
+                var context = http.GetContext();
+                context.Response.ContentType = "multipart/x-mixed-replace; boundary=frame";
+                using (var s = context.Response.OutputStream)
+                    foreach (var color in new[] { Color.Red, Color.Blue })
+                    {
+                        byte[] jpeg = Jpeg(color);
+                        byte[] head = Encoding.ASCII.GetBytes("--frame\r\nContent-Type: image/jpeg\r\nContent-Length: " + jpeg.Length + "\r\n\r\n");
+                        s.Write(head, 0, head.Length);
+                        s.Write(jpeg, 0, jpeg.Length);
+                        s.Write(new byte[] { 13, 10 }, 0, 2);
+                        s.Flush();
+                    }
+            }) { IsBackground = true }.Start();
+
+            var frames = new List<Bitmap>();
+            var two = new ManualResetEventSlim();
+            var decoder = new MjpegDecoder();
+            decoder.FrameReady += (s, e) => { lock (frames) { frames.Add(e.Bitmap); if (frames.Count == 2) two.Set(); } };
+            decoder.ParseStream(new Uri("http://127.0.0.1:" + port + "/stream?width=64&heigth=48&framerate=5&screenindex=0"));
+            Assert.True(two.Wait(5000));
+            decoder.StopStream();
+            http.Stop();
+            Assert.Equal(new Size(64, 48), frames[0].Size);
+            Assert.True(frames[0].GetPixel(32, 24).R > 200);
+            Assert.True(frames[1].GetPixel(32, 24).B > 200);
+        }
+
+        private static string ReadConnection(TcpListener listener)
+        {
+            var accepted = listener.AcceptTcpClientAsync();
+            Assert.True(accepted.Wait(5000));
+            using (var client = accepted.Result)
+            using (var reader = new StreamReader(client.GetStream()))
+                return reader.ReadToEnd();
+        }
+
+        private static byte[] Jpeg(Color color)
+        {
+            using (var bitmap = new Bitmap(64, 48))
+            using (var g = Graphics.FromImage(bitmap))
+            using (var ms = new MemoryStream())
+            {
+                g.Clear(color);
+                bitmap.Save(ms, ImageFormat.Jpeg);
+                return ms.ToArray();
+            }
+        }
+
+        private static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        private static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+        }
+
+        private static void Set(object o, string name, string text)
+        {
+            ((TextBox)Field(o, name)).Text = text;
+        }
+    }
+}
