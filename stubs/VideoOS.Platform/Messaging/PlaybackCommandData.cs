@@ -3,11 +3,11 @@ using System;
 
 namespace VideoOS.Platform.Messaging
 {
-    /// <summary>Data of "SmartClient.PlaybackCommand": go to a time, play or stop, at a speed.</summary>
+    /// <summary>Data of SmartClient.PlaybackCommand.</summary>
     public class PlaybackCommandData
     {
         public string Command { get; set; }
-        public DateTime DateTime { get; set; }
         public double Speed { get; set; }
+        public DateTime DateTime { get; set; }
     }
 }
