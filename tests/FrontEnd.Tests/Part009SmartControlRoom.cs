@@ -43,6 +43,7 @@ namespace FrontEnd.Tests
         public void MapLicenceIsRefusedWithoutAValidKey()
         {
             // No licence stored for the map product: no key, so no licence and no video-wall monitors.
+            SELRANO.Util.ServerService.CustomServerCommandService.WriteCustomSettingsData(ProductDefinition.SmartMapProduct.SmartLicensePluginId, Xml("<smartlic version='1.0'/>"));
             SmartProductLic lic = new SmartProductLic(ProductDefinition.SmartMapProduct);
             Assert.Equal("Unknown", lic.ProductKey);
             Assert.Equal("Unlicensed", lic.LicenseType);
@@ -50,7 +51,10 @@ namespace FrontEnd.Tests
             Assert.True(map.LicenseError);
             Assert.Equal(0, map.TotalVideoWallLicenses);
 
-            // An activation code made up is refused.
+            // A stored licence whose key does not open it is refused too, as is an activation code made up.
+            SELRANO.Util.ServerService.CustomServerCommandService.WriteCustomSettingsData(ProductDefinition.SmartMapProduct.SmartLicensePluginId,
+                Xml("<smartlic version='1.0'><licinfo plc='ABCD1234' enc='bm90IGEgbGljZW5jZQ=='/></smartlic>"));
+            Assert.Equal("Unknown", new SmartProductLic(ProductDefinition.SmartMapProduct).ProductKey);
             using (var form = new ActivationCodeForm(4711, EnvironmentManager.Instance.SystemLicense.SLC, DateTime.Now.AddDays(14).Ticks))
                 Assert.False(form.isValidCode("1234-ABCD"));
         }
@@ -213,6 +217,13 @@ namespace FrontEnd.Tests
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             return port;
+        }
+
+        private static System.Xml.XmlNode Xml(string xml)
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml(xml);
+            return doc.DocumentElement;
         }
 
         private static object Field(object o, string name)
