@@ -4,6 +4,7 @@ namespace VideoOS.Platform
     /// <summary>Where the Management Client places the plug-in's top node.</summary>
     public enum AdminPlacementHint
     {
-        TopLeft
+        TopLeft,
+        SingleDevicePlacement
     }
 }

@@ -7,9 +7,12 @@ using VideoOS.Platform.Client;
 
 namespace VideoOS.Platform
 {
-    /// <summary>The Smart Client's services to its plug-ins: theme, UI thread, view groups, viewer controls.</summary>
+    /// <summary>The Smart Client's services to its plug-ins: workspaces, theme, UI thread, view groups, viewer controls.</summary>
     public class ClientControl
     {
+        public static readonly Guid LiveBuildInWorkSpaceId = new Guid("0C000000-0000-4000-8000-000000000001");
+        public static readonly Guid PlaybackBuildInWorkSpaceId = new Guid("0C000000-0000-4000-8000-000000000002");
+
         private static readonly ClientControl _instance = new ClientControl();
         private readonly List<Item> _viewGroups = new List<Item>();
         private readonly object _lock = new object();
@@ -55,7 +58,8 @@ namespace VideoOS.Platform
             }
         }
 
-        public Item CreateTemporaryGroupItem(string name)
+        /// <summary>A view group that lasts as long as the client runs.</summary>
+        public ConfigItem CreateTemporaryGroupItem(string name)
         {
             GetViewGroupItems();
             ConfigItem group = new ConfigItem(new FQID(EnvironmentManager.Instance.MasterSite.ServerId, Guid.Empty, Guid.NewGuid(), FolderType.UserDefined, Kind.View), name);

@@ -3,9 +3,10 @@ using System;
 
 namespace VideoOS.Platform.Data
 {
-    /// <summary>The data of Server.ChangedAlarmIndication: which alarm changed.</summary>
+    /// <summary>Sent with Server.ChangedAlarmIndication: which alarm changed and what (ChangeHint).</summary>
     public class ChangedAlarmData
     {
         public Guid AlarmId { get; set; }
+        public int ChangeHint { get; set; }
     }
 }

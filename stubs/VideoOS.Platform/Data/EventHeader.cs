@@ -3,14 +3,18 @@ using System;
 
 namespace VideoOS.Platform.Data
 {
-    /// <summary>What every event and alarm carries: id, name, time, priority, source and message.</summary>
     public class EventHeader
     {
         public Guid ID { get; set; }
-        public string Name { get; set; }
-        public string Message { get; set; }
+        public string Class { get; set; }
+        public string Type { get; set; }
         public DateTime Timestamp { get; set; }
-        public int Priority { get; set; }
+        public string Message { get; set; }
+        public Guid MessageId { get; set; }
+        public string Name { get; set; }
         public EventSource Source { get; set; }
+        public string CustomTag { get; set; }
+        public ushort Priority { get; set; }
+        public string PriorityName { get; set; }
     }
 }

@@ -383,7 +383,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom
 
                     if (myViewLayoutGroup == null)
                     {
-                        myViewLayoutGroup = myTempGroup.AddChild(layoutGroupName, VideoOS.Platform.Kind.View, FolderType.No);
+                        myViewLayoutGroup = myTempGroup.AddChild(layoutGroupName, VideoOS.Platform.Kind.View, FolderType.UserDefined);
                     }
 
                     List<Item> myTempViewItems = myViewLayoutGroup.GetChildren();
@@ -439,7 +439,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom
                         }
                     }
 
-                    viewLayout = (ViewAndLayoutItem)myViewLayoutGroup.AddChild(dynViewName, VideoOS.Platform.Kind.View, FolderType.UserDefined);
+                    viewLayout = (ViewAndLayoutItem)myViewLayoutGroup.AddChild(dynViewName, VideoOS.Platform.Kind.View, FolderType.No);
 
                     if (myCustomViewLayout != null)
                     {

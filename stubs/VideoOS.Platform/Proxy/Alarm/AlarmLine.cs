@@ -3,17 +3,23 @@ using System;
 
 namespace VideoOS.Platform.Proxy.Alarm
 {
-    /// <summary>An alarm as the alarm list shows it.</summary>
+    /// <summary>One line of the Event Server's alarm list.</summary>
     public class AlarmLine
     {
         public Guid Id { get; set; }
+        public int LocalId { get; set; }
         public string Name { get; set; }
         public string Message { get; set; }
-        public Guid SourceId { get; set; }
         public string SourceName { get; set; }
-        public DateTime Timestamp { get; set; }
+        public Guid SourceId { get; set; }
+        public Guid CameraId { get; set; }
         public int Priority { get; set; }
+        public string PriorityName { get; set; }
+        public int Category { get; set; }
+        public string CategoryName { get; set; }
         public int State { get; set; }
         public string StateName { get; set; }
+        public DateTime Timestamp { get; set; }
+        public string CustomTag { get; set; }
     }
 }

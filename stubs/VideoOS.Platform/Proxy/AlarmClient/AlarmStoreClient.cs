@@ -10,7 +10,7 @@ namespace VideoOS.Platform.Proxy.AlarmClient
 {
     /// <summary>
     /// The alarm service of one server, in process: the alarms are kept in memory for the life of
-    /// the process; adding or changing one sends Server.NewAlarmIndication or
+    /// the process (the text of an update is not kept); adding or changing one sends Server.NewAlarmIndication or
     /// Server.ChangedAlarmIndication through the server's message communication.
     /// </summary>
     internal class AlarmStoreClient : IAlarmClient
@@ -79,8 +79,7 @@ namespace VideoOS.Platform.Proxy.AlarmClient
                 alarm.State = newState;
                 alarm.StateName = StateName(newState);
                 if (newPriority >= 0)
-                    alarm.EventHeader.Priority = newPriority;
-                alarm.Comment = text;
+                    alarm.EventHeader.Priority = (ushort)newPriority;
                 alarm.AssignedTo = assignedTo;
             }
             Send(new Message("Server.ChangedAlarmIndication", new Data.ChangedAlarmData { AlarmId = alarmId }));

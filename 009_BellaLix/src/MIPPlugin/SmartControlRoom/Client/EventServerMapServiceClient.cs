@@ -24,8 +24,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
     {
         private static EventServerMapServiceClient _mapServiceClient;
 
-        private VideoOS.EventServer.Communication.Map.MapClientManager _mapClientManager;
-        private VideoOS.EventServer.Communication.Map.MapClient _mapClient;
+        private VideoOS.EventServer.Communication.Map.Client.MapClientManager _mapClientManager;
+        private VideoOS.EventServer.Communication.Map.Client.MapClient _mapClient;
         private VideoOS.EventServer.Communication.Status.StatusClientManager _statusClientManager;
         private VideoOS.EventServer.Communication.Status.StatusClient _statusClient;
 
@@ -34,7 +34,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 
         private void initializeMapConnection()
         {
-            _mapClientManager = new VideoOS.EventServer.Communication.Map.MapClientManager();
+            _mapClientManager = new VideoOS.EventServer.Communication.Map.Client.MapClientManager();
             _mapClient = _mapClientManager.GetMapClient(_ServerId);
 
             //this is to start thread for geting plugins items..
@@ -50,7 +50,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 catch (Exception ex) { }
             }
 
-            _mapClient.GetPlugInItemChangesEvent += new VideoOS.EventServer.Communication.Map.MapClient.GetPlugInItemChangesHandler(_mapClient_GetPlugInItemChangesEvent);
+            _mapClient.GetPlugInItemChangesEvent += new VideoOS.EventServer.Communication.Map.Client.GetPlugInItemChangesEventHandler(_mapClient_GetPlugInItemChangesEvent);
             _mapRequestedId = _mapClient.NextRequestId();
             // The first request looks 30 seconds back to catch changes made while the item list
             // was being loaded; 10000 is passed as the wait limit of the long-poll.
@@ -502,7 +502,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 
             var tcs = new System.Threading.Tasks.TaskCompletionSource<string>();
 
-            VideoOS.EventServer.Communication.Status.StatusClient.GetStatusDetailsHandler handler = null;
+            VideoOS.EventServer.Communication.Status.Client.GetStatusDetailsEventHandler handler = null;
             handler = (returnedRequestId, details) =>
             {
                 if (returnedRequestId == requestId)
@@ -541,10 +541,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
         {
             if (_statusClient != null)
             {
-                VideoOS.EventServer.Communication.Status.Client.MapObjectState[] states = this._statusClient.GetStatus(item.FQID.ObjectId.ToString());
+                VideoOS.EventServer.Communication.Map.MapObjectState[] states = this._statusClient.GetStatus(item.FQID.ObjectId.ToString());
                 if (states != null)
                 {
-                    foreach (VideoOS.EventServer.Communication.Status.Client.MapObjectState state in states)
+                    foreach (VideoOS.EventServer.Communication.Map.MapObjectState state in states)
                     {
                         //1 for OK and 0 otherwise..
                         if (state.State.ToString().Equals("8f889129-4002-49be-9a35-34b4a9afd465"))
