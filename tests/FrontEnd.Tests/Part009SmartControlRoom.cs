@@ -16,7 +16,6 @@ using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapProperties;
 using MjpegProcessor;
 using SELRANO.Generic.Util.Licensing;
-using VideoOS.EventServer.Communication.Map;
 using VideoOS.Platform;
 using VideoOS.Platform.Messaging;
 using Xunit;
@@ -45,8 +44,8 @@ namespace FrontEnd.Tests
             // No licence stored for the map product: no key, so no licence and no video-wall monitors.
             SELRANO.Util.ServerService.CustomServerCommandService.WriteCustomSettingsData(ProductDefinition.SmartMapProduct.SmartLicensePluginId, Xml("<smartlic version='1.0'/>"));
             SmartProductLic lic = new SmartProductLic(ProductDefinition.SmartMapProduct);
-            Assert.Equal("Unknown", lic.ProductKey);
             Assert.Equal("Unlicensed", lic.LicenseType);
+            Assert.Equal(0, lic.LicenseAmount);
             SmartMapLicense map = SmartMapLicense.getSmartMapLicense();
             Assert.True(map.LicenseError);
             Assert.Equal(0, map.TotalVideoWallLicenses);
@@ -54,7 +53,7 @@ namespace FrontEnd.Tests
             // A stored licence whose key does not open it is refused too, as is an activation code made up.
             SELRANO.Util.ServerService.CustomServerCommandService.WriteCustomSettingsData(ProductDefinition.SmartMapProduct.SmartLicensePluginId,
                 Xml("<smartlic version='1.0'><licinfo plc='ABCD1234' enc='bm90IGEgbGljZW5jZQ=='/></smartlic>"));
-            Assert.Equal("Unknown", new SmartProductLic(ProductDefinition.SmartMapProduct).ProductKey);
+            Assert.Equal("Unlicensed", new SmartProductLic(ProductDefinition.SmartMapProduct).LicenseType);
             using (var form = new ActivationCodeForm(4711, EnvironmentManager.Instance.SystemLicense.SLC, DateTime.Now.AddDays(14).Ticks))
                 Assert.False(form.isValidCode("1234-ABCD"));
         }
@@ -130,17 +129,20 @@ namespace FrontEnd.Tests
             Item found = SmartControlRoomDefinition.GetDeviceIObyId(SmartControlRoomDefinition.SmartIODeviceOutputKind, output.FQID.ObjectId);
             Assert.Equal("Barrier relay", found.Name);
 
-            MapPlugInAction action = null;
+            // The map service hands the action to the item as a trigger command.
+            FQID target = null;
+            object command = null;
             var got = new ManualResetEventSlim();
-            object receiver = EnvironmentManager.Instance.RegisterReceiver((m, d, s) => { action = (MapPlugInAction)m.Data; got.Set(); return null; },
-                new MessageIdFilter(MapClient.PlugInActionCommand));
+            object receiver = EnvironmentManager.Instance.RegisterReceiver((m, d, s) => { target = d; command = m.Data; got.Set(); return null; },
+                new MessageIdFilter(MessageId.Control.TriggerCommand));
             try
             {
+                EventServerMapServiceMultiServer.Instance.doActivatePlugInAction(found, "ACTIVATEOUTPUT");
                 // The map service connects on its own thread; the action is sent once it has.
                 for (int i = 0; i < 50 && !got.IsSet; i++)
                 {
-                    EventServerMapServiceMultiServer.Instance.doActivatePlugInAction(found, "ACTIVATEOUTPUT");
-                    got.Wait(200);
+                    if (!got.Wait(200))
+                        EventServerMapServiceMultiServer.Instance.doActivatePlugInAction(found, "ACTIVATEOUTPUT");
                 }
             }
             finally
@@ -148,9 +150,9 @@ namespace FrontEnd.Tests
                 EnvironmentManager.Instance.UnRegisterReceiver(receiver);
             }
             Assert.True(got.IsSet);
-            Assert.Equal(output.FQID.ObjectId.ToString(), action.ItemId);
-            Assert.Equal(SmartControlRoomDefinition.SmartIODeviceOutputKind, action.Kind);
-            Assert.Equal("ACTIVATEOUTPUT", action.ActionId);
+            Assert.Equal(output.FQID.ObjectId, target.ObjectId);
+            Assert.Equal(SmartControlRoomDefinition.SmartIODeviceOutputKind, target.Kind);
+            Assert.Equal("ACTIVATEOUTPUT", command);
         }
 
         [Fact]
