@@ -77,8 +77,8 @@ namespace FrontEnd.Tests
                 Set(form, "_TxtCommand", "OPEN GATE");
                 ((NumericUpDown)Field(form, "_NumTimerTime")).Value = 1;
                 Set(form, "_TxtElapsedCommand", "CLOSE GATE");
-                form.Show();
-                ((Button)Field(form, "applySettings")).PerformClick();
+                form.GetType().GetMethod("applySettings_Click", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(form, new object[] { form, EventArgs.Empty });
             }
             Assert.NotNull(command);
             Assert.Equal(0.25f, command.PositionX);

@@ -60,7 +60,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 
 			_selectedViewChanged = VideoOS.Platform.EnvironmentManager.Instance.RegisterReceiver(ViewChangedHandler, new MessageIdFilter("SmartClient.SelectedViewChangedIndication"));
 			_viewGroupModified = VideoOS.Platform.EnvironmentManager.Instance.RegisterReceiver(ViewGroupModifiedHandler, new MessageIdFilter("SmartClient.ViewGroupModifiedIndication"));
-			VideoOS.Platform.ClientControl.Instance.ApplicationCloseEvent += Instance_ApplicationCloseEvent;
+			VideoOS.Platform.Client.ClientControl.Instance.ApplicationCloseEvent += Instance_ApplicationCloseEvent;
 			_logedOutEventChanged = VideoOS.Platform.EnvironmentManager.Instance.RegisterReceiver(LoginChangedHandler, new MessageIdFilter(MessageId.System.ApplicationLoggedOffIndication));
 			SlidingForm.Instance.scenarioButtonsOrderChangedEvent += Instance_scenarioButtonsOrderChangedEvent;
 
@@ -122,7 +122,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_ApplicationModeChanged);
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_selectedViewChanged);
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_viewGroupModified);
-			VideoOS.Platform.ClientControl.Instance.ApplicationCloseEvent -= Instance_ApplicationCloseEvent;
+			VideoOS.Platform.Client.ClientControl.Instance.ApplicationCloseEvent -= Instance_ApplicationCloseEvent;
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_logedOutEventChanged);
             VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_ThemeChanged);
             AlertMessages.Instance.incomingAlertHandler -= incomingAlertNotification;
@@ -266,7 +266,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_ApplicationModeChanged);
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_selectedViewChanged);
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_viewGroupModified);
-			VideoOS.Platform.ClientControl.Instance.ApplicationCloseEvent -= Instance_ApplicationCloseEvent;
+			VideoOS.Platform.Client.ClientControl.Instance.ApplicationCloseEvent -= Instance_ApplicationCloseEvent;
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_logedOutEventChanged);
 			viewItemUserControl.Paint -= finishedInit;
 			viewItemUserControl.RepaintHandler -= resizeRepaint;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using VideoOS.Platform;
+using VideoOS.Platform.Client;
 
 using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapHandler;

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using VideoOS.Platform;
+using VideoOS.Platform.Client;
 
 namespace BellaLix.Plugin.Alert.AlertContentType.AlertContent
 {

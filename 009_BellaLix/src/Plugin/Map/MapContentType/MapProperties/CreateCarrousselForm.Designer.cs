@@ -86,8 +86,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
 
 		private void updateFormTheme()
         {
-            this.BackColor = VideoOS.Platform.ClientControl.Instance.Theme.BackgroundColor;
-            this.ForeColor = VideoOS.Platform.ClientControl.Instance.Theme.TextColor;
+            this.BackColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.BackgroundColor;
+            this.ForeColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.TextColor;
             this.button1.ForeColor = Color.Black;
             this.button2.ForeColor = Color.Black;
             this.cancelButton.ForeColor = Color.Black;

@@ -125,8 +125,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
         #region Theme
         private void updateFormTheme()
         {
-            BackColor = VideoOS.Platform.ClientControl.Instance.Theme.BackgroundColor;
-            ForeColor = VideoOS.Platform.ClientControl.Instance.Theme.TextColor;
+            BackColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.BackgroundColor;
+            ForeColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.TextColor;
 
             // The buttons keep the system control background set in InitializeComponent, so their
             // text is set black instead of the theme text colour.

@@ -286,8 +286,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
         {
             // Buttons and the message panel keep black text because their backgrounds are the
             // light colors set in the designer, whatever the theme's text color.
-            this.BackColor = VideoOS.Platform.ClientControl.Instance.Theme.BackgroundColor;
-            this.ForeColor = VideoOS.Platform.ClientControl.Instance.Theme.TextColor;
+            this.BackColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.BackgroundColor;
+            this.ForeColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.TextColor;
             _BtnCarroussel.ForeColor = System.Drawing.Color.Black;
             _btnEmptyLabelViewItem.ForeColor = System.Drawing.Color.Black;
             addSelected.ForeColor = System.Drawing.Color.Black;

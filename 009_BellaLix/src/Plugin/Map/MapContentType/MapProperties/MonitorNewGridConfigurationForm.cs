@@ -10,6 +10,7 @@ using BellaLix.Plugin.Map.Licensing;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display.UI;
 using VideoOS.Platform;
+using VideoOS.Platform.Client;
 
 namespace BellaLix.Plugin.Map.MapContentType.MapProperties
 {

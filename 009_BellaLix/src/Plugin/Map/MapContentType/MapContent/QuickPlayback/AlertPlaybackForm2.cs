@@ -115,7 +115,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback
 			// controller below is generated on every call.
 			if (_playbackUserControl == null)
 			{
-				_playbackUserControl = VideoOS.Platform.ClientControl.Instance.GeneratePlaybackUserControl(null);
+				_playbackUserControl = VideoOS.Platform.Client.ClientControl.Instance.GeneratePlaybackUserControl(null);
 
 				_PanelTimeLine.Controls.Add(_playbackUserControl);
 				
@@ -144,7 +144,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback
 			// Set video
 			_playbackUserControl.Init(_playbackFQID);
 
-			VideoOS.Platform.ClientControl.Instance.RegisterUIControlForAutoTheming(this);
+			VideoOS.Platform.Client.ClientControl.Instance.RegisterUIControlForAutoTheming(this);
 
 
 			// Cleared so a reused form does not keep the previous alert's cameras.
@@ -156,7 +156,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback
             {
                 try
                 {
-                    ImageViewerControl cameraControl = VideoOS.Platform.ClientControl.Instance.GenerateImageViewerControl(null);
+                    ImageViewerControl cameraControl = VideoOS.Platform.Client.ClientControl.Instance.GenerateImageViewerControl(null);
                     cameraControl.Dock = DockStyle.Fill;
                     cameraControl.EnableDigitalZoom = true;
                     cameraControl.EnableMousePtzEmbeddedHandler = true;

@@ -46,8 +46,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.SlidingPanel
         {
             base.OnPaint(e);
             Graphics g = e.Graphics;
-            Color bgrColor = VideoOS.Platform.ClientControl.Instance.Theme.GradientStopColor;
-            Color fontColor = VideoOS.Platform.ClientControl.Instance.Theme.TitleBarTextColor;
+            Color bgrColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.GradientStopColor;
+            Color fontColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.TitleBarTextColor;
             DrawingBrush brush = new SolidBrush(bgrColor);
             Pen pen = new Pen(brush);
             // Radius 10 is the corner diameter, giving a 5-pixel rounding.

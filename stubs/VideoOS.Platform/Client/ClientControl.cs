@@ -3,11 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using VideoOS.Platform.Client;
 
-namespace VideoOS.Platform
+namespace VideoOS.Platform.Client
 {
-    /// <summary>The Smart Client's services to its plug-ins: workspaces, theme, UI thread, view groups, viewer controls.</summary>
+    /// <summary>The client side of the SDK: the Smart Client's workspaces, theme, UI thread and view groups (the site's views and the temporary groups plug-ins create), and the viewers, playback and audio controls a plug-in or stand-alone program makes.</summary>
     public class ClientControl
     {
         public static readonly Guid LiveBuildInWorkSpaceId = new Guid("0C000000-0000-4000-8000-000000000001");
@@ -83,9 +82,23 @@ namespace VideoOS.Platform
         {
         }
 
+        public void Init()
+        {
+        }
+
+        public ImageViewerControl GenerateImageViewerControl()
+        {
+            return new ImageViewerControl();
+        }
+
         public ImageViewerControl GenerateImageViewerControl(object windowInformation)
         {
             return new ImageViewerControl();
+        }
+
+        public AudioPlayerControl GenerateAudioPlayerControl()
+        {
+            return new AudioPlayerControl();
         }
 
         public PlaybackUserControl GeneratePlaybackUserControl(object windowInformation)
