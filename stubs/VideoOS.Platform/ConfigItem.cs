@@ -18,11 +18,6 @@ namespace VideoOS.Platform
             return _parent;
         }
 
-        /// <summary>Tells the client the group changed; the stand-in keeps its groups in memory, so the change is in place already.</summary>
-        public void PropertiesModified()
-        {
-        }
-
         /// <summary>Adds a child: a view (kind View, no folder) or a group of views (a folder).</summary>
         public ConfigItem AddChild(string name, Guid kind, FolderType folderType)
         {
@@ -40,6 +35,11 @@ namespace VideoOS.Platform
             Children.Remove(item);
             if (item is ConfigItem && ((ConfigItem)item)._parent == this)
                 ((ConfigItem)item)._parent = null;
+        }
+
+        /// <summary>Tells the client that the item changed; the stand-in keeps everything in memory, so nothing is to be written.</summary>
+        public virtual void PropertiesModified()
+        {
         }
     }
 }

@@ -56,7 +56,11 @@ namespace VideoOS.Platform
             if (kind == Kind.Server)
                 serverId = new ServerId((string)e.Attribute("serverType"), (string)e.Attribute("host"), (int)e.Attribute("port"), id);
             FQID fqid = new FQID(serverId, parent != null ? parent.FQID.ObjectId : Guid.Empty, id, FolderType.No, kind);
-            Item item = NewItem(fqid, (string)e.Attribute("name"), e);
+            if (kind == Kind.Screen)
+                fqid.ObjectIdString = id.ToString();
+            Item item = kind == Kind.View ? new Client.SCViewAndLayoutItem(fqid, (string)e.Attribute("name"), e)
+                : IsDevice(kind) ? new DeviceItem(fqid, (string)e.Attribute("name"))
+                : kind == Kind.Server && serverId.ServerType != "XPCO" ? new RecorderItem(fqid, (string)e.Attribute("name")) : new Item(fqid, (string)e.Attribute("name"));
             foreach (XAttribute a in e.Attributes().Where(a => a.Name.LocalName.StartsWith("p.")))
                 item.Properties[a.Name.LocalName.Substring(2)] = a.Value;
             foreach (XElement c in e.Elements("item"))
@@ -64,17 +68,9 @@ namespace VideoOS.Platform
             return item;
         }
 
-        /// <summary>The item of the host's own class for its kind (devices, recording servers and views have their own).</summary>
-        private static Item NewItem(FQID fqid, string name, XElement e)
+        private static bool IsDevice(Guid kind)
         {
-            Guid kind = fqid.Kind;
-            if (kind == Kind.Camera || kind == Kind.Microphone || kind == Kind.Speaker || kind == Kind.Metadata || kind == Kind.InputEvent || kind == Kind.Output)
-                return new DeviceItem(fqid, name);
-            if (kind == Kind.Server && fqid.ServerId.ServerType != "XPCO")
-                return new RecorderItem(fqid, name);
-            if (kind == Kind.View)
-                return new SCViewAndLayoutItem(fqid, name, e);
-            return new Item(fqid, name);
+            return kind == Kind.Camera || kind == Kind.Microphone || kind == Kind.Speaker || kind == Kind.Metadata || kind == Kind.InputEvent || kind == Kind.Output;
         }
 
         internal static IEnumerable<Item> AllItems(Item root)

@@ -10,17 +10,20 @@ namespace VideoOS.Platform.Client
         public virtual bool ShowToolbar { get { return true; } }
         public virtual bool Maximized { get; set; }
         public virtual bool Selected { get; set; }
+        public WindowInformation WindowInformation { get; set; }
 
-        /// <summary>Tells the client the view item was clicked: it becomes the selected one.</summary>
-        public void FireClickEvent()
+        /// <summary>Raised when the view item tells the client it was clicked or double-clicked.</summary>
+        public event System.EventHandler ClickEvent;
+        public event System.EventHandler DoubleClickEvent;
+
+        protected void FireClickEvent()
         {
-            Selected = true;
+            ClickEvent?.Invoke(this, System.EventArgs.Empty);
         }
 
-        /// <summary>Tells the client the view item was double-clicked: it is maximized, or restored.</summary>
-        public void FireDoubleClickEvent()
+        protected void FireDoubleClickEvent()
         {
-            Maximized = !Maximized;
+            DoubleClickEvent?.Invoke(this, System.EventArgs.Empty);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace VideoOS.Platform.Data
 {
-    /// <summary>Exports recorded video of the cameras (and audio) between two times to a folder.</summary>
+    /// <summary>An export of recordings: set Path and the devices, StartExport, follow Progress (0-100), then EndExport and Close.</summary>
     public interface IExporter
     {
         string Path { get; set; }

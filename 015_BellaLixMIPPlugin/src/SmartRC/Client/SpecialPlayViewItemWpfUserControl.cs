@@ -116,7 +116,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
             _PanelBG.SizeChanged += new SizeChangedEventHandler(_ViewItemUserControl_SizeChanged);
 
             _themeChangedReceiver = VideoOS.Platform.EnvironmentManager.Instance.RegisterReceiver(
-                new VideoOS.Platform.MessageReceiver(ThemeChangedIndicationHandler),
+                new VideoOS.Platform.Messaging.MessageReceiver(ThemeChangedIndicationHandler),
                 new VideoOS.Platform.Messaging.MessageIdFilter(VideoOS.Platform.Messaging.MessageId.SmartClient.ThemeChangedIndication));
 
             Guid cameraId = _viewItemManager.CameraId;
@@ -218,7 +218,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                     _playbackUserControl.Close();
                     _playbackUserControl = null;
                     unregisterPlaybackReceiver();
-                    VideoOS.Platform.ClientControl.Instance.ReleasePlaybackController(_playbackFQID);
+                    VideoOS.Platform.Client.ClientControl.Instance.ReleasePlaybackController(_playbackFQID);
                 }
                 if (imageViewerControl != null)
                 {
@@ -275,7 +275,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
         {
             try
             {
-                VideoOS.Platform.ClientControl.Instance.CallOnUiThread(() =>
+                VideoOS.Platform.Client.ClientControl.Instance.CallOnUiThread(() =>
                 {
                     setSynchronizedSourceMode();
                 });
@@ -350,7 +350,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                             _playbackUserControl.ShowTallUserControl = false;
                             _playbackUserControl.ShowSpeedControl = false;
                             _playbackUserControl.ShowTimeSpanControl = false;
-                            _playbackFQID = VideoOS.Platform.ClientControl.Instance.GeneratePlaybackController();
+                            _playbackFQID = VideoOS.Platform.Client.ClientControl.Instance.GeneratePlaybackController();
                             _playbackUserControl.Init(_playbackFQID);
                             imageViewerControl.PlaybackControllerFQID = _playbackFQID;
                         }
@@ -512,7 +512,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                 if (_playbackTimeReceiver == null)
                 {
                     _playbackTimeReceiver = VideoOS.Platform.EnvironmentManager.Instance.RegisterReceiver(
-                            new VideoOS.Platform.MessageReceiver(this.PlaybackTimeChangedHandler),
+                            new VideoOS.Platform.Messaging.MessageReceiver(this.PlaybackTimeChangedHandler),
                         new VideoOS.Platform.Messaging.MessageIdFilter(VideoOS.Platform.Messaging.MessageId.SmartClient.PlaybackCurrentTimeIndication));
                 }
             }
@@ -650,12 +650,12 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
 
         private object WorkSpaceStateChangedReceiver(VideoOS.Platform.Messaging.Message message, VideoOS.Platform.FQID sender, VideoOS.Platform.FQID related)
         {
-            if ((VideoOS.Platform.WorkSpaceState)message.Data == VideoOS.Platform.WorkSpaceState.Setup)
+            if ((VideoOS.Platform.Client.WorkSpaceState)message.Data == VideoOS.Platform.Client.WorkSpaceState.Setup)
             {
                 isInSetupMode = true;
                 imageViewerControl.Disconnect();
             }
-            else if ((VideoOS.Platform.WorkSpaceState)message.Data == VideoOS.Platform.WorkSpaceState.Normal)
+            else if ((VideoOS.Platform.Client.WorkSpaceState)message.Data == VideoOS.Platform.Client.WorkSpaceState.Normal)
             {
                 isInSetupMode = false;
                 if (alarmCamera != null)

@@ -1,10 +1,9 @@
 // Stands in for the host SDK (VideoOS.Platform); written from the calls the plug-ins make.
 using System.Xml.Linq;
-using VideoOS.Platform.Client;
 
-namespace VideoOS.Platform
+namespace VideoOS.Platform.Client
 {
-    /// <summary>The Smart Client's item class for a view of the site.</summary>
+    /// <summary>The client's own class of the views in its view groups; plug-ins tell views by it.</summary>
     internal class SCViewAndLayoutItem : ViewAndLayoutItem
     {
         internal SCViewAndLayoutItem(FQID fqid, string name, XElement e) : base(fqid, name, e)
