@@ -156,6 +156,37 @@ namespace VideoOS.Platform.Client
 
         #endregion
 
+        #region Theme, closing, themed and playback controls
+
+        /// <summary>The Smart Client's colours (the dark theme).</summary>
+        public ClientTheme Theme { get; } = new ClientTheme();
+
+        /// <summary>Raised when the Smart Client closes.</summary>
+        public event EventHandler ApplicationCloseEvent;
+
+        internal void FireApplicationClose()
+        {
+            ApplicationCloseEvent?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void RegisterUIControlForAutoTheming(System.Windows.Forms.Control control)
+        {
+            control.BackColor = Theme.BackgroundColor;
+            control.ForeColor = Theme.TextColor;
+        }
+
+        public ImageViewerControl GenerateImageViewerControl(WindowInformation windowInformation)
+        {
+            return new ImageViewerControl();
+        }
+
+        public PlaybackUserControl GeneratePlaybackUserControl(WindowInformation windowInformation)
+        {
+            return new PlaybackUserControl();
+        }
+
+        #endregion
+
         #region Threads and playback controllers
 
         /// <summary>The stand-in has no UI thread of its own: the action runs on the caller's thread.</summary>
@@ -377,10 +408,5 @@ namespace VideoOS.Platform.Client
         }
 
         #endregion
-
-        /// <summary>The stand-in's theme never changes, so a registered control keeps its own colours.</summary>
-        public void RegisterUIControlForAutoTheming(System.Windows.Forms.Control control)
-        {
-        }
     }
 }

@@ -27,6 +27,7 @@ namespace VideoOS.Platform.Client
         public event EventHandler<ConnectResponseEventEventArgs> ConnectResponseEvent;
         public event EventHandler<LiveStreamInformationEventArgs> LiveStreamInformationEvent;
         public event EventHandler<RecordedImageReceivedEventArgs> RecordedImageReceivedEvent;
+        public event EventHandler ClickEvent;
         public event EventHandler DoubleClickEvent;
         public event EventHandler RightClickEvent;
         public event MouseEventHandler MouseMoveEvent;
@@ -35,6 +36,7 @@ namespace VideoOS.Platform.Client
         public event MouseEventHandler MouseScrollWheelEvent;
 
         public FQID CameraFQID { get; set; }
+        public FQID PlaybackControllerFQID { get; set; }
         public Guid StreamId { get; set; }
         public bool UsingMulticast { get; set; }
         public bool Selected { get; set; }
@@ -135,6 +137,12 @@ namespace VideoOS.Platform.Client
             }
             foreach (Bitmap overlay in _overlays.Values)
                 g.DrawImage(overlay, image.X, image.Y + (EnableVisibleHeader ? 20 : 0));
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            base.OnClick(e);
+            ClickEvent?.Invoke(this, e);
         }
 
         protected override void OnDoubleClick(EventArgs e)

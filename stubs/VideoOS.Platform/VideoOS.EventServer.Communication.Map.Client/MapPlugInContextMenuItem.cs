@@ -5,5 +5,15 @@ namespace VideoOS.EventServer.Communication.Map.Client
     {
         public string ID { get; set; }
         public string Text { get; set; }
+
+        /// <summary>The name other versions give the command's id.</summary>
+        public string ContextMenuID
+        {
+            get { return ID; }
+            set { ID = value; }
+        }
+
+        /// <summary>Whether the command can run now (the stand-in's commands always can).</summary>
+        public bool Enabled { get; set; } = true;
     }
 }

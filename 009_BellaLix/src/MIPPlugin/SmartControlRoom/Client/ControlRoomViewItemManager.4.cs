@@ -5,9 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Forms;
 using BellaLix.MIPPlugin.SmartControlRoom.MapAction;
-using BellaLix.Plugin.Map.Classes;
 using BellaLix.Plugin.Map.Licensing;
-using BellaLix.Plugin.Map.Localization;
 using BellaLix.Plugin.Map.MapContentType.MapContent;
 using BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback;
 using BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback.Export;
@@ -15,17 +13,11 @@ using BellaLix.Plugin.Map.MapContentType.MapItems;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
 using BellaLix.Plugin.Map.MapContentType.MapItems.SlidingPanel;
 using BellaLix.Plugin.Map.MapHandler;
-using BellaLix.Plugin.Map.Metadata;
-using BellaLix.Plugin.Map.MipPanes;
-using BellaLix.Plugin.Map.Presentation.Themes;
 using BellaLix.Plugin.Map.StatusApi;
-using BellaLix.Plugin.Map.XDisplay;
+using StatusEventHandler = BellaLix.Plugin.Map.StatusApi.StatusEventHandler;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
-using VideoOS.Platform.Live;
 using VideoOS.Platform.Messaging;
-using VideoOS.Platform.Util;
-using VideoOS.UI.Notification;
 
 namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 {
@@ -68,7 +60,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 
 			_selectedViewChanged = VideoOS.Platform.EnvironmentManager.Instance.RegisterReceiver(ViewChangedHandler, new MessageIdFilter("SmartClient.SelectedViewChangedIndication"));
 			_viewGroupModified = VideoOS.Platform.EnvironmentManager.Instance.RegisterReceiver(ViewGroupModifiedHandler, new MessageIdFilter("SmartClient.ViewGroupModifiedIndication"));
-			VideoOS.Platform.ClientControl.Instance.ApplicationCloseEvent += Instance_ApplicationCloseEvent;
+			VideoOS.Platform.Client.ClientControl.Instance.ApplicationCloseEvent += Instance_ApplicationCloseEvent;
 			_logedOutEventChanged = VideoOS.Platform.EnvironmentManager.Instance.RegisterReceiver(LoginChangedHandler, new MessageIdFilter(MessageId.System.ApplicationLoggedOffIndication));
 			SlidingForm.Instance.scenarioButtonsOrderChangedEvent += Instance_scenarioButtonsOrderChangedEvent;
 
@@ -130,7 +122,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_ApplicationModeChanged);
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_selectedViewChanged);
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_viewGroupModified);
-			VideoOS.Platform.ClientControl.Instance.ApplicationCloseEvent -= Instance_ApplicationCloseEvent;
+			VideoOS.Platform.Client.ClientControl.Instance.ApplicationCloseEvent -= Instance_ApplicationCloseEvent;
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_logedOutEventChanged);
             VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_ThemeChanged);
             AlertMessages.Instance.incomingAlertHandler -= incomingAlertNotification;
@@ -274,7 +266,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_ApplicationModeChanged);
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_selectedViewChanged);
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_viewGroupModified);
-			VideoOS.Platform.ClientControl.Instance.ApplicationCloseEvent -= Instance_ApplicationCloseEvent;
+			VideoOS.Platform.Client.ClientControl.Instance.ApplicationCloseEvent -= Instance_ApplicationCloseEvent;
 			VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(_logedOutEventChanged);
 			viewItemUserControl.Paint -= finishedInit;
 			viewItemUserControl.RepaintHandler -= resizeRepaint;

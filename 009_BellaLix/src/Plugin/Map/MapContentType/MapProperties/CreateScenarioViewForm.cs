@@ -125,8 +125,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
         #region Theme
         private void updateFormTheme()
         {
-            BackColor = VideoOS.Platform.ClientControl.Instance.Theme.BackgroundColor;
-            ForeColor = VideoOS.Platform.ClientControl.Instance.Theme.TextColor;
+            BackColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.BackgroundColor;
+            ForeColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.TextColor;
 
             // The buttons keep the system control background set in InitializeComponent, so their
             // text is set black instead of the theme text colour.
@@ -412,14 +412,14 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
                         }
                         else
                         {
-                            if (monViewPoint.MivaTorMonitorLayout == null)
+                            if (monViewPoint.JohnLayMonitorLayout == null)
                             {
                                 layoutRects = SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts.CustomLayout.getAutoCalculatedLayout(iCount).Rectangles;
                             }
                             else
                             {
                                 useMivaTorCustomLayout = true;
-                                layoutRects = monViewPoint.MivaTorMonitorLayout.Rectangles;
+                                layoutRects = monViewPoint.JohnLayMonitorLayout.Rectangles;
                             }
                         }
                     }

@@ -6,6 +6,7 @@ using BellaLix.Plugin.Map.MapContentType.MapItems.ViewItems;
 using BellaLix.MIPPlugin.SmartControlRoom.Client;
 
 using VideoOS.Platform;
+using VideoOS.Platform.Client;
 using System.Drawing;
 
 

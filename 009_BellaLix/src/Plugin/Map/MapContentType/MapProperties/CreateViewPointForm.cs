@@ -10,13 +10,12 @@ using BellaLix.Plugin.Map.MapContentType;
 
 using BellaLix.MIPPlugin.SmartControlRoom;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
-using BellaLix.Plugin.Map.MapContentType.MapItems.Display.Monitor;
+using static BellaLix.Plugin.Map.MapContentType.MapItems.Display.Monitor;
 
 using VideoOS.Platform;
 using VideoOS.Platform.UI;
 using VideoOS.Platform.Client;
 using BellaLix.Plugin.Map.MapContentType.MapItems.Display.UI;
-using VideoOS.Platform.SmartClient.Application;
 using BellaLix.Plugin.Map.MapHandler;
 using SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts;
 using BellaLix.Plugin.Map.MapContentType.MapItems.ViewItems;
@@ -228,7 +227,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
                 setViewpointName(viewPoint.ViewPointName);
                 setViewpointId(viewPoint.ViewPointId);
                 setSystemMonitorViewLayout(viewPoint.SystemMonitorLayout);
-                setMivaTorMonitorViewLayout(viewPoint.MivaTorMonitorLayout);
+                setMivaTorMonitorViewLayout(viewPoint.JohnLayMonitorLayout);
                 setViewpointPosition(viewPoint.PositionX, viewPoint.PositionY);
                 setViewpointSize(viewPoint.MapObjectItemSize);
                 imageActive = viewPoint.IconImagePath_active;
@@ -287,8 +286,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
         {
             // Buttons and the message panel keep black text because their backgrounds are the
             // light colors set in the designer, whatever the theme's text color.
-            this.BackColor = VideoOS.Platform.ClientControl.Instance.Theme.BackgroundColor;
-            this.ForeColor = VideoOS.Platform.ClientControl.Instance.Theme.TextColor;
+            this.BackColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.BackgroundColor;
+            this.ForeColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.TextColor;
             _BtnCarroussel.ForeColor = System.Drawing.Color.Black;
             _btnEmptyLabelViewItem.ForeColor = System.Drawing.Color.Black;
             addSelected.ForeColor = System.Drawing.Color.Black;

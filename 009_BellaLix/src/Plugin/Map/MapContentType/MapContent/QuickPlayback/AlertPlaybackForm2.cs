@@ -10,7 +10,6 @@ using VideoOS.Platform.Client;
 
 using VideoOS.Platform.Login;
 using VideoOS.Platform.Messaging;
-using VideoOS.Platform.Util;
 
 using BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback.Export;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
@@ -116,7 +115,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback
 			// controller below is generated on every call.
 			if (_playbackUserControl == null)
 			{
-				_playbackUserControl = VideoOS.Platform.ClientControl.Instance.GeneratePlaybackUserControl(null);
+				_playbackUserControl = VideoOS.Platform.Client.ClientControl.Instance.GeneratePlaybackUserControl(null);
 
 				_PanelTimeLine.Controls.Add(_playbackUserControl);
 				
@@ -145,7 +144,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback
 			// Set video
 			_playbackUserControl.Init(_playbackFQID);
 
-			VideoOS.Platform.ClientControl.Instance.RegisterUIControlForAutoTheming(this);
+			VideoOS.Platform.Client.ClientControl.Instance.RegisterUIControlForAutoTheming(this);
 
 
 			// Cleared so a reused form does not keep the previous alert's cameras.
@@ -157,7 +156,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback
             {
                 try
                 {
-                    ImageViewerControl cameraControl = VideoOS.Platform.ClientControl.Instance.GenerateImageViewerControl(null);
+                    ImageViewerControl cameraControl = VideoOS.Platform.Client.ClientControl.Instance.GenerateImageViewerControl(null);
                     cameraControl.Dock = DockStyle.Fill;
                     cameraControl.EnableDigitalZoom = true;
                     cameraControl.EnableMousePtzEmbeddedHandler = true;

@@ -11,7 +11,6 @@ using DrawingBrush = System.Drawing.Brush;
 using System.Windows.Interop;
 using BellaLix.MIPPlugin.SmartControlRoom;
 using BellaLix.MIPPlugin.SmartControlRoom.Properties;
-using BellaLix.MIPPlugin.SmartControlRoom.Responses;
 using System.Reflection;
 
 namespace BellaLix.Plugin.Map.MapContentType.MapItems.SlidingPanel
@@ -129,8 +128,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.SlidingPanel
         protected override void OnPaint(PaintEventArgs e)
         {
             Graphics g = e.Graphics;
-            Color bgrColor = VideoOS.Platform.ClientControl.Instance.Theme.GradientStopColor;
-            Color fontColor = VideoOS.Platform.ClientControl.Instance.Theme.TitleBarTextColor;
+            Color bgrColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.GradientStopColor;
+            Color fontColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.TitleBarTextColor;
 
             DrawingBrush brush = new SolidBrush(bgrColor);
             Pen pen = new Pen(brush);

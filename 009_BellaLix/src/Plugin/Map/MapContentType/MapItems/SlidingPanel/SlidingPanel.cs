@@ -9,7 +9,6 @@ using System.Drawing.Drawing2D;
 using DrawingBrush = System.Drawing.Brush;
 using BellaLix.MIPPlugin.SmartControlRoom.Properties;
 using BellaLix.MIPPlugin.SmartControlRoom;
-using BellaLix.MIPPlugin.SmartControlRoom.Responses;
 
 namespace BellaLix.Plugin.Map.MapContentType.MapItems.SlidingPanel
 {
@@ -47,8 +46,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.SlidingPanel
         {
             base.OnPaint(e);
             Graphics g = e.Graphics;
-            Color bgrColor = VideoOS.Platform.ClientControl.Instance.Theme.GradientStopColor;
-            Color fontColor = VideoOS.Platform.ClientControl.Instance.Theme.TitleBarTextColor;
+            Color bgrColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.GradientStopColor;
+            Color fontColor = VideoOS.Platform.Client.ClientControl.Instance.Theme.TitleBarTextColor;
             DrawingBrush brush = new SolidBrush(bgrColor);
             Pen pen = new Pen(brush);
             // Radius 10 is the corner diameter, giving a 5-pixel rounding.
