@@ -353,7 +353,7 @@ namespace FrontEnd.Tests
         /// main controller item (REST API on a free loopback port with a certificate made by
         /// openssl, internal API accounts, one SmartRC instance), and the SmartRC registered.
         /// </summary>
-        public sealed class Controller : IDisposable
+        public class Controller : IDisposable
         {
             public static readonly string[] Admin = { "apiadmin", "adminpass" };
             public static readonly string[] User = { "apiuser", "userpass" };
@@ -364,7 +364,12 @@ namespace FrontEnd.Tests
             public readonly int Port = FreePort();
             public readonly TunnelPeer Peer;
 
-            public Controller()
+            public Controller() : this("", "", "")
+            {
+            }
+
+            /// <summary>The same with more configuration: attributes of the root, dispatcher rules of the SmartRC instance, further elements (scenarios).</summary>
+            protected Controller(string attributes, string rules, string elements)
             {
                 Directory.CreateDirectory(_dir);
                 Environment.SetEnvironmentVariable("VIDEOOS_DATA", Path.Combine(_dir, "data"));
@@ -373,8 +378,8 @@ namespace FrontEnd.Tests
                 Openssl("pkcs12 -export -inkey k.pem -in c.pem -out server.pfx -passout pass:x -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1");
 
                 string config = "<SmartRCControllerPluginConfiguration mainControllerId=\"a0000000-0000-0000-0000-000000000017\" ServerAPI_Enabled=\"True\" ServerAPI_Port=\"" + Port
-                    + "\" ServerAPI_CertPath=\"" + Path.Combine(_dir, "server.pfx") + "\" ServerAPI_CertPass=\"x\" ServerAPI_IsIndividualUser=\"True\" ServerAPI_Username=\"apiuser\" ServerAPI_Password=\"userpass\" ServerAPI_AdminUsername=\"apiadmin\" ServerAPI_AdminPassword=\"adminpass\">"
-                    + "<SmartRCController rcinstanceid=\"" + WallId + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"" + FreePort() + "\" monitorAmount=\"2\" /></SmartRCControllerPluginConfiguration>";
+                    + "\" ServerAPI_CertPath=\"" + Path.Combine(_dir, "server.pfx") + "\" ServerAPI_CertPass=\"x\" ServerAPI_IsIndividualUser=\"True\" ServerAPI_Username=\"apiuser\" ServerAPI_Password=\"userpass\" ServerAPI_AdminUsername=\"apiadmin\" ServerAPI_AdminPassword=\"adminpass\"" + attributes + ">"
+                    + "<SmartRCController rcinstanceid=\"" + WallId + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"" + FreePort() + "\" monitorAmount=\"2\">" + rules + "</SmartRCController>" + elements + "</SmartRCControllerPluginConfiguration>";
                 Item main = new Item(new FQID(EnvironmentManager.Instance.MasterSite.ServerId, Guid.Empty, new Guid("a0000000-0000-0000-0000-000000000017"), FolderType.No, new Guid("3362050d-22DD-4226-8691-8cc48d8425af")), "Smart RC Controller");
                 main.Properties["LastConfigTick"] = "1";
                 main.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));

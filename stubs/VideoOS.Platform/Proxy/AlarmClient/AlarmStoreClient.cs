@@ -82,7 +82,7 @@ namespace VideoOS.Platform.Proxy.AlarmClient
                     alarm.EventHeader.Priority = (ushort)newPriority;
                 alarm.AssignedTo = assignedTo;
             }
-            Send(new Message("Server.ChangedAlarmIndication", new Data.ChangedAlarmData { AlarmId = alarmId }));
+            Send(new Message("Server.ChangedAlarmIndication", new Data.ChangedAlarmData { AlarmId = alarmId, ChangeHint = "SingleAlarm" }));
         }
 
         private void Send(Message message)

@@ -5,31 +5,31 @@ using VideoOS.Platform;
 using VideoOS.Platform.Data;
 using VideoOS.Platform.Messaging;
 using VideoOS.Platform.Proxy.Alarm;
+using VideoOS.Platform.Proxy.AlarmClient;
 using QuadeVik.SmartRCController.Logging;
 
 namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
 {
     /// <summary>
-    /// Keeps the Event Server's alarm list as the Event Server announces it (new alarms and
-    /// alarm changes through the message communication), so the dispatcher, the alarm scenarios
-    /// and the REST alarm routes can look alarms up by id without asking the server each time.
-    /// State changes and comments made here are applied to the list and announced back through
-    /// the message communication as a changed alarm.
+    /// Keeps the Event Server's alarm list: read from the Event Server's alarm service at start and
+    /// kept as the Event Server announces it (new alarms and alarm changes through the message
+    /// communication), so the dispatcher, the alarm scenarios and the REST alarm routes can look
+    /// alarms up by id without asking the server each time. State changes and comments made here
+    /// go to the alarm service, which announces the changed alarm.
     /// </summary>
     public class AlarmListUpdateWatcher
     {
         /// <summary>The state numbers of the alarm list: 1 new, 4 in progress, 9 on hold, 11 closed.</summary>
         private const int ALARM_STATE_NEW = 1;
-        private const int ALARM_STATE_CLOSED = 11;
 
         private static AlarmListUpdateWatcher instance;
         private static readonly object instanceLock = new object();
 
         private readonly Dictionary<Guid, Alarm> _alarms = new Dictionary<Guid, Alarm>();
-        private readonly Dictionary<Guid, List<string>> _comments = new Dictionary<Guid, List<string>>();
         private readonly List<Action<Alarm>> _newAlarmListeners = new List<Action<Alarm>>();
         private readonly List<Action<ChangedAlarmData>> _changedAlarmListeners = new List<Action<ChangedAlarmData>>();
         private MessageCommunication _messageCommunication;
+        private IAlarmClient _alarmClient;
 
         private AlarmListUpdateWatcher()
         {
@@ -39,6 +39,11 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
                 _messageCommunication = MessageCommunicationManager.Get(EnvironmentManager.Instance.MasterSite.ServerId);
                 _messageCommunication.RegisterCommunicationFilter(NewAlarmReceiver, new CommunicationIdFilter("Server.NewAlarmIndication"));
                 _messageCommunication.RegisterCommunicationFilter(ChangedAlarmReceiver, new CommunicationIdFilter("Server.ChangedAlarmIndication"));
+                _alarmClient = new AlarmClientManager().GetAlarmClient(EnvironmentManager.Instance.MasterSite.ServerId);
+                foreach (AlarmLine line in _alarmClient.GetAlarmLines(0, 1000, null))
+                {
+                    getAlarm(line.Id);
+                }
             }
             catch (Exception ex)
             {
@@ -80,6 +85,11 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
             ChangedAlarmData changed = message.Data as ChangedAlarmData;
             if (changed != null)
             {
+                Alarm alarm = _alarmClient != null ? _alarmClient.Get(changed.AlarmId) : null;
+                if (alarm != null)
+                {
+                    lock (_alarms) _alarms[changed.AlarmId] = alarm;
+                }
                 foreach (Action<ChangedAlarmData> listener in Listeners(_changedAlarmListeners))
                 {
                     listener(changed);
@@ -106,14 +116,21 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
             lock (_changedAlarmListeners) _changedAlarmListeners.Add(listener);
         }
 
-        /// <summary>The alarm with that id, null when it was never announced.</summary>
+        /// <summary>The alarm with that id, asked from the alarm service when not yet announced; null when unknown.</summary>
         public Alarm getAlarm(Guid alarmId)
         {
+            Alarm alarm;
             lock (_alarms)
             {
-                Alarm alarm;
-                return _alarms.TryGetValue(alarmId, out alarm) ? alarm : null;
+                if (_alarms.TryGetValue(alarmId, out alarm))
+                    return alarm;
             }
+            alarm = _alarmClient != null ? _alarmClient.Get(alarmId) : null;
+            if (alarm != null && alarm.EventHeader != null)
+            {
+                lock (_alarms) _alarms[alarmId] = alarm;
+            }
+            return alarm;
         }
 
         /// <summary>The alarm list line of the alarm: its header, source, first related camera, category and state.</summary>
@@ -197,30 +214,25 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
             return ids.Select(getAlarmLineOf).Where(l => l != null).ToList();
         }
 
-        /// <summary>Sets the alarm's state and announces the change; false for an unknown alarm.</summary>
+        /// <summary>Sets the alarm's state through the alarm service; false for an unknown alarm.</summary>
         public bool UpdateAlarmState(Guid alarmId, int state)
+        {
+            return UpdateAlarm(alarmId, "", state);
+        }
+
+        /// <summary>Adds the comment to the alarm's history through the alarm service, state kept; false for an unknown alarm or an empty comment.</summary>
+        public bool AddAlarmComment(Guid alarmId, string comment)
+        {
+            Alarm alarm = getAlarm(alarmId);
+            return !string.IsNullOrWhiteSpace(comment) && alarm != null && UpdateAlarm(alarmId, comment, alarm.State);
+        }
+
+        private bool UpdateAlarm(Guid alarmId, string text, int state)
         {
             Alarm alarm = getAlarm(alarmId);
             if (alarm == null)
                 return false;
-            alarm.State = state;
-            alarm.StateName = state == ALARM_STATE_NEW ? "New" : state == ALARM_STATE_CLOSED ? "Closed" : state == 4 ? "In progress" : state == 9 ? "On hold" : state.ToString();
-            AnnounceChange(alarmId);
-            return true;
-        }
-
-        /// <summary>Adds the comment to the alarm's history and announces the change; false for an unknown alarm or an empty comment.</summary>
-        public bool AddAlarmComment(Guid alarmId, string comment)
-        {
-            if (string.IsNullOrWhiteSpace(comment) || getAlarm(alarmId) == null)
-                return false;
-            lock (_comments)
-            {
-                if (!_comments.ContainsKey(alarmId))
-                    _comments[alarmId] = new List<string>();
-                _comments[alarmId].Add(comment);
-            }
-            AnnounceChange(alarmId);
+            _alarmClient.UpdateAlarm(alarmId, text, state, alarm.EventHeader.Priority, DateTime.UtcNow, alarm.AssignedTo);
             return true;
         }
 
@@ -252,12 +264,6 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
                 Logging.Logging.getLoggingInstance().printOut("AlarmListUpdateWatcher - no alarm image: " + ex.Message);
                 return null;
             }
-        }
-
-        private void AnnounceChange(Guid alarmId)
-        {
-            if (_messageCommunication != null)
-                _messageCommunication.TransmitMessage(new Message("Server.ChangedAlarmIndication", new ChangedAlarmData { AlarmId = alarmId, ChangeHint = "SingleAlarm" }), null, null, null);
         }
     }
 }

@@ -35,17 +35,20 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
         public QueuedScenario CurrentlyPlaying { get; private set; }
 
         /// <summary>
-        /// Call this once, before alarms arrive. Both handlers use _backgroundPlugin, and a second
-        /// call subscribes them again, so each alarm would be queued twice.
+        /// Call this before alarms arrive. Both handlers use _backgroundPlugin; a second call (the
+        /// plug-in started again in the same process) hands them the new plug-in and keeps one
+        /// subscription each.
         /// </summary>
         public void Initialize(SmartRCControllerBackgroundPlugin bgPlugin)
         {
             _backgroundPlugin = bgPlugin;
             
             // Listen to the global alarm dispatch
+            AlarmReceiverService.Instance().OnAlarmTriggered -= HandleNewAlarm;
             AlarmReceiverService.Instance().OnAlarmTriggered += HandleNewAlarm;
             
             // Listen to alarm state changes (e.g. closing an alarm) to update the queue
+            AlarmReceiverService.Instance().OnAlarmStateChanged -= HandleAlarmChanged;
             AlarmReceiverService.Instance().OnAlarmStateChanged += HandleAlarmChanged;
         }
 
