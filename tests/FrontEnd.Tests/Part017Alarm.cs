@@ -120,6 +120,8 @@ namespace FrontEnd.Tests
             Assert.Equal("In progress", Alarms.Get(alarm).StateName);
             Assert.Equal(400, _c.Send("POST", "/api/updatealarmstate", Part017SmartRCController.Controller.Admin, "{\"id\":\"" + Guid.NewGuid() + "\",\"state\":11}").Status);
             Assert.Equal(400, _c.Send("POST", "/api/alarmcomment", Part017SmartRCController.Controller.Admin, "{\"id\":\"" + alarm + "\",\"comment\":\" \"}").Status);
+            // An alarm without a camera has no image.
+            Assert.Equal(404, _c.Send("GET", "/api/alarmimage?id=" + alarm, Part017SmartRCController.Controller.Admin).Status);
             Close(alarm);
             Close(other);
         }

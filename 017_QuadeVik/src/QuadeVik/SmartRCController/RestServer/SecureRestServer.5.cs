@@ -447,6 +447,7 @@ namespace QuadeVik.SmartRCController.RestServer
                 }
 
                 byte[] imageBytes = AlarmListUpdateWatcher.Instance().GetAlarmImageBytes(alarmId,dimension);
+                if (imageBytes == null) { await WriteResponse(writer, "404 Not Found", "application/json", "{\"status\":\"error\"}"); return; }
 
                 await writer.WriteLineAsync("HTTP/1.1 200 OK");
                 await writer.WriteLineAsync("Content-Type: image/jpeg");
