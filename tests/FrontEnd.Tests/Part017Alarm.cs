@@ -42,6 +42,7 @@ namespace FrontEnd.Tests
             Guid first = Raise("Dispatch", Entrance, Kind.Camera, 1, 7);
             Assert.Contains("id=\"" + Entrance + "\"", Sent("request=\"live\" monitorid=\"0\""));
             Guid second = Raise("Dispatch", Parking, Kind.Camera, 2, 7);
+            _c.WaitFor(() => Queued(second));
 
             Close(first);
             Sent("request=\"setlayout\" monitorid=\"0\" layout=\"1\"");
@@ -56,6 +57,7 @@ namespace FrontEnd.Tests
             Guid shown = Raise("Dispatch", Parking, Kind.Camera, 5, 7);
             Sent("id=\"" + Parking + "\"");
             Guid later = Raise("Dispatch", Lobby, Kind.Camera, 9, 7);
+            _c.WaitFor(() => Queued(later));
             Raise("Dispatch", Lobby, Kind.Camera, 1, 3);
             Guid urgent = Raise("Dispatch", Entrance, Kind.Camera, 1, 7);
             Assert.Contains("id=\"" + Entrance + "\"", Sent("request=\"live\" monitorid=\"0\""));
@@ -177,6 +179,12 @@ namespace FrontEnd.Tests
                 if (line.StartsWith("data: ") && line.Contains(alarm.ToString()))
                     return JObject.Parse(line.Substring(6));
             throw new IOException("stream ended");
+        }
+
+        /// <summary>Whether the alarm waits in the dispatcher group's queue (the dispatcher's threads change it unguarded, so tests wait for it before the next change).</summary>
+        private static bool Queued(Guid alarm)
+        {
+            return AlarmReceiverService.Instance().Config.SmartRCAlarmDispatcherGroups.Single().QueuedAlarmList.ToArray().Any(q => q.AlarmId == alarm);
         }
 
         private static IAlarmClient Alarms
