@@ -140,6 +140,9 @@ namespace FrontEnd.Tests
                 _c.WaitFor(() => State("Camera_Motion", Part016StatusPolling.Lobby) == 1);
                 recorder.Set(Part016StatusPolling.Lobby, "started", "false");
                 _c.WaitFor(() => State("Camera_Motion", Part016StatusPolling.Lobby) == 0 && State("Camera_Started", Part016StatusPolling.Lobby) == 0);
+                // Not licensed counts as an error of the camera.
+                recorder.Set(Part016StatusPolling.Lobby, "licensed", "false");
+                _c.WaitFor(() => State("Camera_Error", Part016StatusPolling.Lobby) == -1);
 
                 recorder.Stop();
                 _c.WaitFor(() => State("Camera_Error", Part016StatusPolling.Entrance) == -1 && State("Camera_Recording", Part016StatusPolling.Entrance) == 0);
