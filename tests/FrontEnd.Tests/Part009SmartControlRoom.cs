@@ -12,7 +12,9 @@ using System.Windows.Forms;
 using BellaLix.MIPPlugin.SmartControlRoom;
 using BellaLix.MIPPlugin.SmartControlRoom.Client;
 using BellaLix.Plugin.Map.Licensing;
+using BellaLix.Plugin.Map.MapContentType.MapContent.MapControls;
 using BellaLix.Plugin.Map.MapContentType.MapItems;
+using Monitor = BellaLix.Plugin.Map.MapContentType.MapItems.Display.Monitor;
 using BellaLix.Plugin.Map.MapContentType.MapProperties;
 using MjpegProcessor;
 using SELRANO.Generic.Util.Licensing;
@@ -189,6 +191,83 @@ namespace FrontEnd.Tests
             Assert.Equal(new Size(64, 48), frames[0].Size);
             Assert.True(frames[0].GetPixel(32, 24).R > 200);
             Assert.True(frames[1].GetPixel(32, 24).B > 200);
+        }
+
+        [Fact]
+        public void ViewpointMadeInTheFormHoldsTheCamerasPickedAndWaitsForAPresetOfAPtzCamera()
+        {
+            MapViewPoint viewpoint = null;
+            using (var form = new CreateViewPointForm(Map(), new MapViewPoint(), 0.5f, 0.25f, new Size(30, 30)))
+            {
+                form._NewViewPointHandler += (s, e) => viewpoint = (MapViewPoint)e.ViewPoint;
+                var tree = (TreeView)Field(form, "cameraSelectionTreeView");
+                // A camera without presets is added as it is; "Camera Lobby" has presets, so a preset is asked for.
+                foreach (TreeNode camera in tree.Nodes[0].Nodes.Cast<TreeNode>().ToList())
+                    Invoke(form, "addCameraNodeToViewPoint", camera);
+                Set(form, "textBox1", "Entrance area");
+                Invoke(form, "applySettings_Click", form, EventArgs.Empty);
+            }
+            SynchronizationContext.SetSynchronizationContext(null);
+            Assert.Equal("Entrance area", viewpoint.ViewPointName);
+            Assert.Equal(new[] { "Camera Entrance FIX", "Camera Parking FIX" }, viewpoint.ViewPointItem.Cast<MapPresetCam>()
+                .Select(c => Configuration.Instance.GetItem(c.CameraGuid, Kind.Camera).Name + " " + c.PresetName).OrderBy(n => n));
+            Assert.Equal(0.25f, viewpoint.PositionY);
+        }
+
+        [Fact]
+        public void ResizeHandleResizesTheMapItemAndReportsIt()
+        {
+            using (var map = new Form { Size = new Size(400, 300) })
+            {
+                var camera = new Button { Bounds = new Rectangle(50, 50, 30, 30) };
+                map.Controls.Add(camera);
+                map.Show();
+                var resize = new ControlSizeControl();
+                object resized = null;
+                resize.SizeChangedEvent += (s, e) => resized = s;
+                resize.WireControl(camera, map);
+                Invoke(camera, "OnMouseEnter", EventArgs.Empty);
+                var grip = map.Controls.OfType<Panel>().Single();
+                Assert.Equal(new Point(76, 76), grip.Location);
+
+                Cursor.Position = new Point(100, 100);
+                Invoke(resize, "grip_MouseDown", grip, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                Cursor.Position = new Point(120, 90);
+                Invoke(resize, "grip_MouseMove", grip, new MouseEventArgs(MouseButtons.Left, 0, 0, 0, 0));
+                Invoke(resize, "grip_MouseUp", grip, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                Assert.Same(camera, resized);
+                Assert.Equal(new Size(50, 20), camera.Size);
+            }
+            SynchronizationContext.SetSynchronizationContext(null);
+        }
+
+        [Fact]
+        public void CameraClickShowsTheCameraInTheMonitorsWindow()
+        {
+            // As showSingleCamera does for the main screen's monitor, whose window the map took from the client's windows.
+            var monitor = new Monitor(Monitor.DisplayType.System_Monitor, "Main", Guid.NewGuid(), 0, 0, 0, true);
+            monitor.MilestonteWindowFQID = Configuration.Instance.GetItemsByKind(Kind.Window).First(w => w.FQID.ObjectId == Kind.Window).FQID;
+            var camera = new MapPresetCam { CameraGuid = new Guid("20000000-0000-0000-0000-000000000002"), PresetName = "FIX" };
+            var view = MultiWindowControllerExtension.Instance.CreateDynamicView("Temporary Views", "Control Room Group", "Camera Parking", 0,
+                new List<object> { camera }, Guid.Empty, monitor, "Camera", null, false, "");
+            monitor.ShowView(view);
+
+            VideoOS.Platform.Client.ViewAndLayoutItem shown = VideoOS.Platform.Client.ClientControl.Instance.GetViewInWindow(monitor.MilestonteWindowFQID);
+            Assert.Equal("Camera 0", shown.Name);
+            Assert.Equal(camera.CameraGuid.ToString(), shown.GetChildren().Single().Properties["CameraId"]);
+            Assert.Equal("Camera 0", monitor.CurrentDisplayedViewName);
+        }
+
+        private static MapItem Map()
+        {
+            var cameras = Enumerable.Range(1, 3).Select(i => new MapCamera(new Guid("20000000-0000-0000-0000-00000000000" + i), 0.2f * i, 0.5f, new Size(30, 30), 0, "DEFAULT", "DEFAULT")).ToList();
+            return new MapItem(Guid.NewGuid(), "Ground floor", "", cameras, new List<MapOutput>(), new List<MapViewPoint>(), new List<MapAlert>(),
+                new List<MapOnMap>(), new List<MapEvent>(), 30, new List<MapCMD>(), new List<MapDeviceIOOutput>(), new List<MapAbstractItem>());
+        }
+
+        private static object Invoke(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(o, args);
         }
 
         private static string ReadConnection(TcpListener listener)
