@@ -258,6 +258,31 @@ namespace FrontEnd.Tests
             Assert.Equal("Camera 0", monitor.CurrentDisplayedViewName);
         }
 
+        [Fact]
+        public void ViewpointClickMovesThePtzCameraToItsPresetAndShowsTheCamerasOnTheMonitorsScreen()
+        {
+            // A monitor on the second screen: the client opens a window there and answers with it.
+            var monitor = new Monitor(Monitor.DisplayType.Secondary, "Wall left", Guid.NewGuid(), 1, 1, 0, true);
+            var lobby = new MapPresetCam { CameraGuid = new Guid("20000000-0000-0000-0000-000000000003"), PresetName = "Lobby Door" };
+            var entrance = new MapPresetCam { CameraGuid = new Guid("20000000-0000-0000-0000-000000000001"), PresetName = "FIX" };
+            var moved = new List<Guid>();
+            object receiver = EnvironmentManager.Instance.RegisterReceiver((m, d, s) => { moved.Add(d.ObjectId); return null; },
+                new MessageIdFilter(MessageId.Control.TriggerCommand));
+            try
+            {
+                monitor.ShowView(MultiWindowControllerExtension.Instance.CreateDynamicView("Temporary Views", "Control Room Group", "Entrance area", 0,
+                    new List<object> { lobby, entrance }, Guid.Empty, monitor, "Viewpoint", null, false, ""));
+            }
+            finally
+            {
+                EnvironmentManager.Instance.UnRegisterReceiver(receiver);
+            }
+            Assert.Equal(new[] { new Guid("20000000-0000-0000-0000-000000000031") }, moved);
+            VideoOS.Platform.Client.ViewAndLayoutItem shown = VideoOS.Platform.Client.ClientControl.Instance.GetViewInWindow(monitor.MilestonteWindowFQID);
+            Assert.Equal("Viewpoint 1", shown.Name);
+            Assert.Equal(new[] { lobby.CameraGuid.ToString(), entrance.CameraGuid.ToString() }, shown.GetChildren().Select(c => c.Properties["CameraId"]));
+        }
+
         private static MapItem Map()
         {
             var cameras = Enumerable.Range(1, 3).Select(i => new MapCamera(new Guid("20000000-0000-0000-0000-00000000000" + i), 0.2f * i, 0.5f, new Size(30, 30), 0, "DEFAULT", "DEFAULT")).ToList();

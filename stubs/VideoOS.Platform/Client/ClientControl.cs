@@ -226,6 +226,8 @@ namespace VideoOS.Platform.Client
                             _windows.Add(window);
                         EnvironmentManager.Instance.Log(false, "SmartClient", "Opened " + window.Name);
                         ShowView(window, data.View);
+                        // The sender is answered with the new window, so it can set its next views there.
+                        return window.FQID;
                         break;
                     }
                 case MultiWindowCommand.SetViewInWindow:
