@@ -69,6 +69,14 @@ namespace VideoOS.Platform
 
         public List<Item> GetItemsByKind(Guid kind, ItemHierarchy hierarchy)
         {
+            // The system-defined tree of a device or event kind: a folder per server holding that server's items of the kind (servers and windows stay a plain list).
+            if (hierarchy != ItemHierarchy.UserDefined && kind != Kind.Server && kind != Kind.Window)
+                return SiteStore.AllItems(SiteStore.MasterItem).Where(s => s.FQID.Kind == Kind.Server && s.Children.Any(c => c.FQID.Kind == kind)).Select(s =>
+                {
+                    Item folder = new Item(new FQID(s.FQID.ServerId, Guid.Empty, s.FQID.ObjectId, FolderType.SystemDefined, kind), s.Name);
+                    folder.SetChildren(s.Children.Where(c => c.FQID.Kind == kind).ToList());
+                    return folder;
+                }).ToList();
             return GetItemsByKind(kind);
         }
 

@@ -215,6 +215,17 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void SetupTreeOffersTheItemsNotYetOnTheMapByServer()
+        {
+            // The tree the setup mode drags items from: the map holds "Camera Parking" already.
+            var onMap = new List<MapObjectItem> { Map().MapCameras[1] };
+            TreeNode server = TreeViewCreator.BuildFlatMapItemTreeByServer(onMap, Kind.Camera, "CAMERAS", "Cameras", 1).Single();
+            Assert.Equal("Recording Server 1 - CAMERAS", server.Text);
+            Assert.Equal(new[] { "Camera Entrance", "Camera Lobby" }, server.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Equal(new Guid("20000000-0000-0000-0000-000000000001"), server.Nodes[0].Nodes[0].Tag);
+        }
+
+        [Fact]
         public void ResizeHandleResizesTheMapItemAndReportsIt()
         {
             using (var map = new Form { Size = new Size(400, 300) })
