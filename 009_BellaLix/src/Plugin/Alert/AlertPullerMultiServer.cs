@@ -209,14 +209,14 @@ namespace BellaLix.Plugin.Alert
             
             /// <summary>
             /// Returns true as soon as a client for serverId reports success, otherwise false.
-            /// Matching here uses ==, not the Equals used in hasClientForServer.
+            /// Matched with Equals, as in hasClientForServer.
             /// </summary>
             internal bool updateAlertOnEventServer(Guid alarmId, ServerId serverId, int alarmState, string text)
             {
                 bool _result = false;
                 foreach (SpecificAlarmServerClient client in alarmClientList)
                 {
-                    if (client.ServerId == serverId)
+                    if (client.ServerId.Equals(serverId))
                     {
                         _result = client.updateAlertOnEventServer(alarmId, alarmState, text);
                         if (_result) return true;

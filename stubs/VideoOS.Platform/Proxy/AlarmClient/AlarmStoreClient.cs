@@ -10,7 +10,7 @@ namespace VideoOS.Platform.Proxy.AlarmClient
 {
     /// <summary>
     /// The alarm service of one server, in process: the alarms are kept in memory for the life of
-    /// the process (the text of an update is not kept); adding or changing one sends Server.NewAlarmIndication or
+    /// the process (the text of an update goes to the host's log); adding or changing one sends Server.NewAlarmIndication or
     /// Server.ChangedAlarmIndication through the server's message communication.
     /// </summary>
     internal class AlarmStoreClient : IAlarmClient
@@ -82,6 +82,7 @@ namespace VideoOS.Platform.Proxy.AlarmClient
                     alarm.EventHeader.Priority = (ushort)newPriority;
                 alarm.AssignedTo = assignedTo;
             }
+            EnvironmentManager.Instance.Log(false, "Alarm", "Alarm " + alarmId + " (" + alarm.EventHeader.Name + ") set to " + alarm.StateName + ": " + text);
             Send(new Message("Server.ChangedAlarmIndication", new Data.ChangedAlarmData { AlarmId = alarmId }));
         }
 

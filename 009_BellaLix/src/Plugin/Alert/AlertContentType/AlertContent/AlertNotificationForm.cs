@@ -214,15 +214,15 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertContent
         }
 
         /// <summary>
-        /// The list is ordered by AlertPriority ascending, compared as strings, and alarms of equal
-        /// priority are ordered newest first. For example, ("2", 10:00), ("1", 09:00), ("1", 09:30)
-        /// sorts to ("1", 09:30), ("1", 09:00), ("2", 10:00).
+        /// The list is ordered by AlertPriority ascending, compared as numbers, and alarms of equal
+        /// priority are ordered newest first. For example, ("10", 10:00), ("1", 09:00), ("1", 09:30)
+        /// sorts to ("1", 09:30), ("1", 09:00), ("10", 10:00).
         /// </summary>
         private void sortAlertList()
         {
             this.actualAlerts.Sort((x, y) =>
             {
-                var comp = x.AlertPriority.CompareTo(y.AlertPriority);
+                var comp = int.Parse(x.AlertPriority).CompareTo(int.Parse(y.AlertPriority));
                 return comp == 0 ? y.AlertTime.CompareTo(x.AlertTime) : comp;
             });
         }

@@ -153,8 +153,8 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertContent
                 // activated.
                 if (exitNow) {
                         
-                        // Loops without delay until the server returns a non-empty list of alarm
-                        // messages; an empty list counts as no contact.
+                        // Loops until the server returns a non-empty list of alarm messages; an
+                        // empty list counts as no contact and is asked again after the pull interval.
                         while (!hasContacted && isRunning ) {
                             try {
                                 //test if we actually get a response from the server
@@ -182,7 +182,8 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertContent
                                 alarmClientEventServer = alarmClientManagquadeVikList.GetAlarmCommandClient((ServerId)(_info));
                                 _viewItem.AlertContentHolderForm.Invoke(new statusChangedDelegate(statusChanged), new Object[] { false, _ServerId });
                             }
-                            
+                            if (!hasContacted)
+                                Thread.Sleep(pullInterval);
                         }
                         
                         //if we contacted the server, get the alert list as it is

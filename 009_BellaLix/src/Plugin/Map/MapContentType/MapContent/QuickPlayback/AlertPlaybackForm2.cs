@@ -305,8 +305,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback
             
 			ExportJob job = new ExportJob();
 			job.Items = _cameraItems;
-			// "hh" is the 12-hour clock, so 03:15 and 15:15 both produce "03.15" in the name.
-			job.ExportName = _alert.AlertTime.ToString("yyyy-MM-dd_hh.mm") + "_A_" + _alert.AlertName;
+			// "HH" is the 24-hour clock, so 03:15 and 15:15 give "03.15" and "15.15" in the name.
+			job.ExportName = _alert.AlertTime.ToString("yyyy-MM-dd_HH.mm") + "_A_" + _alert.AlertName;
 			job.StartTime = _playbackUserControl.SelectionFromTime;
 			job.EndTime = _playbackUserControl.SelectionToTime;
 			job.Path = path; //Path to export destination,
