@@ -236,7 +236,7 @@ namespace FrontEnd.Tests
             finally
             {
                 ExportBackgroundPlugin.Instance().Close();
-                form.Hide();
+                form.Close();
                 if (File.Exists(file)) Directory.Delete(Path.GetDirectoryName(file), true);
             }
         }
