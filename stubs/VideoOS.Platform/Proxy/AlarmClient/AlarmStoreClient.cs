@@ -83,7 +83,7 @@ namespace VideoOS.Platform.Proxy.AlarmClient
                 alarm.AssignedTo = assignedTo;
             }
             EnvironmentManager.Instance.Log(false, "Alarm", "Alarm " + alarmId + " (" + alarm.EventHeader.Name + ") set to " + alarm.StateName + ": " + text);
-            Send(new Message("Server.ChangedAlarmIndication", new Data.ChangedAlarmData { AlarmId = alarmId }));
+            Send(new Message("Server.ChangedAlarmIndication", new Data.ChangedAlarmData { AlarmId = alarmId, ChangeHint = "SingleAlarm" }));
         }
 
         private void Send(Message message)
