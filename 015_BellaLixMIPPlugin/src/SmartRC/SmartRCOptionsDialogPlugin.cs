@@ -224,10 +224,10 @@ namespace BellaLix.MIPPlugin.SmartRC
             {
                 bool machineDependend = _ctrl.MachineDependendSettings;
 
-                // Stays null in shared mode, so in that mode the local settings file is not
-                // written.
-                LocalSettings.LocalSettings localSettings = null;
-                if (machineDependend)
+                // A local settings file that exists is rewritten in both modes, so switching back to
+                // shared settings sticks; without one, shared mode writes none.
+                LocalSettings.LocalSettings localSettings = LocalSettings.LocalSettings.LoadLocalSettings();
+                if (machineDependend && localSettings == null)
                 {
                     localSettings = new LocalSettings.LocalSettings();
                 }

@@ -52,7 +52,8 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
         }
 
         /// <summary>
-        /// Raised when the properties have been (re)loaded, so the controls show them.
+        /// Raised when the properties have been (re)loaded or the image or its layout set, so the
+        /// controls show them.
         /// </summary>
         public event EventHandler PropertyChangedEvent;
 
@@ -114,6 +115,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                 // A null value throws here before anything is saved.
                 SetProperty("imagepath", _imagePath.ToString());
                 SaveProperties();
+                PropertyChangedEvent?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -125,6 +127,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                 _imageLayout = value;
                 SetProperty("imagelayout", _imageLayout.ToString());
                 SaveProperties();
+                PropertyChangedEvent?.Invoke(this, EventArgs.Empty);
             }
         }
 

@@ -18,7 +18,12 @@ namespace SELRANO.MIPPlugin.ServerCommandWrapper.Ntlm
             Uri uri = new UriBuilder("http", serverId.ServerHostname, serverId.Serverport > 0 ? serverId.Serverport : 80, "ManagementServer/ServerCommandService.svc").Uri;
             Server = new global::ServerCommandService.ServerCommandServiceClient(binding, new EndpointAddress(uri));
             if (loginSettings.NetworkCredential != null)
+            {
                 Server.ClientCredentials.Windows.ClientCredential = loginSettings.NetworkCredential;
+                // Mono's HTTP transport takes the user of Windows authentication from here.
+                Server.ClientCredentials.UserName.UserName = loginSettings.NetworkCredential.UserName;
+                Server.ClientCredentials.UserName.Password = loginSettings.NetworkCredential.Password;
+            }
         }
     }
 }
