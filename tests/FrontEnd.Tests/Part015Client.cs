@@ -35,6 +35,7 @@ namespace FrontEnd.Tests
         private readonly string _localFile;
         private readonly string _localBefore;
         private readonly List<SmartRCBackgroundPlugin> _plugins = new List<SmartRCBackgroundPlugin>();
+        private readonly List<HTTPServer> _servers = new List<HTTPServer>();
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "frontend-tests-015-" + Guid.NewGuid());
 
         public Part015Client()
@@ -57,6 +58,11 @@ namespace FrontEnd.Tests
         {
             foreach (SmartRCBackgroundPlugin plugin in _plugins)
                 plugin.Close();
+            foreach (HTTPServer server in _servers)
+            {
+                server.stopListening();
+                server.SmartRCController.StopInfoUpdate();
+            }
             if (_localBefore != null)
                 File.WriteAllText(_localFile, _localBefore);
             else
@@ -190,14 +196,47 @@ namespace FrontEnd.Tests
             Assert.False(((SmartRCOptionsDialogUserControl)new SmartRCOptionsDialogPlugin(update).GenerateUserControl()).MachineDependendSettings);
         }
 
-        [Fact]
-        public void Active_image_tile_shows_the_image_its_properties_name()
+        /// <summary>Sends a live request for screen 0 of a running server (behind the licence check) and returns the answer.</summary>
+        private HTTPServer Live(string viewItems)
         {
-            ActiveImageViewItemManager manager = (ActiveImageViewItemManager)new ActiveImageViewItemPlugin().GenerateViewItemManager();
+            HTTPServer server = new HTTPServer(new SmartRCController(new SynchronizationContext(), true));
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            server.ServerPort = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            server.IsEnabled = true;
+            server.startListening();
+            _servers.Add(server);
+            server.SmartRCController.switchToView("Shared.Overview 2x2", 0, false, false, false, -1, string.Empty, false);
+            using (TcpClient client = new TcpClient("127.0.0.1", server.ServerPort))
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes("<videowallcommand><systeminit version=\"6.0\" request=\"live\" monitorid=\"0\"/><matrixcommand videolayout=\"-1\" replace=\"1\">"
+                    + viewItems + "</matrixcommand></videowallcommand>");
+                client.GetStream().Write(bytes, 0, bytes.Length);
+                Assert.Equal("OK", new StreamReader(client.GetStream()).ReadToEnd());
+            }
+            return server;
+        }
+
+        /// <summary>The manager of the plug-in's view item on screen 0, with the properties the server gave it (as the host hands them over).</summary>
+        private static T Manager<T>(HTTPServer server, VideoOS.Platform.Client.ViewItemPlugin plugin) where T : VideoOS.Platform.Client.ViewItemManager
+        {
+            Item tile = server.SmartRCController.getMonitorInfo(0).GetChildren().Single(i => i.Properties["ViewItemId"] == plugin.Id.ToString());
+            T manager = (T)plugin.GenerateViewItemManager();
             manager.FQID = new FQID(null, Guid.Empty, Guid.NewGuid(), FolderType.No, Kind.View);
-            manager.SetProperty("imagepath", Picture("plan.png", 64, 48));
-            manager.SetProperty("imagelayout", "zoom");
+            foreach (KeyValuePair<string, string> property in tile.Properties)
+                manager.SetProperty(property.Key, property.Value);
+            return manager;
+        }
+
+        [Fact]
+        public void Active_image_tile_shows_the_image_and_label_the_server_set()
+        {
+            HTTPServer server = Live("<viewItem type=\"label\" index=\"1\" backimage=\"" + Picture("plan.png", 64, 48) + "\" backimagelayout=\"Zoom\" labeltext=\"Gate 3\" labelalignment=\"BOTTOM_RIGHT\"/>");
+            ActiveImageViewItemManager manager = Manager<ActiveImageViewItemManager>(server, new ActiveImageViewItemPlugin());
             manager.PropertiesLoaded();
+            Assert.Equal("Gate 3", manager.CameraLabel.LabelText);
+            Assert.Equal(LabelPosition.BOTTOM_RIGHT, manager.CameraLabel.Alignment);
             ActiveImageViewItemUserControl tile = (ActiveImageViewItemUserControl)manager.GenerateViewItemUserControl();
             tile.Init();
             Assert.Equal(new Size(64, 48), tile.BackgroundImage.Size);
@@ -222,55 +261,26 @@ namespace FrontEnd.Tests
         [Fact]
         public void Playback_request_inserts_a_special_play_tile_that_its_manager_reads()
         {
-            HTTPServer server = new HTTPServer(new SmartRCController(new SynchronizationContext(), true));
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            server.ServerPort = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            server.IsEnabled = true;
-            server.startListening();
-            try
-            {
-                server.SmartRCController.switchToView("Shared.Overview 2x2", 0, false, false, false, -1, string.Empty, false);
-                string request = "<videowallcommand><systeminit version=\"6.0\" request=\"live\" monitorid=\"0\"/><matrixcommand videolayout=\"-1\" replace=\"1\">"
-                    + "<viewItem type=\"camera\" id=\"20000000-0000-0000-0000-000000000003\" index=\"2\" playback=\"true\" loopsec=\"5,8\" playtime=\"13.12.2026 20:15:00\" text=\"Door alarm\"/>"
-                    + "</matrixcommand></videowallcommand>";
-                using (TcpClient client = new TcpClient("127.0.0.1", server.ServerPort))
-                {
-                    byte[] bytes = Encoding.UTF8.GetBytes(request);
-                    client.GetStream().Write(bytes, 0, bytes.Length);
-                    Assert.Equal("OK", new StreamReader(client.GetStream()).ReadToEnd());
-                }
+            HTTPServer server = Live("<viewItem type=\"camera\" id=\"20000000-0000-0000-0000-000000000003\" index=\"2\" playback=\"true\" loopsec=\"5,8\" playtime=\"13.12.2026 20:15:00\" text=\"Door alarm\"/>");
+            SpecialPlayViewItemPlugin plugin = new SpecialPlayViewItemPlugin();
+            SpecialPlayViewItemManager manager = Manager<SpecialPlayViewItemManager>(server, plugin);
+            bool ready = false;
+            manager.PropertiesReady += (s, e) => ready = true;
+            manager.PropertiesLoaded();
+            Assert.True(ready);
+            Assert.Equal(new Guid("20000000-0000-0000-0000-000000000003"), manager.CameraId);
+            Assert.Equal(PreviewType.playloop, manager.PreviewType);
+            Assert.Equal(new DateTime(2026, 12, 13, 20, 15, 0), manager.PlayTime);
+            Assert.Equal(5, manager.LoopSecondsBefore);
+            Assert.Equal(8, manager.LoopSecondsAfter);
+            Assert.Equal("Door alarm", manager.LoopText);
 
-                SpecialPlayViewItemPlugin plugin = new SpecialPlayViewItemPlugin();
-                Item tile = server.SmartRCController.getMonitorInfo(0).GetChildren().Single(i => i.Properties["ViewItemId"] == plugin.Id.ToString());
-                SpecialPlayViewItemManager manager = (SpecialPlayViewItemManager)plugin.GenerateViewItemManager();
-                manager.FQID = new FQID(null, Guid.Empty, Guid.NewGuid(), FolderType.No, Kind.View);
-                foreach (KeyValuePair<string, string> property in tile.Properties)
-                    manager.SetProperty(property.Key, property.Value);
-                bool ready = false;
-                manager.PropertiesReady += (s, e) => ready = true;
-                manager.PropertiesLoaded();
-                Assert.True(ready);
-                Assert.Equal(new Guid("20000000-0000-0000-0000-000000000003"), manager.CameraId);
-                Assert.Equal(PreviewType.playloop, manager.PreviewType);
-                Assert.Equal(new DateTime(2026, 12, 13, 20, 15, 0), manager.PlayTime);
-                Assert.Equal(5, manager.LoopSecondsBefore);
-                Assert.Equal(8, manager.LoopSecondsAfter);
-                Assert.Equal("Door alarm", manager.LoopText);
-
-                // A tile without settings shows the live video of no camera.
-                SpecialPlayViewItemManager empty = (SpecialPlayViewItemManager)plugin.GenerateViewItemManager();
-                empty.FQID = new FQID(null, Guid.Empty, Guid.NewGuid(), FolderType.No, Kind.View);
-                empty.PropertiesLoaded();
-                Assert.Equal(PreviewType.live, empty.PreviewType);
-                Assert.Equal(Guid.Empty, empty.CameraId);
-            }
-            finally
-            {
-                server.stopListening();
-                server.SmartRCController.StopInfoUpdate();
-            }
+            // A tile without settings shows the live video of no camera.
+            SpecialPlayViewItemManager empty = (SpecialPlayViewItemManager)plugin.GenerateViewItemManager();
+            empty.FQID = new FQID(null, Guid.Empty, Guid.NewGuid(), FolderType.No, Kind.View);
+            empty.PropertiesLoaded();
+            Assert.Equal(PreviewType.live, empty.PreviewType);
+            Assert.Equal(Guid.Empty, empty.CameraId);
         }
 
         [Fact]

@@ -37,7 +37,8 @@ namespace BellaLix.MIPPlugin.SmartRC
             _communicationObject = communicationObject;
             _plugin = plugin;
 
-            TableLayoutPanel table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoScroll = true };
+            AutoScroll = true;
+            TableLayoutPanel table = new TableLayoutPanel { Dock = DockStyle.Top, AutoSize = true, ColumnCount = 2 };
             addRow(table, null, _ChkEnable);
             addRow(table, null, _ChkMachineDependend);
             addRow(table, "Port:", _NumPort);

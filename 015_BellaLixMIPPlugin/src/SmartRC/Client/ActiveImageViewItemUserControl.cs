@@ -18,6 +18,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
             _viewItemManager = viewItemManager;
             BackColor = Color.Black;
             DoubleBuffered = true;
+            ResizeRedraw = true;
         }
 
         public override void Init()
@@ -61,9 +62,13 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
             using (Brush background = new SolidBrush(label.LabelBackColor))
             using (Brush text = new SolidBrush(label.LabelColor))
             {
+                // Anchored as in the WPF tile: the position is the offset from the aligned edges.
                 SizeF size = e.Graphics.MeasureString(label.LabelText, font);
-                e.Graphics.FillRectangle(background, label.LabelPosition.X - 5, label.LabelPosition.Y - 2, size.Width + 10, size.Height + 4);
-                e.Graphics.DrawString(label.LabelText, font, text, label.LabelPosition);
+                string alignment = label.Alignment.ToString();
+                float x = alignment.EndsWith("LEFT") ? label.LabelPosition.X : alignment.EndsWith("RIGHT") ? Width - size.Width - label.LabelPosition.X : (Width - size.Width) / 2;
+                float y = alignment.StartsWith("TOP") ? label.LabelPosition.Y : Height - size.Height - label.LabelPosition.Y;
+                e.Graphics.FillRectangle(background, x, y, size.Width, size.Height);
+                e.Graphics.DrawString(label.LabelText, font, text, x, y);
             }
         }
     }
