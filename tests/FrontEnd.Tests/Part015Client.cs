@@ -207,10 +207,15 @@ namespace FrontEnd.Tests
             server.IsEnabled = true;
             server.startListening();
             _servers.Add(server);
-            server.SmartRCController.switchToView("Shared.Overview 2x2", 0, false, false, false, -1, string.Empty, false);
+            for (int i = 0; i < 50; i++)
+            {
+                try { new TcpClient("127.0.0.1", server.ServerPort).Close(); break; }
+                catch (SocketException) { Thread.Sleep(100); }
+            }
+            // A dynamic view of its own, so the site's views stay as they are for other tests.
             using (TcpClient client = new TcpClient("127.0.0.1", server.ServerPort))
             {
-                byte[] bytes = Encoding.UTF8.GetBytes("<videowallcommand><systeminit version=\"6.0\" request=\"live\" monitorid=\"0\"/><matrixcommand videolayout=\"-1\" replace=\"1\">"
+                byte[] bytes = Encoding.UTF8.GetBytes("<videowallcommand><systeminit version=\"6.0\" request=\"live\" monitorid=\"0\"/><matrixcommand videolayout=\"-1\">"
                     + viewItems + "</matrixcommand></videowallcommand>");
                 client.GetStream().Write(bytes, 0, bytes.Length);
                 Assert.Equal("OK", new StreamReader(client.GetStream()).ReadToEnd());
@@ -232,7 +237,7 @@ namespace FrontEnd.Tests
         [Fact]
         public void Active_image_tile_shows_the_image_and_label_the_server_set()
         {
-            HTTPServer server = Live("<viewItem type=\"label\" index=\"1\" backimage=\"" + Picture("plan.png", 64, 48) + "\" backimagelayout=\"Zoom\" labeltext=\"Gate 3\" labelalignment=\"BOTTOM_RIGHT\"/>");
+            HTTPServer server = Live("<viewItem type=\"label\" backimage=\"" + Picture("plan.png", 64, 48) + "\" backimagelayout=\"Zoom\" labeltext=\"Gate 3\" labelalignment=\"BOTTOM_RIGHT\"/>");
             ActiveImageViewItemManager manager = Manager<ActiveImageViewItemManager>(server, new ActiveImageViewItemPlugin());
             manager.PropertiesLoaded();
             Assert.Equal("Gate 3", manager.CameraLabel.LabelText);
@@ -261,7 +266,7 @@ namespace FrontEnd.Tests
         [Fact]
         public void Playback_request_inserts_a_special_play_tile_that_its_manager_reads()
         {
-            HTTPServer server = Live("<viewItem type=\"camera\" id=\"20000000-0000-0000-0000-000000000003\" index=\"2\" playback=\"true\" loopsec=\"5,8\" playtime=\"13.12.2026 20:15:00\" text=\"Door alarm\"/>");
+            HTTPServer server = Live("<viewItem type=\"camera\" id=\"20000000-0000-0000-0000-000000000003\" playback=\"true\" loopsec=\"5,8\" playtime=\"13.12.2026 20:15:00\" text=\"Door alarm\"/>");
             SpecialPlayViewItemPlugin plugin = new SpecialPlayViewItemPlugin();
             SpecialPlayViewItemManager manager = Manager<SpecialPlayViewItemManager>(server, plugin);
             bool ready = false;
