@@ -1,0 +1,451 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using QuadeVik.SmartRCController;
+using QuadeVik.SmartRCController.Background;
+using QuadeVik.SmartRCController.Configuration;
+using QuadeVik.SmartRCController.ControlItems;
+using QuadeVik.SmartRCController.RestServer.Model;
+using VideoOS.Platform;
+using VideoOS.Platform.Admin;
+using VideoOS.Platform.Background;
+using VideoOS.Platform.Data;
+using VideoOS.Platform.Messaging;
+using Xunit;
+
+namespace FrontEnd.Tests
+{
+    /// <summary>
+    /// Part 017 as the Event Server runs it without its REST server: the instances' status
+    /// subscriptions to SmartRC clients on loopback (one answering, one not), their online/offline
+    /// events and operational state, scenarios run by rule actions and by map commands.
+    /// </summary>
+    [Collection("VideoOS host")]
+    public class Part017Service : IClassFixture<Part017Service.Service>
+    {
+        private const string Entrance = "20000000-0000-0000-0000-000000000001";
+        private const string Parking = "20000000-0000-0000-0000-000000000002";
+        private readonly Service _s;
+
+        public Part017Service(Service service)
+        {
+            _s = service;
+        }
+
+        [Fact]
+        public void Service_subscribes_to_each_SmartRC_and_fires_online_and_offline_as_the_connection_goes_and_comes()
+        {
+            Assert.Contains("request=\"displaystatus\"", _s.Wall.Subscriptions.First());
+            _s.WaitFor(() => _s.Events(Service.Wall1, "SmartRC Online").Count > 0);
+            _s.WaitFor(() => _s.Events(Service.Wall2, "SmartRC Offline").Count > 0);
+            Assert.Equal(OperationalState.Ok, _s.InstanceManager.GetOperationalState(_s.Item(Service.Wall1)));
+            Assert.Equal(OperationalState.Error, _s.InstanceManager.GetOperationalState(_s.Item(Service.Wall2)));
+
+            int online = _s.Events(Service.Wall1, "SmartRC Online").Count;
+            _s.Wall.DropSubscriptions();
+            _s.WaitFor(() => _s.Events(Service.Wall1, "SmartRC Offline").Count > 0);
+            // The observer subscribes again and the instance is back online.
+            _s.WaitFor(() => _s.Events(Service.Wall1, "SmartRC Online").Count > online);
+            Assert.Equal(OperationalState.Ok, _s.InstanceManager.GetOperationalState(_s.Item(Service.Wall1)));
+        }
+
+        [Fact]
+        public void Dynamic_scenario_rule_action_shows_the_camera_in_the_placeholder_and_runs_the_scenario_actions()
+        {
+            _s.Wall.Clear();
+            _s.Definition.ActionManager.ExecuteAction2(_s.Action("Activate dynamic Scenario"),
+                new Collection<FQID> { VideoOS.Platform.Configuration.Instance.GetItem(new Guid(Parking), Kind.Camera).FQID },
+                new Collection<FQID> { _s.Item(Service.Scenario).FQID }, null);
+
+            string view = _s.Wall.WaitFor(c => c.Contains("Alarm pair"));
+            Assert.Contains("monitorid=\"0\"", view);
+            Assert.Contains("id=\"" + Parking + "\"", view);
+            Assert.DoesNotContain(SmartRCControllerConfiguration.DynamicAlarmCam1.ToString(), view);
+            string http = _s.Http.Next();
+            Assert.StartsWith("POST /hook HTTP/1.1", http);
+            Assert.EndsWith("{\"scenario\":\"lobby\"}", http);
+            Assert.Equal("LOBBY ALARM\r\n", _s.Tcp.Next());
+
+            _s.Definition.ActionManager.ExecuteAction(_s.Action("Reset Scenario"), new Collection<FQID> { _s.Item(Service.Scenario).FQID }, null);
+            string reset = _s.Wall.WaitFor(c => c.Contains("<live") || c.Contains("monitorid=\"0\""));
+            Assert.DoesNotContain("Alarm pair", reset);
+        }
+
+        [Fact]
+        public void Scenario_rule_action_without_cameras_sends_the_stored_view_point()
+        {
+            _s.Wall.Clear();
+            _s.Definition.ActionManager.ExecuteAction(_s.Action("Activate Scenario"), new Collection<FQID> { _s.Item(Service.Scenario).FQID }, null);
+            string view = _s.Wall.WaitFor(c => c.Contains("Alarm pair"));
+            Assert.Contains("id=\"" + Entrance + "\"", view);
+            // The placeholder has no camera to show.
+            Assert.Contains(SmartRCControllerConfiguration.DynamicAlarmCam1.ToString(), view);
+        }
+
+        [Fact]
+        public void Map_command_activates_a_scenario_only_for_a_user_with_the_right()
+        {
+            Message command = new Message(MessageId.Control.TriggerCommand) { Data = "ACTIVATE_SCENARIO" };
+            FQID scenario = _s.Item(Service.Scenario).FQID;
+            _s.Wall.Clear();
+            Assert.Throws<NotAuthorizedMIPException>(() => EnvironmentManager.Instance.SendMessage(command, scenario, User("operator")));
+            Assert.Throws<NotAuthorizedMIPException>(() => EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand) { Data = "RESET_SCENARIO" }, scenario, User("operator")));
+            EnvironmentManager.Instance.SendMessage(command, scenario, User("administrator"));
+            Assert.Contains("Alarm pair", _s.Wall.WaitFor(c => c.Contains("Alarm pair")));
+        }
+
+        private static FQID User(string name)
+        {
+            Item user = VideoOS.Platform.Configuration.Instance.GetItemsByKind(Kind.User).First(u => u.Name == name);
+            return new FQID(user.FQID.ServerId, Guid.Empty, name, FolderType.No, Kind.User);
+        }
+
+        /// <summary>A SmartRC client's XML port on loopback: answers commands and keeps status subscriptions open, pushing its status.</summary>
+        public sealed class WallPeer : IDisposable
+        {
+            private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+            private readonly List<TcpClient> _subscriptions = new List<TcpClient>();
+            public readonly BlockingCollection<string> Commands = new BlockingCollection<string>();
+            public readonly ConcurrentQueue<string> Subscriptions = new ConcurrentQueue<string>();
+            public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
+
+            public WallPeer()
+            {
+                _listener.Start();
+                Task.Run(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            TcpClient client = _listener.AcceptTcpClient();
+                            Task.Run(() => Serve(client));
+                        }
+                    }
+                    catch (Exception) { }
+                });
+            }
+
+            private void Serve(TcpClient client)
+            {
+                try
+                {
+                    NetworkStream stream = client.GetStream();
+                    string line = new StreamReader(stream, Encoding.UTF8).ReadLine();
+                    if (line.Contains("subscribe=\"Yes\""))
+                    {
+                        Subscriptions.Enqueue(line);
+                        lock (_subscriptions) _subscriptions.Add(client);
+                        byte[] status = Encoding.UTF8.GetBytes("<displaystatus screens=\"2\"></displaystatus>");
+                        while (true)
+                        {
+                            stream.Write(status, 0, status.Length);
+                            Thread.Sleep(3000);
+                        }
+                    }
+                    Commands.Add(line);
+                    byte[] answer = Encoding.UTF8.GetBytes("<videowallcommand><response success=\"True\">OK</response></videowallcommand>");
+                    stream.Write(answer, 0, answer.Length);
+                    client.Close();
+                }
+                catch (Exception) { }
+            }
+
+            public void DropSubscriptions()
+            {
+                lock (_subscriptions)
+                {
+                    _subscriptions.ForEach(c => c.Close());
+                    _subscriptions.Clear();
+                }
+            }
+
+            public void Clear()
+            {
+                string command;
+                while (Commands.TryTake(out command)) { }
+            }
+
+            public string WaitFor(Func<string, bool> match)
+            {
+                string command;
+                while (Commands.TryTake(out command, 15000))
+                    if (match(command)) return command;
+                throw new TimeoutException("no such command reached the SmartRC");
+            }
+
+            public void Dispose()
+            {
+                _listener.Stop();
+                DropSubscriptions();
+            }
+        }
+
+        /// <summary>A loopback target of scenario actions: keeps what each connection sends (an HTTP request is answered 200).</summary>
+        public sealed class Target : IDisposable
+        {
+            private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+            private readonly BlockingCollection<string> _got = new BlockingCollection<string>();
+            public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
+
+            public Target()
+            {
+                _listener.Start();
+                Task.Run(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            using (TcpClient client = _listener.AcceptTcpClient())
+                            {
+                                NetworkStream stream = client.GetStream();
+                                StringBuilder text = new StringBuilder();
+                                byte[] buffer = new byte[4096];
+                                int read;
+                                while (!Complete(text.ToString()) && (read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                                    text.Append(Encoding.UTF8.GetString(buffer, 0, read));
+                                if (text.ToString().Contains("HTTP/1.1"))
+                                {
+                                    byte[] ok = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                                    stream.Write(ok, 0, ok.Length);
+                                }
+                                _got.Add(text.ToString());
+                            }
+                        }
+                    }
+                    catch (Exception) { }
+                });
+            }
+
+            private static bool Complete(string text)
+            {
+                int head = text.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                if (!text.Contains("HTTP/1.1") || head < 0)
+                    return false;
+                System.Text.RegularExpressions.Match length = System.Text.RegularExpressions.Regex.Match(text, "Content-Length: (\\d+)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                return !length.Success || Encoding.UTF8.GetByteCount(text.Substring(head + 4)) >= int.Parse(length.Groups[1].Value);
+            }
+
+            public string Next()
+            {
+                string got;
+                Assert.True(_got.TryTake(out got, 15000), "nothing reached the target");
+                return got;
+            }
+
+            public void Dispose()
+            {
+                _listener.Stop();
+            }
+        }
+
+        /// <summary>
+        /// The plug-in started as the Event Server starts it (its item managers initialised by the
+        /// host), with a stored configuration and the instance and scenario items the Management
+        /// Client made: Wall1 answers on loopback, Wall2's port is closed; the scenario shows a
+        /// view point with the alarm camera placeholder and posts to loopback targets.
+        /// </summary>
+        public sealed class Service : IDisposable
+        {
+            public static readonly Guid Wall1 = new Guid("b1000000-0000-0000-0000-000000000017");
+            public static readonly Guid Wall2 = new Guid("b2000000-0000-0000-0000-000000000017");
+            public static readonly Guid Scenario = new Guid("c1000000-0000-0000-0000-000000000017");
+            private static readonly Guid Main = new Guid("a1000000-0000-0000-0000-000000000017");
+            private static readonly Guid PluginId = new Guid("123b10e7-AADE-4d7e-b750-573edb8d25af");
+            private readonly string _dir = Path.Combine(Path.GetTempPath(), "part017s-" + Guid.NewGuid().ToString("N"));
+            private readonly ConcurrentQueue<AnalyticsEvent> _events = new ConcurrentQueue<AnalyticsEvent>();
+            private readonly object _eventReceiver;
+            private readonly BackgroundPlugin _background;
+            private readonly List<ItemManager> _managers;
+            public readonly SmartRCControllerDefinition Definition = new SmartRCControllerDefinition();
+            public readonly WallPeer Wall = new WallPeer();
+            public readonly Target Http = new Target();
+            public readonly Target Tcp = new Target();
+            public ItemManager InstanceManager => Definition.ItemNodes[0].Children[0].ItemManager;
+
+            public Service()
+            {
+                Directory.CreateDirectory(_dir);
+                Environment.SetEnvironmentVariable("VIDEOOS_DATA", Path.Combine(_dir, "data"));
+                SynchronizationContext.SetSynchronizationContext(null);
+                int closed = FreePort();
+                string viewPoint = "d1000000-0000-0000-0000-000000000017";
+                string config = "<SmartRCControllerPluginConfiguration mainControllerId=\"" + Main + "\" ServerAPI_Enabled=\"False\" ServerAPI_Port=\"0\" ServerAPI_CertPath=\"\" ServerAPI_CertPass=\"\" ServerAPI_IsIndividualUser=\"False\" ServerAPI_Username=\"\" ServerAPI_Password=\"\">"
+                    + "<SmartRCController rcinstanceid=\"" + Wall1 + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"" + Wall.Port + "\" monitorAmount=\"2\" />"
+                    + "<SmartRCController rcinstanceid=\"" + Wall2 + "\" name=\"Wall2\" address=\"127.0.0.1\" port=\"" + closed + "\" monitorAmount=\"1\" />"
+                    + "<viewpoints><viewpointinfo viewpointname=\"Alarm pair\" viewpointid=\"" + viewPoint + "\" secondstoshow=\"-1\">"
+                    + "<viewpointpresetcamera cameraguid=\"" + SmartRCControllerConfiguration.DynamicAlarmCam1 + "\" presetname=\"\" isLive=\"True\" playlooptime=\"0\" />"
+                    + "<viewpointpresetcamera cameraguid=\"" + Entrance + "\" presetname=\"\" isLive=\"True\" playlooptime=\"0\" /></viewpointinfo></viewpoints>"
+                    + "<scenarios><scenarioinfo scenarioname=\"Lobby alarm\" scenariodesc=\"\" scenarioid=\"" + Scenario + "\">"
+                    + "<scenarioaction actiontype=\"HTTP\" actiontargetid=\"" + Guid.Empty + "\" targetname=\"hook\" command=\"http://127.0.0.1:" + Http.Port + "/hook\" payload=\"{&quot;scenario&quot;:&quot;lobby&quot;}\" />"
+                    + "<scenarioaction actiontype=\"TCP\" actiontargetid=\"" + Guid.Empty + "\" targetname=\"panel\" command=\"127.0.0.1:" + Tcp.Port + "\" payload=\"LOBBY ALARM\" />"
+                    + "<scenariomonitorinfo scenariomonitorid=\"" + Wall1 + "\" scenariomonitornumber=\"0\" scenarioviewpointid=\"" + viewPoint + "\" /></scenarioinfo></scenarios>"
+                    + "</SmartRCControllerPluginConfiguration>";
+                ServerId server = EnvironmentManager.Instance.MasterSite.ServerId;
+                Item main = new Item(new FQID(server, Guid.Empty, Main, FolderType.No, new Guid("3362050d-22DD-4226-8691-8cc48d8425af")), "Smart RC Controller");
+                main.Properties["LastConfigTick"] = "1";
+                main.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
+                VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, main);
+                VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, new Item(new FQID(server, Main, Wall1, FolderType.No, new Guid("761B98F0-9C55-487A-8324-CDAD5C2016D9")), "Wall1"));
+                VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, new Item(new FQID(server, Main, Wall2, FolderType.No, new Guid("761B98F0-9C55-487A-8324-CDAD5C2016D9")), "Wall2"));
+                VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, new Item(new FQID(server, Main, Scenario, FolderType.No, new Guid("3362050d-AA12-4226-8691-8cc48d8425aa")), "Lobby alarm"));
+
+                _eventReceiver = EnvironmentManager.Instance.RegisterReceiver((m, d, s) => { if (m.Data is AnalyticsEvent e) _events.Enqueue(e); return null; }, new MessageIdFilter("Server.NewEventCommand"));
+                // As in the REST tests: the process's message communication is started as by the Management Client.
+                EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
+                MessageCommunicationManager.Start(EnvironmentManager.Instance.MasterSite.ServerId);
+                EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Service;
+                Definition.Init();
+                _managers = new List<ItemManager> { Definition.ItemNodes[0].ItemManager, Definition.ItemNodes[0].Children[0].ItemManager, Definition.ItemNodes[0].Children[1].ItemManager };
+                _managers.ForEach(m => m.Init());
+                _background = Definition.BackgroundPlugins[0];
+                _background.Init();
+                // The service is up once it has subscribed to the SmartRC's status.
+                WaitFor(() => Wall.Subscriptions.Count > 0);
+            }
+
+            public Item Item(Guid id)
+            {
+                return VideoOS.Platform.Configuration.Instance.GetItem(id, Guid.Empty);
+            }
+
+            public Guid Action(string name)
+            {
+                return Definition.ActionManager.GetActionDefinitions().First(a => a.Name == name).Id;
+            }
+
+            public List<AnalyticsEvent> Events(Guid source, string message)
+            {
+                return _events.Where(e => e.EventHeader.Source.FQID.ObjectId == source && e.EventHeader.Message == message).ToList();
+            }
+
+            public void WaitFor(Func<bool> condition)
+            {
+                System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+                while (!condition())
+                {
+                    Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "timed out");
+                    Thread.Sleep(200);
+                }
+            }
+
+            private static int FreePort()
+            {
+                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                return port;
+            }
+
+            public void Dispose()
+            {
+                EnvironmentManager.Instance.UnRegisterReceiver(_eventReceiver);
+                _background.Close();
+                _managers.ForEach(m => m.Close());
+                Definition.Close();
+                Wall.Dispose();
+                Http.Dispose();
+                Tcp.Dispose();
+                try { Directory.Delete(_dir, true); } catch (IOException) { }
+            }
+        }
+    }
+    /// <summary>
+    /// Part 017 in the Management Client: the overview control of the main node, locked without a
+    /// SmartRC licence; behind the lock its buttons and the scenario dialog's save create, rename
+    /// and delete the instance and scenario items.
+    /// </summary>
+    [Collection("VideoOS host")]
+    public class Part017ServiceAdmin
+    {
+        private static readonly Guid PluginId = new Guid("123b10e7-AADE-4d7e-b750-573edb8d25af");
+        private static readonly Guid InstanceKind = new Guid("761B98F0-9C55-487A-8324-CDAD5C2016D9");
+        private static readonly Guid ScenarioKind = new Guid("3362050d-AA12-4226-8691-8cc48d8425aa");
+
+        [Fact]
+        public void Admin_screen_is_locked_without_licence_and_behind_it_saves_instances_and_scenarios_as_items()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "part017a-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("VIDEOOS_DATA", dir);
+            EnvironmentType environment = EnvironmentManager.Instance.EnvironmentType;
+            EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
+            Guid main = Guid.NewGuid();
+            string config = "<SmartRCControllerPluginConfiguration mainControllerId=\"" + main + "\"><SmartRCController rcinstanceid=\"" + Guid.NewGuid() + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"4040\" monitorAmount=\"2\" /></SmartRCControllerPluginConfiguration>";
+            Item mainItem = new Item(new FQID(EnvironmentManager.Instance.MasterSite.ServerId, Guid.Empty, main, FolderType.No, new Guid("3362050d-22DD-4226-8691-8cc48d8425af")), "Smart RC Controller");
+            mainItem.Properties["LastConfigTick"] = "1";
+            mainItem.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
+            VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, mainItem);
+            SmartRCControllerDefinition definition = new SmartRCControllerDefinition();
+            try
+            {
+                definition.Init();
+                ItemManager manager = definition.ItemNodes[0].ItemManager;
+                ItemNodeUserControl control = manager.GenerateOverviewUserControl();
+                SynchronizationContext.SetSynchronizationContext(null);
+                Assert.False(control.Enabled);
+                Assert.Contains("valid SmartRC License", Field<System.Windows.Forms.Label>(control, "_LblLicInfo").Text);
+
+                Field<System.Windows.Forms.TextBox>(control, "_TxtSmartRCName").Text = "Wall2";
+                Field<System.Windows.Forms.TextBox>(control, "_TxtSmartRCUrl").Text = "127.0.0.1";
+                Click(control, "_BtnAddNew_Click");
+                Click(control, "_BtnSaveAndLoad_Click");
+                Assert.Equal(new[] { "Wall1", "Wall2" }, Names(manager, InstanceKind));
+                Assert.Equal(2, Field<System.Windows.Forms.DataGridView>(control, "_DataGridIncomingEvents").Rows.Count);
+
+                SmartRCControllerConfiguration conf = SmartRCControllerConfiguration.Instance((SmartRCControllerBackgroundPlugin)definition.BackgroundPlugins[0]);
+                Guid scenario = Guid.NewGuid();
+                conf.AddOrUpdateScenario(new ScenarioView(scenario, "Entrance watch", true, Guid.Empty, Guid.Empty, "", false, "",
+                    new List<ScenarioViewMonitor> { new ScenarioViewMonitor(conf.SmartRCDisplays[0], default(MapViewPoint), new MapPresetCam(new Guid(Entrance), ""), Guid.Empty) },
+                    Guid.Empty, new List<ScenarioAction>(), new List<MapPresetCam>(), false, false));
+                Assert.Equal(new[] { "Entrance watch" }, Names(manager, ScenarioKind));
+                Click(control, "_BtnDiscard_Click");
+                Assert.Equal("Entrance watch", Field<System.Windows.Forms.TreeView>(control, "scenarioSelectTreeView").Nodes[0].Nodes[0].Text);
+
+                conf.SmartRCControllerDefinitionList.First(i => i.Name == "Wall2").Name = "Lobby wall";
+                Click(control, "_BtnSaveAndLoad_Click");
+                Assert.Equal(new[] { "Lobby wall", "Wall1" }, Names(manager, InstanceKind));
+                conf.SmartRCControllerDefinitionList.RemoveAll(i => i.Name == "Wall1");
+                conf.DeleteScenario(scenario);
+                Click(control, "_BtnSaveAndLoad_Click");
+                Assert.Equal(new[] { "Lobby wall" }, Names(manager, InstanceKind));
+                Assert.Empty(Names(manager, ScenarioKind));
+                control.Close();
+            }
+            finally
+            {
+                definition.Close();
+                EnvironmentManager.Instance.EnvironmentType = environment;
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        private const string Entrance = "20000000-0000-0000-0000-000000000001";
+
+        /// <summary>The children of that kind under the main node, as the admin tree lists them.</summary>
+        private static string[] Names(ItemManager main, Guid kind)
+        {
+            return main.GetItems()[0].GetChildren().Where(i => i.FQID.Kind == kind).Select(i => i.Name).OrderBy(n => n).ToArray();
+        }
+
+        private static T Field<T>(object control, string name)
+        {
+            return (T)control.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(control);
+        }
+
+        /// <summary>What a click on the button does (the locked control takes no clicks).</summary>
+        private static void Click(object control, string handler)
+        {
+            control.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { null, EventArgs.Empty });
+        }
+    }
+}
