@@ -58,7 +58,7 @@ namespace QuadeVik.SmartRCController.Admin
 			_DataGridIncomingEvents.DataSource = null;
 			_DataGridIncomingEvents.AutoGenerateColumns = false;
 			_DataGridIncomingEvents.Columns.Clear();
-			_DataGridIncomingEvents.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Name", HeaderText = "Name", AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
+			_DataGridIncomingEvents.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Name", HeaderText = "Name", Width = 260 });
 			_DataGridIncomingEvents.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "SmartRCAddress", HeaderText = "Address", Width = 140 });
 			_DataGridIncomingEvents.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "SmartRCPort", HeaderText = "Port", Width = 60 });
 			_DataGridIncomingEvents.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "MonitorAmount", HeaderText = "Monitors", Width = 70 });
