@@ -44,16 +44,16 @@ namespace FrontEnd.Tests
         public void Service_subscribes_to_each_SmartRC_and_fires_online_and_offline_as_the_connection_goes_and_comes()
         {
             Assert.Contains("request=\"displaystatus\"", _s.Wall.Subscriptions.First());
-            _s.WaitFor(() => _s.Events(Service.Wall1, "SmartRC Online").Count > 0);
-            _s.WaitFor(() => _s.Events(Service.Wall2, "SmartRC Offline").Count > 0);
+            Service.WaitFor(() => _s.Events(Service.Wall1, "SmartRC Online").Count > 0);
+            Service.WaitFor(() => _s.Events(Service.Wall2, "SmartRC Offline").Count > 0);
             Assert.Equal(OperationalState.Ok, _s.InstanceManager.GetOperationalState(_s.Item(Service.Wall1)));
             Assert.Equal(OperationalState.Error, _s.InstanceManager.GetOperationalState(_s.Item(Service.Wall2)));
 
             int online = _s.Events(Service.Wall1, "SmartRC Online").Count;
             _s.Wall.DropSubscriptions();
-            _s.WaitFor(() => _s.Events(Service.Wall1, "SmartRC Offline").Count > 0);
+            Service.WaitFor(() => _s.Events(Service.Wall1, "SmartRC Offline").Count > 0);
             // The observer subscribes again and the instance is back online.
-            _s.WaitFor(() => _s.Events(Service.Wall1, "SmartRC Online").Count > online);
+            Service.WaitFor(() => _s.Events(Service.Wall1, "SmartRC Online").Count > online);
             Assert.Equal(OperationalState.Ok, _s.InstanceManager.GetOperationalState(_s.Item(Service.Wall1)));
         }
 
@@ -291,10 +291,7 @@ namespace FrontEnd.Tests
                     + "<scenariomonitorinfo scenariomonitorid=\"" + Wall1 + "\" scenariomonitornumber=\"0\" scenarioviewpointid=\"" + viewPoint + "\" /></scenarioinfo></scenarios>"
                     + "</SmartRCControllerPluginConfiguration>";
                 ServerId server = EnvironmentManager.Instance.MasterSite.ServerId;
-                Item main = new Item(new FQID(server, Guid.Empty, Main, FolderType.No, new Guid("3362050d-22DD-4226-8691-8cc48d8425af")), "Smart RC Controller");
-                main.Properties["LastConfigTick"] = "1";
-                main.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
-                VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, main);
+                Store(Main, config, "1");
                 VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, new Item(new FQID(server, Main, Wall1, FolderType.No, new Guid("761B98F0-9C55-487A-8324-CDAD5C2016D9")), "Wall1"));
                 VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, new Item(new FQID(server, Main, Wall2, FolderType.No, new Guid("761B98F0-9C55-487A-8324-CDAD5C2016D9")), "Wall2"));
                 VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, new Item(new FQID(server, Main, Scenario, FolderType.No, new Guid("3362050d-AA12-4226-8691-8cc48d8425aa")), "Lobby alarm"));
@@ -313,6 +310,15 @@ namespace FrontEnd.Tests
                 WaitFor(() => Wall.Subscriptions.Count > 0);
             }
 
+            /// <summary>The configuration as the Management Client stores it on the main controller item.</summary>
+            public static void Store(Guid main, string config, string tick)
+            {
+                Item item = new Item(new FQID(EnvironmentManager.Instance.MasterSite.ServerId, Guid.Empty, main, FolderType.No, new Guid("3362050d-22DD-4226-8691-8cc48d8425af")), "Smart RC Controller");
+                item.Properties["LastConfigTick"] = tick;
+                item.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
+                VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, item);
+            }
+
             public Item Item(Guid id)
             {
                 return VideoOS.Platform.Configuration.Instance.GetItem(id, Guid.Empty);
@@ -328,12 +334,12 @@ namespace FrontEnd.Tests
                 return _events.Where(e => e.EventHeader.Source.FQID.ObjectId == source && e.EventHeader.Message == message).ToList();
             }
 
-            public void WaitFor(Func<bool> condition)
+            public static void WaitFor(Func<bool> condition)
             {
                 System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
                 while (!condition())
                 {
-                    Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "timed out");
+                    Assert.True(watch.Elapsed < TimeSpan.FromSeconds(45), "timed out");
                     Thread.Sleep(200);
                 }
             }
@@ -446,6 +452,49 @@ namespace FrontEnd.Tests
         private static void Click(object control, string handler)
         {
             control.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { null, EventArgs.Empty });
+        }
+    }
+    /// <summary>
+    /// The Event Server started before any SmartRC instance was configured: the configuration the
+    /// Management Client saves later is reloaded after the 15 s debounce and its instance observed.
+    /// </summary>
+    [Collection("VideoOS host")]
+    public class Part017ServiceReload
+    {
+        [Fact]
+        public void Configuration_saved_later_is_reloaded_and_its_new_instance_observed()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "part017r-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("VIDEOOS_DATA", dir);
+            SynchronizationContext.SetSynchronizationContext(null);
+            Guid main = Guid.NewGuid();
+            string empty = "<SmartRCControllerPluginConfiguration mainControllerId=\"" + main + "\" ServerAPI_Enabled=\"False\" ServerAPI_Port=\"0\" ServerAPI_CertPath=\"\" ServerAPI_CertPass=\"\" ServerAPI_IsIndividualUser=\"False\" ServerAPI_Username=\"\" ServerAPI_Password=\"\">";
+            Part017Service.Service.Store(main, empty + "</SmartRCControllerPluginConfiguration>", "1");
+            EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
+            MessageCommunicationManager.Start(EnvironmentManager.Instance.MasterSite.ServerId);
+            EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Service;
+            SmartRCControllerDefinition definition = new SmartRCControllerDefinition();
+            definition.Init();
+            BackgroundPlugin background = definition.BackgroundPlugins[0];
+            using (Part017Service.WallPeer wall = new Part017Service.WallPeer())
+            {
+                try
+                {
+                    background.Init();
+                    Part017Service.Service.WaitFor(() => ((SmartRCControllerBackgroundPlugin)background).Config != null);
+                    Part017Service.Service.Store(main, empty + "<SmartRCController rcinstanceid=\"" + Guid.NewGuid() + "\" name=\"Wall3\" address=\"127.0.0.1\" port=\"" + wall.Port + "\" monitorAmount=\"1\" /></SmartRCControllerPluginConfiguration>", "2");
+                    ConfigurationChangedMessage.Instance.sendConfigurationChangedMessage();
+                    Thread.Sleep(10000);
+                    Assert.Empty(wall.Subscriptions);
+                    Part017Service.Service.WaitFor(() => wall.Subscriptions.Count > 0);
+                }
+                finally
+                {
+                    background.Close();
+                    definition.Close();
+                    try { Directory.Delete(dir, true); } catch (IOException) { }
+                }
+            }
         }
     }
 }

@@ -1247,6 +1247,8 @@ namespace QuadeVik.SmartRCController.Configuration
         internal void LoadConfiguration(bool needUpdate)
         {
             XmlNode driverNode = readConfigurationDataNode(needUpdate);
+            // A reload takes the loaded instances over only when a configuration was read.
+            _IsNewConfigurationAvailable = driverNode != null;
             this.createDriverPluginFromXml(driverNode);
         }
 
