@@ -41,9 +41,11 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
-        public void Service_subscribes_to_each_SmartRC_and_fires_online_and_offline_as_the_connection_goes_and_comes()
+        public void Service_subscribes_to_each_SmartRC_sends_its_heartbeat_and_fires_online_and_offline_as_the_connection_goes_and_comes()
         {
             Assert.Contains("request=\"displaystatus\"", _s.Wall.Subscriptions.First());
+            // The heartbeat the service posts to itself comes back through the message communication.
+            Service.WaitFor(() => _s.Heartbeats > 0);
             Service.WaitFor(() => _s.Events(Service.Wall1, "SmartRC Online").Count > 0);
             Service.WaitFor(() => _s.Events(Service.Wall2, "SmartRC Offline").Count > 0);
             Assert.Equal(OperationalState.Ok, _s.InstanceManager.GetOperationalState(_s.Item(Service.Wall1)));
@@ -264,12 +266,14 @@ namespace FrontEnd.Tests
             private readonly string _dir = Path.Combine(Path.GetTempPath(), "part017s-" + Guid.NewGuid().ToString("N"));
             private readonly ConcurrentQueue<AnalyticsEvent> _events = new ConcurrentQueue<AnalyticsEvent>();
             private readonly object _eventReceiver;
+            private readonly object _heartbeat;
             private readonly BackgroundPlugin _background;
             private readonly List<ItemManager> _managers;
             public readonly SmartRCControllerDefinition Definition = new SmartRCControllerDefinition();
             public readonly WallPeer Wall = new WallPeer();
             public readonly Target Http = new Target();
             public readonly Target Tcp = new Target();
+            public int Heartbeats;
             public ItemManager InstanceManager => Definition.ItemNodes[0].Children[0].ItemManager;
 
             public Service()
@@ -301,6 +305,9 @@ namespace FrontEnd.Tests
                 EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
                 MessageCommunicationManager.Start(EnvironmentManager.Instance.MasterSite.ServerId);
                 EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Service;
+                _heartbeat = MessageCommunicationManager.Get(server).RegisterCommunicationFilter((m, d, s) => { Interlocked.Increment(ref Heartbeats); return null; }, new CommunicationIdFilter("CHECK_MESSAGE_COMM_DISP"));
+                // As the host does, the loaded plug-in is known to the environment.
+                lock (EnvironmentManager.Instance.AllPluginDefinitions) EnvironmentManager.Instance.AllPluginDefinitions.Add(Definition);
                 Definition.Init();
                 _managers = new List<ItemManager> { Definition.ItemNodes[0].ItemManager, Definition.ItemNodes[0].Children[0].ItemManager, Definition.ItemNodes[0].Children[1].ItemManager };
                 _managers.ForEach(m => m.Init());
@@ -356,9 +363,11 @@ namespace FrontEnd.Tests
             public void Dispose()
             {
                 EnvironmentManager.Instance.UnRegisterReceiver(_eventReceiver);
+                MessageCommunicationManager.Get(EnvironmentManager.Instance.MasterSite.ServerId).UnRegisterCommunicationFilter(_heartbeat);
                 _background.Close();
                 _managers.ForEach(m => m.Close());
                 Definition.Close();
+                lock (EnvironmentManager.Instance.AllPluginDefinitions) EnvironmentManager.Instance.AllPluginDefinitions.Remove(Definition);
                 Wall.Dispose();
                 Http.Dispose();
                 Tcp.Dispose();

@@ -403,7 +403,8 @@ namespace QuadeVik.SmartRCController
         private List<ViewItemPlugin> _viewItemPlugin = new List<ViewItemPlugin>();
         private List<ItemNode> _itemNodes = new List<ItemNode>();
         private List<SidePanelPlugin> _sidePanelPlugins = new List<SidePanelPlugin>();
-        private List<string> _messageIdStrings = new List<string>();
+        // The heartbeat the background plug-in posts to itself travels through the message communication.
+        private List<string> _messageIdStrings = new List<string>() { Background.AlarmDispatcherBackround.AlarmReceiverService.MESSAGE_COM_CHECK };
         private List<SecurityAction> _securityActions = new List<SecurityAction>();
 
         private ActionManager _actionManager;

@@ -26,7 +26,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
         public event Action<Alarm> OnAlarmTriggered;
         public event Action<ChangedAlarmData> OnAlarmStateChanged;
 
-        private const string MESSAGE_COM_CHECK = "CHECK_MESSAGE_COMM_DISP";
+        internal const string MESSAGE_COM_CHECK = "CHECK_MESSAGE_COMM_DISP";
 
         private MessageCommunication _messageCommunication;
         private object _eventReceiverNewAlarm;
