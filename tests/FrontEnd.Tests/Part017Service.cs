@@ -50,6 +50,8 @@ namespace FrontEnd.Tests
             Service.WaitFor(() => _s.Events(Service.Wall2, "SmartRC Offline").Count > 0);
             Assert.Equal(OperationalState.Ok, _s.InstanceManager.GetOperationalState(_s.Item(Service.Wall1)));
             Assert.Equal(OperationalState.Error, _s.InstanceManager.GetOperationalState(_s.Item(Service.Wall2)));
+            System.Xml.Linq.XElement details = System.Xml.Linq.XElement.Parse(_s.InstanceManager.GetItemStatusDetails(_s.Item(Service.Wall2), "en-US"));
+            Assert.Equal("Offline", details.Elements("detail").First(d => (string)d.Attribute("detailname") == "Connection State").Value);
 
             int online = _s.Events(Service.Wall1, "SmartRC Online").Count;
             _s.Wall.DropSubscriptions();

@@ -227,10 +227,9 @@ namespace QuadeVik.SmartRCController.SystemItems
             // Close must come before the buffer is read, because it flushes the writer's pending
             // output into the stream.
             writer.Close();
-            // GetBuffer returns the whole internal array, capacity included, so any unused bytes
-            // past the written length are decoded as well; ToArray would return only the written
-            // bytes.
-            return Encoding.UTF8.GetString(stream.GetBuffer());
+            // ToArray returns only the written bytes (the internal buffer would add zero bytes past
+            // them, which no XML reader takes).
+            return Encoding.UTF8.GetString(stream.ToArray());
         }
         public override string GetItemStatusDetails(Item item, string language)
         {
