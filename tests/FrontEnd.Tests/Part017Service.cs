@@ -62,9 +62,10 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
-        public void Dynamic_scenario_rule_action_shows_the_camera_in_the_placeholder_and_runs_the_scenario_actions()
+        public void Dynamic_scenario_rule_action_shows_the_camera_in_the_placeholder_moves_the_preset_and_runs_the_scenario_actions()
         {
             _s.Wall.Clear();
+            while (_s.Triggers.TryDequeue(out _)) { }
             _s.Definition.ActionManager.ExecuteAction2(_s.Action("Activate dynamic Scenario"),
                 new Collection<FQID> { VideoOS.Platform.Configuration.Instance.GetItem(new Guid(Parking), Kind.Camera).FQID },
                 new Collection<FQID> { _s.Item(Service.Scenario).FQID }, null);
@@ -77,6 +78,11 @@ namespace FrontEnd.Tests
             Assert.StartsWith("POST /hook HTTP/1.1", http);
             Assert.EndsWith("{\"scenario\":\"lobby\"}", http);
             Assert.Equal("LOBBY ALARM\r\n", _s.Tcp.Next());
+            _s.Trigger(d => d.ObjectId == new Guid("50000000-0000-0000-0000-000000000001"));
+            Assert.Equal("20000000-0000-0000-0000-000000000031", _s.Trigger(d => d.Kind == Kind.Preset).Item2.ObjectIdString);
+            Tuple<Message, FQID, FQID> gate = _s.Trigger(d => d.ObjectId == Service.Gate);
+            Assert.Equal("ACTIVATEDEFAULTITEM", gate.Item1.Data);
+            Assert.Equal(Kind.User, gate.Item3.Kind);
 
             _s.Definition.ActionManager.ExecuteAction(_s.Action("Reset Scenario"), new Collection<FQID> { _s.Item(Service.Scenario).FQID }, null);
             string reset = _s.Wall.WaitFor(c => c.Contains("<live") || c.Contains("monitorid=\"0\""));
@@ -263,12 +269,15 @@ namespace FrontEnd.Tests
             public static readonly Guid Wall1 = new Guid("b1000000-0000-0000-0000-000000000017");
             public static readonly Guid Wall2 = new Guid("b2000000-0000-0000-0000-000000000017");
             public static readonly Guid Scenario = new Guid("c1000000-0000-0000-0000-000000000017");
+            public static readonly Guid Gate = new Guid("e1000000-0000-0000-0000-000000000017");
             private static readonly Guid Main = new Guid("a1000000-0000-0000-0000-000000000017");
             private static readonly Guid PluginId = new Guid("123b10e7-AADE-4d7e-b750-573edb8d25af");
             private readonly string _dir = Path.Combine(Path.GetTempPath(), "part017s-" + Guid.NewGuid().ToString("N"));
             private readonly ConcurrentQueue<AnalyticsEvent> _events = new ConcurrentQueue<AnalyticsEvent>();
             private readonly object _eventReceiver;
             private readonly object _heartbeat;
+            private readonly object _triggerReceiver;
+            public readonly ConcurrentQueue<Tuple<Message, FQID, FQID>> Triggers = new ConcurrentQueue<Tuple<Message, FQID, FQID>>();
             private readonly BackgroundPlugin _background;
             private readonly List<ItemManager> _managers;
             public readonly SmartRCControllerDefinition Definition = new SmartRCControllerDefinition();
@@ -294,6 +303,9 @@ namespace FrontEnd.Tests
                     + "<scenarios><scenarioinfo scenarioname=\"Lobby alarm\" scenariodesc=\"\" scenarioid=\"" + Scenario + "\">"
                     + "<scenarioaction actiontype=\"HTTP\" actiontargetid=\"" + Guid.Empty + "\" targetname=\"hook\" command=\"http://127.0.0.1:" + Http.Port + "/hook\" payload=\"{&quot;scenario&quot;:&quot;lobby&quot;}\" />"
                     + "<scenarioaction actiontype=\"TCP\" actiontargetid=\"" + Guid.Empty + "\" targetname=\"panel\" command=\"127.0.0.1:" + Tcp.Port + "\" payload=\"LOBBY ALARM\" />"
+                    + "<scenarioaction actiontype=\"TriggerEvent\" actiontargetid=\"50000000-0000-0000-0000-000000000001\" targetname=\"Alarm On\" command=\"\" payload=\"\" />"
+                    + "<scenarioaction actiontype=\"AbstractItem\" actiontargetid=\"" + Gate + "\" targetname=\"Gate\" command=\"Trigger\" payload=\"\" />"
+                    + "<scenariopreset cameraguid=\"20000000-0000-0000-0000-000000000003\" presetguid=\"20000000-0000-0000-0000-000000000031\" />"
                     + "<scenariomonitorinfo scenariomonitorid=\"" + Wall1 + "\" scenariomonitornumber=\"0\" scenarioviewpointid=\"" + viewPoint + "\" /></scenarioinfo></scenarios>"
                     + "</SmartRCControllerPluginConfiguration>";
                 ServerId server = EnvironmentManager.Instance.MasterSite.ServerId;
@@ -302,6 +314,9 @@ namespace FrontEnd.Tests
                 VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, new Item(new FQID(server, Main, Wall2, FolderType.No, new Guid("761B98F0-9C55-487A-8324-CDAD5C2016D9")), "Wall2"));
                 VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, new Item(new FQID(server, Main, Scenario, FolderType.No, new Guid("3362050d-AA12-4226-8691-8cc48d8425aa")), "Lobby alarm"));
 
+                // An abstract item of part 001 (its plug-in id and item kind), the target of a scenario action.
+                VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(new Guid("2b10e712-abcd-4d7e-a912-573edb8a9123"), new Item(new FQID(server, Guid.Empty, Gate, FolderType.No, new Guid("62050d12-abcd-6215-6215-8cc48d8a3123")), "Gate"));
+                _triggerReceiver = EnvironmentManager.Instance.RegisterReceiver((m, d, s) => { Triggers.Enqueue(Tuple.Create(m, d, s)); return null; }, new MessageIdFilter(MessageId.Control.TriggerCommand));
                 _eventReceiver = EnvironmentManager.Instance.RegisterReceiver((m, d, s) => { if (m.Data is AnalyticsEvent e) _events.Enqueue(e); return null; }, new MessageIdFilter("Server.NewEventCommand"));
                 // As in the REST tests: the process's message communication is started as by the Management Client.
                 EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
@@ -326,6 +341,13 @@ namespace FrontEnd.Tests
                 item.Properties["LastConfigTick"] = tick;
                 item.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
                 VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, item);
+            }
+
+            /// <summary>A trigger command sent to a destination that matches.</summary>
+            public Tuple<Message, FQID, FQID> Trigger(Func<FQID, bool> destination)
+            {
+                WaitFor(() => Triggers.Any(t => t.Item2 != null && destination(t.Item2)));
+                return Triggers.First(t => t.Item2 != null && destination(t.Item2));
             }
 
             public Item Item(Guid id)
@@ -365,6 +387,7 @@ namespace FrontEnd.Tests
             public void Dispose()
             {
                 EnvironmentManager.Instance.UnRegisterReceiver(_eventReceiver);
+                EnvironmentManager.Instance.UnRegisterReceiver(_triggerReceiver);
                 MessageCommunicationManager.Get(EnvironmentManager.Instance.MasterSite.ServerId).UnRegisterCommunicationFilter(_heartbeat);
                 _background.Close();
                 _managers.ForEach(m => m.Close());
