@@ -449,7 +449,13 @@ namespace FrontEnd.Tests
                     Guid.Empty, new List<ScenarioAction>(), new List<MapPresetCam>(), false, false));
                 Assert.Equal(new[] { "Entrance watch" }, Names(manager, ScenarioKind));
                 Click(control, "_BtnDiscard_Click");
-                Assert.Equal("Entrance watch", Field<System.Windows.Forms.TreeView>(control, "scenarioSelectTreeView").Nodes[0].Nodes[0].Text);
+                System.Windows.Forms.TreeView scenarios = Field<System.Windows.Forms.TreeView>(control, "scenarioSelectTreeView");
+                Assert.Equal("Entrance watch", scenarios.Nodes[0].Nodes[0].Text);
+                Assert.Equal("Wall1 -> M:0 -> Camera Entrance", scenarios.Nodes[0].Nodes[0].Nodes[0].Text);
+                Field<System.Windows.Forms.TabControl>(control, "tabControl1").SelectedIndex = 2;
+                control.CreateControl();
+                scenarios.SelectedNode = scenarios.Nodes[0].Nodes[0].Nodes[0];
+                Assert.EndsWith("1 monitor(s), 0 action(s)", Field<System.Windows.Forms.RichTextBox>(control, "_RtbScenarioSummary").Text);
 
                 conf.SmartRCControllerDefinitionList.First(i => i.Name == "Wall2").Name = "Lobby wall";
                 Click(control, "_BtnSaveAndLoad_Click");
