@@ -456,6 +456,21 @@ namespace FrontEnd.Tests
                 control.CreateControl();
                 scenarios.SelectedNode = scenarios.Nodes[0].Nodes[0].Nodes[0];
                 Assert.EndsWith("1 monitor(s), 0 action(s)", Field<System.Windows.Forms.RichTextBox>(control, "_RtbScenarioSummary").Text);
+                // The Change button opens the dialog on the selected scenario (read and closed as soon as it shows).
+                string shown = null;
+                System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 200 };
+                close.Tick += (sender, e) =>
+                {
+                    SmartXDisplayDriver.Configuration.CreateScenarioViewForm dialog = System.Windows.Forms.Application.OpenForms.OfType<SmartXDisplayDriver.Configuration.CreateScenarioViewForm>().FirstOrDefault();
+                    if (dialog == null) return;
+                    close.Stop();
+                    shown = dialog.ScenarioName + "|" + dialog.ScenarioViewGuid;
+                    dialog.Close();
+                };
+                close.Start();
+                Click(control, "_BtnChangeScenario_Click");
+                SynchronizationContext.SetSynchronizationContext(null);
+                Assert.Equal("Entrance watch|" + scenario, shown);
 
                 conf.SmartRCControllerDefinitionList.First(i => i.Name == "Wall2").Name = "Lobby wall";
                 Click(control, "_BtnSaveAndLoad_Click");

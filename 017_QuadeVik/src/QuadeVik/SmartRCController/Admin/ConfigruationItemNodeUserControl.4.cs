@@ -253,6 +253,25 @@ namespace QuadeVik.SmartRCController.Admin
 		private void OpenScenarioForm(ScenarioView scenario)
 		{
 			CreateScenarioViewForm form = new CreateScenarioViewForm(conf, scenario);
+			// The dialog starts as a new scenario; a changed one keeps its id, settings and monitors
+			// (the numeric fields take only their own range).
+			if (scenario != null)
+			{
+				form.ScenarioViewGuid = scenario.ScenarioViewId;
+				form.ScenarioName = scenario.ScenarioName;
+				form.ScenarioDescription = scenario.ScenarioDescription;
+				form.ScenarioActions = scenario.ScenarioActions;
+				form.ScenarioPresets = scenario.ScenarioPresets;
+				form.ShowBorder = scenario.ShowBorder;
+				form.ShowLabel = scenario.ShowLabel;
+				form.BorderSize = Math.Min(30, Math.Max(5, scenario.BorderSize));
+				form.BorderColor = scenario.BorderColor;
+				form.LabelFontSize = Math.Min(64, Math.Max(6, scenario.LabelFontSize));
+				form.LabelTextColor = scenario.LabelTextColor;
+				form.LabelBackgroundColor = scenario.LabelBackground;
+				if (scenario.LabelAlignement != null) form.LabelAlignement = scenario.LabelAlignement;
+				form.setCurrentConfiguration(scenario.ScenarioViewMonitors);
+			}
 			form._NewScenarioViewHandler += (s, ev) =>
 			{
 				ScenarioView created = ev.ScenarioView as ScenarioView;
