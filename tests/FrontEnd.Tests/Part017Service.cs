@@ -443,6 +443,21 @@ namespace FrontEnd.Tests
                 Assert.Equal(2, Field<System.Windows.Forms.DataGridView>(control, "_DataGridIncomingEvents").Rows.Count);
 
                 SmartRCControllerConfiguration conf = SmartRCControllerConfiguration.Instance((SmartRCControllerBackgroundPlugin)definition.BackgroundPlugins[0]);
+
+                // An alarm dispatch rule for Wall1's second monitor, with the label font of the preview.
+                Field<System.Windows.Forms.TabControl>(control, "tabControl1").SelectedIndex = 3;
+                control.CreateControl();
+                System.Windows.Forms.TreeView walls = Field<System.Windows.Forms.TreeView>(control, "_TreeViewSmartRCControllers");
+                walls.SelectedNode = walls.Nodes[0].Nodes[1];
+                Field<System.Windows.Forms.CheckBox>(control, "_ChkIsAlarmReceiver").Checked = true;
+                Field<System.Windows.Forms.Label>(control, "_LblFontPreview").Font = new System.Drawing.Font("DejaVu Sans", 30f, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
+                Click(control, "_BtnApplyAlarmDispatchRule_Click");
+                Click(control, "_BtnSaveAndLoad_Click");
+                // As stored in the vault of the main controller item.
+                bool migrate;
+                string stored = ConfigCrypto.DecryptVault(manager.GetItems()[0].Properties["displayControllerDefinition"], out migrate);
+                Assert.Contains("monitorindex=\"1\"", stored);
+                Assert.Contains("fontstyle=\"Bold|Italic\" fontfamily=\"DejaVu Sans\"", stored);
                 Guid scenario = Guid.NewGuid();
                 conf.AddOrUpdateScenario(new ScenarioView(scenario, "Entrance watch", true, Guid.Empty, Guid.Empty, "", false, "",
                     new List<ScenarioViewMonitor> { new ScenarioViewMonitor(conf.SmartRCDisplays[0], default(MapViewPoint), new MapPresetCam(new Guid(Entrance), ""), Guid.Empty) },
