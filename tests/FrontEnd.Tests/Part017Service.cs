@@ -79,14 +79,20 @@ namespace FrontEnd.Tests
             Assert.EndsWith("{\"scenario\":\"lobby\"}", http);
             Assert.Equal("LOBBY ALARM\r\n", _s.Tcp.Next());
             _s.Trigger(d => d.ObjectId == new Guid("50000000-0000-0000-0000-000000000001"));
-            Assert.Equal("20000000-0000-0000-0000-000000000031", _s.Trigger(d => d.Kind == Kind.Preset).Item2.ObjectIdString);
+            // The PTZ camera the second monitor shows at one preset moves to the scenario's own preset: one move a camera, the last set wins.
+            _s.Trigger(d => d.Kind == Kind.Preset && d.ObjectIdString == "20000000-0000-0000-0000-000000000031");
+            Assert.DoesNotContain(_s.Triggers, t => t.Item2 != null && t.Item2.ObjectIdString == "20000000-0000-0000-0000-000000000032");
             Tuple<Message, FQID, FQID> gate = _s.Trigger(d => d.ObjectId == Service.Gate);
             Assert.Equal("ACTIVATEDEFAULTITEM", gate.Item1.Data);
             Assert.Equal(Kind.User, gate.Item3.Kind);
 
+            // The scenario's second monitor shows the PTZ camera.
+            Assert.Contains("id=\"20000000-0000-0000-0000-000000000003\"", _s.Wall.WaitFor(c => c.Contains("monitorid=\"1\"")));
+
+            _s.Wall.Clear();
             _s.Definition.ActionManager.ExecuteAction(_s.Action("Reset Scenario"), new Collection<FQID> { _s.Item(Service.Scenario).FQID }, null);
-            string reset = _s.Wall.WaitFor(c => c.Contains("<live") || c.Contains("monitorid=\"0\""));
-            Assert.DoesNotContain("Alarm pair", reset);
+            _s.Wall.WaitFor(c => c.Contains("normalize") && c.Contains("monitorid=\"0\""));
+            _s.Wall.WaitFor(c => c.Contains("normalize") && c.Contains("monitorid=\"1\""));
         }
 
         [Fact]
@@ -123,7 +129,7 @@ namespace FrontEnd.Tests
         {
             private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
             private readonly List<TcpClient> _subscriptions = new List<TcpClient>();
-            public readonly BlockingCollection<string> Commands = new BlockingCollection<string>();
+            public readonly ConcurrentQueue<string> Commands = new ConcurrentQueue<string>();
             public readonly ConcurrentQueue<string> Subscriptions = new ConcurrentQueue<string>();
             public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
 
@@ -161,7 +167,7 @@ namespace FrontEnd.Tests
                             Thread.Sleep(3000);
                         }
                     }
-                    Commands.Add(line);
+                    Commands.Enqueue(line);
                     byte[] answer = Encoding.UTF8.GetBytes("<videowallcommand><response success=\"True\">OK</response></videowallcommand>");
                     stream.Write(answer, 0, answer.Length);
                     client.Close();
@@ -181,15 +187,14 @@ namespace FrontEnd.Tests
             public void Clear()
             {
                 string command;
-                while (Commands.TryTake(out command)) { }
+                while (Commands.TryDequeue(out command)) { }
             }
 
+            /// <summary>A command received since the last Clear that matches.</summary>
             public string WaitFor(Func<string, bool> match)
             {
-                string command;
-                while (Commands.TryTake(out command, 15000))
-                    if (match(command)) return command;
-                throw new TimeoutException("no such command reached the SmartRC");
+                Service.WaitFor(() => Commands.Any(match));
+                return Commands.First(match);
             }
 
             public void Dispose()
@@ -306,6 +311,7 @@ namespace FrontEnd.Tests
                     + "<scenarioaction actiontype=\"TriggerEvent\" actiontargetid=\"50000000-0000-0000-0000-000000000001\" targetname=\"Alarm On\" command=\"\" payload=\"\" />"
                     + "<scenarioaction actiontype=\"AbstractItem\" actiontargetid=\"" + Gate + "\" targetname=\"Gate\" command=\"Trigger\" payload=\"\" />"
                     + "<scenariopreset cameraguid=\"20000000-0000-0000-0000-000000000003\" presetguid=\"20000000-0000-0000-0000-000000000031\" />"
+                    + "<scenariomonitorinfo scenariomonitorid=\"" + Wall1 + "\" scenariomonitornumber=\"1\" scenariopresetcamid=\"20000000-0000-0000-0000-000000000003\" scenariopresetguid=\"20000000-0000-0000-0000-000000000032\" scenarioviewpointid=\"" + Guid.Empty + "\" />"
                     + "<scenariomonitorinfo scenariomonitorid=\"" + Wall1 + "\" scenariomonitornumber=\"0\" scenarioviewpointid=\"" + viewPoint + "\" /></scenarioinfo></scenarios>"
                     + "</SmartRCControllerPluginConfiguration>";
                 ServerId server = EnvironmentManager.Instance.MasterSite.ServerId;
