@@ -557,7 +557,7 @@ namespace FrontEnd.Tests
                 try
                 {
                     background.Init();
-                    Part017Service.Service.WaitFor(() => ((SmartRCControllerBackgroundPlugin)background).Config != null);
+                    Part017Service.Service.WaitFor(() => ((SmartRCControllerBackgroundPlugin)background).SecurityManager != null);
                     Part017Service.Service.Store(main, empty + "<SmartRCController rcinstanceid=\"" + Guid.NewGuid() + "\" name=\"Wall3\" address=\"127.0.0.1\" port=\"" + wall.Port + "\" monitorAmount=\"1\" /></SmartRCControllerPluginConfiguration>", "2");
                     ConfigurationChangedMessage.Instance.sendConfigurationChangedMessage();
                     Thread.Sleep(10000);
