@@ -114,6 +114,7 @@ namespace FrontEnd.Tests
             _s.Wall.Clear();
             Assert.Throws<NotAuthorizedMIPException>(() => EnvironmentManager.Instance.SendMessage(command, scenario, User("operator")));
             Assert.Throws<NotAuthorizedMIPException>(() => EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand) { Data = "RESET_SCENARIO" }, scenario, User("operator")));
+            Assert.DoesNotContain(_s.Wall.Commands, c => c.Contains("Alarm pair") || c.Contains("normalize"));
             EnvironmentManager.Instance.SendMessage(command, scenario, User("administrator"));
             Assert.Contains("Alarm pair", _s.Wall.WaitFor(c => c.Contains("Alarm pair")));
         }
