@@ -145,7 +145,8 @@ namespace FrontEnd.Tests
                 Assert.Equal("systeminfo", Xml(display.Next()).SelectSingleNode("systeminit").Attributes["request"].Value);
                 XmlElement poll = Xml(display.Next());
                 Assert.Equal(new[] { "displaystatus", "Yes", "1" }, new[] { "request", "subscribe", "monitorid" }.Select(a => poll.SelectSingleNode("systeminit").Attributes[a].Value));
-                WaitFor(() => d.CurrentDisplayedCameras.Count == 4);
+                // The status is taken in one reply but set field by field: wait for its last fields too.
+                WaitFor(() => d.CurrentDisplayedCameras.Count == 4 && d.ProtocolVersion == 2.5f && d.CurrentGenericAudioStatus);
                 Assert.Equal(new object[] { Entrance, Parking }, d.CurrentDisplayedCameras.Take(2).Select(c => (object)((PresetCam)c).CameraGuid));
                 Assert.Equal("Empty", d.CurrentDisplayedCameras[3]);
                 Assert.Equal(new object[] { true, "Overview 2x2", Overview, 4, true, 2.5f, System.Windows.Forms.FormBorderStyle.None, true },

@@ -30,6 +30,7 @@ namespace QuadeVik.SmartRCController.Event
             catch (Exception)
             {
             }
-            return this.CompareTo(that); }
+            // Otherwise by name, as part 008's twin of this class falls back to label order.
+            return string.Compare(Item.Name, that.Item.Name, StringComparison.CurrentCulture); }
     }
 }
