@@ -226,7 +226,8 @@ namespace VideoOS.Platform.Client
                             _windows.Add(window);
                         EnvironmentManager.Instance.Log(false, "SmartClient", "Opened " + window.Name);
                         ShowView(window, data.View);
-                        break;
+                        // The client answers with the window it opened.
+                        return window.FQID;
                     }
                 case MultiWindowCommand.SetViewInWindow:
                     {

@@ -1893,7 +1893,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display
             
             for (int i = 0; i < list1.Count; ++i)
             {
-                if (list1[i].InnerXml != list2[i].InnerXml)
+                if (list1[i].OuterXml != list2[i].OuterXml)
                 {
                     return false;
                 }

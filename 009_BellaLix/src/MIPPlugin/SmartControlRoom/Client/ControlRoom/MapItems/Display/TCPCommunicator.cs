@@ -136,8 +136,9 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoom.MapItems.Displa
         /// <param name="isSSL"></param>
         private void SubscribeStatusRequestXml(string serverUrl, string commandXml, bool isSSL)
         {
-            // Each pass of the loop opens a fresh connection. After a failure the error text is
-            // raised through ResponseEvent and the connection is retried at once, with no delay.
+            // Each pass of the loop opens a fresh connection. After a failure or a closed
+            // connection the error text is raised through ResponseEvent and the connection is
+            // retried 2 s later.
             if (IsStopping) return;
 
             string response = "NOK";
@@ -190,6 +191,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoom.MapItems.Displa
 
                 // Eventi tetikleyin..
                 ResponseEvent?.Invoke(this, new BellaLix.Plugin.Map.MapContentType.MapItems.Display.ResponseEvent(xDisplay.Id, response));
+                if (!IsStopping) Thread.Sleep(2000);
             }
         }
 
@@ -227,6 +229,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoom.MapItems.Displa
             // "<videowallcommand>a</videowallcommand>" and "<vi" stays buffered for the next read.
             byte[] buffer = new byte[1024];
             int bytesRead = stream.Read(buffer, 0, buffer.Length);
+            // The display closed the subscription (an X-Display answers once and closes).
+            if (bytesRead == 0) throw new IOException("Connection closed by " + xDisplay.Name);
 
             if (bytesRead > 0)
             {
@@ -259,10 +263,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoom.MapItems.Displa
                     }
                 }
 
-                // Return the first complete XML response
+                // Return the latest complete XML response
                 if (xmlResponses.Count > 0)
                 {
-                    return xmlResponses[0];
+                    return xmlResponses[xmlResponses.Count - 1];
                 }
             }
 

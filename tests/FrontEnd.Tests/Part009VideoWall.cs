@@ -1,0 +1,282 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using BellaLix.MIPPlugin.SmartControlRoom.Client;
+using BellaLix.Plugin.Map.MapContentType.MapItems;
+using BellaLix.Plugin.Map.MapContentType.MapItems.Display;
+using BellaLix.Plugin.Map.MapContentType.MapItems.Display.UI;
+using BellaLix.Plugin.Map.MapContentType.MapProperties;
+using VideoOS.Platform;
+using VideoOS.Platform.Client;
+using Xunit;
+using Monitor = BellaLix.Plugin.Map.MapContentType.MapItems.Display.Monitor;
+
+namespace FrontEnd.Tests
+{
+    /// <summary>
+    /// Part 009's video-wall monitors: X-Display / SmartRC displays driven over TCP, a view shown on
+    /// a local screen, the monitor bar with its hover preview, and the monitor list configuration
+    /// behind the video-wall licence. The display is a loopback listener answering as part 005's
+    /// command listener (and part 015 for the MJPEG picture) does.
+    /// </summary>
+    [Collection("VideoOS host")]
+    public class Part009VideoWall
+    {
+        private static readonly Guid Entrance = new Guid("20000000-0000-0000-0000-000000000001");
+        private static readonly Guid Parking = new Guid("20000000-0000-0000-0000-000000000002");
+
+        public Part009VideoWall()
+        {
+            Environment.SetEnvironmentVariable("VIDEOOS_DATA", Path.Combine(Path.GetTempPath(), "frontend-tests-videoos"));
+            EnvironmentManager.Instance.EnvironmentType = EnvironmentType.SmartClient;
+            SynchronizationContext.SetSynchronizationContext(null);
+        }
+
+        [Fact]
+        public void XDisplayCommandsReachTheDisplayAndItsStatusUpdatesTheMonitor()
+        {
+            using (var display = new FakeDisplay(StatusXml(Entrance, Parking)))
+            {
+                var wall = new X_Display(Monitor.DisplayType.Smart_X_Display, "Wall 1", Guid.NewGuid(), 1, 0, 0, true, "127.0.0.1", display.Port, false, false, true, "op", "pw");
+                try
+                {
+                    Assert.Equal("systeminfo", display.Next().GetAttribute("request"));
+                    Assert.True(Until(() => wall.Initialized));
+
+                    wall.sendRpcCommand_FullScreen();
+                    XmlElement rpc = display.Next();
+                    Assert.Equal("rpc fullscreen 1", rpc.GetAttribute("request") + " " + rpc.GetAttribute("cmd") + " " + rpc.GetAttribute("monitorid"));
+                    Assert.Equal(Convert.ToBase64String(Encoding.UTF8.GetBytes("op:pw")), ((XmlElement)rpc.ParentNode).GetAttribute("authorization"));
+                    wall.sendRpcCommand_FormBorderStyle(FormBorderStyle.None);
+                    Assert.Equal("none", display.Next().GetAttribute("arguments"));
+
+                    // The status observer asks for the wall shown and the reply fills the monitor.
+                    Assert.Equal("displaystatus", display.Next(10000).GetAttribute("request"));
+                    Assert.True(Until(() => wall.CurrentDisplayedCameras.Count == 2));
+                    Assert.Equal(Parking, ((MapPresetCam)wall.CurrentDisplayedCameras[1]).CameraGuid);
+                    Assert.Equal("Lobby", wall.CurrentDisplayedViewName);
+                    Assert.True(wall.IsFullScreen);
+                }
+                finally
+                {
+                    wall.shutDown();
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("NOK\nunknown request systeminfo", false, false)]
+        [InlineData("BLOCKED", true, true)]
+        [InlineData("NOK Authentication failed!", false, false)]
+        public void DisplayRepliesSetTheMonitorState(string reply, bool initialized, bool notAuthorized)
+        {
+            using (var display = new FakeDisplay(StatusXml()) { Reply = reply })
+            {
+                var wall = new X_Display(Monitor.DisplayType.Smart_X_Display, "Wall 2", Guid.NewGuid(), 0, 0, 0, true, "127.0.0.1", display.Port, false, false, false, "", "");
+                try
+                {
+                    display.Next();
+                    Thread.Sleep(300);
+                    Assert.Equal(initialized, wall.Initialized);
+                    Assert.Equal(notAuthorized, wall.IsNotAuthorized);
+                }
+                finally
+                {
+                    wall.shutDown();
+                }
+            }
+        }
+
+        [Fact]
+        public void LocalMonitorShowsTheViewInAWindowOnItsScreen()
+        {
+            ClientControl client = ClientControl.Instance;
+            ViewAndLayoutItem view = (ViewAndLayoutItem)Configuration.Instance.GetItemsByKind(Kind.View).First();
+            var local = new Monitor(Monitor.DisplayType.Secondary, "Screen 2", Guid.NewGuid(), 1, 1, 0, true);
+            local.ShowView(view);
+            Assert.NotNull(local.MilestonteWindowFQID);
+            Assert.Equal(view.Name, client.GetViewInWindow(local.MilestonteWindowFQID).Name);
+            Assert.Equal(view.Name, local.CurrentDisplayedViewName);
+        }
+
+        [Fact]
+        public void StatusObserverFollowsTheWallOfAnXDisplayThatAnswersOnceAConnection()
+        {
+            using (var display = new FakeDisplay(StatusXml(Entrance, Parking)))
+            {
+                var wall = new X_Display(Monitor.DisplayType.Smart_X_Display, "Wall 3", Guid.NewGuid(), 0, 0, 0, true, "127.0.0.1", display.Port, false, false, false, "", "");
+                try
+                {
+                    Assert.True(Until(() => wall.CurrentDisplayedCameras.Count == 2, 10000));
+                    // The same number of cameras, swapped: the next status must still reach the monitor.
+                    display.Status = StatusXml(Parking, Entrance);
+                    Assert.True(Until(() => ((MapPresetCam)wall.CurrentDisplayedCameras[0]).CameraGuid == Parking, 10000));
+                }
+                finally
+                {
+                    wall.shutDown();
+                }
+            }
+        }
+
+        [Fact]
+        public void SmartRcSubscriptionTakesTheLatestWholeStatusBlock()
+        {
+            using (var display = new FakeDisplay(StatusXml()))
+            {
+                display.Push = stream =>
+                {
+                    // Two statuses in one read, then one cut in two.
+                    FakeDisplay.Write(stream, "xx" + StatusXml(Entrance) + StatusXml(Entrance, Parking));
+                    Thread.Sleep(1500);
+                    string third = StatusXml(Parking, Entrance, Parking);
+                    FakeDisplay.Write(stream, third.Substring(0, 100));
+                    Thread.Sleep(700);
+                    FakeDisplay.Write(stream, third.Substring(100));
+                    Thread.Sleep(3000);
+                };
+                var wall = new X_Display(Monitor.DisplayType.Smart_X_Display, "SmartRC 1", Guid.NewGuid(), 2, 0, 0, true, "127.0.0.1", display.Port, true, false, false, "", "");
+                try
+                {
+                    Assert.True(Until(() => wall.CurrentDisplayedCameras.Count == 2, 10000));
+                    Assert.True(Until(() => wall.CurrentDisplayedCameras.Count == 3));
+                }
+                finally
+                {
+                    wall.shutDown();
+                }
+            }
+        }
+
+        private static string StatusXml(params Guid[] cameras)
+        {
+            return "<videowallcommand><systeminit version=\"2.5\" request=\"live\" /><matrixcommand videolayout=\"4\" viewname=\"Lobby\">"
+                + string.Concat(cameras.Select(c => "<viewItem type=\"camera\" id=\"" + c + "\" name=\"\" />"))
+                + "</matrixcommand><systemconfig isfullscreen=\"true\" keepaspect=\"false\" showheader=\"true\" showindicator=\"true\" showframerate=\"false\" showcameraname=\"true\" /></videowallcommand>";
+        }
+
+        private static bool Until(Func<bool> condition, int ms = 5000)
+        {
+            for (int i = 0; i < ms / 50 && !condition(); i++)
+                Thread.Sleep(50);
+            return condition();
+        }
+
+        /// <summary>
+        /// A display on 127.0.0.1 answering one command a connection as part 005 does: OK (or the
+        /// Reply set), the wall on show for displaystatus; GET /stream gets a multipart MJPEG picture.
+        /// </summary>
+        private sealed class FakeDisplay : IDisposable
+        {
+            private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+            public volatile string Status;
+            /// <summary>Writes what a SmartRC display pushes to a status subscription (subscribe="Yes").</summary>
+            public Action<Stream> Push;
+            private readonly System.Collections.Concurrent.BlockingCollection<XmlElement> _requests = new System.Collections.Concurrent.BlockingCollection<XmlElement>();
+            public string Reply = "OK";
+            public int Streams;
+
+            public FakeDisplay(string status)
+            {
+                Status = status;
+                _listener.Start();
+                new Thread(Serve) { IsBackground = true }.Start();
+            }
+
+            public int Port { get { return ((IPEndPoint)_listener.LocalEndpoint).Port; } }
+
+            /// <summary>The systeminit element of the next command received.</summary>
+            public XmlElement Next(int ms = 5000)
+            {
+                XmlElement request;
+                Assert.True(_requests.TryTake(out request, ms), "no command reached the display");
+                return request;
+            }
+
+            private void Serve()
+            {
+                try
+                {
+                    while (true)
+                    {
+                        TcpClient client = _listener.AcceptTcpClient();
+                        new Thread(() => Answer(client)) { IsBackground = true }.Start();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            private void Answer(TcpClient client)
+            {
+                using (client)
+                {
+                    NetworkStream stream = client.GetStream();
+                    var line = new MemoryStream();
+                    int b;
+                    // An X-Display command ends with a newline, a SmartRC one with its closing tag.
+                    while ((b = stream.ReadByte()) != -1 && b != '\n')
+                    {
+                        line.WriteByte((byte)b);
+                        if (b == '>' && Encoding.UTF8.GetString(line.ToArray()).EndsWith("</videowallcommand>"))
+                            break;
+                    }
+                    string text = Encoding.UTF8.GetString(line.ToArray());
+                    if (text.StartsWith("GET /stream"))
+                    {
+                        Interlocked.Increment(ref Streams);
+                        Write(stream, "HTTP/1.0 200 OK\r\nContent-Type: multipart/x-mixed-replace; boundary=frame\r\n\r\n");
+                        byte[] jpeg = Jpeg(Color.Green);
+                        Write(stream, "--frame\r\nContent-Type: image/jpeg\r\nContent-Length: " + jpeg.Length + "\r\n\r\n");
+                        stream.Write(jpeg, 0, jpeg.Length);
+                        Write(stream, "\r\n");
+                        Thread.Sleep(2000);
+                        return;
+                    }
+                    var doc = new XmlDocument();
+                    doc.LoadXml(text);
+                    var systeminit = (XmlElement)doc.SelectSingleNode("videowallcommand/systeminit");
+                    _requests.Add(systeminit);
+                    if (systeminit.GetAttribute("subscribe") == "Yes" && Push != null)
+                        Push(stream);
+                    else
+                        Write(stream, systeminit.GetAttribute("request") == "displaystatus" ? Status : Reply);
+                }
+            }
+
+            public static void Write(Stream stream, string text)
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(text);
+                stream.Write(bytes, 0, bytes.Length);
+            }
+
+            public void Dispose()
+            {
+                _listener.Stop();
+            }
+        }
+
+        private static byte[] Jpeg(Color color)
+        {
+            using (var bitmap = new Bitmap(64, 48))
+            using (var g = Graphics.FromImage(bitmap))
+            using (var ms = new MemoryStream())
+            {
+                g.Clear(color);
+                bitmap.Save(ms, ImageFormat.Jpeg);
+                return ms.ToArray();
+            }
+        }
+    }
+}
