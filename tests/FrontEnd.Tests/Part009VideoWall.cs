@@ -158,6 +158,83 @@ namespace FrontEnd.Tests
             }
         }
 
+        [Fact]
+        public void MonitorBarSendsADroppedCameraAndItsMenuCommandsAndPreviewsTheDisplayOnHover()
+        {
+            using (var display = new FakeDisplay(StatusXml(Entrance)))
+            {
+                var wall = new X_Display(Monitor.DisplayType.Smart_X_Display, "Wall", Guid.NewGuid(), 0, 0, 0, true, "127.0.0.1", display.Port, true, false, false, "", "");
+                var local = new Monitor(Monitor.DisplayType.Secondary, "Screen 2", Guid.NewGuid(), 1, 1, 0, true);
+                try
+                {
+                    Assert.Equal("systeminfo", display.Next().GetAttribute("request"));
+                    using (MonitorControlForm bar = MonitorBar())
+                    {
+                        bar.updateMonitorTable(new List<Monitor> { wall, local }, null);
+                        bar.Show();
+                        Button[] buttons = Controls(bar).OfType<Button>().Where(b => b.Tag is Monitor).ToArray();
+                        Assert.Equal(new[] { "Wall", "Screen 2" }, buttons.Select(b => b.Text));
+
+                        Call(bar, "button_DragDrop", buttons[0], new DragEventArgs(new DataObject(DataFormats.StringFormat, Parking.ToString()), 0, 0, 0, DragDropEffects.All, DragDropEffects.None));
+                        XmlElement live = display.Next();
+                        Assert.Equal("live", live.GetAttribute("request"));
+                        Assert.Equal(Parking.ToString(), live.ParentNode.SelectSingleNode("matrixcommand/viewItem/@id").Value);
+
+                        Call(bar, "monitor_MouseDown", buttons[0], new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                        Call(bar, "monitorToolStripMenuItem_FullScreen_Click", bar, EventArgs.Empty);
+                        Assert.Equal("fullscreen", display.Next().GetAttribute("cmd"));
+
+                        // Hover: the bar shows the preview (its first step, bringing the client's WPF
+                        // main window forward, cannot run here), and the preview button streams the picture.
+                        MonitorToolTipForm preview = wall.ToolTipPreviewForm;
+                        preview.updatePreview(10, 10, 320, 200);
+                        preview.Visible = true;
+                        Call(preview, "_ChkPreview_CheckedChanged", preview, EventArgs.Empty);
+                        Assert.True(Until(() => Field(preview, "bgImage") != null));
+                        Assert.Equal(new Size(64, 48), ((Image)Field(preview, "bgImage")).Size);
+                        preview.Visible = false;
+                    }
+                }
+                finally
+                {
+                    wall.shutDown();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The monitor bar made by its own constructor. Its last step fills the "send empty view
+        /// layout" menu from the client's view layouts, whose icons are WPF bitmaps, which do not
+        /// load under Mono; every step before it has run.
+        /// </summary>
+        private static MonitorControlForm MonitorBar()
+        {
+            var bar = (MonitorControlForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MonitorControlForm));
+            Exception wpf = Record.Exception(() => typeof(MonitorControlForm).GetConstructors()[0].Invoke(bar, new object[] { false, false, true, Guid.NewGuid().ToString(), null }));
+            Assert.Contains("PresentationCore", wpf.InnerException.Message);
+            return bar;
+        }
+
+        private static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        private static IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in Controls(c))
+                    yield return child;
+            }
+        }
+
+        private static object Call(object o, string method, params object[] args)
+        {
+            return o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
+        }
+
         private static string StatusXml(params Guid[] cameras)
         {
             return "<videowallcommand><systeminit version=\"2.5\" request=\"live\" /><matrixcommand videolayout=\"4\" viewname=\"Lobby\">"
