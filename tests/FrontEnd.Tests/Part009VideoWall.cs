@@ -202,6 +202,75 @@ namespace FrontEnd.Tests
             }
         }
 
+        [Fact]
+        public void MonitorListTakesLocalScreensAndSmartRcDisplaysWithoutAVideoWallLicence()
+        {
+            NoMapLicence();
+            using (var display = new FakeDisplay(StatusXml()))
+            using (MonitorNewGridConfigurationForm form = MonitorNewGridConfigurationForm.getInstance(new MapViewItem(null, null), new List<Monitor>()))
+            {
+                Call(form, "_BtnSystemScreenSearch_Click", form, EventArgs.Empty);
+                // Xvfb has one screen: the search finds the primary one.
+                Assert.Equal(Monitor.DisplayType.Primary, form.MonitorList.Single().Type);
+
+                // A SmartRC display needs no video-wall licence. (Its licence record names the view
+                // through the view item manager, which holds a WPF control and does not load here.)
+                AddDisplay(form, "SmartRC wall", display.Port, true);
+                var smartRc = (X_Display)form.MonitorList.Last();
+                try
+                {
+                    Assert.Equal("SmartRC wall", smartRc.Name);
+                    Assert.Equal(display.Port, smartRc.MonitorPort);
+                    Assert.Equal("0 Free (0 Used / 0)", ((Label)Field(form, "_LblVideoWallLicense")).Text);
+                }
+                finally
+                {
+                    smartRc.shutDown();
+                }
+            }
+        }
+
+        [Fact]
+        public void VideoWallLicenceRefusesAnXDisplayPastTheLicensedCount()
+        {
+            NoMapLicence();
+            Assert.Equal(0, BellaLix.Plugin.Map.Licensing.SmartMapLicense.getSmartMapLicense().TotalVideoWallLicenses);
+            using (var display = new FakeDisplay(StatusXml()))
+            using (MonitorNewGridConfigurationForm form = MonitorNewGridConfigurationForm.getInstance(new MapViewItem(null, null), new List<Monitor>()))
+            {
+                var shown = new List<string>();
+                var closer = new System.Windows.Forms.Timer { Interval = 200 };
+                closer.Tick += (s, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
+                    {
+                        shown.AddRange(box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box)));
+                        box.Close();
+                    }
+                };
+                closer.Start();
+                AddDisplay(form, "X-Display wall", display.Port, false);
+                closer.Stop();
+                Assert.Contains("Max. Licenses reached!", shown);
+                Assert.Empty(form.MonitorList);
+            }
+        }
+
+        private static void NoMapLicence()
+        {
+            SELRANO.Util.ServerService.CustomServerCommandService.WriteCustomSettingsData(SELRANO.Generic.Util.Licensing.ProductDefinition.SmartMapProduct.SmartLicensePluginId,
+                new XmlDocument { InnerXml = "<smartlic version='1.0'/>" }.DocumentElement);
+        }
+
+        private static void AddDisplay(MonitorNewGridConfigurationForm form, string name, int port, bool smartRc)
+        {
+            ((CheckBox)Field(form, "_ChkIsSmartRC")).Checked = smartRc;
+            ((TextBox)Field(form, "_TxtMonitorName")).Text = name;
+            ((TextBox)Field(form, "_TxtJleMonitorIP")).Text = "127.0.0.1";
+            ((TextBox)Field(form, "_TxtJleMonitorPort")).Text = port.ToString();
+            Call(form, "_BtnAdd_Click", form, EventArgs.Empty);
+        }
+
         /// <summary>
         /// The monitor bar made by its own constructor. Its last step fills the "send empty view
         /// layout" menu from the client's view layouts, whose icons are WPF bitmaps, which do not

@@ -36,7 +36,7 @@ namespace BellaLix.Plugin.Map.Licensing
         private bool isXDisplayActivationNeeded = false;
         private bool isXDisplayLicenseActivationValid = true;
         public event EventHandler xDisplayLicenseActivationChanged;
-        private List<SmartMonitorLicense> _MonitorLicenseList;
+        private List<SmartMonitorLicense> _MonitorLicenseList = new List<SmartMonitorLicense>();
         private int totalVideoWallLicenses = 0;
         private int usedVideoWallLicenses;
         private string plc;
