@@ -271,6 +271,62 @@ namespace FrontEnd.Tests
             Call(form, "_BtnAdd_Click", form, EventArgs.Empty);
         }
 
+        [Fact]
+        public void MjpegDecoderJoinsFramesWhoseMarkersAreCutAcrossReads()
+        {
+            byte[] red = Jpeg(Color.Red), blue = Jpeg(Color.Blue);
+            byte[] body = Encoding.ASCII.GetBytes("--frame\r\n\r\n").Concat(red).Concat(Encoding.ASCII.GetBytes("\r\n--frame\r\n\r\n")).Concat(blue).Concat(Encoding.ASCII.GetBytes("\r\n")).ToArray();
+            int redEnd = 11 + red.Length - 1, blueStart = 11 + red.Length + 13 + 1;
+            var frames = new List<Bitmap>();
+            var decoder = new MjpegProcessor.MjpegDecoder();
+            decoder.FrameReady += (o, e) => { lock (frames) frames.Add(e.Bitmap); };
+            // Cut between the bytes of the first frame's end marker and of the second frame's start marker.
+            int port = RawHttp(stream =>
+            {
+                foreach (int[] cut in new[] { new[] { 0, redEnd }, new[] { redEnd, blueStart }, new[] { blueStart, body.Length } })
+                {
+                    stream.Write(body, cut[0], cut[1] - cut[0]);
+                    Thread.Sleep(300);
+                }
+            }, "200 OK");
+            decoder.ParseStream(new Uri("http://127.0.0.1:" + port + "/stream"));
+            Assert.True(Until(() => { lock (frames) return frames.Count == 2; }));
+            decoder.StopStream();
+            Assert.True(frames[0].GetPixel(32, 24).R > 200);
+            Assert.True(frames[1].GetPixel(32, 24).B > 200);
+        }
+
+        [Fact]
+        public void MjpegDecoderReportsAStreamItCannotOpen()
+        {
+            var decoder = new MjpegProcessor.MjpegDecoder();
+            MjpegProcessor.ErrorEventArgs error = null;
+            decoder.Error += (o, e) => error = e;
+            decoder.ParseStream(new Uri("http://127.0.0.1:" + RawHttp(stream => { }, "404 Not Found") + "/stream"), "op", "pw");
+            Assert.True(Until(() => error != null));
+            Assert.Equal(404, error.ErrorCode);
+        }
+
+        /// <summary>An HTTP server on 127.0.0.1 for one request: the status line, then what write puts.</summary>
+        private static int RawHttp(Action<Stream> write, string status)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    var reader = new StreamReader(stream, Encoding.ASCII);
+                    while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                    FakeDisplay.Write(stream, "HTTP/1.0 " + status + "\r\nContent-Type: multipart/x-mixed-replace; boundary=frame\r\n\r\n");
+                    write(stream);
+                }
+                listener.Stop();
+            }) { IsBackground = true }.Start();
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
         /// <summary>
         /// The monitor bar made by its own constructor. Its last step fills the "send empty view
         /// layout" menu from the client's view layouts, whose icons are WPF bitmaps, which do not
