@@ -235,7 +235,6 @@ namespace FrontEnd.Tests
         {
             NoMapLicence();
             Assert.Equal(0, BellaLix.Plugin.Map.Licensing.SmartMapLicense.getSmartMapLicense().TotalVideoWallLicenses);
-            using (var display = new FakeDisplay(StatusXml()))
             using (MonitorNewGridConfigurationForm form = MonitorNewGridConfigurationForm.getInstance(new MapViewItem(null, null), new List<Monitor>()))
             {
                 var shown = new List<string>();
@@ -249,7 +248,8 @@ namespace FrontEnd.Tests
                     }
                 };
                 closer.Start();
-                AddDisplay(form, "X-Display wall", display.Port, false);
+                // The refused display is dropped but keeps trying its address: port 1, where nothing listens.
+                AddDisplay(form, "X-Display wall", 1, false);
                 closer.Stop();
                 Assert.Contains("Max. Licenses reached!", shown);
                 Assert.Empty(form.MonitorList);
