@@ -207,7 +207,8 @@ namespace FrontEnd.Tests
         {
             NoMapLicence();
             using (var display = new FakeDisplay(StatusXml()))
-            using (MonitorNewGridConfigurationForm form = MonitorNewGridConfigurationForm.getInstance(new MapViewItem(null, null), new List<Monitor>()))
+            using (var viewItem = new ViewItem())
+            using (MonitorNewGridConfigurationForm form = MonitorNewGridConfigurationForm.getInstance(viewItem.Map, new List<Monitor>()))
             {
                 Call(form, "_BtnSystemScreenSearch_Click", form, EventArgs.Empty);
                 // Xvfb has one screen: the search finds the primary one.
@@ -235,7 +236,8 @@ namespace FrontEnd.Tests
         {
             NoMapLicence();
             Assert.Equal(0, BellaLix.Plugin.Map.Licensing.SmartMapLicense.getSmartMapLicense().TotalVideoWallLicenses);
-            using (MonitorNewGridConfigurationForm form = MonitorNewGridConfigurationForm.getInstance(new MapViewItem(null, null), new List<Monitor>()))
+            using (var viewItem = new ViewItem())
+            using (MonitorNewGridConfigurationForm form = MonitorNewGridConfigurationForm.getInstance(viewItem.Map, new List<Monitor>()))
             {
                 var shown = new List<string>();
                 var closer = new System.Windows.Forms.Timer { Interval = 200 };
@@ -253,6 +255,22 @@ namespace FrontEnd.Tests
                 closer.Stop();
                 Assert.Contains("Max. Licenses reached!", shown);
                 Assert.Empty(form.MonitorList);
+            }
+        }
+
+        /// <summary>
+        /// The map view item the monitor list belongs to (without its manager, which does not load
+        /// here). It listens to the alarm configurations its constructor subscribes it to until
+        /// disposed, so that later tests' alarm messages do not reach it.
+        /// </summary>
+        private sealed class ViewItem : IDisposable
+        {
+            public readonly MapViewItem Map = new MapViewItem(null, null);
+
+            public void Dispose()
+            {
+                BellaLix.MIPPlugin.SmartControlRoom.MapAction.AlertMessages.Instance.incomingAlertConfigHandler -=
+                    (BellaLix.Plugin.Map.MapHandler.IncomingAlertConfigHandler)Delegate.CreateDelegate(typeof(BellaLix.Plugin.Map.MapHandler.IncomingAlertConfigHandler), Map, "incomingAlertConfig");
             }
         }
 
