@@ -77,7 +77,7 @@ namespace FrontEnd.Tests
         [Theory]
         [InlineData("NOK\nunknown request systeminfo", false, false)]
         [InlineData("BLOCKED", true, true)]
-        [InlineData("NOK Authentication failed!", false, false)]
+        [InlineData("NOK Authentication failed!", true, true)]
         public void DisplayRepliesSetTheMonitorState(string reply, bool initialized, bool notAuthorized)
         {
             using (var display = new FakeDisplay(StatusXml()) { Reply = reply })

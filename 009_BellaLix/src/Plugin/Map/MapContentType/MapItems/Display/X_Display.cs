@@ -1490,7 +1490,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display
                     }
 
                 }
-                else if (response.StartsWith("NOK"))
+                else if (response.StartsWith("NOK") && !response.Contains("Authentication failed!"))
                 {
                     if (base.IsNotAuthorized)
                         base.IsNotAuthorized = false;
