@@ -65,6 +65,8 @@ namespace FrontEnd.Tests
                     Assert.True(Until(() => wall.CurrentDisplayedCameras.Count == 2));
                     Assert.Equal(Parking, ((MapPresetCam)wall.CurrentDisplayedCameras[1]).CameraGuid);
                     Assert.Equal("Lobby", wall.CurrentDisplayedViewName);
+                    // The preview draws the display's layout 4 from the layouts shipped with the plug-in.
+                    Assert.Equal(4, wall.CurrentDisplayedLayout.Rectangles.Length);
                     Assert.True(wall.IsFullScreen);
                 }
                 finally

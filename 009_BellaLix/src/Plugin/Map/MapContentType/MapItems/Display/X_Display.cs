@@ -292,7 +292,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display
         {
             Assembly thisExe = Assembly.GetExecutingAssembly();
             String file = thisExe.GetName().Name;
-            string pathName = thisExe.Location.Substring(0, thisExe.Location.LastIndexOf("\\")) + @"\Configuration\VideoLayouts.xml";
+            string pathName = System.IO.Path.GetDirectoryName(thisExe.Location) + @"\Configuration\VideoLayouts.xml";
             XmlDocument configurationDocument = new XmlDocument();
             try
             {
