@@ -292,7 +292,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display
         {
             Assembly thisExe = Assembly.GetExecutingAssembly();
             String file = thisExe.GetName().Name;
-            string pathName = thisExe.Location.Substring(0, thisExe.Location.LastIndexOf("\\")) + @"\Configuration\VideoLayouts.xml";
+            string pathName = System.IO.Path.GetDirectoryName(thisExe.Location) + @"\Configuration\VideoLayouts.xml";
             XmlDocument configurationDocument = new XmlDocument();
             try
             {
@@ -1490,7 +1490,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display
                     }
 
                 }
-                else if (response.StartsWith("NOK"))
+                else if (response.StartsWith("NOK") && !response.Contains("Authentication failed!"))
                 {
                     if (base.IsNotAuthorized)
                         base.IsNotAuthorized = false;
@@ -1893,7 +1893,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display
             
             for (int i = 0; i < list1.Count; ++i)
             {
-                if (list1[i].InnerXml != list2[i].InnerXml)
+                if (list1[i].OuterXml != list2[i].OuterXml)
                 {
                     return false;
                 }
