@@ -82,6 +82,7 @@ namespace PluginHost
                 string found = folders.Select(d => System.IO.Path.Combine(d, name)).FirstOrDefault(System.IO.File.Exists);
                 return found != null ? Assembly.LoadFrom(found) : null;
             };
+            ProbeWpf();
             List<PluginDefinition> definitions = new List<PluginDefinition>();
             foreach (string file in files)
             {
@@ -105,6 +106,17 @@ namespace PluginHost
                 }
             }
             return definitions;
+        }
+
+        /// <summary>
+        /// Asks once for the SDK's WPF view item base. Where WPF is missing (Mono) the first type
+        /// that needs it fails to load and the runtime notes WPF as missing; the plug-ins' classes
+        /// that only hold WPF members then load, and only making a WPF element fails.
+        /// </summary>
+        public static void ProbeWpf()
+        {
+            try { Type.GetType("VideoOS.Platform.Client.ViewItemWpfUserControl, VideoOS.Platform", true); }
+            catch (Exception e) { Console.WriteLine("WPF is not available here: " + e.Message); }
         }
 
         /// <summary>The assembly's types that load here (types built on WPF do not load under Mono).</summary>

@@ -38,6 +38,7 @@ namespace FrontEnd.Tests
         {
             Environment.SetEnvironmentVariable("VIDEOOS_DATA", Path.Combine(Path.GetTempPath(), "frontend-tests-videoos"));
             EnvironmentManager.Instance.EnvironmentType = EnvironmentType.SmartClient;
+            PluginHost.Program.ProbeWpf();
         }
 
         [Fact]

@@ -40,6 +40,7 @@ namespace FrontEnd.Tests
             Environment.SetEnvironmentVariable("VIDEOOS_DATA", Path.Combine(Path.GetTempPath(), "frontend-tests-videoos"));
             EnvironmentManager.Instance.EnvironmentType = EnvironmentType.SmartClient;
             SynchronizationContext.SetSynchronizationContext(null);
+            PluginHost.Program.ProbeWpf();
         }
 
         [Fact]

@@ -47,11 +47,8 @@ namespace FrontEnd.Tests
             _localFile = (string)typeof(LocalSettingsFile).GetField("configDirectory", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) + "localconfig.xml";
             _localBefore = File.Exists(_localFile) ? File.ReadAllText(_localFile) : null;
             File.Delete(_localFile);
-            // Under Mono the type setup of the first view item manager in the process that overrides
-            // GenerateViewItemWpfUserControl (a WPF type) fails; later ones load. Part 009's map view
-            // item manager, which never loads here (it holds a WPF control), takes that failure.
-            try { Activator.CreateInstance(Type.GetType("BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomViewItemManager, BellaLix.MIPPlugin.SmartControlRoom", true)); }
-            catch (Exception) { }
+            // As the host does first: the view item managers override a WPF-typed method.
+            PluginHost.Program.ProbeWpf();
         }
 
         public void Dispose()
