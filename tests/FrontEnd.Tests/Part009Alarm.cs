@@ -10,7 +10,9 @@ using BellaLix.Plugin.Alert.AlertContentType.AlertHandler;
 using BellaLix.Plugin.Alert.AlertContentType.AlertItem;
 using BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback;
 using BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback.Export;
+using BellaLix.MIPPlugin.SmartControlRoom;
 using VideoOS.Platform;
+using VideoOS.Platform.Client;
 using VideoOS.Platform.Data;
 using VideoOS.Platform.Proxy.AlarmClient;
 using Xunit;
@@ -18,11 +20,11 @@ using Xunit;
 namespace FrontEnd.Tests
 {
     /// <summary>
-    /// Part 009's alarm view item. Its manager holds its WPF host in a field and does not load
-    /// under Mono; once it has been tried, nothing that holds it loads either. So these tests make
-    /// what the manager makes (the alarm settings, the alarm list control, the shared alarm
-    /// puller, the pop-up, the quick playback form) and never touch the manager. Alarms come from
-    /// the host stand-in's alarm service of the management server.
+    /// Part 009's alarm view item, as the host makes it: the definition's view item plug-in gives
+    /// the manager, which reads its stored settings, builds the WinForms alarm list (its WPF host
+    /// is not made here) and starts the shared alarm puller. Alarms come from the host stand-in's
+    /// alarm service of the management server. Without a licence the manager disables the list;
+    /// these tests act behind that check, on the list's menu and the pop-up the manager wires.
     /// </summary>
     [Collection("VideoOS host")]
     public class Part009Alarm : IDisposable
@@ -32,6 +34,7 @@ namespace FrontEnd.Tests
         private readonly List<AlertOccurenceEvent> _batches = new List<AlertOccurenceEvent>();
         private readonly List<AlertChangeEvent> _changes = new List<AlertChangeEvent>();
         private ControlRoomAlertViewItemUserControl _list;
+        private ControlRoomAlertViewItemManager _manager;
 
         public Part009Alarm()
         {
@@ -42,6 +45,8 @@ namespace FrontEnd.Tests
 
         public void Dispose()
         {
+            if (_manager != null) _manager.Close();
+            if (PopUp() != null) Get<List<AlertOccurenceItem>>(PopUp(), "actualAlerts").Clear();
             if (_list != null) _list.Dispose();
             SynchronizationContext.SetSynchronizationContext(null);
         }
@@ -90,25 +95,51 @@ namespace FrontEnd.Tests
             return _batches.SelectMany(b => b.Alerts).Where(a => a.AlarmIdOnEventServer == alarmId).ToList();
         }
 
-        [Fact]
-        public void FeedLoadsTheAlarmsOnceThenTakesNewOnesFromTheHostsMessages()
+        /// <summary>As the host makes the view item: the definition's plug-in gives the manager, which reads its stored settings.</summary>
+        private void StartManager(bool allowSuspend)
         {
-            Guid archived = Raise("Door forced", "Door Contact", 2, DateTime.UtcNow.AddMinutes(-5));
-            StartFeed(false);
-            Assert.True(Pump(() => Fed(archived).Count > 0));
-            Assert.True(Fed(archived)[0].IsInitialPull);
+            var stored = new ViewItemManager("ControlRoomAlertViewItemManager");
+            stored.SetProperty("ControlRoomAlertSettings", "<iteminfo eventserverconnection='True' pullinterval='200' includecameraalarms='False' mapplugin='0' alertscreenindex='0' maxarchivedbefor='100' archiveddaysbefor='1' allowsuspend='" + (allowSuspend ? 1 : 0) + "'/>");
+            stored.SaveProperties();
+            AlertPullerMultiServer.Instance = null;
+            var definition = new SmartControlRoomDefinition();
+            definition.Init();
+            _manager = (ControlRoomAlertViewItemManager)definition.ViewItemPlugins.Single(v => v.Name == "SELRANO Smart Control Room Alarm").GenerateViewItemManager();
+            _manager.PropertiesLoaded();
+            _list = _manager.ViewItemUserControl;
+        }
 
-            Guid manual = Raise("Manual alarm", "Alarm On", 1, DateTime.UtcNow);
-            Guid camera = Raise("Motion", "Camera Entrance", 1, DateTime.UtcNow);
-            Assert.True(Pump(() => Fed(manual).Count > 0));
-            AlertOccurenceItem alert = Fed(manual).Single();
-            Assert.False(alert.IsInitialPull);
-            Assert.Equal("Manual alarm", alert.AlertGroup);
-            Assert.Equal("Alarm On", alert.AlertName);
-            Assert.Equal(Site, alert.AlertServerSource);
-            Thread.Sleep(300);
-            Application.DoEvents();
-            Assert.Empty(Fed(camera));
+        private ListViewItem Row(Guid alarmId)
+        {
+            return _list.AlertDataList.Items.Cast<ListViewItem>().FirstOrDefault(i => (Guid)i.SubItems[0].Tag == alarmId);
+        }
+
+        private static AlertNotificationForm PopUp()
+        {
+            return (AlertNotificationForm)typeof(AlertNotificationForm).GetField("alertNotificationForm", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+        }
+
+        [Fact]
+        public void ManagerListsTheAlarmsNewestFirstAndPopsUpANewOneInAListDisabledWithoutALicence()
+        {
+            DateTime now = DateTime.UtcNow;
+            Guid early = Raise("Door forced", "Door Contact", 2, now.AddMinutes(-30));
+            Guid late = Raise("Manual alarm", "Alarm On", 1, now.AddMinutes(-10));
+            Guid middle = Raise("Door forced", "Door Contact", 3, now.AddMinutes(-20));
+            Guid camera = Raise("Motion", "Camera Entrance", 1, now.AddMinutes(-5));
+            StartManager(false);
+            Assert.False(_list.Enabled);
+            Assert.Equal("No Control Room Alarm Licenses was found!", _manager.LicenseText);
+            Assert.True(Pump(() => Row(early) != null));
+            var mine = new[] { early, late, middle, camera };
+            Assert.Equal(new[] { late, middle, early }, _list.AlertDataList.Items.Cast<ListViewItem>().Select(i => (Guid)i.SubItems[0].Tag).Where(mine.Contains));
+            Assert.Equal("Unhandled / New", Row(middle).SubItems[4].Text);
+
+            Guid fresh = Raise("Manual alarm", "Alarm On", 1, DateTime.UtcNow);
+            Assert.True(Pump(() => Row(fresh) != null));
+            Assert.Same(Row(fresh), _list.AlertDataList.Items[0]);
+            Assert.True(PopUp().Visible);
+            Assert.Contains(Get<List<AlertOccurenceItem>>(PopUp(), "actualAlerts"), a => a.AlarmIdOnEventServer == fresh);
         }
 
         [Fact]
@@ -124,28 +155,96 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
-        public void HandlingWritesTheStateAndCommentBackToTheAlarm()
+        public void CommentFromTheMenuThenHandleInThePopUpWritesStateAndCommentToTheAlarm()
         {
-            Guid alarm = Raise("Door forced", "Door Contact", 2, DateTime.UtcNow);
-            StartFeed(false);
-            Assert.True(Pump(() => Fed(alarm).Count > 0));
+            Guid alarm = Raise("Door forced", "Door Contact", 2, DateTime.UtcNow.AddMinutes(-1));
+            StartManager(false);
+            Assert.True(Pump(() => Row(alarm) != null));
+            Row(alarm).Selected = true;
+            Get<ToolStripMenuItem>(_list, "addCommentItem").PerformClick();
+            Assert.True(PopUp().Visible);
+            Assert.Equal("Door Contact", Get<Label>(PopUp(), "alertNameText").Text);
 
-            // The list's row keeps the server it came from; another instance of the same server matches too.
-            string log = Logged(() => Assert.True(AlertPullerMultiServer.Instance.updateAlertOnEventServer(alarm, new ServerId(Site.ServerType, Site.ServerHostname, Site.Serverport, Site.Id), 11, "Checked on site")));
+            Get<RichTextBox>(PopUp(), "_TxtComment").Text = "Guard sent";
+            string log = Logged(() => Get<Button>(PopUp(), "handleButton").PerformClick());
             Assert.Equal(11, _alarms.Get(alarm).State);
-            Assert.Contains("Door forced) set to Closed: Checked on site", log);
-            Assert.True(Pump(() => _changes.Any(c => c.AlarmId == alarm && c.State == 11)));
+            Assert.Contains("(Door forced) set to Closed: Guard sent", log);
+            Assert.Equal("Handled / closed", Row(alarm).SubItems[4].Text);
         }
 
         [Fact]
-        public void AnEmptyCommentBecomesTheDefaultText()
+        public void HandledFromTheMenuWithoutACommentWritesTheDefaultText()
+        {
+            Guid alarm = Raise("Door forced", "Door Contact", 2, DateTime.UtcNow.AddMinutes(-1));
+            StartManager(false);
+            Assert.True(Pump(() => Row(alarm) != null));
+            Row(alarm).Selected = true;
+            string log = Logged(() => Get<ToolStripMenuItem>(_list, "handledStateItem").PerformClick());
+            Assert.Equal(11, _alarms.Get(alarm).State);
+            Assert.Contains("set to Closed: Handled from Smart Alarm Plugin.", log);
+        }
+
+        [Fact]
+        public void UnhandleAllOfATypeSetsEveryAlarmOfThatSourceInProgress()
+        {
+            DateTime now = DateTime.UtcNow;
+            Guid first = Raise("Door forced", "Door Contact", 2, now.AddMinutes(-3));
+            Guid second = Raise("Door forced", "Door Contact", 3, now.AddMinutes(-2));
+            Guid other = Raise("Manual alarm", "Alarm On", 1, now.AddMinutes(-1));
+            StartManager(false);
+            Assert.True(Pump(() => Row(first) != null && Row(other) != null));
+            Row(first).Selected = true;
+            typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(_list.AlertDataList, new object[] { new KeyEventArgs(Keys.U | Keys.Shift | Keys.Control) });
+            Assert.True(Pump(() => _alarms.Get(second).State == 4));
+            Assert.Equal(4, _alarms.Get(first).State);
+            Assert.Equal(1, _alarms.Get(other).State);
+            Assert.Equal("Unhandled / In Progress...", Row(second).SubItems[4].Text);
+        }
+
+        [Fact]
+        public void SuspendFromTheMenuHoldsNewAlarmsBackUntilTheSuspendBoxResumes()
+        {
+            StartManager(true);
+            Guid live = Raise("Manual alarm", "Alarm On", 1, DateTime.UtcNow);
+            Assert.True(Pump(() => Row(live) != null));
+            Get<ToolStripMenuItem>(_list, "suspendToolStripMenuItem").PerformClick();
+            AlertSuspendForm box = AlertSuspendForm.getInstance(new System.Drawing.Point(25, 25));
+            Assert.True(box.Visible);
+            Guid held = Raise("Manual alarm", "Alarm On", 1, DateTime.UtcNow);
+            Thread.Sleep(300);
+            Application.DoEvents();
+            Assert.Null(Row(held));
+
+            Get<Button>(box, "_BtnResume").PerformClick();
+            Assert.False(box.Visible);
+            Guid after = Raise("Manual alarm", "Alarm On", 1, DateTime.UtcNow);
+            Assert.True(Pump(() => Row(after) != null));
+        }
+
+        [Fact]
+        public void PropertiesPanelShowsTheStoredSettingsAndSavesAChange()
+        {
+            StartManager(false);
+            var panel = (ControlRoomAlertPropertiesUserControl)_manager.GeneratePropertiesUserControl();
+            Assert.Equal(100, panel.ArchivedMaxEntries);
+            Assert.False(panel.AllowSuspendMode);
+            Assert.False(panel.IncludeCameraAlarms);
+            Get<ComboBox>(panel, "archiveMaxEntriesCombo").SelectedItem = "500";
+            Get<CheckBox>(panel, "chkAllowSuspend").Checked = true;
+            string stored = new ViewItemManager("ControlRoomAlertViewItemManager").GetProperty("ControlRoomAlertSettings");
+            Assert.Contains("maxarchivedbefor=\"500\"", stored);
+            Assert.Contains("allowsuspend=\"1\"", stored);
+            panel.Dispose();
+        }
+
+        [Fact]
+        public void AnotherInstanceOfTheSameServerFindsItsAlarmClient()
         {
             Guid alarm = Raise("Door forced", "Door Contact", 2, DateTime.UtcNow);
             StartFeed(false);
             Assert.True(Pump(() => Fed(alarm).Count > 0));
-            string log = Logged(() => AlertPullerMultiServer.Instance.updateAlertOnEventServer(alarm, Site, 4, ""));
+            Assert.True(AlertPullerMultiServer.Instance.updateAlertOnEventServer(alarm, new ServerId(Site.ServerType, Site.ServerHostname, Site.Serverport, Site.Id), 4, "Checked on site"));
             Assert.Equal(4, _alarms.Get(alarm).State);
-            Assert.Contains("set to In progress: Handled from Smart Alarm Plugin.", log);
         }
 
         private static string Logged(Action action)

@@ -468,6 +468,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
 					AlertPullerMultiServer.Instance.eventStatusChangedHandler += new StatusChangedHandler(alertPuller_eventStatusChangedHandler);
 					AlertPullerMultiServer.Instance.alertOccurenceHandler += new AlertOccurenceHandler(updateAlertDataListHandler);
 					AlertPullerMultiServer.Instance.alertChangeHandler += new AlertChangeHandler(AlertPuller_alertChangeHandler);
+					// The pullers call back through Invoke on the list, which needs its window handle first.
+					_viewItemUserControl.CreateControl();
 					AlertPullerMultiServer.Instance.setEventServerAlertPuller(_alertViewItem, _alertViewItem.PullInterval, _alertViewItem.ArchivedDaysBefor, _alertViewItem.MaxArchivedEntries,_alertViewItem.IncludeCameraAlarms);
 				}
 
@@ -476,14 +478,12 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
 				// when the holder has a non-zero Location.
 				Point location = new Point(_alertViewItem.AlertContentHolderForm.PointToScreen(_alertViewItem.AlertContentHolderForm.Location).X + 25, _alertViewItem.AlertContentHolderForm.PointToScreen(_alertViewItem.AlertContentHolderForm.Location).Y + 25);
 				alertSuspendBox = AlertSuspendForm.getInstance(location);
-                alertSuspendBox.SuspendModeHandler += new EventHandler(AlertContentHolder_SuspendModeHandler);
 
                 alertSuspendBox.Visible = false;
 			}
 
-            // This runs on every call, including the first, so after first-time initialisation
-            // AlertContentHolder_SuspendModeHandler is attached to the suspend form twice. Each
-            // attachment flips _IsSuspended, so two attachments cancel each other out.
+            // This runs on every call, including the first; a recreated control has had the earlier
+            // attachment taken off by unregisterAllHolderEvents, so each click flips _IsSuspended once.
             alertSuspendBox.SuspendModeHandler += new EventHandler(AlertContentHolder_SuspendModeHandler);
 
             // Without a valid licence the control is disabled and pulling stops. An information
@@ -1152,9 +1152,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
 		private bool _IsSuspended = false;
 		/// <summary>
 		/// Each call toggles suspend mode. Stopping clears AlarmPullerRunning, and resuming
-		/// restarts the puller with PullInterval. Because the handler is attached several times,
-		/// one click runs this several times, and an even number of runs leaves the state
-		/// unchanged.
+		/// restarts the puller with PullInterval.
 		/// </summary>
 		void AlertContentHolder_SuspendModeHandler(object sender, EventArgs e)
 		{
