@@ -32,7 +32,6 @@ namespace FrontEnd.Tests
         private static readonly ServerId Site = EnvironmentManager.Instance.MasterSite.ServerId;
         private readonly IAlarmClient _alarms = new AlarmClientManager().GetAlarmClient(Site);
         private readonly List<AlertOccurenceEvent> _batches = new List<AlertOccurenceEvent>();
-        private readonly List<AlertChangeEvent> _changes = new List<AlertChangeEvent>();
         private ControlRoomAlertViewItemUserControl _list;
         private ControlRoomAlertViewItemManager _manager;
 
@@ -61,7 +60,6 @@ namespace FrontEnd.Tests
             viewItem.IsEventServerVersion = true;
             AlertPullerMultiServer.Instance = null;
             AlertPullerMultiServer.Instance.alertOccurenceHandler += (s, e) => _batches.Add(e);
-            AlertPullerMultiServer.Instance.alertChangeHandler += (s, e) => _changes.Add(e);
             AlertPullerMultiServer.Instance.setEventServerAlertPuller(viewItem, 200, viewItem.ArchivedDaysBefor, viewItem.MaxArchivedEntries, includeCameraAlarms);
             return viewItem;
         }
