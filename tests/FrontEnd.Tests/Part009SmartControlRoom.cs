@@ -295,6 +295,114 @@ namespace FrontEnd.Tests
             Assert.Equal(new[] { lobby.CameraGuid.ToString(), entrance.CameraGuid.ToString() }, shown.GetChildren().Select(c => c.Properties["CameraId"]));
         }
 
+        [Fact]
+        public void MapConfigurationIsDeployedReloadedExportedAndImportedThroughTheManager()
+        {
+            FQID viewItem = new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty);
+            ControlRoomViewItemManager manager = Manager(viewItem);
+            MapItem map = Map();
+            manager.MapViewItem.Maps.Add(map);
+            manager.MapViewItem.SelectedMap = map.MapIndex;
+            manager.SetDeployButtonVisible();
+            Invoke(manager.ViewItemUserControl, "_BtnDeploySettings_Click", manager, EventArgs.Empty);
+            Assert.False(manager.ViewItemUserControl.IsDeployButtonVisible);
+
+            // Another view item of the same place loads what was deployed; "Discard and Reload" drops a change not deployed.
+            ControlRoomViewItemManager second = Manager(viewItem);
+            Assert.Equal(new[] { "Ground floor" }, second.MapViewItem.Maps.Select(m => m.MapName));
+            second.MapViewItem.Maps[0].MapCameras.RemoveAt(0);
+            Invoke(second.ViewItemUserControl, "ReloadConfigPressed");
+            Assert.Equal(3, second.MapViewItem.Maps[0].MapCameras.Count);
+
+            // Export to a file, then import it back over an emptied configuration (monitors and scenarios too).
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            Answer("Save", file);
+            second.MapViewItem.doExportConfiguration();
+            second.MapViewItem.Maps.Clear();
+            Answer("Open", file);
+            Answer("Yes");
+            second.MapViewItem.doImportConfiguration();
+            SynchronizationContext.SetSynchronizationContext(null);
+            Assert.Equal(map.MapIndex, second.MapViewItem.Maps.Single().MapIndex);
+            Assert.Equal(map.MapCameras.Select(c => c.CameraId), second.MapViewItem.Maps[0].MapCameras.Select(c => c.CameraId));
+        }
+
+        [Fact]
+        public void InSetupModeACommandIsPlacedWhereTheMapWasClickedAndACameraDeleted()
+        {
+            ControlRoomViewItemManager manager = Manager(new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty));
+            MapItem map = Map();
+            manager.MapViewItem.Maps.Add(map);
+            manager.MapViewItem.SelectedMap = map.MapIndex;
+            ControlRoomViewItemUserControl control = manager.ViewItemUserControl;
+            control.Size = new Size(800, 600);
+            // The map's bounds are set before they size the sliding scenario panel, whose form holds a WPF window (not under Mono).
+            try { control.initMapBounds(0); } catch (TypeLoadException) { }
+
+            // Right-click "Create command" at the map's middle, filled in and applied in the form the manager opens. The
+            // manager's handlers of the map's events are called as the events would (under Mono only the first map gets them
+            // hooked: hooking ends with the sliding scenario panel's form, which holds a WPF window).
+            Point middle = control.getMapLocation() + new Size(control.getMapWidth() / 2, control.getMapHeight() / 2);
+            Invoke(manager, "_createCommand", control, new BellaLix.Plugin.Map.MapHandler.CreateNewItemOnLocationEvent(middle.X, middle.Y));
+            Application.DoEvents();
+            var form = Application.OpenForms.OfType<CreateMapCommandForm>().Single();
+            Set(form, "_TxtName", "Gate");
+            Set(form, "_TxtCommand", "http://127.0.0.1/gate.cgi");
+            Invoke(form, "applySettings_Click", form, EventArgs.Empty);
+            form.Close();
+            MapCMD command = manager.MapViewItem.Maps[0].MapCommands.Single();
+            Assert.Equal(new PointF(0.5f, 0.5f), new PointF((float)Math.Round(command.PositionX, 2), (float)Math.Round(command.PositionY, 2)));
+            Assert.True(control.IsDeployButtonVisible);
+
+            // "Delete" in a camera's setup menu takes it off the map.
+            Invoke(manager, "_RemoveItemEvent", control, new BellaLix.Plugin.Map.MapHandler.RemoveItemEvent("CAMITEM", map.MapCameras[0].CameraId));
+            SynchronizationContext.SetSynchronizationContext(null);
+            Assert.Equal(new[] { Map().MapCameras[1].CameraId, Map().MapCameras[2].CameraId }, manager.MapViewItem.Maps[0].MapCameras.Select(c => c.CameraId));
+        }
+
+        /// <summary>
+        /// The map view item's manager as the definition's view item plug-in makes it for the view item at that place,
+        /// with the licence taken as valid (the check refuses here, see above), and its properties loaded as the host does.
+        /// </summary>
+        private static ControlRoomViewItemManager Manager(FQID viewItem)
+        {
+            var definition = new SmartControlRoomDefinition();
+            definition.Init();
+            var manager = (ControlRoomViewItemManager)definition.ViewItemPlugins.OfType<ControlRoomViewItemPlugin>().Single().GenerateViewItemManager();
+            manager.FQID = viewItem;
+            Assert.False(manager.IsLicenseOkey);
+            manager.IsLicenseOkey = true;
+            // Loading ends by hooking the sliding scenario panel, whose form holds a WPF window: that fails under Mono, after the map and its control are made.
+            try { manager.PropertiesLoaded(); } catch (Exception e) when (e is TypeLoadException || e is BadImageFormatException) { }
+            return manager;
+        }
+
+        /// <summary>Answers the next dialog shown: a file dialog gets the file name, then the button of that text is clicked.</summary>
+        private static void Answer(string button, string file = null)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Reverse())
+                {
+                    Button b = Controls(form).OfType<Button>().FirstOrDefault(x => x.Text == button && x.Visible);
+                    if (b == null)
+                        continue;
+                    timer.Stop();
+                    if (file != null)
+                        Controls(form).OfType<ComboBox>().First(x => x.DropDownStyle != ComboBoxStyle.DropDownList).Text = file;
+                    b.PerformClick();
+                    return;
+                }
+            };
+            timer.Start();
+        }
+
+        private static IEnumerable<Control> Controls(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
+        }
+
         private static MapItem Map()
         {
             var cameras = Enumerable.Range(1, 3).Select(i => new MapCamera(new Guid("20000000-0000-0000-0000-00000000000" + i), 0.2f * i, 0.5f, new Size(30, 30), 0, "DEFAULT", "DEFAULT")).ToList();
