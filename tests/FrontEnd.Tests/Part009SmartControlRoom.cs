@@ -364,8 +364,11 @@ namespace FrontEnd.Tests
         public void PropertiesPanelAddsOrdersAndDeletesMapsAndSetsIconSizeLabelsAndStatusInterval()
         {
             ControlRoomViewItemManager manager = Manager(new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty));
-            // The client shows the properties panel in its setup mode.
+            // The client shows the properties panel in its setup mode. The panel saves the monitor size setting; Mono's
+            // settings store writes a setting still at its default as empty, so the monitors' XML setting is set first.
             EnvironmentManager.Instance.Mode = Mode.ClientSetup;
+            var settings = BellaLix.MIPPlugin.SmartControlRoom.Properties.Settings.Default;
+            settings.MonitorLocalConfig = settings.MonitorLocalConfig;
             var panel = (ControlRoomViewPropertiesUserControl)manager.GeneratePropertiesUserControl();
             string image = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
             using (var bitmap = new Bitmap(80, 60))
