@@ -296,6 +296,41 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void MapConfigurationIsDeployedReloadedExportedAndImportedThroughTheManager()
+        {
+            FQID viewItem = new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty);
+            ControlRoomViewItemManager manager = Manager(viewItem);
+            string folder = Environment.CurrentDirectory;
+            MapItem map = Map();
+            manager.MapViewItem.Maps.Add(map);
+            manager.MapViewItem.SelectedMap = map.MapIndex;
+            manager.SetDeployButtonVisible();
+            Invoke(manager.ViewItemUserControl, "_BtnDeploySettings_Click", manager, EventArgs.Empty);
+            Assert.False(manager.ViewItemUserControl.IsDeployButtonVisible);
+
+            // Another view item of the same place loads what was deployed; "Discard and Reload" drops a change not deployed.
+            ControlRoomViewItemManager second = Manager(viewItem);
+            Assert.Equal(new[] { "Ground floor" }, second.MapViewItem.Maps.Select(m => m.MapName));
+            second.MapViewItem.Maps[0].MapCameras.RemoveAt(0);
+            Invoke(second.ViewItemUserControl, "ReloadConfigPressed");
+            Assert.Equal(3, second.MapViewItem.Maps[0].MapCameras.Count);
+
+            // Export to a file, then import it back over an emptied configuration (monitors and scenarios too).
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            Answer("Save", file);
+            second.MapViewItem.doExportConfiguration();
+            second.MapViewItem.Maps.Clear();
+            Answer("Open", file);
+            Answer("Yes");
+            second.MapViewItem.doImportConfiguration();
+            SynchronizationContext.SetSynchronizationContext(null);
+            // The file dialogs leave the process in the folder of the file chosen.
+            Environment.CurrentDirectory = folder;
+            Assert.Equal(map.MapIndex, second.MapViewItem.Maps.Single().MapIndex);
+            Assert.Equal(map.MapCameras.Select(c => c.CameraId), second.MapViewItem.Maps[0].MapCameras.Select(c => c.CameraId));
+        }
+
+        [Fact]
         public void InSetupModeACommandIsPlacedWhereTheMapWasClickedAndACameraDeleted()
         {
             ControlRoomViewItemManager manager = Manager(new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty));
@@ -343,6 +378,32 @@ namespace FrontEnd.Tests
             // Loading ends by hooking the sliding scenario panel, whose form holds a WPF window: that fails under Mono, after the map and its control are made.
             try { manager.PropertiesLoaded(); } catch (Exception e) when (e is TypeLoadException || e is BadImageFormatException) { }
             return manager;
+        }
+
+        /// <summary>Answers the next dialog shown: a file dialog gets the file name, then the button of that text is clicked.</summary>
+        private static void Answer(string button, string file = null)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Reverse())
+                {
+                    Button b = Controls(form).OfType<Button>().FirstOrDefault(x => x.Text == button && x.Visible);
+                    if (b == null)
+                        continue;
+                    timer.Stop();
+                    if (file != null)
+                        Controls(form).OfType<ComboBox>().First(x => x.DropDownStyle != ComboBoxStyle.DropDownList).Text = file;
+                    b.PerformClick();
+                    return;
+                }
+            };
+            timer.Start();
+        }
+
+        private static IEnumerable<Control> Controls(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
         }
 
         private static MapItem Map()
