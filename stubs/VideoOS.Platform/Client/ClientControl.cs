@@ -69,7 +69,6 @@ namespace VideoOS.Platform.Client
         public event NewImageViewerControlHandler NewImageViewerControlEvent;
 
         private readonly object _lock = new object();
-        private List<Item> _viewGroups;
         private readonly List<Item> _windows = new List<Item>();
         private readonly Dictionary<Guid, ViewAndLayoutItem> _windowViews = new Dictionary<Guid, ViewAndLayoutItem>();
         private readonly Dictionary<Guid, int> _selectedViewItems = new Dictionary<Guid, int>();
