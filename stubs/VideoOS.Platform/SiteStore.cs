@@ -43,7 +43,13 @@ namespace VideoOS.Platform
                 lock (_lock)
                 {
                     if (_master == null)
+                    {
                         _master = Build(Site.Element("item"), null, null);
+                        // A device's related items (its microphone, speaker) are the ids of its related attribute.
+                        Func<string, Item> find = id => AllItems(_master).First(i => i.FQID.ObjectId == new Guid(id));
+                        foreach (XElement e in Site.Descendants("item").Where(e => e.Attribute("related") != null))
+                            find((string)e.Attribute("id")).Related.AddRange(((string)e.Attribute("related")).Split(';').Select(find));
+                    }
                     return _master;
                 }
             }
