@@ -245,5 +245,17 @@ namespace FrontEnd.Tests
             IconLibraryConfiguration.Instance.IconSetList.Remove(read);
             IconLibraryConfiguration.Instance.Save(false);
         }
+
+        [Fact]
+        public void SmartRC_layout_editor_opens_on_the_sites_layouts_with_the_smallest_selected()
+        {
+            using (SmartRCLayoutForm form = new SmartRCLayoutForm())
+            {
+                form.Show();
+                ComboBox layouts = (ComboBox)form.Controls.Find("_CmbLayoutSelection", true)[0];
+                Assert.Equal(new[] { "1x1", "1x2", "2x2" }, layouts.Items.OfType<QuadeVik.AbstractItem.SmartRC.CustomViewLayout>().Select(l => l.Name));
+                Assert.Equal(new Guid("93000000-0000-0000-0000-000000000001"), form.SmartRCLayoutItem.LayoutId);
+            }
+        }
     }
 }
