@@ -1,8 +1,9 @@
 // Does the host's part for plug-ins built against the VideoOS.Platform stand-in:
 //   PluginHost <SmartClient|ManagementClient|EventServer> <plugin.dll> [<plugin.dll> ...] [--show <name>] [--seconds <n>]
-// It loads each assembly, creates its PluginDefinition, calls Init, starts the background plug-ins
-// meant for the environment, lists what the definitions hand the host, shows one WinForms control
-// on request (--show), and calls Close on Enter or after the given seconds.
+// It loads each assembly, creates its PluginDefinition, calls Init, initialises the item nodes'
+// managers, starts the background plug-ins meant for the environment, lists what the definitions
+// hand the host, shows one WinForms control on request (--show), and calls Close on Enter or after
+// the given seconds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,6 +42,7 @@ namespace PluginHost
             if (environment == EnvironmentType.SmartClient)
                 VideoOS.Platform.Client.SmartClientStandIn.Start();
             List<PluginDefinition> definitions = Load(environment, files);
+            List<ItemManager> managers = InitItemManagers(definitions);
             List<BackgroundPlugin> started = StartBackground(definitions, environment);
             foreach (PluginDefinition definition in definitions)
                 List(definition);
@@ -53,6 +55,8 @@ namespace PluginHost
 
             foreach (BackgroundPlugin plugin in started)
                 plugin.Close();
+            foreach (ItemManager manager in managers)
+                manager.Close();
             foreach (PluginDefinition definition in definitions)
                 definition.Close();
             Console.WriteLine("Closed.");
@@ -132,6 +136,15 @@ namespace PluginHost
             catch (TypeLoadException) { return false; }
         }
 
+        /// <summary>Calls Init once on the ItemManager of every item node, children included, as the host does on loading.</summary>
+        public static List<ItemManager> InitItemManagers(IEnumerable<PluginDefinition> definitions)
+        {
+            List<ItemManager> managers = definitions.SelectMany(d => Nodes(d.ItemNodes)).Select(n => n.ItemManager).ToList();
+            foreach (ItemManager manager in managers)
+                manager.Init();
+            return managers;
+        }
+
         /// <summary>Calls Init on the background plug-ins whose target environments hold the environment.</summary>
         public static List<BackgroundPlugin> StartBackground(IEnumerable<PluginDefinition> definitions, EnvironmentType environment)
         {
@@ -183,7 +196,6 @@ namespace PluginHost
             {
                 foreach (ItemNode node in Nodes(definition.ItemNodes).Where(n => n.Name == name || n.NamePlural == name))
                 {
-                    node.ItemManager.Init();
                     Control detail = node.ItemManager.GenerateDetailUserControl();
                     List<Item> items = node.ItemManager.GetItems();
                     if (detail != null && items != null && items.Count > 0)

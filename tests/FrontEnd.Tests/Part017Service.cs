@@ -333,8 +333,8 @@ namespace FrontEnd.Tests
                 // As the host does, the loaded plug-in is known to the environment.
                 lock (EnvironmentManager.Instance.AllPluginDefinitions) EnvironmentManager.Instance.AllPluginDefinitions.Add(Definition);
                 Definition.Init();
-                _managers = new List<ItemManager> { Definition.ItemNodes[0].ItemManager, Definition.ItemNodes[0].Children[0].ItemManager, Definition.ItemNodes[0].Children[1].ItemManager };
-                _managers.ForEach(m => m.Init());
+                // The item managers (the scenario manager takes the scenario commands) as PluginHost initialises them.
+                _managers = PluginHost.Program.InitItemManagers(new[] { Definition });
                 _background = Definition.BackgroundPlugins[0];
                 _background.Init();
                 // The service is up once it has subscribed to the SmartRC's status.
