@@ -22,9 +22,9 @@ namespace FrontEnd.Tests
     /// <summary>
     /// Part 009's alarm view item, as the host makes it: the definition's view item plug-in gives
     /// the manager, which reads its stored settings, builds the WinForms alarm list (its WPF host
-    /// is not made here) and starts the shared alarm puller. Alarms come from the host stand-in's
-    /// alarm service of the management server. Without a licence the manager disables the list;
-    /// these tests act behind that check, on the list's menu and the pop-up the manager wires.
+    /// is not made here) and, with a licence, starts the shared alarm puller. Alarms come from the host stand-in's
+    /// alarm service of the management server. Without a licence the manager disables the list and pulls nothing;
+    /// these tests start the puller behind that check and act on the list's menu and the pop-up the manager wires.
     /// </summary>
     [Collection("VideoOS host")]
     public class Part009Alarm : IDisposable
@@ -81,9 +81,9 @@ namespace FrontEnd.Tests
         }
 
         /// <summary>The feed calls back on the list control's thread (this one): pump until the condition holds.</summary>
-        private static bool Pump(Func<bool> done)
+        private static bool Pump(Func<bool> done, int seconds = 10)
         {
-            for (DateTime end = DateTime.Now.AddSeconds(10); DateTime.Now < end && !done(); Thread.Sleep(20))
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end && !done(); Thread.Sleep(20))
                 Application.DoEvents();
             return done();
         }
@@ -107,6 +107,13 @@ namespace FrontEnd.Tests
             _list = _manager.ViewItemUserControl;
         }
 
+        /// <summary>Behind the licence check: the one puller for all servers, as the manager starts it with a licence.</summary>
+        private void StartPulling()
+        {
+            AlertViewItem v = _manager.AlertViewItem;
+            AlertPullerMultiServer.Instance.setEventServerAlertPuller(v, v.PullInterval, v.ArchivedDaysBefor, v.MaxArchivedEntries, v.IncludeCameraAlarms);
+        }
+
         private ListViewItem Row(Guid alarmId)
         {
             return _list.AlertDataList.Items.Cast<ListViewItem>().FirstOrDefault(i => (Guid)i.SubItems[0].Tag == alarmId);
@@ -128,6 +135,10 @@ namespace FrontEnd.Tests
             StartManager(false);
             Assert.False(_list.Enabled);
             Assert.Equal("No Control Room Alarm Licenses was found!", _manager.LicenseText);
+            Assert.False(Pump(() => Row(early) != null, 2));
+            Assert.True(PopUp() == null || Get<List<AlertOccurenceItem>>(PopUp(), "actualAlerts").Count == 0);
+
+            StartPulling();
             Assert.True(Pump(() => Row(early) != null));
             var mine = new[] { early, late, middle, camera };
             Assert.Equal(new[] { late, middle, early }, _list.AlertDataList.Items.Cast<ListViewItem>().Select(i => (Guid)i.SubItems[0].Tag).Where(mine.Contains));
@@ -157,6 +168,7 @@ namespace FrontEnd.Tests
         {
             Guid alarm = Raise("Door forced", "Door Contact", 2, DateTime.UtcNow.AddMinutes(-1));
             StartManager(false);
+            StartPulling();
             Assert.True(Pump(() => Row(alarm) != null));
             Row(alarm).Selected = true;
             Get<ToolStripMenuItem>(_list, "addCommentItem").PerformClick();
@@ -175,6 +187,7 @@ namespace FrontEnd.Tests
         {
             Guid alarm = Raise("Door forced", "Door Contact", 2, DateTime.UtcNow.AddMinutes(-1));
             StartManager(false);
+            StartPulling();
             Assert.True(Pump(() => Row(alarm) != null));
             Row(alarm).Selected = true;
             string log = Logged(() => Get<ToolStripMenuItem>(_list, "handledStateItem").PerformClick());
@@ -190,6 +203,7 @@ namespace FrontEnd.Tests
             Guid second = Raise("Door forced", "Door Contact", 3, now.AddMinutes(-2));
             Guid other = Raise("Manual alarm", "Alarm On", 1, now.AddMinutes(-1));
             StartManager(false);
+            StartPulling();
             Assert.True(Pump(() => Row(first) != null && Row(other) != null));
             Row(first).Selected = true;
             typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(_list.AlertDataList, new object[] { new KeyEventArgs(Keys.U | Keys.Shift | Keys.Control) });
@@ -203,6 +217,7 @@ namespace FrontEnd.Tests
         public void SuspendFromTheMenuHoldsNewAlarmsBackUntilTheSuspendBoxResumes()
         {
             StartManager(true);
+            StartPulling();
             Guid live = Raise("Manual alarm", "Alarm On", 1, DateTime.UtcNow);
             Assert.True(Pump(() => Row(live) != null));
             Get<ToolStripMenuItem>(_list, "suspendToolStripMenuItem").PerformClick();

@@ -470,7 +470,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
 					AlertPullerMultiServer.Instance.alertChangeHandler += new AlertChangeHandler(AlertPuller_alertChangeHandler);
 					// The pullers call back through Invoke on the list, which needs its window handle first.
 					_viewItemUserControl.CreateControl();
-					AlertPullerMultiServer.Instance.setEventServerAlertPuller(_alertViewItem, _alertViewItem.PullInterval, _alertViewItem.ArchivedDaysBefor, _alertViewItem.MaxArchivedEntries,_alertViewItem.IncludeCameraAlarms);
+					if (_IsLicenseOkey)
+						AlertPullerMultiServer.Instance.setEventServerAlertPuller(_alertViewItem, _alertViewItem.PullInterval, _alertViewItem.ArchivedDaysBefor, _alertViewItem.MaxArchivedEntries,_alertViewItem.IncludeCameraAlarms);
 				}
 
 				// Places the suspend form 25 pixels right of and below the holder's screen
@@ -486,7 +487,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
             // attachment taken off by unregisterAllHolderEvents, so each click flips _IsSuspended once.
             alertSuspendBox.SuspendModeHandler += new EventHandler(AlertContentHolder_SuspendModeHandler);
 
-            // Without a valid licence the control is disabled and pulling stops. An information
+            // Without a valid licence the control is disabled and no puller was started. An information
             // banner is also sent through the SmartClient message command, so the operator sees
             // LicenseText.
             if (!_IsLicenseOkey)
