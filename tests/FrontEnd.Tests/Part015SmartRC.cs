@@ -25,7 +25,7 @@ namespace FrontEnd.Tests
     /// <summary>
     /// Part 015, the Smart RC plug-in. The definition's Init cannot run under Mono (its settings
     /// panel holds a WPF control), so the background plug-in is made as Init makes it. No licence
-    /// can be had, so the plug-in keeps its server off; the server tests begin behind that check
+    /// can be had, so the plug-in keeps its server and tunnel off; the server tests begin behind that check
     /// with the controller and server the plug-in creates once licensed.
     /// </summary>
     [Collection("registry")]
@@ -112,13 +112,20 @@ namespace FrontEnd.Tests
         #endregion
 
         [Fact]
-        public void Plugin_without_licence_keeps_the_server_off_and_says_why()
+        public void Plugin_without_licence_keeps_the_server_and_the_tunnel_off_and_says_why()
         {
             // The server is enabled in the options the background plug-in reads (the options dialog's store).
             SmartRCConfigUpdate update = new SmartRCConfigUpdate();
             SmartRCOptionsDialogPlugin dialog = new SmartRCOptionsDialogPlugin(update);
             dialog.SetProperty("Enable", "True");
             dialog.SetProperty("Port", "47098");
+            // And the tunnel to a controller, here a listener on loopback, reopened on a session unlock.
+            TcpListener controller = new TcpListener(IPAddress.Loopback, 0);
+            controller.Start();
+            dialog.SetProperty("UseControllerTunnel", "True");
+            dialog.SetProperty("ControllerHost", "127.0.0.1");
+            dialog.SetProperty("ControllerPort", ((IPEndPoint)controller.LocalEndpoint).Port.ToString());
+            dialog.SetProperty("CloseSocketOnWinLock", "True");
             dialog.SaveProperties(true);
 
             SmartRCBackgroundPlugin plugin = new SmartRCBackgroundPlugin(update);
@@ -131,6 +138,9 @@ namespace FrontEnd.Tests
                 Assert.False(server.IsEnabled);
                 Assert.False(server.IsRunning);
                 Assert.Contains(ClientControl.Instance.ShownMessages.Skip(shown), m => m.Message.Contains("Trial License has expired"));
+                typeof(SmartRCTunnelClient).GetMethod("OnSessionSwitch", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(server.TunnelClient, new object[] { null, new Microsoft.Win32.SessionSwitchEventArgs(Microsoft.Win32.SessionSwitchReason.SessionUnlock) });
+                Thread.Sleep(1000);
+                Assert.False(controller.Pending());
 
                 // A saved change that enables the server is refused the same way; the rest applies.
                 update.SendUpdateEvent(new SmartRCConfigUpdateEventArgs(true, 47099, false, true, true, true, false, false, "", "", "", true, "", false, "", ""));
@@ -144,6 +154,7 @@ namespace FrontEnd.Tests
             finally
             {
                 plugin.Close();
+                controller.Stop();
             }
         }
 

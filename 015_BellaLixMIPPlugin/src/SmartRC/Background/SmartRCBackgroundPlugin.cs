@@ -334,14 +334,10 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                     // The server is created even when unlicensed or disabled so that a later
                     // ChangeSettings can enable it; IsEnabled is set after
                     // UpdateHttpServerSettings so the license result overrides the stored Enable
-                    // flag.
+                    // flag; the tunnel is handed that result, so without it the tunnel never starts.
                     _httpServer = new HTTPServer(_SmartRCController);
-                    this.UpdateHttpServerSettings();
+                    this.UpdateHttpServerSettings(pluginEnabled);
                     _httpServer.IsEnabled = pluginEnabled;
-                    if (!pluginEnabled)
-                    {
-                        _httpServer.TunnelClient?.StopTunnel();
-                    }
                     _httpServer.startListening();
 
 
@@ -363,7 +359,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
         /// pushes all of them into _httpServer; each missing or unparsable value keeps the default
         /// below.
         /// </summary>
-        void UpdateHttpServerSettings()
+        void UpdateHttpServerSettings(bool licensed = true)
         {
             if (_httpServer != null)
             {
@@ -593,7 +589,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                 if (_httpServer.TunnelClient != null)
                 {
                     _httpServer.TunnelClient.ApplyConfiguration(
-                        enable && useControllerTunnel,
+                        enable && licensed && useControllerTunnel,
                         controllerHost,
                         controllerPort,
                         controllerUsername,
