@@ -170,6 +170,10 @@ namespace FrontEnd.Tests
             Assert.Contains("monitorid=\"1\"", back);
             Assert.Contains("viewname=\"First\"", back);
             Assert.Contains("id=\"" + Entrance + "\"", back);
+            // The wall still reports the state it leaves before it reports the one it goes back to.
+            _c.Peer.SendStatus(Status(1, "Second", Parking, "<rect x=\"0\" y=\"0\" w=\"1000\" h=\"1000\" />"));
+            _c.Peer.SendStatus(Status(1, "First again", Entrance, "<rect x=\"0\" y=\"0\" w=\"1000\" h=\"1000\" />"));
+            _c.WaitFor(() => _c.Send("GET", "/api/livestatus", Controller.Admin).Body.Contains("First again"));
             _c.Json("POST", "/api/monitorhistoryforward", Controller.Admin, "{\"smartRCName\":\"Wall1\",\"monitorIndex\":1}");
             Assert.Contains("id=\"" + Parking + "\"", _c.Peer.Next());
             Assert.Equal(409, _c.Send("POST", "/api/monitorhistoryforward", Controller.Admin, "{\"smartRCName\":\"Wall1\",\"monitorIndex\":1}").Status);

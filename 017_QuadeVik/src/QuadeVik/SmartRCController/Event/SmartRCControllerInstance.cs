@@ -2031,6 +2031,7 @@ namespace QuadeVik.SmartRCController.Event
                     if (queue.CurrentIndex > 0)
                     {
                         queue.CurrentIndex--;
+                        queue.IsNavigating = true;
                         return queue.History[queue.CurrentIndex];
                     }
                 }
@@ -2047,6 +2048,7 @@ namespace QuadeVik.SmartRCController.Event
                     if (queue.CurrentIndex < queue.History.Count - 1)
                     {
                         queue.CurrentIndex++;
+                        queue.IsNavigating = true;
                         return queue.History[queue.CurrentIndex];
                     }
                 }
