@@ -25,11 +25,13 @@ using Xunit;
 namespace FrontEnd.Tests
 {
     /// <summary>
-    /// Part 009, the Smart Control Room plug-in. Its map view item (manager, map control, map
-    /// item) cannot be loaded under Mono: the manager holds its WPF host in a field. So these
-    /// tests run the classes the map's jobs call, made as the map makes them: the licence check,
-    /// the command form and its command, the viewpoint grid, the IO device lookup and action
-    /// through the Event Server's map service, and the monitor preview's MJPEG decoder.
+    /// Part 009, the Smart Control Room plug-in. Its map view item's manager loads as the definition
+    /// makes it, but under Mono loading its properties stops where it hooks the sliding scenario
+    /// panel, whose form holds a WPF window. So these tests run the classes the map's jobs call,
+    /// made as the map makes them: the licence check, the command form and its command, the
+    /// viewpoint grid, the IO device lookup and action through the Event Server's map service, and
+    /// the monitor preview's MJPEG decoder; and, behind the licence check, the manager itself
+    /// (Manager()): the configuration's deploy, reload, export and import, and setup mode.
     /// </summary>
     [Collection("VideoOS host")]
     public class Part009SmartControlRoom
