@@ -80,7 +80,8 @@ namespace FrontEnd.Tests
             get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "QuadeVik.AbstractItem", "AbstractDevice", _name.Replace(' ', '_') + ".sqlite"); }
         }
 
-        private static int FreePort()
+        /// <summary>A loopback port the system hands out now.</summary>
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -270,10 +270,7 @@ namespace FrontEnd.Tests
 
         public PageServer(string page)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            Port = Part001DeviceRuntime.FreePort();
             _listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
             _listener.Start();
             Task.Run(() =>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -98,7 +97,7 @@ namespace FrontEnd.Tests
         [Fact]
         public void HttpCommandRequestsItsUrl()
         {
-            int port = FreePort();
+            int port = Part001DeviceRuntime.FreePort();
             var http = new HttpListener();
             http.Prefixes.Add("http://127.0.0.1:" + port + "/");
             http.Start();
@@ -163,7 +162,7 @@ namespace FrontEnd.Tests
         [Fact]
         public void MjpegDecoderReadsTheFramesOfAStream()
         {
-            int port = FreePort();
+            int port = Part001DeviceRuntime.FreePort();
             var http = new HttpListener();
             http.Prefixes.Add("http://127.0.0.1:" + port + "/");
             http.Start();
@@ -174,7 +173,7 @@ namespace FrontEnd.Tests
                 using (var s = context.Response.OutputStream)
                     foreach (var color in new[] { Color.Red, Color.Blue })
                     {
-                        byte[] jpeg = Jpeg(color);
+                        byte[] jpeg = Part009VideoWall.Jpeg(color);
                         byte[] head = Encoding.ASCII.GetBytes("--frame\r\nContent-Type: image/jpeg\r\nContent-Length: " + jpeg.Length + "\r\n\r\n");
                         s.Write(head, 0, head.Length);
                         s.Write(jpeg, 0, jpeg.Length);
@@ -427,27 +426,6 @@ namespace FrontEnd.Tests
             using (var client = accepted.Result)
             using (var reader = new StreamReader(client.GetStream()))
                 return reader.ReadToEnd();
-        }
-
-        private static byte[] Jpeg(Color color)
-        {
-            using (var bitmap = new Bitmap(64, 48))
-            using (var g = Graphics.FromImage(bitmap))
-            using (var ms = new MemoryStream())
-            {
-                g.Clear(color);
-                bitmap.Save(ms, ImageFormat.Jpeg);
-                return ms.ToArray();
-            }
-        }
-
-        private static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         private static System.Xml.XmlNode Xml(string xml)

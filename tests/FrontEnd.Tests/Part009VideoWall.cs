@@ -490,7 +490,8 @@ namespace FrontEnd.Tests
             }
         }
 
-        private static byte[] Jpeg(Color color)
+        /// <summary>A small JPEG frame of one colour, as an MJPEG stream sends it.</summary>
+        internal static byte[] Jpeg(Color color)
         {
             using (var bitmap = new Bitmap(64, 48))
             using (var g = Graphics.FromImage(bitmap))

@@ -197,10 +197,7 @@ namespace FrontEnd.Tests
         private HTTPServer Live(string viewItems)
         {
             HTTPServer server = new HTTPServer(new SmartRCController(new SynchronizationContext(), true));
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            server.ServerPort = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            server.ServerPort = Part001DeviceRuntime.FreePort();
             server.IsEnabled = true;
             server.startListening();
             _servers.Add(server);

@@ -55,10 +55,7 @@ namespace FrontEnd.Tests
         {
             HTTPServer server = new HTTPServer(new SmartRCController(new SynchronizationContext(), true));
             // A port the system hands out now: a fixed one may still hold connections of a run before.
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            server.ServerPort = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            server.ServerPort = Part001DeviceRuntime.FreePort();
             server.IsEnabled = true;
             configure?.Invoke(server);
             server.startListening();

@@ -298,7 +298,7 @@ namespace FrontEnd.Tests
                 Directory.CreateDirectory(_dir);
                 Environment.SetEnvironmentVariable("VIDEOOS_DATA", Path.Combine(_dir, "data"));
                 SynchronizationContext.SetSynchronizationContext(null);
-                int closed = FreePort();
+                int closed = Part001DeviceRuntime.FreePort();
                 string viewPoint = "d1000000-0000-0000-0000-000000000017";
                 string config = "<SmartRCControllerPluginConfiguration mainControllerId=\"" + Main + "\" ServerAPI_Enabled=\"False\" ServerAPI_Port=\"0\" ServerAPI_CertPath=\"\" ServerAPI_CertPass=\"\" ServerAPI_IsIndividualUser=\"False\" ServerAPI_Username=\"\" ServerAPI_Password=\"\">"
                     + "<SmartRCController rcinstanceid=\"" + Wall1 + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"" + Wall.Port + "\" monitorAmount=\"2\" />"
@@ -380,15 +380,6 @@ namespace FrontEnd.Tests
                     Assert.True(watch.Elapsed < TimeSpan.FromSeconds(45), "timed out");
                     Thread.Sleep(200);
                 }
-            }
-
-            private static int FreePort()
-            {
-                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                return port;
             }
 
             public void Dispose()

@@ -365,7 +365,7 @@ namespace FrontEnd.Tests
             private readonly string _dir = Path.Combine(Path.GetTempPath(), "part017-" + Guid.NewGuid().ToString("N"));
             private readonly SmartRCControllerDefinition _definition = new SmartRCControllerDefinition();
             private readonly BackgroundPlugin _background;
-            public readonly int Port = FreePort();
+            public readonly int Port = Part001DeviceRuntime.FreePort();
             public readonly TunnelPeer Peer;
 
             public Controller() : this("", "", "")
@@ -383,7 +383,7 @@ namespace FrontEnd.Tests
 
                 string config = "<SmartRCControllerPluginConfiguration mainControllerId=\"a0000000-0000-0000-0000-000000000017\" ServerAPI_Enabled=\"True\" ServerAPI_Port=\"" + Port
                     + "\" ServerAPI_CertPath=\"" + Path.Combine(_dir, "server.pfx") + "\" ServerAPI_CertPass=\"x\" ServerAPI_IsIndividualUser=\"True\" ServerAPI_Username=\"apiuser\" ServerAPI_Password=\"userpass\" ServerAPI_AdminUsername=\"apiadmin\" ServerAPI_AdminPassword=\"adminpass\"" + attributes + ">"
-                    + "<SmartRCController rcinstanceid=\"" + WallId + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"" + FreePort() + "\" monitorAmount=\"2\">" + rules + "</SmartRCController>" + elements + "</SmartRCControllerPluginConfiguration>";
+                    + "<SmartRCController rcinstanceid=\"" + WallId + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"" + Part001DeviceRuntime.FreePort() + "\" monitorAmount=\"2\">" + rules + "</SmartRCController>" + elements + "</SmartRCControllerPluginConfiguration>";
                 Item main = new Item(new FQID(EnvironmentManager.Instance.MasterSite.ServerId, Guid.Empty, new Guid("a0000000-0000-0000-0000-000000000017"), FolderType.No, new Guid("3362050d-22DD-4226-8691-8cc48d8425af")), "Smart RC Controller");
                 main.Properties["LastConfigTick"] = "1";
                 main.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
@@ -454,15 +454,6 @@ namespace FrontEnd.Tests
                     Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "timed out");
                     Thread.Sleep(200);
                 }
-            }
-
-            private static int FreePort()
-            {
-                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                return port;
             }
 
             private void Openssl(string args)
