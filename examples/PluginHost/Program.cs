@@ -239,16 +239,12 @@ namespace PluginHost
             Form form = new Form { Text = title, Width = 900, Height = 650 };
             control.Dock = DockStyle.Fill;
             form.Controls.Add(control);
-            if (seconds >= 0)
+            // Closed from a background thread once the window is up: under Mono a WinForms timer stops firing after a modal dialog.
+            form.Load += (s, e) => new Thread(() =>
             {
-                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, seconds * 1000) };
-                timer.Tick += (s, e) => { timer.Stop(); form.Close(); };
-                timer.Start();
-            }
-            else
-            {
-                new Thread(() => { Console.ReadLine(); form.BeginInvoke(new Action(form.Close)); }) { IsBackground = true }.Start();
-            }
+                if (seconds >= 0) Thread.Sleep(seconds * 1000); else Console.ReadLine();
+                form.BeginInvoke(new Action(form.Close));
+            }) { IsBackground = true }.Start();
             Console.WriteLine(seconds >= 0 ? "Showing '" + title + "' for " + seconds + " s." : "Showing '" + title + "'; press Enter to close.");
             Application.Run(form);
         }

@@ -30,7 +30,7 @@ namespace FrontEnd.Tests
     /// made as the map makes them: the licence check, the command form and its command, the
     /// viewpoint grid, the IO device lookup and action through the Event Server's map service, and
     /// the monitor preview's MJPEG decoder; and, behind the licence check, the manager itself
-    /// (Manager()): the configuration's deploy, reload, export and import, and setup mode.
+    /// (Manager()): the configuration's deploy, reload, export and import, the properties panel, and setup mode.
     /// </summary>
     [Collection("VideoOS host")]
     public class Part009SmartControlRoom
@@ -362,6 +362,53 @@ namespace FrontEnd.Tests
             Invoke(manager, "_RemoveItemEvent", control, new BellaLix.Plugin.Map.MapHandler.RemoveItemEvent("CAMITEM", map.MapCameras[0].CameraId));
             SynchronizationContext.SetSynchronizationContext(null);
             Assert.Equal(new[] { Map().MapCameras[1].CameraId, Map().MapCameras[2].CameraId }, manager.MapViewItem.Maps[0].MapCameras.Select(c => c.CameraId));
+        }
+
+        [Fact]
+        public void PropertiesPanelAddsOrdersAndDeletesMapsAndSetsIconSizeLabelsAndStatusInterval()
+        {
+            ControlRoomViewItemManager manager = Manager(new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty));
+            // The client shows the properties panel in its setup mode. The panel saves the monitor size setting; Mono's
+            // settings store writes a setting still at its default as empty, so the monitors' XML setting is set first.
+            EnvironmentManager.Instance.Mode = Mode.ClientSetup;
+            var settings = BellaLix.MIPPlugin.SmartControlRoom.Properties.Settings.Default;
+            settings.MonitorLocalConfig = settings.MonitorLocalConfig;
+            var panel = (ControlRoomViewPropertiesUserControl)manager.GeneratePropertiesUserControl();
+            string image = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+            using (var bitmap = new Bitmap(80, 60))
+                bitmap.Save(image, System.Drawing.Imaging.ImageFormat.Png);
+            for (int i = 0; i < 2; i++)
+            {
+                Answer("Open", image);
+                Invoke(panel, "_AddNewMap", panel, EventArgs.Empty);
+            }
+            List<Guid> added = manager.MapViewItem.Maps.Select(m => m.MapIndex).ToList();
+            Assert.Equal(2, added.Count);
+            Assert.Equal(image, manager.MapViewItem.Maps[1].MapDirectory);
+
+            // The second map moves up; the selected map gets the biggest icons.
+            var tree = (TreeView)Field(panel, "mapTreeView");
+            tree.SelectedNode = tree.Nodes[1];
+            Invoke(panel, "_BtnUp_Click", panel, EventArgs.Empty);
+            Assert.Equal(new[] { added[1], added[0] }, manager.MapViewItem.Maps.Select(m => m.MapIndex));
+            ((TrackBar)Field(panel, "_SliderIconSize")).Value = 4;
+            Invoke(panel, "_SliderIconSize_Scroll", panel, EventArgs.Empty);
+            Assert.Equal(4, manager.MapViewItem.Maps.Single(m => m.MapIndex == manager.MapViewItem.SelectedMap).MapIconSize);
+
+            // Labels and the status interval (taken on Enter) are stored with the view item.
+            ((CheckBox)Field(panel, "_ChkShowItemLabel")).Checked = true;
+            Set(panel, "txtStatusInterval", "5000");
+            Invoke(panel, "txtStatusInterval_KeyUp", panel, new KeyEventArgs(Keys.Enter));
+            Assert.Contains("showitemlabels=\"True\"", manager.GetProperty("ControlRoomSettings"));
+            Assert.Equal(5000, manager.MapViewItem.StatusRequestInterval);
+
+            // Deleting asks first; OK removes the map.
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Tag.ToString() == added[0].ToString());
+            Answer("OK");
+            Invoke(panel, "_DeleteMap", panel, EventArgs.Empty);
+            SynchronizationContext.SetSynchronizationContext(null);
+            EnvironmentManager.Instance.Mode = Mode.ClientLive;
+            Assert.Equal(new[] { added[1] }, manager.MapViewItem.Maps.Select(m => m.MapIndex));
         }
 
         /// <summary>
