@@ -445,16 +445,20 @@ namespace QuadeVik.AbstractItem.Admin.EventServerService
                 {
                     if (_statusClient.State == System.ServiceModel.CommunicationState.Opened)
                     {
-                        // This loop reads the live dictionary outside lockObject.
-                        foreach (KeyValuePair<VideoOS.Platform.Item, int> pair in this.observableItems)
+                        // This loop reads a copy of the snapshot, not the live dictionary.
+                        foreach (KeyValuePair<VideoOS.Platform.Item, int> pair in new Dictionary<VideoOS.Platform.Item, int>(result))
                         {
                             int currentStatus = -1;
                             try
                             {
-                                // A timeout or parse failure leaves the status at -1. An item
-                                // whose last known status was not -1 is then reported as changed.
+                                // A parse failure leaves the status at -1. An item whose last
+                                // known status was not -1 is then reported as changed. A timeout
+                                // keeps the last known status.
                                 string details = getStatusDetailsOf(pair.Key);
-                                currentStatus = parseStatusDetails(details, pair.Key.FQID.Kind);
+                                if (details == null)
+                                    currentStatus = pair.Value;
+                                else
+                                    currentStatus = parseStatusDetails(details, pair.Key.FQID.Kind);
                             }
                             catch (Exception)
                             {
@@ -477,11 +481,14 @@ namespace QuadeVik.AbstractItem.Admin.EventServerService
             {
                 if (AbstractItemStatusChanged != null)
                     AbstractItemStatusChanged(result, new EventArgs());
-                foreach (KeyValuePair<VideoOS.Platform.Item, int> pair in result)
+                lock (lockObject)
                 {
-                    if (this.observableItems.ContainsKey(pair.Key))
-                        this.observableItems.Remove(pair.Key);
-                    this.observableItems.Add(pair.Key, pair.Value);
+                    foreach (KeyValuePair<VideoOS.Platform.Item, int> pair in result)
+                    {
+                        if (this.observableItems.ContainsKey(pair.Key))
+                            this.observableItems.Remove(pair.Key);
+                        this.observableItems.Add(pair.Key, pair.Value);
+                    }
                 }
             }
             lock (timerLock)
