@@ -243,7 +243,15 @@ namespace QuadeVik.AbstractItem.Admin
             if (openImportFile.ShowDialog() == DialogResult.OK)
             {
                 XmlDocument XmlDoc = new XmlDocument();
-                XmlDoc.Load(openImportFile.FileName);
+                try
+                {
+                    XmlDoc.Load(openImportFile.FileName);
+                }
+                catch (Exception)
+                {
+                    MessageBox.Show(this, "No icons found or error occured loading the specified file.\nPlease choose another file.", "No Icons loaded", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                    return;
+                }
                 XmlNode ConfigNode = null;
 
                 //which xml root tag do we find?
@@ -321,6 +329,7 @@ namespace QuadeVik.AbstractItem.Admin
                 }
                 catch (Exception ex)
                 {
+                    MessageBox.Show(this, "The icon library could not be exported.\n" + ex.Message, "Export failed", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                 }
             }
         }
