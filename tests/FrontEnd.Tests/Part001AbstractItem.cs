@@ -158,6 +158,19 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Dialog_shows_subscribe_and_publish_as_undecided_for_items_that_differ()
+        {
+            using (ImportExportInputs form = Dialog(ConfigruationItemNodeUserControl.NewDevice()))
+            {
+                form.SetNumberOfItems(2);
+                CheckBox subscribe = (CheckBox)form.Controls.Find("_ChkSubscribe", true)[0], publish = (CheckBox)form.Controls.Find("_ChkPublish", true)[0];
+                subscribe.Checked = publish.Checked = false;
+                ((ListView)form.Controls.Find("_ListOutput", true)[0]).Items[1].Selected = true;
+                Assert.Equal(new[] { CheckState.Indeterminate, CheckState.Indeterminate }, new[] { subscribe.CheckState, publish.CheckState });
+            }
+        }
+
+        [Fact]
         public void Rule_actions_events_and_map_commands_switch_the_items_of_a_running_device()
         {
             AbstractDevice device;

@@ -28,14 +28,14 @@ namespace QuadeVik.AbstractItem.Admin
             // Publish
             var publishSettingsList = selectedItems.Select(i => i.MqttPacketSettingsPublish).ToList();
 
-            _ChkSubscribe.Checked = AllEqual(subscribeSettingsList.Select(s => s.DoSubscribe)) ? subscribeSettingsList.First().DoSubscribe : false;
+            _ChkSubscribe.CheckState = AllEqual(subscribeSettingsList.Select(s => s.DoSubscribe)) ? (subscribeSettingsList.First().DoSubscribe ? CheckState.Checked : CheckState.Unchecked) : CheckState.Indeterminate;
 
            
             // Publish tab
             var publishDoList = selectedItems.Select(i => i.MqttPacketSettingsPublish != null ? i.MqttPacketSettingsPublish.DoPublish : i.MqttPacketSettingsSubscribe.DoPublish);
             // Inputs without their own publish settings take the publish flag from their subscribe
             // settings, so both kinds of input can be compared in one list.
-            _ChkPublish.Checked = AllEqual(publishDoList) ? publishDoList.First() : false;
+            _ChkPublish.CheckState = AllEqual(publishDoList) ? (publishDoList.First() ? CheckState.Checked : CheckState.Unchecked) : CheckState.Indeterminate;
 
             // "Use same for subscribe and publish" (if sub and pub are considered equal)
             var allSameSettings = selectedItems.All(i => i.MqttPacketSettingsPublish == null);
