@@ -85,13 +85,13 @@ namespace QuadeVik.AbstractItem.Admin {
 			List<VideoOS.Platform.Item> _observeItems = new List<VideoOS.Platform.Item>();
 
 
-			// All manager items are observed, plus the first item again with its children, so
-			// status events for its outputs reach this view.
+			// All manager items are observed, plus the first item again and the children of every
+			// item, so status events for all outputs reach this view.
 			_observeItems.AddRange(deviceManager.GetItems().ToArray());
 			VideoOS.Platform.Item firstItem = deviceManager.GetItems().FirstOrDefault();
 			if (firstItem != null) {
 				_observeItems.Add(firstItem);
-				foreach (VideoOS.Platform.Item item in firstItem.GetChildren()) {
+				foreach (VideoOS.Platform.Item item in deviceManager.GetItems().SelectMany(d => d.GetChildren())) {
 					_observeItems.Add(item);
 				}
 				// Observation is only set up when the manager has at least one item.
@@ -152,6 +152,9 @@ namespace QuadeVik.AbstractItem.Admin {
 				Invoke(new Action<string>(setCurrentStatusDetails), new object[] { statusDetails });
 				return;
 			}
+			if (currentSelectedOutput == null) {
+				return;
+			}
 			string hwStatus = "";
 			string itemStatus = "";
 			if (statusDetails != null) {
@@ -174,8 +177,7 @@ namespace QuadeVik.AbstractItem.Admin {
 				}
 			}
 			// Only hardware state "ok" counts as online; any other value, empty included, disables
-			// both switch buttons. Relies on currentSelectedOutput having been set before this
-			// runs.
+			// both switch buttons. Nothing is updated when no output register is selected.
 			if (hwStatus.ToLower().Equals("ok")) {
 				_LblDeviceStatus.Text = "ONLINE";
 				_LblDeviceStatus.ForeColor = Color.DarkGreen;
@@ -210,6 +212,7 @@ namespace QuadeVik.AbstractItem.Admin {
 
 		internal void SetSelectedItem( VideoOS.Platform.Item item ) {
 			currentSelectedItem = item;
+			currentSelectedOutput = null;
 			if (currentSelectedItem != null) {
 				// Item details are shown only when this view was built for the item kind and the
 				// selected node is of that kind.
