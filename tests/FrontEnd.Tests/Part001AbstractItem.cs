@@ -270,5 +270,19 @@ namespace FrontEnd.Tests
                 Assert.Equal(new Guid("93000000-0000-0000-0000-000000000001"), form.SmartRCLayoutItem.LayoutId);
             }
         }
+
+        [Fact]
+        public void SmartRC_layout_editor_keeps_the_layout_of_a_preset_whose_view_layout_is_gone()
+        {
+            Guid gone = Guid.NewGuid();
+            var preset = new QuadeVik.AbstractItem.SmartRC.SmartRCLayout("Wall", Guid.NewGuid(), gone, new[] { new Rectangle(0, 0, 1000, 1000) },
+                new[] { new QuadeVik.AbstractItem.SmartRC.ViewItemRepType(0, QuadeVik.AbstractItem.SmartRC.RepTypeMode.live) }, false);
+            using (SmartRCLayoutForm form = new SmartRCLayoutForm(preset))
+            {
+                form.Show();
+                form.Controls.Find("_TxtLayoutName", true)[0].Text = "Wall 2";
+                Assert.Equal(new object[] { "Wall 2", gone }, new object[] { form.SmartRCLayoutItem.RCLayoutName, form.SmartRCLayoutItem.LayoutId });
+            }
+        }
     }
 }

@@ -76,8 +76,11 @@ namespace QuadeVik.AbstractItem.Admin
                 if (_RcLayoutItem != null)
                 {
                     _RcLayoutItem.RCLayoutName = _TxtLayoutName.Text;
-                    _RcLayoutItem.LayoutId = selectedViewLayout.CustomId;
-                    _RcLayoutItem.LayoutRectangles = selectedViewLayout.Rectangles;
+                    if (selectedViewLayout != null)
+                    {
+                        _RcLayoutItem.LayoutId = selectedViewLayout.CustomId;
+                        _RcLayoutItem.LayoutRectangles = selectedViewLayout.Rectangles;
+                    }
                     _RcLayoutItem.ViewItemsDefintion = repTypeInLayout;
                     return _RcLayoutItem;
                 }
