@@ -218,6 +218,8 @@ namespace QuadeVik.AbstractItem.ConfigApi
                 if (isLoadingRules == false)
                 {
                     isLoadingRules = true;
+                    try
+                    {
                     // An empty rule folder leaves the cache empty, and Count() == 0 then forces a
                     // server read on every call until a rule exists.
                     if (ruleBaseConfigItems.Count() == 0 || forceUpdate == true)
@@ -257,7 +259,11 @@ namespace QuadeVik.AbstractItem.ConfigApi
                         }
                         ruleBaseConfigItems = ruleBaseConfigItems.OrderBy(x => x.Name).ToList();
                     }
-                    isLoadingRules = false;
+                    }
+                    finally
+                    {
+                        isLoadingRules = false;
+                    }
                 }
                 return ruleBaseConfigItems;
             });
@@ -377,6 +383,8 @@ namespace QuadeVik.AbstractItem.ConfigApi
                 if (isLoadingAlarmDefinitions == false)
                 {
                     isLoadingAlarmDefinitions = true;
+                    try
+                    {
                     if (alarmDefinitionBaseConfigItems.Count() == 0 || forceUpdate == true)
                     {
                         string path = String.Format("/{0}", "AlarmDefinitionFolder");
@@ -404,7 +412,11 @@ namespace QuadeVik.AbstractItem.ConfigApi
                         }
                         alarmDefinitionBaseConfigItems = alarmDefinitionBaseConfigItems.OrderBy(x => x.Name).ToList();
                     }
-                    isLoadingAlarmDefinitions = false;
+                    }
+                    finally
+                    {
+                        isLoadingAlarmDefinitions = false;
+                    }
                 }
                 return alarmDefinitionBaseConfigItems;
             });
