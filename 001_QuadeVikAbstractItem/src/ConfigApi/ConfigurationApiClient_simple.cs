@@ -58,6 +58,8 @@ namespace QuadeVik.AbstractItem.ConfigApi
             if(!isLoadingRules)
             {
                 isLoadingRules = true;//Quick Hack against concurrency
+                try
+                {
                 // An empty cache counts as not loaded, so a server with no rules is asked again on
                 // every call.
                 if (ruleBaseConfigItems.Count == 0 | forceUpdate)
@@ -83,7 +85,11 @@ namespace QuadeVik.AbstractItem.ConfigApi
                     // contents.
                     ruleBaseConfigItems = ruleBaseConfigItems.OrderBy(x => x.Name).ToList();
                 }
-                isLoadingRules = false;
+                }
+                finally
+                {
+                    isLoadingRules = false;
+                }
             }
             return ruleBaseConfigItems;
         }
@@ -196,6 +202,8 @@ namespace QuadeVik.AbstractItem.ConfigApi
             if (!isLoadingAlarmDefinitions)
             {
                 isLoadingAlarmDefinitions = true;//Quick Hack against concurrency
+                try
+                {
                 if (alarmDefinitionBaseConfigItems.Count == 0 | forceUpdate)
                 {
                     string path = string.Format("/{0}", "AlarmDefinitionFolder");
@@ -210,7 +218,11 @@ namespace QuadeVik.AbstractItem.ConfigApi
                     }
                     alarmDefinitionBaseConfigItems = alarmDefinitionBaseConfigItems.OrderBy(x => x.Name).ToList();
                 }
-                isLoadingAlarmDefinitions = false;
+                }
+                finally
+                {
+                    isLoadingAlarmDefinitions = false;
+                }
             }
             return alarmDefinitionBaseConfigItems;
         }
