@@ -111,7 +111,8 @@ namespace QuadeVik.AbstractItem.Configuration
                     
                         if (iconSetNode.Attributes["normalimagedata"] != null)
                         {
-                            using (var normalImage = new System.IO.MemoryStream(System.Convert.FromBase64String(iconSetNode.Attributes["normalimagedata"].InnerText)))
+                            // The stream stays open for the lifetime of the image, as Image.FromStream requires.
+                            var normalImage = new System.IO.MemoryStream(System.Convert.FromBase64String(iconSetNode.Attributes["normalimagedata"].InnerText));
                             {
                                 imageNormal = System.Drawing.Image.FromStream(normalImage);
                             }
@@ -124,7 +125,8 @@ namespace QuadeVik.AbstractItem.Configuration
 
                         if (iconSetNode.Attributes["activatedimagedata"] != null)
                         {
-                            using (var activatedImage = new System.IO.MemoryStream(System.Convert.FromBase64String(iconSetNode.Attributes["activatedimagedata"].InnerText)))
+                            // The stream stays open for the lifetime of the image, as Image.FromStream requires.
+                            var activatedImage = new System.IO.MemoryStream(System.Convert.FromBase64String(iconSetNode.Attributes["activatedimagedata"].InnerText));
                             {
                                 imageActivated = System.Drawing.Image.FromStream(activatedImage);
                             }
