@@ -781,7 +781,11 @@ namespace QuadeVik.AbstractItem.Device
             {
                 // Removes this pulse's entry so that a later pulse for the item starts without an
                 // old thread to abort.
-                _DictionaryTriggerItemGuidThreads.Remove(output.OutputItemId);
+                lock (_DictionaryTriggerItemGuidThreads)
+                {
+                    if (_DictionaryTriggerItemGuidThreads.TryGetValue(output.OutputItemId, out Thread current) && current == Thread.CurrentThread)
+                        _DictionaryTriggerItemGuidThreads.Remove(output.OutputItemId);
+                }
             }
             catch (Exception)
             {
