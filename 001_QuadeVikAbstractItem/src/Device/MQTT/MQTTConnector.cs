@@ -254,6 +254,11 @@ namespace QuadeVik.AbstractItem.Device.MQTT
 
         private bool ValidateCertificate(MqttClientCertificateValidationEventArgs context)
         {
+            if ((context.SslPolicyErrors & (System.Net.Security.SslPolicyErrors.RemoteCertificateNameMismatch | System.Net.Security.SslPolicyErrors.RemoteCertificateNotAvailable)) != 0)
+            {
+                Logging.Logging.getLoggingInstance().printOut("Certificate validation failed: " + context.SslPolicyErrors, false);
+                return false;
+            }
             // Zertifikatskette validieren
             X509Chain chain = context.Chain;
             chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
