@@ -70,7 +70,7 @@ namespace QuadeVik.AbstractItem.Device.MQTT
                 try
                 {
                     int index = topicBaseFilter.IndexOf('|');
-                    int count = topicBaseFilter.Length - topicBaseFilter.IndexOf('|', index);
+                    int count = topicBaseFilter.IndexOf('|', index + 1) - index + 1;
                     int maxLength = topicBaseFilter.Substring(index, count).Length - 2;
                     string value = string.Empty;
                     if (identifierValue.Length < maxLength)
