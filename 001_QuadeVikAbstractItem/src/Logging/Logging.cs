@@ -107,8 +107,8 @@ namespace QuadeVik.AbstractItem.Logging
                     }
                     catch (Exception e)
                     {
-                        this.printOut(e.Message + " try again...", true);
-                        this.printOut(toPrint, isLog);
+                        System.Diagnostics.Trace.WriteLine(e.Message);
+                        System.Diagnostics.Trace.WriteLine(toPrint);
                     }
                 }
             }
