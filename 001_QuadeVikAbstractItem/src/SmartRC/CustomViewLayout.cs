@@ -85,18 +85,16 @@ namespace QuadeVik.AbstractItem.SmartRC
         }
 
         /// <summary>
-        /// Throws when the input is null or not valid base64. Because the stream is disposed when
-        /// this returns, callers may get an image they cannot use later, since GDI+ can need the
+        /// Throws when the input is null or not valid base64. The stream is left open for the
+        /// lifetime of the image, since GDI+ can need the
         /// stream to stay open.
         /// </summary>
         public static Image Base64ToImage(string base64String)
         {
             byte[] imageBytes = Convert.FromBase64String(base64String);
-            using (var ms = new MemoryStream(imageBytes, 0, imageBytes.Length))
-            {
-                Image image = Image.FromStream(ms, true);
-                return image;
-            }
+            var ms = new MemoryStream(imageBytes, 0, imageBytes.Length);
+            Image image = Image.FromStream(ms, true);
+            return image;
         }
     }
 }
