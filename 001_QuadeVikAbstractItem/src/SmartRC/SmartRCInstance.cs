@@ -547,11 +547,11 @@ namespace QuadeVik.AbstractItem.SmartRC
         }
 
         //RemoteCertificateValidationCallback Implementierung
-        //SSL kommunikation mit ungültigen Zertifikat erzwingen
+        //SSL kommunikation nur mit gültigem Zertifikat zulassen
         private static bool ValidateCertificate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {
-            //egal was für ein policyError, immer true
-            return true;
+            //nur ohne policyError true
+            return sslPolicyErrors == SslPolicyErrors.None;
         }
     }
 
