@@ -214,7 +214,13 @@ namespace QuadeVik.ProductManager.Admin
         private async void waitAndSendWhoAreOnlineMessage()
         {
             await Task.Delay(TimeSpan.FromSeconds(10));
-            _messageCommunication.TransmitMessage(new VideoOS.Platform.Messaging.Message("MessageCommunication.WhoAreOnlineRequest"), null, null, null);
+            try
+            {
+                _messageCommunication.TransmitMessage(new VideoOS.Platform.Messaging.Message("MessageCommunication.WhoAreOnlineRequest"), null, null, null);
+            }
+            catch (Exception ex)
+            {
+            }
         }
 
         private void updateLicenseList()
