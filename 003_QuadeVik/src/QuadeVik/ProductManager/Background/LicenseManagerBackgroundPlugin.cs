@@ -36,7 +36,7 @@ namespace QuadeVik.ProductManager.Background
         public override void Init()
         {
             // The loop runs on the thread pool without being awaited, so Init returns at once and
-            // loop errors other than HTTP failures are not observed here.
+            // errors that escape the loop are not observed here.
             _ = Task.Run(() => CollectDownloadManagerVersions(cts.Token));
         }
 
@@ -113,9 +113,9 @@ namespace QuadeVik.ProductManager.Background
                             latestProdutInfoList = mslList;
                         }
                     }
-                    catch (HttpRequestException)
+                    catch (Exception)
                     {
-                        // ignore failed requests
+                        // ignore failed requests, timeouts and unparsable pages
                     }
 
                     try
