@@ -152,12 +152,12 @@ namespace SELRANO.Util.ServerService
         }
 
         /// <summary>
-        /// Always uses HTTP on the given port, whatever the user type.
+        /// Uses the given port, with HTTPS for basic users and HTTP for Windows users.
         /// </summary>
         public static ServerCommandServiceClient CreateWcfClient(LoginSettings loginSettings, string hostName, int port)
         {
             UriBuilder uriBuilder = new UriBuilder();
-            uriBuilder.Scheme = Uri.UriSchemeHttp;
+            uriBuilder.Scheme = ((!loginSettings.IsBasicUser) ? Uri.UriSchemeHttp : Uri.UriSchemeHttps);
             uriBuilder.Host = hostName;
             uriBuilder.Port = port;
             uriBuilder.Path = "ManagementServer/ServerCommandService.svc";
