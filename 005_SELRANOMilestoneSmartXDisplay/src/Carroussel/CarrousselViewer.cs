@@ -445,6 +445,7 @@ namespace SELRANO.Milestone.SmartXDisplay.Carroussel
         {
             // The direction follows the last step, so after pressing previous the timer keeps
             // cycling backwards until next is pressed.
+            if (_CarrousselItems == null || _CarrousselItems.Count <= 1) return;
             if (_isPlayingForward)
                 ShowNext();
             else
