@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Xml;
 using SELRANO.Milestone.SmartXDisplay.Carroussel;
 using SELRANO.Milestone.SmartXDisplay.CommandListener;
@@ -61,9 +62,14 @@ namespace SELRANO.Milestone.SmartXDisplay.CurrentDisplayedControl
             XmlNode systeminitRequestNode = videowallcommandNode.SelectSingleNode("systeminit");
             XmlNode matrixCommandNode = videowallcommandNode.SelectSingleNode("matrixcommand");
             // SelectNodes returns a list that stays tied to the document, so replacing children
-            // while looping can shift what the loop sees; a snapshot list would avoid that.
+            // while looping can shift what the loop sees; the loop runs over a snapshot list.
             XmlNodeList viewItems = matrixCommandNode.SelectNodes("viewItem");
-            foreach (XmlNode itemNode in viewItems)
+            List<XmlNode> viewItemSnapshot = new List<XmlNode>();
+            foreach (XmlNode node in viewItems)
+            {
+                viewItemSnapshot.Add(node);
+            }
+            foreach (XmlNode itemNode in viewItemSnapshot)
             {
                 // Only camera and carroussel items are rewritten; label and html items pass
                 // through unchanged.
