@@ -272,7 +272,7 @@ namespace SELRANO.Milestone.SmartXDisplay.UI
 
         private bool isVJoy;
         private bool vJoyActive;
-        private PTZMoveStartCommandData2 moveData;
+        private PTZMoveStartCommandData2 moveData = new PTZMoveStartCommandData2();
 
         /// <summary>
         /// Clearing this ends a drag. It stops the global mouse hook and sends a PTZ stop, so the
@@ -590,6 +590,8 @@ namespace SELRANO.Milestone.SmartXDisplay.UI
                 SolidBrush backgroundBrush = new SolidBrush(Color.FromArgb(100, 0, 0, 0));
                 bitmapGraphics.FillRectangle(backgroundBrush, rectangle);
                 bitmapGraphics.DrawString(text, font, Brushes.White, new PointF(20, 0));
+                backgroundBrush.Dispose();
+                font.Dispose();
             }
 
             // Overlay id 7892 must match the ClearOverlay call in stopPlayback.
