@@ -35,19 +35,22 @@ namespace BellaLix.AbstractItemOverlay.Configuration
         {
             if (instance == null)
 			{
-				// The instance is assigned before loading, so if loading throws, later calls
-				// return this partly filled instance and never reload.
-				instance = new AbstractItemDeviceConfiguration();
+				// The instance is kept only after loading succeeds, so a failed load is
+				// retried on the next call.
+				AbstractItemDeviceConfiguration newInstance = new AbstractItemDeviceConfiguration();
                 try
                 {
                     // All abstract items must be loaded first, because updateRelationFromXml
                     // resolves each outputitemid against _AllAbstractItems; otherwise no links
                     // would be found.
-                    instance.getAllAbstractItems();
-                    instance.LoadConfiguration();
+                    newInstance.getAllAbstractItems();
+                    newInstance.LoadConfiguration();
+                    instance = newInstance;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    EnvironmentManager.Instance.Log(true, "AbstractItemDeviceConfiguration.Instance", ex.Message);
+                    return newInstance;
                 }
 			}
             return instance;
@@ -110,7 +113,7 @@ namespace BellaLix.AbstractItemOverlay.Configuration
             // already holds.
             cameraAbstractItemDictionary.Clear();
 
-            XmlNodeList driverItemNodeList = driverNode.SelectNodes("device");
+            XmlNodeList driverItemNodeList = driverNode?.SelectNodes("device");
             if (driverItemNodeList == null)
                 return;
             foreach (var driverItemNodeObj in driverItemNodeList)
