@@ -164,10 +164,18 @@ namespace BellaLix.AbstractItemOverlay.Configuration.StatusAPI
             // The timer ticks every 10 s, and this re-poll only happens when no change callback
             // has arrived for more than 15 s. That means one or two ticks can pass before the poll
             // is re-issued. The 2-second look-back covers only a short gap.
-            if (_lastMapConnectionSignalFrom.AddSeconds(15).Ticks < DateTime.Now.Ticks)
+            var mapClient = _mapClient;
+            if (mapClient != null && _lastMapConnectionSignalFrom.AddSeconds(15).Ticks < DateTime.Now.Ticks)
             {
-                _mapRequestedId = _mapClient.NextRequestId();
-                _mapClient.BeginGetPlugInItemChanges(_mapRequestedId, DateTime.Now.AddSeconds(-2), 10000);
+                try
+                {
+                    _mapRequestedId = mapClient.NextRequestId();
+                    mapClient.BeginGetPlugInItemChanges(_mapRequestedId, DateTime.Now.AddSeconds(-2), 10000);
+                }
+                catch (Exception)
+                {
+                    //ignore, the client may be closing
+                }
             }
         }
         private void _mapClient_GetPlugInItemChangesEvent(int requestId, MapPlugInItems mapPluginItems)
