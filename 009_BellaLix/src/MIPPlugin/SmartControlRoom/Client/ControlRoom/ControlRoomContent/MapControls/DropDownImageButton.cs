@@ -20,8 +20,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoom.ControlRoomCont
         private bool hoverArrow;
         private bool pressedArrow;
 		/// <summary>
-		/// Set by a press on the arrow and cleared by the next OnClick, so the Click that follows
-		/// an arrow press never reaches the base handler.
+		/// Set by a press on the arrow and cleared by the next OnClick or the arrow release, so the
+		/// Click that follows an arrow press never reaches the base handler.
 		/// </summary>
 		private bool suppressNextClick = false;
 
@@ -95,6 +95,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoom.ControlRoomCont
                 }
 				// Reset on every arrow release, whether or not the menu opened.
 				LastMouseDownOrigin = MouseDownOrigin.None;
+				suppressNextClick = false;
 			}
             else
             {
