@@ -251,6 +251,29 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void SelectingAnAlarmThenItsGroupKeepsEachAlarmsOwnPopUpSettings()
+        {
+            using (var panel = new ControlRoomAlertPropertiesUserControl(null))
+            {
+                Guid source = Guid.NewGuid();
+                var shown = new CustomAlert(Guid.NewGuid(), source, source, "Door Contact", "Door forced", 5, true, true);
+                var quiet = new CustomAlert(Guid.NewGuid(), source, source, "Door Contact", "Door held", 5, false, false);
+                var group = new TreeNode("Door Contact") { Tag = new TaggedItemShared(source.ToString(), null), Checked = true };
+                foreach (CustomAlert alert in new[] { shown, quiet })
+                    group.Nodes.Add(new TreeNode(alert.AlertName) { Tag = new TaggedItemShared(alert.AlertGuid.ToString(), alert), Checked = true });
+                panel.AlertTreeView.Nodes.Add(new TreeNode("Events", new[] { group }));
+                Assert.NotEqual(IntPtr.Zero, panel.AlertTreeView.Handle);
+
+                panel.AlertTreeView.SelectedNode = group.Nodes[1];
+                panel.AlertTreeView.SelectedNode = group;
+                Assert.Equal(CheckState.Indeterminate, Get<CheckBox>(panel, "chkMsgPop").CheckState);
+                Assert.False(quiet.ShowPopUpMessage);
+                Assert.False(quiet.ShowPopCamera);
+                Assert.True(shown.ShowPopUpMessage);
+            }
+        }
+
+        [Fact]
         public void AnotherInstanceOfTheSameServerFindsItsAlarmClient()
         {
             Guid alarm = Raise("Door forced", "Door Contact", 2, DateTime.UtcNow);

@@ -355,18 +355,19 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
                                     true,
                                     true);
                                 nd.Tag = new TaggedItemShared(nd.Tag.ToString(), ca);
-
-                                if (!ca.ShowPopUpMessage)
-                                    popUpAllNodesOfGroupChecked = false;
-
-                                if (ca.ShowPopUpMessage)
-                                    popUpAllNodesOfGroupUnchecked = false;
-
-                                if (!ca.ShowPopCamera)
-                                    camAllNodesOfGroupChecked = false;
-                                if (ca.ShowPopCamera)
-                                    camAllNodesOfGroupUnchecked = false;
                             }
+                            CustomAlert groupAlert = ((TaggedItemShared)nd.Tag).Tag as CustomAlert;
+
+                            if (!groupAlert.ShowPopUpMessage)
+                                popUpAllNodesOfGroupChecked = false;
+
+                            if (groupAlert.ShowPopUpMessage)
+                                popUpAllNodesOfGroupUnchecked = false;
+
+                            if (!groupAlert.ShowPopCamera)
+                                camAllNodesOfGroupChecked = false;
+                            if (groupAlert.ShowPopCamera)
+                                camAllNodesOfGroupUnchecked = false;
                         }
                         // AfterCheck is detached, so children changed here do not run this handler
                         // themselves. That is why creation and mirroring for them happen in this
@@ -588,15 +589,15 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
         internal void DisableTreeViewCheckedChangedEvents()
         {
             this.alertTreeView.AfterCheck -= new System.Windows.Forms.TreeViewEventHandler(this.afterCheckItem);
-            this.chkMsgPop.CheckStateChanged -= new System.EventHandler(this.msgPopUpCheckedChanged);
-            this.chkCamPop.CheckStateChanged -= new System.EventHandler(this.cameraPopUpCheckedChanged);
+            this.chkMsgPop.CheckedChanged -= new System.EventHandler(this.msgPopUpCheckedChanged);
+            this.chkCamPop.CheckedChanged -= new System.EventHandler(this.cameraPopUpCheckedChanged);
         }
 
         internal void EnableTreeViewCheckedChangedEvents()
         {
             this.alertTreeView.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.afterCheckItem);
-            this.chkMsgPop.CheckStateChanged += new System.EventHandler(this.msgPopUpCheckedChanged);
-            this.chkCamPop.CheckStateChanged += new System.EventHandler(this.cameraPopUpCheckedChanged);
+            this.chkMsgPop.CheckedChanged += new System.EventHandler(this.msgPopUpCheckedChanged);
+            this.chkCamPop.CheckedChanged += new System.EventHandler(this.cameraPopUpCheckedChanged);
         }
 
 
@@ -674,13 +675,17 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
                 {
                     if (alertTreeView.SelectedNode.Checked)
                     {
-                        TaggedItemShared si = (TaggedItemShared)alertTreeView.SelectedNode.Tag;
-                        CustomAlert newContent = (CustomAlert)si.Tag;
+                        try
+                        {
+                            TaggedItemShared si = (TaggedItemShared)alertTreeView.SelectedNode.Tag;
+                            CustomAlert newContent = (CustomAlert)si.Tag;
 
-                        newContent.ShowPopCamera = chkCamPop.Checked;
+                            newContent.ShowPopCamera = chkCamPop.Checked;
 
-                        si.Tag = newContent;
-                        alertTreeView.SelectedNode.Tag = si;
+                            si.Tag = newContent;
+                            alertTreeView.SelectedNode.Tag = si;
+                        }
+                        catch (Exception) { return; }
                     }
                     FireSettingsChangedEvent();
                 }
