@@ -234,7 +234,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
             }
             else
             if (e.KeyCode == Keys.S &&
-                e.Modifiers == Keys.Shift)
+                e.Modifiers == Keys.Shift &&
+                suspendToolStripMenuItem.Enabled)
             {
                 this.suspendItem_Click(this, new EventArgs());
                 alertContextMenu.Visible = false;
@@ -365,10 +366,11 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
 
         private void deleteSelectedItems()
         {
-            // Each pass reads SelectedItems[0] again, so the loop ends only when the handlers for
-            // handle type 2 take that item out of the selection or the list before returning.
+            // Each pass reads SelectedItems[0] again and takes that item out of the selection once
+            // the handlers for handle type 2 return, so the loop ends when nothing is selected.
             while (alertDataListView.SelectedItems.Count > 0)
             {
+                ListViewItem selectedItem = alertDataListView.SelectedItems[0];
 				Guid alarmGuid = new Guid(alertDataListView.SelectedItems[0].SubItems[0].Tag.ToString());
                 var alertOccurrenceItem = new AlertOccurenceItem(new Guid(alertDataListView.SelectedItems[0].Tag.ToString()),
                                                   alertDataListView.SelectedItems[0].SubItems[0].Text, 
@@ -380,6 +382,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
                                                   alertDataListView.SelectedItems[0].SubItems[1].Tag as ServerId,
                                                   false);
                 handleAlertItem(alertOccurrenceItem, 2);
+                selectedItem.Selected = false;
             }
         }
 
