@@ -52,6 +52,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 				bool isChildOfSelectedMap = false;
 				// The selected map's index is looked up again for every map in the list; the
 				// result is the same each time.
+				if (getSelectedMapIndex(_mapViewItem.SelectedMap) != -1)
 				foreach (MapOnMap mapOnMap in maps[getSelectedMapIndex(_mapViewItem.SelectedMap)].MapsOnMap)
 				{
 					// The ids are compared as strings, so the match works even if MapOnMapId and
@@ -79,6 +80,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 
 			// Cameras
 			int selectedIndex = getSelectedMapIndex(_mapViewItem.SelectedMap);
+			// Without a selected map there are no placed items to filter out below.
+			if (selectedIndex == -1) maps = new MapItem[0];
 			List<MapObjectItem> mapCameras = new List<MapObjectItem>();
 			// With no maps the list stays empty, so the camera category is still built without
 			// placed items to filter out.
