@@ -587,14 +587,14 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                 {
                                     // The IDs are compared lowercased because the stored CameraId
                                     // string can differ in case from Guid.ToString.
-                                    if (!(viewPointItem[i] as MapPresetCam).CameraGuid.ToString().ToLower().Equals(childrens[i].Properties["CameraId"].ToLower()))
+                                    if ((viewPointItem[i] as MapPresetCam).CameraGuid.ToString().ToLower().Equals(childrens[i].Properties["CameraId"].ToLower()))
                                     {
                                         bRetVal = false;
                                     }
                                     else
                                     {
-                                        // A camera that matches in position returns true, while a
-                                        // mismatch only sets false and the loop goes on.
+                                        // A camera that differs in position returns true, while a
+                                        // match only sets false and the loop goes on.
                                         return true; // replace
                                     }
                                 }
@@ -638,10 +638,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                 Item viewPointItem = childrens.FirstOrDefault();
                                 if (viewPointItem.Properties["ViewItemId"].Equals(ViewAndLayoutItem.CameraBuiltinId.ToString()))
                                 {
-                                    if (!cameraItemGuid.ToString().ToLower().Equals(viewPointItem.Properties["CameraId"].ToLower()))
+                                    if (cameraItemGuid.ToString().ToLower().Equals(viewPointItem.Properties["CameraId"].ToLower()))
                                     {
-                                        // Returns false when that window shows a different camera,
-                                        // and keeps true when it shows the same one.
+                                        // Returns false when that window shows the same camera,
+                                        // and keeps true when it shows a different one.
                                         return false;//not replace
                                     }
                                 }
