@@ -267,7 +267,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             {
                 //Map changed on MapWindow
                 List<MapItem> maps = _mapViewItem.Maps;
-                int position = 0;
+                int position = -1;
                 for (int m = 0; m < maps[selectedMap].MapsOnMap.Count; m++)
                 {
                     //search position of mapToBeChanged in map item list
@@ -276,6 +276,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                         position = m;
                         break;
                     }
+                }
+                if (position < 0)
+                {
+                    return;
                 }
                 // A move builds a new entry at the new position. It keeps the id, size, active
                 // icon and linked object, and resets the inactive icon to the default.
@@ -310,7 +314,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 //Camera changed on MapWindow 
                 //search map item which should be changed
                 List<MapItem> maps = _mapViewItem.Maps;
-                int position = 0;
+                int position = -1;
                 for (int c = 0; c < maps[selectedMap].MapCameras.Count; c++)
                 {
                     if (maps[selectedMap].MapCameras[c].CameraId.ToString().Equals(fqiId))
@@ -319,6 +323,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                         position = c;
                         break;
                     }
+                }
+                if (position < 0)
+                {
+                    return;
                 }
                 //get old values and change selected camera to new camera values
                 MapCamera newMapCamera = new MapCamera(maps[selectedMap].MapCameras[position].CameraId, relX, relY, maps[selectedMap].MapCameras[position].MapObjectItemSize, maps[selectedMap].MapCameras[position].Orientation, maps[selectedMap].MapCameras[position].IconImagePath_active, MapObjectItem.DEFAULT_IMAGE_PATH_INACTIVE);
@@ -343,7 +351,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 //Output changed on MapWindow 
                 //search map item which should be changed
                 List<MapItem> maps = _mapViewItem.Maps;
-                int position = 0;
+                int position = -1;
                 for (int c = 0; c < maps[selectedMap].MapOutputs.Count; c++)
                 {
                     if (maps[selectedMap].MapOutputs[c].OutputID.ToString().Equals(fqiId))
@@ -352,6 +360,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                         position = c;
                         break;
                     }
+                }
+                if (position < 0)
+                {
+                    return;
                 }
                 //get old values and change selected output to new output values
                 MapOutput newMapOutput = new MapOutput(maps[selectedMap].MapOutputs[position].OutputID, relX, relY, maps[selectedMap].MapOutputs[position].MapObjectItemSize, maps[selectedMap].MapOutputs[position].IconImagePath_active, MapObjectItem.DEFAULT_IMAGE_PATH_INACTIVE);
@@ -376,7 +388,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 //Event changed on MapWindow 
                 //search map item which should be changed
                 List<MapItem> maps = _mapViewItem.Maps;
-                int position = 0;
+                int position = -1;
                 for (int c = 0; c < maps[selectedMap].MapEvents.Count; c++)
                 {
                     if (maps[selectedMap].MapEvents[c].EventID.ToString().Equals(fqiId))
@@ -385,6 +397,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                         position = c;
                         break;
                     }
+                }
+                if (position < 0)
+                {
+                    return;
                 }
                 //get old values and change selected event to new event values
                 MapEvent newMapEvent = new MapEvent(maps[selectedMap].MapEvents[position].EventID, relX, relY, maps[selectedMap].MapEvents[position].MapObjectItemSize, maps[selectedMap].MapEvents[position].IconImagePath_active, MapObjectItem.DEFAULT_IMAGE_PATH_INACTIVE);
@@ -410,7 +426,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 //DeviceIoOutput changed on MapWindow 
                 //search map item which should be changed
                 List<MapItem> maps = _mapViewItem.Maps;
-                int position = 0;
+                int position = -1;
                 for (int c = 0; c < maps[selectedMap].MapDeviceIOOutputs.Count; c++)
                 {
                     if (maps[selectedMap].MapDeviceIOOutputs[c].OutputID.ToString().Equals(fqiId))
@@ -419,6 +435,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                         position = c;
                         break;
                     }
+                }
+                if (position < 0)
+                {
+                    return;
                 }
                 //get old values and change selected device output to new values
                 MapDeviceIOOutput newMapDeviceIOOutput = new MapDeviceIOOutput(maps[selectedMap].MapDeviceIOOutputs[position].MapItemObjectId, relX, relY, maps[selectedMap].MapDeviceIOOutputs[position].MapObjectItemSize, maps[selectedMap].MapDeviceIOOutputs[position].IconImagePath_active, MapObjectItem.DEFAULT_IMAGE_PATH_INACTIVE);
@@ -444,7 +464,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 //Abstract Item changed on MapWindow 
                 //search map item which should be changed
                 List<MapItem> maps = _mapViewItem.Maps;
-                int position = 0;
+                int position = -1;
                 for (int c = 0; c < maps[selectedMap].MapAbstractItems.Count; c++)
                 {
                     if (maps[selectedMap].MapAbstractItems[c].AbstractItemID.ToString().Equals(fqiId))
@@ -453,6 +473,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                         position = c;
                         break;
                     }
+                }
+                if (position < 0)
+                {
+                    return;
                 }
                 //get old values and change selected abstract item to new values
                 MapAbstractItem newMapEvent = new MapAbstractItem(maps[selectedMap].MapAbstractItems[position].MapItemObjectId, relX, relY, maps[selectedMap].MapAbstractItems[position].MapObjectItemSize, maps[selectedMap].MapAbstractItems[position].IconImagePath_active, MapObjectItem.DEFAULT_IMAGE_PATH_INACTIVE);
@@ -467,7 +491,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             else if (commandAdd)
             {
                 List<MapItem> maps = _mapViewItem.Maps;
-                int position = 0;
+                int position = -1;
                 for (int c = 0; c < maps[selectedMap].MapCommands.Count; c++)
                 {
                     if (maps[selectedMap].MapCommands[c].MapItemObjectId.ToString().Equals(fqiId))
@@ -476,6 +500,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                         position = c;
                         break;
                     }
+                }
+                if (position < 0)
+                {
+                    return;
                 }
                 //get old values and change selected command to new command values
                 MapCMD newMapCMD = new MapCMD(maps[selectedMap].MapCommands[position].MapItemObjectId, maps[selectedMap].MapCommands[position].MapCommandName,
@@ -526,7 +554,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 //Alert changed on MapWindow 
                 //search map item which should be changed
                 List<MapItem> maps = _mapViewItem.Maps;
-                int position = 0;
+                int position = -1;
                 for (int c = 0; c < maps[selectedMap].MapAlerts.Count; c++)
                 {
                     if (maps[selectedMap].MapAlerts[c].AlertGuid.ToString().Equals(fqiId))
@@ -535,6 +563,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                         position = c;
                         break;
                     }
+                }
+                if (position < 0)
+                {
+                    return;
                 }
                 //get old values and change selected alert to new alert values
                 MapAlert newMapAlert = new MapAlert(maps[selectedMap].MapAlerts[position].AlertGuid, relX, relY, maps[selectedMap].MapAlerts[position].MapObjectItemSize, maps[selectedMap].MapAlerts[position].AlertState, maps[selectedMap].MapAlerts[position].IconImagePath_active, maps[selectedMap].MapAlerts[position].IconImagePath_inactive);
@@ -557,7 +589,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 //ViewPoint changed on MapWindow 
                 //search map item which should be changed
                 List<MapItem> maps = _mapViewItem.Maps;
-                int position = 0;
+                int position = -1;
                 for (int c = 0; c < maps[selectedMap].MapViewPoints.Count; c++)
                 {
                     if (maps[selectedMap].MapViewPoints[c].ViewPointId.ToString().Equals(fqiId))
@@ -566,6 +598,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                         position = c;
                         break;
                     }
+                }
+                if (position < 0)
+                {
+                    return;
                 }
                 //get old values and change selected view point to new values
                 MapViewPoint newMapViewPoint = new MapViewPoint(maps[selectedMap].MapViewPoints[position].ViewPointId, maps[selectedMap].MapViewPoints[position].ViewPointName, maps[selectedMap].MapViewPoints[position].ViewPointItem, maps[selectedMap].MapViewPoints[position].ViewId, maps[selectedMap].MapViewPoints[position].SystemMonitorLayout, maps[selectedMap].MapViewPoints[position].JohnLayMonitorLayout, maps[selectedMap].MapViewPoints[position].SecondsToShow, relX, relY, maps[selectedMap].MapViewPoints[position].MapObjectItemSize, maps[selectedMap].MapViewPoints[position].IconImagePath_active, MapObjectItem.DEFAULT_IMAGE_PATH_INACTIVE);
