@@ -458,11 +458,13 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 
                 isCorporate = true;
 
-                // Unlike the path in UpdatePropertiesFromBaseClass this adds without removing
-                // first, so each new control adds one more subscription.
+                // As in UpdatePropertiesFromBaseClass, removing before adding keeps one
+                // subscription however often a new control is created.
+                MapAction.AlertMessages.Instance.incomingAlertHandler -= new BellaLix.Plugin.Map.MapHandler.IncomingAlertHandler(incomingAlertNotification);
                 MapAction.AlertMessages.Instance.incomingAlertHandler += new BellaLix.Plugin.Map.MapHandler.IncomingAlertHandler(incomingAlertNotification);
 
                 // added event for quick playback of connected live view item
+                MapAction.AlertMessages.Instance.incomingAlertPlaybackHandler -= new BellaLix.Plugin.Map.MapHandler.IncomingAlertPlaybackHandler(incomingAlertPlayback);
                 MapAction.AlertMessages.Instance.incomingAlertPlaybackHandler += new BellaLix.Plugin.Map.MapHandler.IncomingAlertPlaybackHandler(incomingAlertPlayback);
 
                 initSystemStatusRequest();
