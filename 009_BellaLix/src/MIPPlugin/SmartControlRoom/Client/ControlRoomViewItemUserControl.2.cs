@@ -24,9 +24,9 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 
             // The same dictionary object is locked in replaceCameraOnMap, so a state update and a
             // re-keying of the entry cannot interleave.
+            CameraButton camButton = null;
             lock (cameraButtonDictionary)
             {
-                CameraButton camButton = null;
                 object[] tmpArr = null;
 
                 // The lookup goes by the MapCamera key itself. After replaceCameraOnMap or
@@ -40,9 +40,12 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                     // hold the label and the eight direction buttons, matching the array built in
                     // setCameraOnMap.
                     camButton = tmpArr[0] as CameraButton;
-
-                    setCameraIcon(camera, camButton);
                 }
+            }
+
+            if (camButton != null)
+            {
+                setCameraIcon(camera, camButton);
             }
         }
 
@@ -173,6 +176,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                     try
                     {
                         object[] tmpArr = null;
+                        lock (cameraButtonDictionary)
+                        {
                         cameraButtonDictionary.TryGetValue(mapCamera, out tmpArr);
                         if (tmpArr == null)
                         {
@@ -209,6 +214,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                 }
 
                             }
+                        }
                         }
 
                         if (tmpArr != null)
