@@ -739,7 +739,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                 int outputSizeInt = outputSize.Width;
 
                     var localPosX = (int)((mapOutput.PositionX * mapWidth) + startMapX - outputSizeInt / 2);
-                    var localPosY = (int)((mapOutput.PositionY * mapHeight) + startMapY - outputSizeInt / 2);
+                    var localPosY = (int)((mapOutput.PositionY * mapHeight) + startMapY - outputSize.Height / 2);
 
                                 outButton.Location = new System.Drawing.Point(localPosX, localPosY);
 

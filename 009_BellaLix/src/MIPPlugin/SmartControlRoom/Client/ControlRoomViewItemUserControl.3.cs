@@ -128,7 +128,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                 // created.
                                 if (mapCommand.MapObjectItemSize.Width < 5 && mapCommand.MapObjectItemSize.Height < 5)
                                 {
-                                    mapCommand.MapObjectItemSize = viewPointIconSizeGlobal;
+                                    mapCommand.MapObjectItemSize = mapCMDIconSizeGlobal;
                                 }
                                 // setMapCommandOnMap already places the new button and label.
                                 // theCommandMapObjects stays null here, so the repositioning block
@@ -148,7 +148,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                 int mapCommandIconSizeX = mapCommandIconSize.Width;
                                 int offset = mapCommandIconSizeX / 2;
                                 int itemX = (int)(mapCommand.PositionX * mapWidth + startMapX - mapCommandIconSizeX / 2);
-                                int itemY = (int)(mapCommand.PositionY * mapHeight + startMapY - mapCommandIconSizeX / 2);
+                                int itemY = (int)(mapCommand.PositionY * mapHeight + startMapY - mapCommandIconSize.Height / 2);
                                 theCommandButton.Location = new System.Drawing.Point(itemX, itemY);
 
                                 // In setup mode the button is wired to the size control so it can
@@ -191,7 +191,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 // icon size.
                 if (mapCommand.MapObjectItemSize.Width < 5 && mapCommand.MapObjectItemSize.Height < 5)
                 {
-                    mapCommand.MapObjectItemSize = viewPointIconSizeGlobal;
+                    mapCommand.MapObjectItemSize = mapCMDIconSizeGlobal;
                 }
                 setMapCommandOnMap(mapCommand, showItemLabel);
             }
@@ -445,7 +445,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                 int mapCommandIconSizeX = mapCommandIconSize.Width;
                                 int offset = mapCommandIconSizeX / 2;
                                 int itemX = (int)(mapDeviceOutput.PositionX * mapWidth + startMapX - mapCommandIconSizeX / 2);
-                                int itemY = (int)(mapDeviceOutput.PositionY * mapHeight + startMapY - mapCommandIconSizeX / 2);
+                                int itemY = (int)(mapDeviceOutput.PositionY * mapHeight + startMapY - mapCommandIconSize.Height / 2);
                                 theCommandButton.Location = new System.Drawing.Point(itemX, itemY);
 
                                 if (this.isSetupMode)
