@@ -812,9 +812,9 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
         #region Copy/Paste
         private void copyToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // This copies the reference, not the contents: a later right-click that fills
-            // selectedItem also changes what is pasted.
-            copiedObject = selectedItem;
+            // This copies the contents, so a later right-click that fills selectedItem does not
+            // change what is pasted.
+            copiedObject = (object[])selectedItem.Clone();
             selectedMapIndexOnCopy = toolStripMapCombo.SelectedIndex;
             // A scenario view is pasted right away on copy; every other kind waits for the paste
             // command. PasteMapItemHandler is called without a null check here.
