@@ -388,11 +388,16 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             button.Visible = true;
             if (mapOnMap.IconImagePath_active.Equals(MapObjectItem.DEFAULT_IMAGE_PATH_ACTIVE))
             {
-                // On the default path, Image.FromFile is not inside a try, so a missing map file
-                // throws out of this method. The bulk loops catch that failure; other callers do
-                // not.
-                Image im = ImageProcessor.mixImages(imageLighting, Image.FromFile(mapItem.MapDirectory), 50);
-                button.BackgroundImage = im;
+                // On the default path, a failure to load the map file leaves the button without a
+                // background, but the button is still added.
+                try
+                {
+                    Image im = ImageProcessor.mixImages(imageLighting, Image.FromFile(mapItem.MapDirectory), 50);
+                    button.BackgroundImage = im;
+                }
+                catch (Exception)
+                {
+                }
                 button.Text = mapItem.MapName;
                 button.TextImageRelation = TextImageRelation.Overlay;
                 button.TextAlign = ContentAlignment.BottomLeft;
