@@ -558,9 +558,10 @@ public partial class ControlRoomViewItemUserControl : Control
 
     private bool isOnScreen(Point p)
     {
-        // The virtual screen rectangle is anchored at (0,0). Points on monitors left of or above
-        // the primary have negative coordinates, so they count as off screen.
-        Rectangle screenArea = new(0, 0,
+        // The virtual screen rectangle starts at its left and top edges, which are negative when
+        // monitors sit left of or above the primary.
+        Rectangle screenArea = new((int)System.Windows.SystemParameters.VirtualScreenLeft,
+            (int)System.Windows.SystemParameters.VirtualScreenTop,
             (int)System.Windows.SystemParameters.VirtualScreenWidth,
             (int)System.Windows.SystemParameters.VirtualScreenHeight);
         return screenArea.Contains(p);
@@ -577,8 +578,7 @@ public partial class ControlRoomViewItemUserControl : Control
     {
         scenarioButtons.Clear();
 
-        // An empty list leaves the panel's previous buttons in place, because UpdateScenarios is
-        // not called.
+        // An empty list still updates the panel, so its previous buttons are removed.
         if (scenarioViewsList.Count > 0)
         {
             foreach (var scenarioView in scenarioViewsList)
@@ -622,13 +622,13 @@ public partial class ControlRoomViewItemUserControl : Control
 
                     scenarioButtons.Add(button);
                 }
-
-            slidingScenarioPanel.UpdateScenarios(scenarioButtons);
         }
 
+        slidingScenarioPanel.UpdateScenarios(scenarioButtons);
+
         // The panel stays visible in setup mode even with no buttons, so scenarios can still be
-        // added. Each time the panel is shown, another AppereanceNeedsChange subscription is
-        // added.
+        // added. The AppereanceNeedsChange handler is removed before it is added, so only one
+        // subscription exists.
         if (slidingScenarioPanel.ScenarioButtonAmount == 0 && !isSetupMode)
         {
             slidingScenarioPanel.Visible = false;
@@ -636,6 +636,7 @@ public partial class ControlRoomViewItemUserControl : Control
         else
         {
             slidingScenarioPanel.Visible = true;
+            SlidingForm.Instance.AppereanceNeedsChange -= Instance_AppereanceNeedsChange;
             SlidingForm.Instance.AppereanceNeedsChange += Instance_AppereanceNeedsChange;
         }
     }
@@ -746,11 +747,11 @@ public partial class ControlRoomViewItemUserControl : Control
                 }
             }
 
-            // This compares the whole string[] row to the GUID text, not its second element. The
-            // remapping below is guarded by swapping the handler out, so setting the index from
-            // code does not raise a user map change. If SelectedIndex is still -1 (no row matched
-            // the map), indexing throws.
-            if (!mapComboContent[toolStripMapCombo.SelectedIndex].ToString().Equals(selectedMap.ToString()))
+            // This compares the GUID of the selected row to the map GUID. The remapping below is
+            // guarded by swapping the handler out, so setting the index from code does not raise a
+            // user map change. With nothing selected, the remapping runs as well.
+            if (toolStripMapCombo.SelectedIndex < 0 ||
+                !mapComboContent[toolStripMapCombo.SelectedIndex][1].Equals(selectedMap.ToString()))
             {
                 //seems tobe longer because of the removing and adding of the eventhandler
                 //but downside is that the is no change of a user selected map
