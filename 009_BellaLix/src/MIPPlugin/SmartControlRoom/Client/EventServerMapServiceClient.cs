@@ -46,6 +46,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                     ParameterizedThreadStart start = new ParameterizedThreadStart(updatePlugins);
                     Thread thread = new Thread(start);
                     thread.Start(plugins);
+                    _pluginsLoaded = true;
                 }
                 catch (Exception ex) { }
             }
@@ -72,6 +73,17 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
         //this will call back the Map Service, when the Item Change Event is publish,.
         private void checkForReconnectionTimerElapsed(object state)
         {
+            // The full item list is requested again until one load has succeeded.
+            if (!_pluginsLoaded && _mapClient.State == CommunicationState.Opened)
+            {
+                try
+                {
+                    updatePlugins(_mapClient.GetPlugInItems());
+                    _pluginsLoaded = true;
+                }
+                catch (Exception ex) { }
+            }
+
             // If no change callback has arrived for 15 seconds, a new long-poll is started so the
             // change stream resumes; it only asks for changes from the last 2 seconds, so anything
             // older that was missed is not fetched again.
@@ -110,6 +122,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
         }
 
         MapPlugInItems plugins = new MapPlugInItems();
+        private volatile bool _pluginsLoaded;
         Dictionary<Guid, Image> _imageDictionary = new Dictionary<Guid, Image>();
         /// <summary>
         /// Merges a batch into the cached list under the plugins lock: a known ID only gets its
@@ -429,16 +442,16 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             {
                 if (_statusClient != null && _statusClient.State == CommunicationState.Opened)
                 {
-                    foreach (KeyValuePair<Item, int> item in this.observableItems)
+                    foreach (KeyValuePair<Item, int> item in changedItems.ToList())
                     {
-                        // A timeout, unreadable XML or missing node leaves -1, which reports the
-                        // item as changed whenever its stored state was 0 or 1.
+                        // Unreadable XML or a missing node leaves -1, which reports the item as
+                        // changed whenever its stored state was 0 or 1. A timeout keeps the stored state.
                         int parsedState = -1;
 
                         try
                         {
                             string statusDetails = getStatusDetailsOf(item.Key);
-                            parsedState = parseStatusDetails(statusDetails, item.Key.FQID.Kind);
+                            parsedState = statusDetails == null ? item.Value : parseStatusDetails(statusDetails, item.Key.FQID.Kind);
                         }
                         catch (System.Exception ex)
                         {
@@ -469,15 +482,18 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             }
 
             //update, there is listed devices which its values are changed..
+            lock (lockObject)
             foreach (var item in changedItems)
             {
                 // The new states are stored back, so each change is reported only once; Remove
                 // followed by Add also keeps duplicate keys from throwing.
                 if (observableItems.ContainsKey(item.Key))
+                {
                     observableItems.Remove(item.Key);
 
-                //this is to fix the key overriding bug...
-                observableItems.Add(item.Key, item.Value);
+                    //this is to fix the key overriding bug...
+                    observableItems.Add(item.Key, item.Value);
+                }
             }
 
             lock (timerLock)
