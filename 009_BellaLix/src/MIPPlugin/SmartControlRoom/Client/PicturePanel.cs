@@ -63,10 +63,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            // The border is drawn inside the clip rectangle, so a partial repaint draws border
-            // lines around only the invalidated area.
+            // The border is drawn around the client rectangle, so a partial repaint keeps it
+            // at the control edges.
             ControlPaint.DrawBorder(
-                e.Graphics, e.ClipRectangle,
+                e.Graphics, this.ClientRectangle,
                 BorderColor, valBorderWidth, ButtonBorderStyle.Solid,
                 BorderColor, valBorderWidth, ButtonBorderStyle.Solid,
                 BorderColor, valBorderWidth, ButtonBorderStyle.Solid,
