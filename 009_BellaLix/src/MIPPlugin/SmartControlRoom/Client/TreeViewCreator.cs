@@ -61,7 +61,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                             mobileServerNode.Nodes.Add(allNode);
 
                             // Add children to the "All" node
-                            AddFlatAlertItemChildren(mobileServerItem, allNode, customAlerts, isFlatStructure);
+                            AddFlatAlertItemChildren(serverItem, allNode, customAlerts, isFlatStructure);
                         }
                     }
                     else
