@@ -124,6 +124,14 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void ViewpointLayoutStacksItsSquaredRowsWithoutOverlap()
+        {
+            // 10 cameras: 4 x 3 tiles of 250 x 250, the rows stacked and centred in the 1000 high grid.
+            Rectangle[] layout = CustomViewLayout.getAutoCalculatedLayout(10).Rectangles;
+            Assert.Equal(new[] { 124, 374, 624 }, layout.Select(r => r.Y).Distinct());
+        }
+
+        [Fact]
         public void IoDeviceOutputIsFoundByIdAndItsActionGoesToTheMapService()
         {
             Item server = Configuration.Instance.GetItem(EnvironmentManager.Instance.MasterSite);

@@ -193,14 +193,11 @@ namespace BellaLix.MIPPlugin.SmartControlRoom
                         if (ySize > xSize)
                         {
                             // Vertical space freed by squaring the tiles. For 3x2, it is 2*500 -
-                            // 2*333 = 334, and the first row moves down by 167. Rows after the
-                            // first keep their unshifted y.
+                            // 2*333 = 334, and every row moves down by 167. Rows are stacked at
+                            // the squared tile height.
                             int diff = (YAXIS * ySize) - (xSize * YAXIS);
                             size.Height = xSize;
-                            if (colloop == 0)
-                            {
-                                location.Y = location.Y + diff / 2;
-                            }
+                            location.Y = colloop * xSize + diff / 2;
                         }
                         RectanglesList[count] = new Rectangle(location, size);
                         count++;
@@ -261,10 +258,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom
                         {
                             int diff = (YAXIS * ySize) - (xSize * YAXIS);
                             size.Height = xSize;
-                            if (colloop == 0)
-                            {
-                                location.Y = location.Y + diff / 2;
-                            }
+                            location.Y = colloop * xSize + diff / 2;
                         }
                         RectanglesList[count] = new Rectangle(location, size);
                         count++;

@@ -163,17 +163,14 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback
                     {
                         Point p = new Point(x * cameraWidth, y * cameraHeight);
                         Size s = new Size(cameraWidth, cameraHeight);
-                        // Cells taller than wide are cut to squares, and only the top row is
-                        // pushed down by half the spare height. For 3 x 2, the 333 x 375 cells
-                        // become 333 x 333 and the top row drops by 42.
+                        // Cells taller than wide are cut to squares, rows are stacked at the
+                        // square height and all pushed down by half the spare height. For 3 x 2,
+                        // the 333 x 375 cells become 333 x 333 and the rows start at 42 and 375.
                         if(cameraHeight > cameraWidth)
                         {
                             int h = (verticalCount * s.Height - cameraWidth * verticalCount);
                             s.Height = cameraWidth;
-                            if(y == 0)
-                            {
-                                p.Y += h / 2;
-                        }
+                            p.Y = y * cameraWidth + h / 2;
                         }
                         cameraPlaces[counter] = new Rectangle(p, s);
 
