@@ -54,7 +54,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom
 
             FQID selectedScreenFQID = new FQID(new ServerId("SC", "", 0, Guid.Empty));
             List<Item> screenItems = Configuration.Instance.GetItemsByKind(VideoOS.Platform.Kind.Screen);
-            if (screenItems.Count > monitor.SystemScreenIndex)
+            if (monitor != null && screenItems.Count > monitor.SystemScreenIndex)
             {
                 selectedScreenFQID = getScreenFQIDOfIndex(monitor.SystemScreenIndex);
             }
@@ -109,7 +109,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom
                 shouldMainWindowStaySelected = true;
             }
 
-            if (!myMilestonteWindowFQIDIsOK)
+            if (!myMilestonteWindowFQIDIsOK && monitor != null)
             {
                 shouldMainWindowStaySelected = false;
                 monitor.MilestonteWindowFQID = selectedWindowFQID;
@@ -181,7 +181,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom
                 if (selectedWindowFQID != null)
                 {
                     myMilestonteWindowFQIDIsOK = true;
-                    multiWindowCommand = "SetViewInWindow";
+                    multiWindowCommand = "CloseSelectedWindow";
                     if (selectedWindowFQID.ObjectId.Equals(selectedWindowFQID.Kind))
                     {
                         shouldMainWindowStaySelected = true;
@@ -237,7 +237,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom
             try
             {
                 // The message is sent on the WPF UI thread through the dispatcher.
-                System.Windows.Application.Current.Dispatcher.Invoke(new Func<FQID>(() => {
+                return System.Windows.Application.Current.Dispatcher.Invoke(new Func<FQID>(() => {
 
                     MultiWindowCommandData myCommandData = new MultiWindowCommandData();
                     myCommandData.Screen = screenFQID;
@@ -249,7 +249,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom
                     Collection<object> result = EnvironmentManager.Instance.SendMessage(new VideoOS.Platform.Messaging.Message("SmartClient.MultiWindowCommand", myCommandData), null, null);
                     return result[0] as FQID;
 
-                }));
+                })) as FQID;
             }
             catch (Exception ex)
             {
