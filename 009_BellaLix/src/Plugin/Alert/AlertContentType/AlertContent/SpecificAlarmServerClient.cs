@@ -214,7 +214,12 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertContent
                     }
                 }
             }
-            catch (Exception ) {                
+            catch (Exception e) {
+                Logging.Instance.printOut("SpecificAlarmServerClient: initializeAlarmServerPuller failed: " + e.Message, false);
+                try {
+                    if (_viewItem.AlertContentHolderForm != null)
+                        _viewItem.AlertContentHolderForm.Invoke(new statusChangedDelegate(statusChanged), new Object[] { false, _ServerId });
+                } catch (Exception) { }
             }
         }
 
