@@ -351,7 +351,12 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback
 				}
 				
 
-				if (e.Progress >= 0 && e.Progress < 100)
+				if (e.ErrorCode)
+				{
+					// visa error i progress bar
+					ShowStatus(e.ErrorMessage, Math.Max(0, e.Progress));
+				}
+				else if (e.Progress >= 0 && e.Progress < 100)
 				{
 					// Visa progress i progress bar
 					ShowStatus(e.Message, e.Progress);
@@ -360,11 +365,6 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback
 				{
 					// visa done i progress bar
 					ShowStatus(e.Message, e.Progress);
-				}
-				else if (e.ErrorCode)
-				{
-					// visa error i progress bar
-					ShowStatus(e.ErrorMessage, e.Progress);
 				}
 			}
 		}
