@@ -135,11 +135,12 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback.Export {
                     int LastError = _exporter.LastError;
 
                     if ( bResult ) {
-                        // Waits until the exporter reports its first progress before reporting;
-                        // while progress stays at 0 this loop does not end.
-                        while ( _exporter.Progress == 0 ) {
+                        // Waits until the exporter reports its first progress, an error or a stop
+                        // request before reporting.
+                        while ( _exporter.Progress == 0 && _exporter.LastError == 0 && !_stop ) {
                             Thread.Sleep( 100 );
                         }
+                        LastProgress = _exporter.Progress;
                         // Polls every 300 ms; a value of 100 or an error value outside 1..99 ends
                         // the loop.
                         while ( _exporter.Progress < 100 && _exporter.Progress > 0 ) {
@@ -161,9 +162,9 @@ namespace BellaLix.Plugin.Map.MapContentType.MapContent.QuickPlayback.Export {
 
                     _exporter.Close();
 
-                    // A job that never got past 0% is treated as failed, as is an error code of
-                    // 100.
-                    if ( LastProgress == 0 || LastError == 100 ) {
+                    // A job that never got past 0% is treated as failed, as is any nonzero error
+                    // code.
+                    if ( LastProgress == 0 || LastError != 0 ) {
                         // Exportet stopftete wegen Fehler
 
                         _currentJob.ShowStatus ( 100, true, "Error:" + _exporter.LastErrorString, ExportControlRessources.nExportCompletedWithErrors + "\n" + _currentJob.Path + _currentJob.FileName );
