@@ -1021,6 +1021,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display.UI
                                 monitorToolStripMenuItem_ResetView.Visible = false;
                                 monitorToolStripMenuItem_SaveView.Visible = false;
                                 toolStripSeparatorBeforeViewItems.Visible = false;
+                                monitorToolStripMenuItem_Restart.Visible = true;
                             }
                         }
                         else // Version 2.0
@@ -1324,7 +1325,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display.UI
                 (sender as ToolStripMenuItem).Checked = !(sender as ToolStripMenuItem).Checked;
                 if ((sender as ToolStripMenuItem).Checked)
                 {
-                    (monitor as X_Display).sendRpcCommand_PlaybackShift(20);
+                    (monitor as X_Display).sendRpcCommand_PlaybackShift((monitor as X_Display).PlaybackShiftDefault);
                 }
                 else
                 {
