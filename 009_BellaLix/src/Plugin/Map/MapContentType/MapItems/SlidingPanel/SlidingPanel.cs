@@ -29,7 +29,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.SlidingPanel
             // The first hover creates the shared form.
             Form form = SlidingForm.Instance;
 
-            Point pos = PointToScreen(this.Location);
+            Point pos = PointToScreen(Point.Empty);
             // Puts the form's left edge at the tab's right edge, 10 pixels higher.
             form.Location = new Point(pos.X + this.Width, pos.Y - 10);
             form.Visible = true;
