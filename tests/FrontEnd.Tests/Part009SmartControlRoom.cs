@@ -225,6 +225,25 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void CarouselLeftWithOneCameraOffersNoMove()
+        {
+            var items = new List<CarrousselItem> { new CarrousselItem(new Guid("20000000-0000-0000-0000-000000000001"), 10000), new CarrousselItem(new Guid("20000000-0000-0000-0000-000000000002"), 10000) };
+            using (var form = new CreateCarrousselForm(items))
+            {
+                form.Show();
+                var tree = (TreeView)Field(form, "carrousselTreeView");
+                tree.SelectedNode = tree.Nodes[1];
+                Assert.True(((Button)Field(form, "button1")).Enabled);
+                Invoke(form, "removeSelectedClicked", form, EventArgs.Empty);
+                tree.SelectedNode = tree.Nodes[0];
+                // Moving the one camera left up or down would insert it out of range.
+                Assert.False(((Button)Field(form, "button1")).Enabled);
+                Assert.False(((Button)Field(form, "button2")).Enabled);
+            }
+            SynchronizationContext.SetSynchronizationContext(null);
+        }
+
+        [Fact]
         public void SetupTreeOffersTheItemsNotYetOnTheMapByServer()
         {
             // The tree the setup mode drags items from: the map holds "Camera Parking" already.

@@ -263,6 +263,11 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
 						this.button2.Enabled = false;
 					}
 				}
+				else
+				{
+					this.button1.Enabled = false;
+					this.button2.Enabled = false;
+				}
 
 			}
 			else {
