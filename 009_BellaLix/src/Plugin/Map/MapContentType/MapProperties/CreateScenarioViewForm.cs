@@ -436,7 +436,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
 
         void _PanelLayoutPreview_Paint(object sender, PaintEventArgs e)
         {
-            if (monViewPoint.ViewPointId != Guid.Empty)
+            if (monViewPoint != null && monViewPoint.ViewPointId != Guid.Empty)
             {
                 if (layoutRects != null)
                 {
