@@ -244,6 +244,24 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void SelectingAPlaybackCameraOfAViewpointKeepsItsLoopTime()
+        {
+            var live = new MapPresetCam(new Guid("20000000-0000-0000-0000-000000000001"), "FIX", 0, Color.Black, true, DateTime.MinValue, 0);
+            var playback = new MapPresetCam(new Guid("20000000-0000-0000-0000-000000000002"), "FIX", 0, Color.Black, false, DateTime.MinValue, 30000);
+            var viewpoint = new MapViewPoint(Guid.NewGuid(), "Gate", new List<object> { live, playback }, Guid.Empty, null, null, -1, 0.5f, 0.5f, new Size(25, 25), "", "");
+            using (var form = new CreateViewPointForm(Map(), viewpoint, 0.5f, 0.5f, new Size(25, 25)))
+            {
+                form.Show();
+                var tree = (TreeView)Field(form, "viewPointTreeView");
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                tree.SelectedNode = tree.Nodes[0].Nodes[1];
+                Assert.Equal(30000, playback.PlaybackLoopTime);
+                Assert.Equal(30, ((NumericUpDown)Field(form, "_NumPlaybackLoopTime")).Value);
+            }
+            SynchronizationContext.SetSynchronizationContext(null);
+        }
+
+        [Fact]
         public void SetupTreeOffersTheItemsNotYetOnTheMapByServer()
         {
             // The tree the setup mode drags items from: the map holds "Camera Parking" already.

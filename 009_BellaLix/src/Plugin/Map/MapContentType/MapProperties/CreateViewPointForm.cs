@@ -870,13 +870,13 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
                             if (checkedIsPreset(selectedNode))
                             {
                             
-                                // The tree position doubles as the index into viewPointItems that
+                                // The item's position in viewPointItems is the index that
                                 // viewPointForm__NewCarrousselHandler replaces.
-                                currentModifiedCarrousselIndex = selectedNode.Parent.Index;
+                                currentModifiedCarrousselIndex = viewPointItems.IndexOf(selectedNode.Tag);
                             }
                             else
                             {
-                                currentModifiedCarrousselIndex = selectedNode.Index;
+                                currentModifiedCarrousselIndex = viewPointItems.IndexOf(selectedNode.Tag);
                             }
                             // The editor opens modeless here, while a new carousel opens modal.
                             carousselForm = new CreateCarrousselForm((selectedNode.Tag as CarrousselViewItem).CarrousselItems);
@@ -1048,6 +1048,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
 
         void _BtnCarrousselClicked(object sender, EventArgs e)
         {
+            currentModifiedCarrousselIndex = -1;
             carousselForm = new CreateCarrousselForm(null);
             carousselForm.Location = Location;
             carousselForm._NewCarrousselHandler += new NewCarrousselHandler(viewPointForm__NewCarrousselHandler);
@@ -1286,15 +1287,15 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
             if (tag.GetType().Equals(typeof(MapPresetCam)))
             {
                 MapPresetCam mapPresetCam = tag as MapPresetCam;
-                // Setting Checked raises _ChkLiveVideo_CheckedChanged whenever the state changes.
-                // That handler writes the checkbox state back onto the selected item.
-                _ChkLiveVideo.Checked = mapPresetCam.IsLiveView;
                 if (!mapPresetCam.IsLiveView && mapPresetCam.PlaybackLoopTime != 0)
                 {
                     // Milliseconds are converted to whole seconds, so 15000 gives 15. For live
                     // items and a loop time of 0, the field keeps its value.
                     _NumPlaybackLoopTime.Value = mapPresetCam.PlaybackLoopTime / 1000;
                 }
+                // Setting Checked raises _ChkLiveVideo_CheckedChanged whenever the state changes.
+                // That handler writes the checkbox state back onto the selected item.
+                _ChkLiveVideo.Checked = mapPresetCam.IsLiveView;
             }
         }
 
@@ -1311,6 +1312,10 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
 
                 //searching the right selected node
                 TreeNode selNode = viewPointTreeView.SelectedNode;
+                if (selNode == null || !(selNode.Tag is MapPresetCam))
+                {
+                    return;
+                }
                 // From a preset child row, move up to the item row. The item there must be a
                 // MapPresetCam.
                 if (selNode.Parent != null)
@@ -1337,6 +1342,10 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
 
                 //searching the right selected node
                 TreeNode selNode = viewPointTreeView.SelectedNode;
+                if (selNode == null || !(selNode.Tag is MapPresetCam))
+                {
+                    return;
+                }
                 if (selNode.Parent != null)
                 {
                     if (selNode.Parent.Parent != null)
@@ -1552,6 +1561,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
                 }
                 else
                 {
+                    monitorLayoutHash.Remove(DisplayType.Smart_X_Display);
                     _LblMivaTorMonitorValue.Text = MapContentControlResources.ViewpointLayoutAutoCalc;
                 }
             }
@@ -1689,10 +1699,9 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
                                     string partTwo = "";
                                     if (seperator > 0)
                                     {
-                                        // The length is taken from the tree row at the same index.
-                                        // This relies on child row i of the viewpoint root
-                                        // carrying the same camera name as item i.
-                                        partTwo = camName.Substring(seperator + 1, viewPointTreeView.Nodes[0].Nodes[i].Text.Length - seperator - 1);
+                                        // The rest of the camera name is taken, which is empty
+                                        // when the name ends with "]".
+                                        partTwo = camName.Substring(Math.Min(seperator + 1, camName.Length));
                                     }
                                     else
                                     {
@@ -1787,6 +1796,12 @@ namespace BellaLix.Plugin.Map.MapContentType.MapProperties
         {
             if (_NewViewPointHandler != null)
             {
+                int parsedSeconds;
+                if (!int.TryParse(_TxtSecondsToShow.Text, out parsedSeconds))
+                {
+                    showInformationMessage("Invalid time", "The time in seconds to show must be a whole number.");
+                    return;
+                }
                 // The event carries the viewpoint and the map index from the selection tree root.
                 // The form is disposed only when the event has a handler; otherwise it stays open.
                 _NewViewPointHandler(this, new NewViewPointEvent(createCurrentViewPoint(), new Guid(cameraSelectionTreeView.Nodes[0].Tag.ToString())));
