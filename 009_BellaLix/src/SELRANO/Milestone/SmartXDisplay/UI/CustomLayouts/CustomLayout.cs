@@ -126,10 +126,7 @@ namespace SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts
                             int diff = amountOfRows * player_height - player_width * amountOfRows;
                             size.Height = player_width;
 
-                            if (i == 0)
-                            {
-                                location.Y += diff / 2;
-                            }
+                            location.Y = i * player_width + diff / 2;
                         }
 
                         recs[count] = new Rectangle(location, size);

@@ -91,8 +91,7 @@ namespace SELRANO.Milestone.SmartXDisplay.UI.CustomLayouts
                         {
                             int area = row * hCount - wCount * row;
                             size.Height = wCount;
-                            if (r == 0)
-                                point.Y += area / 2;
+                            point.Y = r * wCount + area / 2;
                         }
                         rectangles[index] = new System.Drawing.Rectangle(point, size);
                         index++;
