@@ -59,7 +59,15 @@ namespace BellaLix.SmartProductManager.Client
                     // The two second pause lets the settings window finish closing before files
                     // are copied and the client is shut down.
                     Thread.Sleep(2000);
-                    doUpdates(_userControl.UpdateProductItems);
+                    try
+                    {
+                        doUpdates(_userControl.UpdateProductItems);
+                    }
+                    catch (Exception ex)
+                    {
+                        // The client keeps running when the updater cannot be prepared or started.
+                        Debug.WriteLine("Smart Product Manager update could not be started: " + ex);
+                    }
                 })
                 { IsBackground = true };
 
