@@ -153,6 +153,17 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void ElementIsRemovedAfterItsPageWas()
+        {
+            var engine = Install();
+            AddElement(engine, "Tools", "Tool", "tool.exe");
+            Done(engine, engine.StartRemovePage("Site", "Default"));
+
+            Done(engine, engine.StartRemoveElement("tool.exe", "Tools", "1.0", "en-US"));
+            Assert.DoesNotContain("tool.exe", Config());
+        }
+
+        [Fact]
         public void SuppressedMessagesWaitForTheConfirm()
         {
             var engine = Install();

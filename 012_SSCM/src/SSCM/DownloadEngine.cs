@@ -546,9 +546,13 @@ namespace SSCM
                     }
                 }
                 // The page comes from the first system that holds the group; if none does, this
-                // returns null and the next statement throws, after the installed files are
-                // already deleted.
+                // returns null and only the element itself is removed.
                 DownloadPage SelectedDownloadPage = GetDownloadPageForGroup(selectedElement.Group);
+                if (SelectedDownloadPage == null)
+                {
+                    RemoveElement(selectedElement);
+                    return;
+                }
                 string SelectedFilePath = Path.Combine(
                     Path.Combine(
                     Path.Combine(SelectedDownloadPage.FilePath, selectedElement.Group.Name), selectedElement.Version.Version),selectedElement.Name);
