@@ -164,6 +164,19 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void AnInstallerDeletedFromDiskLeavesTheOtherElementsOnThePage()
+        {
+            var engine = Install();
+            AddElement(engine, "Tools", "Tool", "tool.exe");
+            AddElement(engine, "Tools", "Helper", "helper.exe");
+            File.Delete(Path.Combine(Installed, "Tools", "1.0", "Tool", "en-US", "tool.exe"));
+
+            AddElement(engine, "Tools", "Viewer", "viewer.exe");
+            Assert.Contains("helper.exe", Page("en-US"));
+            Assert.Contains("viewer.exe", Page("en-US"));
+        }
+
+        [Fact]
         public void SuppressedMessagesWaitForTheConfirm()
         {
             var engine = Install();

@@ -74,7 +74,7 @@ namespace SSCM
                     new LanguageServerSystemVisibilityTree(bool.Parse(languagenode.GetAttribute("visible")), this, languagenode.GetAttribute("name")));
 
             // Groups and versions not known to the engine are skipped, so entries for removed
-            // groups drop out of the configuration. Elements are looked up without such a check.
+            // groups drop out of the configuration. Elements no longer in their version are skipped too.
             foreach (XmlElement languagenode in node.SelectNodes("visibility/languages/language"))
             {
                 var tree = m_VisibilityTrees[languagenode.GetAttribute("name")];
@@ -100,7 +100,12 @@ namespace SSCM
 
                                 foreach (XmlElement elementnode in versionnode.SelectNodes("elements/element"))
                                 {
-                                    DownloadElement downloadElement = downloadGroupVersion[elementnode.GetAttribute("name")];
+                                    DownloadElement downloadElement = null;
+                                    foreach (DownloadElement e in downloadGroupVersion.AllElements())
+                                        if (e.Name == elementnode.GetAttribute("name"))
+                                            downloadElement = e;
+                                    if (downloadElement == null)
+                                        continue;
                                     tree.m_DownloadElementsChecked.Add(downloadElement,
                                         bool.Parse(elementnode.GetAttribute("visible")));
                                 }
