@@ -336,13 +336,15 @@ namespace SSCM
         /// <summary>
         /// Moves MovingGroup to just after PositionGroup, or to the front when PositionGroup is
         /// null. The node removed above is re-linked, which LinkedList allows since it no longer
-        /// belongs to a list. If PositionGroup is not in the list, Find returns null and AddAfter
-        /// throws, and MovingGroup stays unlinked.
+        /// belongs to a list. If PositionGroup is not in the list or is MovingGroup, nothing
+        /// moves.
         /// </summary>
         internal void MoveGroupToAfter(DownloadGroup MovingGroup, DownloadGroup PositionGroup)
         {
             var node = m_DownloadGroupOrder.Find(MovingGroup);
             if (node == null) return;
+            var target = PositionGroup == null ? null : m_DownloadGroupOrder.Find(PositionGroup);
+            if (PositionGroup != null && (target == null || target == node)) return;
             m_DownloadGroupOrder.Remove(node);
             if (PositionGroup == null)
             {
@@ -350,7 +352,7 @@ namespace SSCM
             }
             else
             {
-                m_DownloadGroupOrder?.AddAfter(m_DownloadGroupOrder.Find(PositionGroup), node);
+                m_DownloadGroupOrder?.AddAfter(target, node);
             } 
         }
 

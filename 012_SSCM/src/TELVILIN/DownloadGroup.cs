@@ -196,11 +196,13 @@ namespace SSCM
             var toMove = m_DownloadGroupVersionOrder.Find(downloadElement);
             if (toMove == null) return;
 
+            var target = downloadElement_2 == null ? null : m_DownloadGroupVersionOrder.Find(downloadElement_2);
+            if (downloadElement_2 != null && (target == null || target == toMove)) return;
             m_DownloadGroupVersionOrder.Remove(toMove);
             if (downloadElement_2 == null)
                 m_DownloadGroupVersionOrder.AddFirst(downloadElement);
             else
-                m_DownloadGroupVersionOrder.AddAfter(m_DownloadGroupVersionOrder.Find(downloadElement_2), toMove);
+                m_DownloadGroupVersionOrder.AddAfter(target, toMove);
         }
 
         /// <summary>

@@ -121,11 +121,13 @@ namespace SSCM
             var toMove = m_Elements.Find(downloadElement);
             if (toMove == null) return;
 
+            var target = downloadElement_2 == null ? null : m_Elements.Find(downloadElement_2);
+            if (downloadElement_2 != null && (target == null || target == toMove)) return;
             m_Elements.Remove(toMove);
             if (downloadElement_2 == null)
                 m_Elements.AddFirst(downloadElement);
             else
-                m_Elements.AddAfter(m_Elements.Find(downloadElement_2), toMove);
+                m_Elements.AddAfter(target, toMove);
         }
 
         /// <summary>
