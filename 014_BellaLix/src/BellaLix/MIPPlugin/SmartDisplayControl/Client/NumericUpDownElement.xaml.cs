@@ -56,7 +56,11 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Client
         {
             get { return startvalue; }
 
-            set { startvalue = value; }
+            set
+            {
+                startvalue = value;
+                _Num_Text.Text = startvalue.ToString();
+            }
         }
 
         public NumericUpDownElement()
@@ -71,8 +75,8 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Client
         {
             get
             {
-                // Throws on an empty or non-numeric text.
-                return Convert.ToInt32(_Num_Text.Text);
+                // Empty text counts as 0; throws on a non-numeric text.
+                return _Num_Text.Text == "" ? 0 : Convert.ToInt32(_Num_Text.Text);
             }
 
             set
