@@ -121,6 +121,25 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void SettingsSaveKeepsTheFramerateIndicatorAndKeepAspectOptions()
+        {
+            DisplayControllerConfiguration config = DisplayControllerConfiguration.Instance(null);
+            X_Display wall = Display("Wall A", 4040, true);
+            wall.AllowShowFramerate = false;
+            wall.AllowShowIndcator = false;
+            wall.AllowSwitchKeepAspect = false;
+            config.MonitorInstances = new List<Monitor> { wall };
+            config.Save(true);
+
+            DisplayControllerConfiguration.Close();
+            config = DisplayControllerConfiguration.Instance(null);
+            config.Load(true);
+
+            X_Display a = (X_Display)Assert.Single(config.MonitorInstances);
+            Assert.Equal(new[] { false, false, false, true }, new[] { a.AllowShowFramerate, a.AllowShowIndcator, a.AllowSwitchKeepAspect, a.AllowShowHeader });
+        }
+
+        [Fact]
         public void AStoredConfigurationThatCannotBeReadGivesNoDisplays()
         {
             LocalSettings.Instance.MachineDependent = true;

@@ -179,11 +179,14 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Configuration
                     displayNode.SetAttribute("useauth", (xDisplay.UseControllerProxy || xDisplay.UseAuthentication).ToString());
                     displayNode.SetAttribute("user", effectiveUser);
                     displayNode.SetAttribute("pass", effectivePass);
-                    // The framerate, indicator and keep-aspect flags are not written, so Load
-                    // restores each of them as true.
+                    // The framerate, indicator and keep-aspect flags are written as well, so Load
+                    // restores each of them as saved.
                     displayNode.SetAttribute("showHeader", xDisplay.AllowShowHeader.ToString());
                     displayNode.SetAttribute("showCameraName", xDisplay.AllowShowCameraName.ToString());
+                    displayNode.SetAttribute("showFPS", xDisplay.AllowShowFramerate.ToString());
+                    displayNode.SetAttribute("showIndicator", xDisplay.AllowShowIndcator.ToString());
                     displayNode.SetAttribute("switchFullscreen", xDisplay.AllowSwitchFullScreen.ToString());
+                    displayNode.SetAttribute("keepAspect", xDisplay.AllowSwitchKeepAspect.ToString());
                     displayNode.SetAttribute("switchBorder", xDisplay.AllowSwitchBorder.ToString());
                     displayNode.SetAttribute("audioOnOff", xDisplay.AllowAudioOnOff.ToString());
                     displayNode.SetAttribute("changeViews", xDisplay.AllowChangeViews.ToString());
