@@ -175,6 +175,22 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void TheStatusSubscriptionKeepsEveryFrameOfAReadAndReconnectsWhenTheDisplayCloses()
+        {
+            // Two status frames in one reply, then the display closes the connection.
+            string later = StatusReply.Replace("Overview 2x2", "Overview later");
+            using (Peer display = Peer.Raw(r => r.Contains("\"displaystatus\"") ? StatusReply + later : "OK"))
+            {
+                X_Display d = Display("Wall A", display.Port, false);
+                d.InitializeObserver(true);
+
+                display.Next(r => r.Contains("\"displaystatus\""));
+                WaitFor(() => d.CurrentDisplayedViewName == "Overview later");
+                display.Next(r => r.Contains("\"displaystatus\""));
+            }
+        }
+
+        [Fact]
         public void AViewOrCamerasDroppedOnATileAreSentToTheDisplay()
         {
             using (Peer display = Peer.Raw(r => "OK"))

@@ -62,6 +62,8 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
         }
 
         private System.Threading.Timer statusTimer;
+        private volatile Thread subscriptionThread;
+        private volatile TcpClient subscriptionClient;
         public bool ObserverRunning { get; private set; } = false;
 
         internal void StartMonitorViewObserver()
@@ -127,6 +129,8 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
                 // SSE events. StartMonitorViewObserver clears it again on restart.
                 IsStopping = true;
                 ObserverRunning = false;
+                subscriptionThread = null;
+                subscriptionClient?.Close();
                 statusTimer?.Change(Timeout.Infinite, Timeout.Infinite);
                 statusTimer?.Dispose();
                 statusTimer = null;
@@ -257,9 +261,11 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
             if (IsStopping)
                 return;
 
+            subscriptionThread = Thread.CurrentThread;
+
             // Reconnects every 2 s until stopping or until proxy mode is turned on. Each pass
             // reports a status string, so listeners see failures as well.
-            while (!IsStopping && !(xDisplay.IsSmartRC && xDisplay.UseControllerProxy))
+            while (!IsStopping && subscriptionThread == Thread.CurrentThread && !(xDisplay.IsSmartRC && xDisplay.UseControllerProxy))
             {
                 try
                 {
@@ -268,6 +274,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
                     // Create a TCP client
                     using (TcpClient client = new TcpClient())
                     {                        
+                        subscriptionClient = client;
                         client.SendTimeout = 5000;
                         client.ReceiveTimeout = 60000;
 
@@ -323,7 +330,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
             stream.Write(data, 0, data.Length);
             stream.Flush();
 
-            while (!isStopping && !(xDisplay.IsSmartRC && xDisplay.UseControllerProxy))
+            while (!isStopping && subscriptionThread == Thread.CurrentThread && !(xDisplay.IsSmartRC && xDisplay.UseControllerProxy))
             {
                 // Read the response from the stream
                 string response = ReadResponseSubscription(stream);
@@ -338,6 +345,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
 
         // Buffer to accumulate the response split in multiple packets
         private readonly StringBuilder responseBuffer = new StringBuilder();
+        private readonly Queue<string> pendingCommands = new Queue<string>();
 
         /// <summary>
         /// Reads a xml response from the Stream
@@ -345,12 +353,17 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
         /// <param name="stream">The network stream to receive response from</param>
         private string ReadResponseSubscription(Stream stream)
         {
+            if (pendingCommands.Count > 0)
+                return pendingCommands.Dequeue();
+
             // Read the response from the stream
             byte[] buffer = new byte[4096];
             // Blocks until data arrives or the 60 s receive timeout set by the subscriber expires.
             // A timeout surfaces as an IOException, which ends this subscription session and makes
             // the outer loop reconnect.
             int bytesRead = stream.Read(buffer, 0, buffer.Length);
+            if (bytesRead == 0)
+                throw new IOException("Connection closed by the display.");
 
             if (bytesRead > 0)
             {
@@ -384,7 +397,9 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
                 if (commands.Count > 0)
                 {
                     // Only the first complete frame from this read is returned. Any later frames
-                    // extracted in the same pass are dropped, not kept for the next call.
+                    // extracted in the same pass are kept for the next calls.
+                    for (int i = 1; i < commands.Count; i++)
+                        pendingCommands.Enqueue(commands[i]);
                     return commands[0];
                 }
             }
