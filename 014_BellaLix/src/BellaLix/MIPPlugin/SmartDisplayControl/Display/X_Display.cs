@@ -669,8 +669,8 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
             systeminit.SetAttribute("request", "control");
             systeminit.SetAttribute("monitorid", this.SystemScreenIndex.ToString());
             systeminit.SetAttribute("function", command);
-            systeminit.SetAttribute("x", relativeX.ToString());
-            systeminit.SetAttribute("y", relativeY.ToString());
+            systeminit.SetAttribute("x", relativeX.ToString(CultureInfo.InvariantCulture));
+            systeminit.SetAttribute("y", relativeY.ToString(CultureInfo.InvariantCulture));
             systeminit.SetAttribute("isrelative", isRelative.ToString());
             videowallcommand.AppendChild(systeminit);
             return cmd;
@@ -1904,7 +1904,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
                                     Item camItem = VideoOS.Platform.Configuration.Instance.GetItem(camId, Kind.Camera);
                                     // Playback entries are shown as text labels built from the
                                     // camera name plus an optional play time.
-                                    label = label + "Playback loop:\n" + camItem.Name;
+                                    label = label + "Playback loop:\n" + camItem?.Name;
 
                                     if (viewItem.Attributes["playtime"] != null)
                                     {

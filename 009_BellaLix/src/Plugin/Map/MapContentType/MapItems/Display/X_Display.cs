@@ -817,8 +817,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.Display
             systemitCMD.SetAttribute("request", "control");
             systemitCMD.SetAttribute("monitorid", this.SystemScreenIndex.ToString());
             systemitCMD.SetAttribute("function", command);
-            systemitCMD.SetAttribute("x", "" + relativeX);
-            systemitCMD.SetAttribute("y", "" + relativeY);
+            systemitCMD.SetAttribute("x", relativeX.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            systemitCMD.SetAttribute("y", relativeY.ToString(System.Globalization.CultureInfo.InvariantCulture));
             systemitCMD.SetAttribute("isrelative", "" + isRelative);
 
             videowallcommand.AppendChild(systemitCMD);
