@@ -52,8 +52,8 @@ namespace SELRANO.Milestone.SmartXDisplay.UI.ViewerControls
         { 
             get 
             {
-                // Both parts default to Bold, so "Italic" alone gives Bold|Italic and only
-                // "Regular|Regular" gives plain Regular, since Regular is zero.
+                // A single part gives its own style, so "Italic" alone gives Italic and
+                // "Regular" gives Regular.
                 FontStyle f1 = FontStyle.Bold;
                 FontStyle f2 = FontStyle.Bold;
                 String[] fontStyles = fontStyle.Split('|');
@@ -79,7 +79,7 @@ namespace SELRANO.Milestone.SmartXDisplay.UI.ViewerControls
                 }
                 
             	// Parts after the second are ignored.
-            	return f1|f2; 
+            	return fontStyles.Length > 1 ? f1|f2 : f1; 
             } 
         }
     }

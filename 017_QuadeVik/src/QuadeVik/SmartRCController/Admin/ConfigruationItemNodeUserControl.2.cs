@@ -351,9 +351,9 @@ namespace QuadeVik.SmartRCController.Admin
 		/// <summary>
 		/// Reads a style string stored as tokens joined by "|" and looks at only the first two
 		/// tokens. Each token starts as Bold and becomes Italic or Regular only on a
-		/// case-insensitive match, so an unknown or missing token counts as Bold. Examples:
-		/// "Italic" gives Bold|Italic, "Regular|Italic" gives Italic, "Bold|Italic" gives
-		/// Bold|Italic.
+		/// case-insensitive match, so an unknown token counts as Bold; a single token gives its own
+		/// style. Examples: "Italic" gives Italic, "Regular|Italic" gives Italic, "Bold|Italic"
+		/// gives Bold|Italic.
 		/// </summary>
 		private System.Drawing.FontStyle parseFontStyle(string fontStyle)
 		{
@@ -382,9 +382,8 @@ namespace QuadeVik.SmartRCController.Admin
 					fontStyle3 = System.Drawing.FontStyle.Regular;
 				}
 			}
-			// Regular is zero in FontStyle, so ORing it adds nothing. A value other than Bold only
-			// comes out when both parts avoid Bold.
-			return fontStyle2 | fontStyle3;
+			// Regular is zero in FontStyle, so ORing it adds nothing.
+			return array.Length > 1 ? fontStyle2 | fontStyle3 : fontStyle2;
 		}
 
 		/// <summary>

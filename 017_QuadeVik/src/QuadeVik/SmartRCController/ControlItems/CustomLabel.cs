@@ -71,7 +71,7 @@ namespace QuadeVik.SmartRCController.ControlItems
                 }
 
                 // Return bitwise OR to allow you have multiple styles like "BoldItalic"
-                return f1 | f2;
+                return splitStyles.Length > 1 ? f1 | f2 : f1;
             }
         }
     }

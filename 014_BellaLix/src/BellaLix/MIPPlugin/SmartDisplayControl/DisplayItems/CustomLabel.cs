@@ -85,7 +85,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.DisplayItems
                         }
                     }
                 }                
-                return (style | style1);
+                return aux.Length > 1 ? (style | style1) : style;
 
             }
         }

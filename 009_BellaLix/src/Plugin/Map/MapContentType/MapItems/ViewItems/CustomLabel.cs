@@ -72,8 +72,8 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.ViewItems
         /// <summary>
         /// Parses FontStyleString as up to two names split by "|", for example "Italic|Regular".
         /// Each part is Italic or Regular, ignoring case, and anything else counts as Bold. Parts
-        /// after the second are ignored. The two results are OR'd, so "Italic" alone gives
-        /// Italic|Bold.
+        /// after the second are ignored. The two results are OR'd; a single part, such as "Italic"
+        /// alone, gives its own style.
         /// </summary>
         public FontStyle FontStyle
         {
@@ -103,7 +103,7 @@ namespace BellaLix.Plugin.Map.MapContentType.MapItems.ViewItems
                     }
                 }
 
-                return retVal | retVal2;
+                return splitFontStyle.Length > 1 ? retVal | retVal2 : retVal;
             }
         }
 
