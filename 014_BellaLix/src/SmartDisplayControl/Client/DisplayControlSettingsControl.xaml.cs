@@ -488,7 +488,7 @@ namespace SmartDisplayControl.Client
 
                     // Setting this raises the Smart RC handler, which resets visibility.
                     // Visibility is therefore adjusted again afterwards.
-                    _Chk_IsSmartRC.IsChecked = true;
+                    _Chk_IsSmartRC.IsChecked = xd.IsSmartRC;
                     _Chk_UseControllerProxy.IsChecked = xd.UseControllerProxy;
                     _CmbTargetRCInstance.Text = xd.TargetControllerInstance ?? "";
 
