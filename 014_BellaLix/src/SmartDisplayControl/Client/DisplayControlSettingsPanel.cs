@@ -193,13 +193,13 @@ namespace SmartDisplayControl.Client
                         {
                             if (!machineOverride)
                             {
-                                _ctrl.IsHavingChanges = false;
                                 _BgPlugin.SetProperty("Enable", _ctrl.DisplayControllerEnabled.ToString());
                                 _BgPlugin.SetProperty("scale", _ctrl.DisplayScale.ToString(CultureInfo.InvariantCulture));
                                 _BgPlugin.SetProperty("HideUnauthorized", _ctrl.HideUnauthorizedDisplays.ToString());
                                 _BgPlugin.SaveProperties(true);
                                 LocalSettings.Instance.MachineDependent = false;
                                 LocalSettings.Instance.SaveLocalSettings();
+                                _ctrl.IsHavingChanges = false;
                             }
                             else
                             {
@@ -212,8 +212,11 @@ namespace SmartDisplayControl.Client
                         }
 
                     }
-                    catch (Exception)
-                    { }
+                    catch (Exception ex)
+                    {
+                        errorMessage = ex.Message;
+                        return false;
+                    }
                 }
 
                 //send message that the settings have changed!
@@ -221,8 +224,7 @@ namespace SmartDisplayControl.Client
             }
             catch (Exception)
             {
-                // Reached only when sending the update fails. Save errors above are swallowed, so
-                // those still return true, and errorMessage stays empty in every case.
+                // Reached only when sending the update fails; errorMessage stays empty in this case.
                 return false;
             }
 
