@@ -134,8 +134,8 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
             get
             {
                 // Each of up to two "|" parts is matched case-insensitively to Italic or Regular,
-                // and any other text counts as Bold. A missing second part also counts as Bold, so
-                // "Italic" yields Italic|Bold and "Regular" yields Bold, because Regular is 0.
+                // and any other text counts as Bold. A single part gives its own style, so
+                // "Italic" yields Italic and "Regular" yields Regular.
                 FontStyle fontStyle1 = FontStyle.Bold;
                 FontStyle fontStyle2 = FontStyle.Bold;
 
@@ -155,7 +155,7 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
                         fontStyle2 = FontStyle.Regular;
                 }
 
-                return fontStyle1 | fontStyle2;
+                return t.Length > 1 ? fontStyle1 | fontStyle2 : fontStyle1;
             }
         }
 

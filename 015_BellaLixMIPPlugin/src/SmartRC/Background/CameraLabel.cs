@@ -129,6 +129,10 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                         styleValue2 = System.Drawing.FontStyle.Regular;
                     }
                 }
+                else
+                {
+                    styleValue2 = styleValue1;
+                }
 
                 return styleValue1 | styleValue2;
             }
