@@ -49,8 +49,8 @@ namespace BellaLix.MIPPlugin.SmartRC.Background.Export
 
         public void Close()
         {
-            // The loop checks the flag only between jobs, so Join waits for the export currently
-            // running to finish.
+            // The loop checks the flag between jobs and while an export has not started, so Join
+            // waits for an export in progress to finish.
             _stop = true;
             if (_thread != null)
                 _thread.Join();
@@ -186,12 +186,13 @@ namespace BellaLix.MIPPlugin.SmartRC.Background.Export
 
                     if (ret)
                     {
-                        // Waits for the exporter to report progress above zero. There is no
-                        // timeout, so the thread blocks here for as long as Progress stays at 0.
-                        while (_exporter.Progress == 0)
+                        // Waits for the exporter to report progress above zero, an error, or a
+                        // stop request.
+                        while (_exporter.Progress == 0 && _exporter.LastError == 0 && !_stop)
                         {
                             Thread.Sleep(100);
                         }
+                        cur = _exporter.Progress;
                         curErr = _exporter.LastError;
                         while (_exporter.Progress < 100 && _exporter.Progress>0)
                         {
