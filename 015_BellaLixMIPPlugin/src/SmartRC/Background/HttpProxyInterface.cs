@@ -89,6 +89,10 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
             {
                 return "NOK failed:" + e.Message;
             }
+            catch (TaskCanceledException e)
+            {
+                return "NOK failed:" + e.Message;
+            }
         }
     }
 }
