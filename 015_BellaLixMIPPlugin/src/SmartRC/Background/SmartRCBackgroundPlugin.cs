@@ -131,7 +131,8 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
             // These comparisons must be taken before the new values are assigned below, otherwise
             // every difference would read as unchanged.
             Boolean StartRestopListening = (Enabled != _httpServer.IsEnabled);
-            Boolean httpSettingsNeedsRestart = (httpEnabled != _httpServer.HttpEnabled) || (xmlEnabled != _httpServer.XMLEnabled);
+            Boolean httpSettingsNeedsRestart = (httpEnabled != _httpServer.HttpEnabled) || (xmlEnabled != _httpServer.XMLEnabled)
+                || (isSSL != _httpServer.UseSSL) || (certPath != _httpServer.CertPath) || (certPass != _httpServer.CertPass);
 
 
             _httpServer.AdditionalWebSpaceDir = additionalWebSpaceDir;
