@@ -70,6 +70,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                     {
                         if (item.FQID.ObjectId.ToString().Equals(screenFQID.ObjectIdString))
                         {
+                            windowFQID = item.FQID;
                             messageToSend = "SetViewInWindow";
                             windowFound = true;
                             if (screenFQID.ObjectId.Equals(screenFQID.Kind))
@@ -370,11 +371,11 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                             Item itemToMove = null;
 
                             // A GUID id is preferred for finding the preset, and lookup by name is
-                            // used otherwise. A non-empty Id that is not a GUID makes new Guid
-                            // throw here.
-                            if (!cView.Id.Equals(string.Empty) && !cView.Id.Equals(Guid.Empty))
+                            // used otherwise. An Id that is not a GUID also falls back to the
+                            // name lookup.
+                            if (Guid.TryParse(cView.Id, out Guid ptzCameraGuid) && ptzCameraGuid != Guid.Empty)
                             {
-                                itemToMove = getPresetOfCamera(new Guid(cView.Id), cView.PtzPosition);
+                                itemToMove = getPresetOfCamera(ptzCameraGuid, cView.PtzPosition);
                             }
                             else
                             {
@@ -944,9 +945,9 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                             //also move the PTZ to the correct position
                             Item itemToMove = null;
 
-                            if (!cView.Id.Equals(string.Empty) && !cView.Id.Equals(Guid.Empty))
+                            if (Guid.TryParse(cView.Id, out Guid ptzCameraGuid) && ptzCameraGuid != Guid.Empty)
                             {
-                                itemToMove = getPresetOfCamera(new Guid(cView.Id), cView.PtzPosition);
+                                itemToMove = getPresetOfCamera(ptzCameraGuid, cView.PtzPosition);
                             }
                             else
                             {
