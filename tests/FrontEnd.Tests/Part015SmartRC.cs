@@ -213,6 +213,14 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void A_carousel_reports_its_show_times_in_milliseconds_as_it_was_given()
+        {
+            HTTPServer server = Start();
+            Assert.Equal("OK", Xml(server, "live", 1, "<matrixcommand videolayout=\"-1\"><viewItem type=\"carroussel\"><carrousselItem id=\"" + Parking + "\" time=\"5000\"/></viewItem></matrixcommand>"));
+            Assert.Contains("<carrousselItem id=\"" + Parking + "\" time=\"5000\" />", Xml(server, "systeminfo", 1));
+        }
+
+        [Fact]
         public void A_source_reason_repeated_within_seconds_is_not_executed_again()
         {
             HTTPServer server = Start();

@@ -18,6 +18,7 @@ using BellaLix.MIPPlugin.SmartRC.Background.Export;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using System.Security;
 
 namespace BellaLix.MIPPlugin.SmartRC.Background
 {
@@ -119,10 +120,10 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
             DateTime startTime = DateTime.Now.AddDays(-1);
             int intervalInMin = 6;
 
-            // This value is 600,000,000, which is one minute in microseconds, not in ticks. For 6
-            // blocks of 60 minutes, intervallTicks = 360 × 600,000,000 = 216,000,000,000 µs, which
+            // This value is 60,000,000, which is one minute in microseconds, not in ticks. For 6
+            // blocks of 60 minutes, intervallTicks = 360 × 60,000,000 = 21,600,000,000 µs, which
             // is 6 hours.
-            long microSekTicks = 600000000; // 1 minute in ticks
+            long microSekTicks = 60000000; // 1 minute in microseconds
             long intervallTicks = intervalInMin * 60 * microSekTicks;
 
             // Durchsuchung in 6-Stunden-Blöcken
@@ -514,7 +515,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                 view_layoutcount = mItem.Layout.Length.ToString();
             }
 
-            displayInfoStringBuilder.AppendLine("<cameralist layoutcount=\"" + view_layoutcount + "\" name=\"" + view_name + "\">");
+            displayInfoStringBuilder.AppendLine("<cameralist layoutcount=\"" + view_layoutcount + "\" name=\"" + SecurityElement.Escape(view_name) + "\">");
             foreach (Item item in currentViewItemsList)
             {
                 if (!(cameraindex < 0))
@@ -524,9 +525,9 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                     {
                         string cameraIdTxt = item.Properties["CameraId"];
                         var camera = Configuration.Instance.GetItem(new Guid(cameraIdTxt), Kind.Camera);
-                        // camera.Name and the other values are put in without XML escaping, so
-                        // quotes or angle brackets in names would break the document.
-                        displayInfoStringBuilder.AppendLine("<camera type=\"camera\" name=\"" + camera.Name + "\" id=\"" + cameraIdTxt + "\" index=\"" + cameraindex + "\" />");
+                        // camera.Name is XML-escaped so that quotes or angle brackets in names
+                        // do not break the document.
+                        displayInfoStringBuilder.AppendLine("<camera type=\"camera\" name=\"" + SecurityElement.Escape(camera.Name) + "\" id=\"" + cameraIdTxt + "\" index=\"" + cameraindex + "\" />");
                     }
                     catch (Exception ex)
                     {
@@ -561,7 +562,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                                 StringBuilder carousselBuilder = new StringBuilder();
                                 XmlDocument value_pt = new XmlDocument();
                                 value_pt.LoadXml(item.Properties["carousel-item"]);
-                                carousselBuilder.AppendLine("<camera type=\"carroussel\" name=\"" + item.Name + "\" id=\"" + carrouselIdTxt + "\" index=\"" + cameraindex + "\" >");
+                                carousselBuilder.AppendLine("<camera type=\"carroussel\" name=\"" + SecurityElement.Escape(item.Name) + "\" id=\"" + carrouselIdTxt + "\" index=\"" + cameraindex + "\" >");
                                 var carrouselItems = value_pt.SelectSingleNode("carousel-items").SelectNodes("carousel-item");
                                 foreach (XmlNode carouselItem in carrouselItems)
                                 {
@@ -571,7 +572,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                                     try
                                     {
                                         var item_name = Configuration.Instance.GetItem(guid, Kind.Camera).Name;
-                                        carousselBuilder.Append("name=\"" + item_name + "\" ");
+                                        carousselBuilder.Append("name=\"" + SecurityElement.Escape(item_name) + "\" ");
                                     }
                                     catch (Exception ex2)
                                     {
@@ -595,7 +596,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                         // Items that are neither a camera nor a carousel are still listed, with an
                         // empty GUID, so that index positions stay aligned with the layout.
                         if (!found_carousel) //neither a camera nor a carroussel
-                            displayInfoStringBuilder.AppendLine("<camera name=\"" + item.Name + "\" id=\"" + Guid.Empty + "\" index=\"" + cameraindex + "\"  />");
+                            displayInfoStringBuilder.AppendLine("<camera name=\"" + SecurityElement.Escape(item.Name) + "\" id=\"" + Guid.Empty + "\" index=\"" + cameraindex + "\"  />");
                     }
                 }
                 // The index advances for skipped items too, so it always tracks the child
@@ -862,7 +863,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                 matrixStringBuilder.Append("<matrixcommand videolayout=\"-2\" ");
                 if (mItem != null)
                 {
-                    matrixStringBuilder.Append(" viewname=\"" + mItem.Name + "\" viewid=\"" + mItem.FQID.ObjectId.ToString() + "\" >");
+                    matrixStringBuilder.Append(" viewname=\"" + SecurityElement.Escape(mItem.Name) + "\" viewid=\"" + mItem.FQID.ObjectId.ToString() + "\" >");
                 }
                 else
                 {
@@ -917,9 +918,13 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                                         {
                                             // An empty carousel show-time defaults to "10000"
                                             // here, a millisecond value. Non-empty times are
-                                            // passed through unconverted, unlike in
+                                            // converted from seconds to milliseconds, as in
                                             // getCurrentDisplayed.
                                             _seconds = "10000";
+                                        }
+                                        else
+                                        {
+                                            _seconds = (int.Parse(_seconds) * 1000).ToString();
                                         }
                                         matrixStringBuilder.Append("<carrousselItem id=\"" + _id + "\" time=\"" + _seconds + "\" /> ");
                                     }
@@ -958,7 +963,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                             matrixStringBuilder.Append("<viewItem type=\"html\" websiteurl=\"" + weburl + "\"  />");
                         }
                         else
-                            matrixStringBuilder.Append("<viewItem type=\"unknown\" name=\"" + viewItem.Name + "\" id=\"" + viewItem.FQID.ObjectId.ToString() + "\"  />");
+                            matrixStringBuilder.Append("<viewItem type=\"unknown\" name=\"" + SecurityElement.Escape(viewItem.Name) + "\" id=\"" + viewItem.FQID.ObjectId.ToString() + "\"  />");
                     }
                     catch (Exception ex)
                     {
