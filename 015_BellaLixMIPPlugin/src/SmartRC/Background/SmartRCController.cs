@@ -726,9 +726,8 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
             }
         }
         /// <summary>
-        /// The reason is checked here and again in the overload it calls, and the first check has
-        /// already stored the reason with the current time, so the second call, coming within the
-        /// window, returns true and the view is not switched on this path.
+        /// The reason is checked here only; the overload it calls receives an empty reason, so the
+        /// reason stored by this check does not stop the switch.
         /// </summary>
         internal bool switchToView(string viewName, int scrIndex, bool storeActualView, bool resetNewSelectedView, bool onlyStoreConfigurationView, int timeToShow, string sourceReason, bool playSound)
         {
@@ -742,7 +741,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
             {
                 return false;
             }
-            return switchToView(viewItem, scrIndex, storeActualView, resetNewSelectedView, onlyStoreConfigurationView, timeToShow, sourceReason, playSound);
+            return switchToView(viewItem, scrIndex, storeActualView, resetNewSelectedView, onlyStoreConfigurationView, timeToShow, string.Empty, playSound);
         }
 
         internal bool switchToView(VideoOS.Platform.Item viewItem, int scrIndex, bool storeActualView, bool resetNewSelectedView, bool onlyStoreConfigurationView, int timeToShow, string sourceReason, bool playSound)
