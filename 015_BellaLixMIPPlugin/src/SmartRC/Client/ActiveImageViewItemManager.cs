@@ -133,12 +133,16 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
 
         /// <summary>
         /// Matches the stored text against ImageLayout names, ignoring case. An unknown text falls
-        /// back to Center. A null text throws.
+        /// back to Center, as does a null text.
         /// </summary>
         public ImageLayout ImageLayout
         {
             get
             {
+                if (_imageLayout == null)
+                {
+                    return ImageLayout.Center;
+                }
                 if (_imageLayout.ToLower().Equals(ImageLayout.None.ToString().ToLower()))
                 {
                     return ImageLayout.None;
@@ -165,10 +169,10 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
             {
                 return _cameraLabel;
             }
-            // Only the serialized form is stored here. The getter keeps returning the old object
-            // until the properties are loaded again.
+            // The object is kept in the field and its serialized form is stored as a property.
             set
             {
+                _cameraLabel = value;
                 Background.XmlSerializationTask<Background.CameraLabel> serializer = new Background.XmlSerializationTask<Background.CameraLabel>();
                 String x = serializer.SerializeObjectToString(value);
 
