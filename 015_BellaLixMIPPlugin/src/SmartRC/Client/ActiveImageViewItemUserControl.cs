@@ -39,6 +39,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
 
         private void showImage()
         {
+            Image shown = BackgroundImage;
             try
             {
                 BackgroundImage = string.IsNullOrEmpty(_viewItemManager.ImagePath) ? null : new Bitmap(_viewItemManager.ImagePath);
@@ -49,6 +50,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                 BackgroundImage = null;
                 Logging.Logging.getLoggingInstance().printOut("Active image " + _viewItemManager.ImagePath + ": " + ex.Message);
             }
+            shown?.Dispose();
             Invalidate();
         }
 

@@ -62,7 +62,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                 }
                 else
                 {
-                    _imageBox.Source = CreateImageSourceFromImage(image);
+                    using (image) { _imageBox.Source = CreateImageSourceFromImage(image); }
                     if (_viewItemManager.ImageLayout == ImageLayout.Stretch)
                     {
                         _imageBox.Stretch = System.Windows.Media.Stretch.Fill;
