@@ -64,6 +64,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
 
         private bool playLoopEnabled = true;
         private object _playbackTimeReceiver = null;
+        private double? _videoPanelBaseHeight = null;
 
         /// <summary>
         /// The icons are converted before InitializeComponent so they exist before any caption
@@ -311,9 +312,13 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                         _LblStatus.Visibility = Visibility.Visible;
                         _PanelVideoControl.Visibility = Visibility.Visible;
                         _PanelPlaybackControl.Visibility = Visibility.Hidden;
-                        // This adds the playback panel height to the video panel height each time
-                        // live mode is applied, so repeated switches keep growing it.
-                        _PanelVideoControl.Height = _PanelVideoControl.Height + _PanelPlaybackControl.Height;
+                        // This adds the playback panel height to the original video panel height,
+                        // so repeated switches give the same result.
+                        if (_videoPanelBaseHeight == null)
+                        {
+                            _videoPanelBaseHeight = _PanelVideoControl.Height;
+                        }
+                        _PanelVideoControl.Height = _videoPanelBaseHeight.Value + _PanelPlaybackControl.Height;
 
                         // Digital zoom is turned on only when the camera reports PTZ as "no". For
                         // PTZ cameras it stays off so mouse PTZ handles the drag.
@@ -340,6 +345,10 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                         _LblStatus.Visibility = Visibility.Visible;
                         _PanelVideoControl.Visibility = Visibility.Visible;
                         _PanelPlaybackControl.Visibility = Visibility.Visible;
+                        if (_videoPanelBaseHeight != null)
+                        {
+                            _PanelVideoControl.Height = _videoPanelBaseHeight.Value;
+                        }
 
                         // The playback controller is created once per tile and reused on later
                         // mode switches. Close releases it.
@@ -364,7 +373,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                         imageViewerControl.Selected = true;
                         // The loop spans PlayTime minus LoopSecondsBefore to PlayTime plus
                         // LoopSecondsAfter. For example, with 10 and 5 at 12:00:00 it runs
-                        // 11:59:50 to 12:00:05. Only start is converted to UTC.
+                        // 11:59:50 to 12:00:05. Both start and end are converted to UTC.
                         if (previewType == PreviewType.playloop)
                         {
                             bool hasLoop = false;
@@ -374,7 +383,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Client
                             cTime = cTime.AddSeconds(_viewItemManager.LoopSecondsBefore * -1);
                             start = cTime.ToUniversalTime();
                             cTime = _viewItemManager.PlayTime;
-                            end = cTime.AddSeconds(_viewItemManager.LoopSecondsAfter);
+                            end = cTime.AddSeconds(_viewItemManager.LoopSecondsAfter).ToUniversalTime();
                             // With both offsets at zero, playback just starts at PlayTime and no
                             // sequence is set.
                             if (_viewItemManager.LoopSecondsBefore > 0 || _viewItemManager.LoopSecondsAfter > 0)
