@@ -221,6 +221,26 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void A_log_line_that_cannot_be_written_is_given_up_after_one_retry()
+        {
+            // The log folder is missing: the write is retried once and then dropped, instead of
+            // recursing until the stack overflows.
+            BellaLix.MIPPlugin.SmartRC.Logging.Logging log = BellaLix.MIPPlugin.SmartRC.Logging.Logging.getLoggingInstance();
+            log.printOut("log set up");
+            FieldInfo folder = typeof(BellaLix.MIPPlugin.SmartRC.Logging.Logging).GetField("logDirectory", BindingFlags.Instance | BindingFlags.NonPublic);
+            object logDirectory = folder.GetValue(log);
+            folder.SetValue(log, Path.Combine(Path.GetTempPath(), "frontend-tests-no-such-folder", "logs") + Path.DirectorySeparatorChar);
+            try
+            {
+                log.printOut("door alarm");
+            }
+            finally
+            {
+                folder.SetValue(log, logDirectory);
+            }
+        }
+
+        [Fact]
         public void A_source_reason_repeated_within_seconds_is_not_executed_again()
         {
             HTTPServer server = Start();

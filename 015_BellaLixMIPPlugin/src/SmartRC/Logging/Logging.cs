@@ -18,6 +18,7 @@ namespace BellaLix.MIPPlugin.SmartRC.Logging
         string logDirectory;
         private int _KeepLogFilesForDays = 7;
         private bool _LoggerInitialized = false;
+        private bool _RetryingWrite = false;
 
         DateTime currentDateTime;
 
@@ -223,8 +224,19 @@ namespace BellaLix.MIPPlugin.SmartRC.Logging
                     }
                     catch (Exception ex)
                     {
-                        printOut(ex.Message + " try again...", true, true);
-                        printOut(toPrint, isLog, true);
+                        if (!_RetryingWrite)
+                        {
+                            _RetryingWrite = true;
+                            try
+                            {
+                                printOut(ex.Message + " try again...", true, true);
+                                printOut(toPrint, isLog, true);
+                            }
+                            finally
+                            {
+                                _RetryingWrite = false;
+                            }
+                        }
                     }
                 }
 
