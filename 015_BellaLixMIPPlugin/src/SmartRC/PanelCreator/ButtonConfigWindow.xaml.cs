@@ -320,7 +320,8 @@ namespace BellaLix.MIPPlugin.SmartRC.PanelCreator
                 // The binding is OneWay, so edits reach the item and _Button.URL only through this
                 // handler.
                 int index = _ListBoxUrls.SelectedIndex;
-                if (index >= 0)
+                ListBoxItem owner = FindParent<ListBoxItem>(box);
+                if (index >= 0 && owner != null && owner.IsSelected)
                 {
                     _ListBoxUrls.Items[index] = box.Text;
                     _Button.URL[index] = PanelPage.Base64Encode(box.Text.Replace("\\", "\\\\"));
