@@ -491,7 +491,7 @@ namespace QuadeVik.SmartRCController.Admin
             foreach (ControlItems.MapViewPoint vp in conf.ViewPoints)
             {
                 TreeNode vpNode = new TreeNode();
-                vpNode.Text = vp.ViewPointName + " --> " + vp.CustomViewLayout.DisplayName;
+                vpNode.Text = vp.ViewPointName + " --> " + vp.CustomViewLayout?.DisplayName;
                 vpNode.Tag = vp;
                 vpNode.ImageIndex = 0;
                 vpNode.SelectedImageIndex = 0;
