@@ -282,20 +282,22 @@ namespace QuadeVik.SmartRCController.AlarmDispatcher
         internal void insertAlarmToQueue(AlarmLine alarm)
         {
             _QueuedAlarmList.Add(new QueuedAlarm(alarm.Id, alarm.Priority));
-            // The queue is trimmed back to 100 only once it exceeds 120, so trimming happens in
-            // batches. Example: 121 entries drop the 21 oldest. The oldest entries are removed
-            // before any priority sort.
-            if (_QueuedAlarmList.Count > 120)
-            {
-                int removeAmount = _QueuedAlarmList.Count - 100;
-                _QueuedAlarmList.RemoveRange(0, removeAmount);
-                Logging.Logging.getLoggingInstance().printOut("Info: Maximum of 100 Alarms in queue detected. Dropping " + removeAmount.ToString() + " Alarms to free up memory and to reduce to max value...", false);
-            }
+            bool prioritized = alarmDispatcherRules.FirstOrDefault().QueueBehavior == QueueBehavior.PrioritizedQueued || alarmDispatcherRules.FirstOrDefault().QueueBehavior == QueueBehavior.PrioritizedQueueOverride;
 
-            if (alarmDispatcherRules.FirstOrDefault().QueueBehavior == QueueBehavior.PrioritizedQueued || alarmDispatcherRules.FirstOrDefault().QueueBehavior == QueueBehavior.PrioritizedQueueOverride)
+            if (prioritized)
             {
                 // OrderBy is stable, so alarms of equal priority keep their arrival order.
                 _QueuedAlarmList = _QueuedAlarmList.OrderBy(o => o.Priority).ToList();
+            }
+
+            // The queue is trimmed back to 100 only once it exceeds 120, so trimming happens in
+            // batches. Example: 121 entries drop 21. In simple mode the oldest entries are removed;
+            // in prioritized modes the least urgent entries at the end of the sorted list are removed.
+            if (_QueuedAlarmList.Count > 120)
+            {
+                int removeAmount = _QueuedAlarmList.Count - 100;
+                _QueuedAlarmList.RemoveRange(prioritized ? _QueuedAlarmList.Count - removeAmount : 0, removeAmount);
+                Logging.Logging.getLoggingInstance().printOut("Info: Maximum of 100 Alarms in queue detected. Dropping " + removeAmount.ToString() + " Alarms to free up memory and to reduce to max value...", false);
             }
         }
 
