@@ -75,6 +75,25 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Alarm_closed_while_it_waits_is_not_shown_on_the_freed_monitor()
+        {
+            Guid shown = Raise("Dispatch", Parking, Kind.Camera, 5, 7);
+            Sent("id=\"" + Parking + "\"");
+            Guid waiting = Raise("Dispatch", Lobby, Kind.Camera, 9, 7);
+            _c.WaitFor(() => Queued(waiting));
+            SendEvent(new Guid("50000000-0000-0000-0000-000000000002"), Kind.TriggerEvent);
+            Sent("request=\"setlayout\" monitorid=\"0\" layout=\"1\"");
+
+            Close(waiting);
+            _c.WaitFor(() => !Queued(waiting));
+            Guid next = Raise("Dispatch", Entrance, Kind.Camera, 5, 7);
+            Assert.Contains("id=\"" + Entrance + "\"", Sent("request=\"live\" monitorid=\"0\""));
+            Close(next);
+            Sent("request=\"setlayout\" monitorid=\"0\" layout=\"1\"");
+            Close(shown);
+        }
+
+        [Fact]
         public void Alarm_scenario_runs_on_the_wall_and_the_monitor_is_restored_when_the_alarm_closes()
         {
             _c.Peer.SendStatus("<displaystatus screens=\"2\"><monitor id=\"1\"><videowallcommand><matrixcommand viewname=\"Before alarm\" viewid=\"" + Guid.NewGuid() + "\" videolayout=\"-1\"><layout><rect x=\"0\" y=\"0\" w=\"1000\" h=\"1000\" /></layout><viewItem type=\"camera\" id=\"" + Parking + "\" /></matrixcommand></videowallcommand></monitor></displaystatus>");

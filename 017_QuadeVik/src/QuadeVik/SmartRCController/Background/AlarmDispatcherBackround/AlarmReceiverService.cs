@@ -35,6 +35,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
         private object _eventCheckMessageCommunication;
 
         private SmartRCControllerConfiguration config;
+        private readonly object dispatchLock = new object();
 
         /// <summary>
         /// Lazily created singleton. The null check is not locked, so two threads calling Instance
@@ -299,6 +300,7 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
                 List<Item> cameras = getAlarmCameraItems(alarmLine, alarm);
                 if (cameras.Count > 0)
                 {
+                    lock (dispatchLock)
                     foreach (SmartRCAlarmDispatcherGroup alarmGroup in config.SmartRCAlarmDispatcherGroups)
                     {
                         // The queue mode of the group's first rule applies to the whole group. A
@@ -410,6 +412,9 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
                                 config.SmartControllerInstanceById(rule.SmartRCId).sendDeactivateAlarmCameraCommand(-1, true, "", null, rule);
                                 Logging.Logging.getLoggingInstance().printOut("Alarm removed from shared monitor rule: " + changedAlarm.AlarmId, false);
                             }
+                            // Covers the case where the closed alarm was still waiting in the
+                            // queue.
+                            alarmGroup.removeAlarmFromQueue(changedAlarm.AlarmId);
                             if (alarmGroup.QueuedAlarmList.Count > 0)
                             {
                                 // The head of the queue is the lowest priority number in
@@ -419,12 +424,12 @@ namespace QuadeVik.SmartRCController.Background.AlarmDispatcherBackround
                                 QueuedAlarm newAlarm = alarmGroup.QueuedAlarmList[0];
                                 AlarmLine alarmLine = getAlarmLine(newAlarm.AlarmId);
                                 Alarm alarm = AlarmListUpdateWatcher.Instance().getAlarm(newAlarm.AlarmId);
-                                alarmGroup.removeAlarmFromQueue(alarmLine.Id);
-                                dispatchAlarmToMonitors(alarm, alarmLine);
+                                alarmGroup.removeAlarmFromQueue(newAlarm.AlarmId);
+                                if (alarmLine != null)
+                                {
+                                    dispatchAlarmToMonitors(alarm, alarmLine);
+                                }
                             }
-                            // Covers the case where the closed alarm was still waiting in the
-                            // queue.
-                            alarmGroup.removeAlarmFromQueue(changedAlarm.AlarmId);
                         }
 
 
