@@ -296,13 +296,10 @@ namespace QuadeVik.SmartRCController.Background.AlarmScenarioBackground
                     // re-activated, so queuing behind the playing item does not restart the wall.
                     if (CurrentlyPlaying != nextUp)
                     {
-                        // A snapshot is taken only when nothing is playing. That happens at the
-                        // start of a cycle, or after the playing alarm was closed.
-                        if (CurrentlyPlaying == null)
-                        {
-                            // First time taking snapshot for a queue cycle
-                            TakeSnapshots(nextUp.Scenario);
-                        }
+                        // A snapshot is taken at the start of a cycle, after the playing alarm was
+                        // closed, and when a new head interrupts the playing one. Monitors already
+                        // recorded are never overwritten.
+                        TakeSnapshots(nextUp.Scenario);
 
                         // CurrentlyPlaying is set before activation, so a later evaluation with
                         // the same head skips it.
