@@ -260,9 +260,8 @@ namespace QuadeVik.SmartRCController.Background
                 AlarmDispatcherBackround.AlarmReceiverService.Instance().Stop();
             }
             catch (Exception exc) { }
-            // Iterates the list from the latest loaded configuration, which is not necessarily the
-            // tracked smartRCInstanceList.
-            foreach (SmartRCControllerInstance rcInstance in config.SmartRCControllerDefinitionList)
+            // Iterates the tracked smartRCInstanceList, which holds the instances that were started.
+            foreach (SmartRCControllerInstance rcInstance in smartRCInstanceList)
             {
                 try
                 {
@@ -326,6 +325,10 @@ namespace QuadeVik.SmartRCController.Background
             {
                 // Expected when a new config change arrives before the delay completes
             }
+            catch (Exception exc)
+            {
+                Logging.Logging.getLoggingInstance().printOut("Ex reloading configuration: " + exc.Message, true);
+            }
         }
         /// <summary>
         /// Stops the REST server, alarm receiver and observers, reloads the configuration, merges
@@ -352,9 +355,15 @@ namespace QuadeVik.SmartRCController.Background
                     }
                 }
 
-                // Unlike the other stops in this method, this call is not wrapped in try/catch. An
-                // exception here aborts the reload and leaves the services stopped.
-                AlarmDispatcherBackround.AlarmReceiverService.Instance().Stop();
+                // An exception here is logged and the reload continues.
+                try
+                {
+                    AlarmDispatcherBackround.AlarmReceiverService.Instance().Stop();
+                }
+                catch (Exception exc)
+                {
+                    Logging.Logging.getLoggingInstance().printOut("Ex stopping Alarm Receiver Service: " + exc.Message, false);
+                }
                 foreach (SmartRCControllerInstance rcInstance in smartRCInstanceList)
                 {
                     try
