@@ -110,15 +110,14 @@ namespace QuadeVik.SmartRCController.ControlItems
                         Size rect_size = new Size(item_width, item_height);
 
                         // Cells taller than wide are made square. Example: a 3x2 grid gives
-                        // 333x500 cells, resized to 333x333, with the first row moved down by
-                        // (1000-666)/2 = 167. Later rows keep their y*500 offsets.
+                        // 333x500 cells, resized to 333x333, with rows stacked at y*333 and all
+                        // moved down by (1000-666)/2 = 167.
                         if (item_height > item_width)
                         {
-                            // make the items square and shift the first row down by half of the spare height
+                            // make the items square and shift all rows down by half of the spare height
                             int rest_pixels = (height_count * item_height) - (item_width * height_count);
                             rect_size.Height = item_width;
-                            if (y == 0)
-                                start_point.Y += rest_pixels / 2;
+                            start_point.Y = y * item_width + rest_pixels / 2;
                         }
                         rect = new Rectangle(start_point, rect_size);
                         rectangles[index] = rect;
