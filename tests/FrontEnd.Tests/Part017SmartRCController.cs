@@ -215,6 +215,16 @@ namespace FrontEnd.Tests
             Assert.Equal(404, _c.Send("POST", "/api/deletepanel?id=" + id, Controller.Admin).Status);
         }
 
+        [Fact]
+        public void Auto_layout_of_twelve_cameras_stacks_its_three_rows_without_overlap()
+        {
+            System.Drawing.Rectangle[] cells = QuadeVik.SmartRCController.ControlItems.Layout.ViewLayoutsConfiguration.getAutoCalculatedLayout(12).Rectangles;
+            Assert.Equal(12, cells.Length);
+            for (int i = 4; i < cells.Length; i++)
+                Assert.Equal(cells[i - 4].Bottom, cells[i].Y);
+            Assert.True(cells[11].Bottom <= 1000);
+        }
+
         private static string Status(int monitor, string view, string camera, string rects)
         {
             return "<displaystatus screens=\"2\"><monitor id=\"" + monitor + "\"><videowallcommand><matrixcommand viewname=\"" + view + "\" viewid=\"" + Guid.NewGuid() + "\" videolayout=\"-1\"><layout>" + rects

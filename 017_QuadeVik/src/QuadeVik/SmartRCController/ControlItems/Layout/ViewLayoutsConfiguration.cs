@@ -144,7 +144,10 @@ namespace QuadeVik.SmartRCController.ControlItems.Layout
             byte[] imageBytes = Convert.FromBase64String(base64String);
             using (var ms = new MemoryStream(imageBytes, 0, imageBytes.Length))
             {
-                return Image.FromStream(ms, true);
+                using (Image streamImage = Image.FromStream(ms, true))
+                {
+                    return new Bitmap(streamImage);
+                }
             }
         }
 
@@ -200,18 +203,15 @@ namespace QuadeVik.SmartRCController.ControlItems.Layout
                         Point startPoint = new Point(x * correctedWidth, y * correctedHeight);
                         Size size = new Size(correctedWidth, correctedHeight);
 
-                        // Only when there are fewer rows than columns: cells become square and
-                        // only the first row moves down by half the spare height. For 3x2, cells
+                        // Only when there are fewer rows than columns: cells become square, rows
+                        // stack without gaps and all move down by half the spare height. For 3x2, cells
                         // of 333x500 become 333x333 and plus = 2*500 - 2*333 = 334. Row 0 then
                         // starts at 167 and row 1 at 500, ending at 833.
                         if (correctedHeight > correctedWidth)
                         {
                             var plus = height * correctedHeight - correctedWidth * height;
                             size.Height = correctedWidth;
-                            if (y == 0)
-                            {
-                                startPoint.Y = startPoint.Y + plus / 2;
-                            }
+                            startPoint.Y = y * correctedWidth + plus / 2;
                         }
                         rect[pos] = new Rectangle(startPoint, size);
                         pos++;
@@ -367,7 +367,7 @@ namespace QuadeVik.SmartRCController.ControlItems.Layout
         public string LayoutXmlString()
         {
             System.Text.StringBuilder layoutXmlString = new System.Text.StringBuilder();
-            layoutXmlString.AppendLine("\t<viewlayout name=\"" + _DisplayName + "\" guid=\"" + Id.ToString() + "\">");
+            layoutXmlString.AppendLine("\t<viewlayout name=\"" + System.Security.SecurityElement.Escape(_DisplayName) + "\" guid=\"" + Id.ToString() + "\">");
             foreach (Rectangle rect in Rectangles)
             {
                 layoutXmlString.AppendLine("\t\t<rect x=\"" + rect.X.ToString() + "\" y=\"" + rect.Y.ToString() + "\" w=\"" + rect.Width.ToString() + "\" h=\"" + rect.Height.ToString() + "\" />");
