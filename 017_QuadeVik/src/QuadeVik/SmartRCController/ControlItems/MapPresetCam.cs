@@ -76,6 +76,12 @@ namespace QuadeVik.SmartRCController.ControlItems
                     return;
                 }
 
+                // A different preset replaces the Guid held for the previous one.
+                if (presetId != Guid.Empty && !string.Equals(PresetName, value, StringComparison.OrdinalIgnoreCase))
+                {
+                    presetId = Guid.Empty;
+                }
+
                 _legacyPresetName = value;
 
                 // Automatically attempt to resolve the name back into the GUID
