@@ -53,6 +53,8 @@ namespace QuadeVik.SmartRCController.ControlItems
 
             ObserverRunning = true;
             cts = new CancellationTokenSource();
+            var token = cts.Token;
+            var previous = observerTask;
 
             // The init command goes out on its own short connection, not on the subscription
             // socket. It is skipped while a tunnel is active.
@@ -61,8 +63,13 @@ namespace QuadeVik.SmartRCController.ControlItems
                 SendCommandXml(xDisplay.ServerUrl, createInitializationXmlCommand().InnerXml);
             }
 
-            observerTask = Task.Factory.StartNew(() => ObserverLoop(cts.Token),
-                                                 cts.Token,
+            observerTask = Task.Factory.StartNew(() =>
+                                                 {
+                                                     // Runs only after the previous loop has left, so responseBuffer has one reader.
+                                                     try { previous?.Wait(); } catch (AggregateException) { }
+                                                     ObserverLoop(token);
+                                                 },
+                                                 token,
                                                  TaskCreationOptions.LongRunning,
                                                  TaskScheduler.Default);
         }
@@ -129,8 +136,8 @@ namespace QuadeVik.SmartRCController.ControlItems
             }
 
             // Also reached after Stop, so ObserverRunning ends false even when Stop raced with the
-            // loop.
-            ObserverRunning = false;
+            // loop. A loop already replaced by a newer start leaves the flag alone.
+            if (token == cts?.Token) ObserverRunning = false;
         }
 
         #endregion
