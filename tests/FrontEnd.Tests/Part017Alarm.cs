@@ -18,8 +18,9 @@ namespace FrontEnd.Tests
     /// <summary>
     /// Part 017's alarm side as the Event Server runs it: alarms added to the host's alarm service
     /// are dispatched to the SmartRC (registered over the tunnel) by a dispatcher rule on monitor 0
-    /// (prioritized queue, category 7, cleared by the event "Alarm Off"); "Pop-up" alarms of Camera
-    /// Lobby run a scenario on monitor 1 (strict priority queue); the alarm routes answer over REST.
+    /// (prioritized queue, category 7, cleared by the event "Alarm Off") and share monitor 1's 4x4
+    /// view (category 8); "Pop-up" alarms of Camera Lobby run a scenario on monitor 1 (strict
+    /// priority queue); the alarm routes answer over REST.
     /// </summary>
     [Collection("VideoOS host")]
     public class Part017Alarm : IClassFixture<Part017Alarm.AlarmController>
@@ -124,6 +125,24 @@ namespace FrontEnd.Tests
             Assert.Equal(2, ScenarioAlarmManager.Instance.GetQueuePosition(low));
             Close(high);
             Close(low);
+        }
+
+        [Fact]
+        public void Alarms_shared_in_a_four_by_four_view_fill_a_cell_each()
+        {
+            Guid[] alarms = new Guid[5];
+            for (int i = 0; i < alarms.Length; i++)
+            {
+                alarms[i] = Raise("Share", Entrance, Kind.Camera, 3, 8);
+                Assert.Contains("index=\"" + i + "\"", Sent("monitorid=\"1\""));
+            }
+            foreach (Guid alarm in alarms)
+            {
+                // Each close empties its cell: a layout and a live command.
+                Close(alarm);
+                Sent("monitorid=\"1\"");
+                Sent("monitorid=\"1\"");
+            }
         }
 
         [Fact]
@@ -248,7 +267,8 @@ namespace FrontEnd.Tests
         public sealed class AlarmController : Part017SmartRCController.Controller
         {
             public AlarmController() : base(" Scenario_Alarm_Behavior=\"StrictPriorityQueue\"",
-                "<DispatcherRules><rule ruleId=\"c0000000-0000-0000-0000-000000000017\" enabled=\"true\" monitorindex=\"0\" behavior=\"1\" dispatchbehavior=\"3\" categoryfilter=\"7;\" clearmonitoreventid=\"50000000-0000-0000-0000-000000000002\" /></DispatcherRules>",
+                "<DispatcherRules><rule ruleId=\"c0000000-0000-0000-0000-000000000017\" enabled=\"true\" monitorindex=\"0\" behavior=\"1\" dispatchbehavior=\"3\" categoryfilter=\"7;\" clearmonitoreventid=\"50000000-0000-0000-0000-000000000002\" />"
+                + "<rule ruleId=\"c0000000-0000-0000-0000-000000000018\" enabled=\"true\" monitorindex=\"1\" behavior=\"0\" dispatchbehavior=\"4\" viewcolumns=\"2\" categoryfilter=\"8;\" /></DispatcherRules>",
                 "<scenarios><scenarioinfo scenarioname=\"Lobby alarm\" scenariodesc=\"\" scenarioid=\"d0000000-0000-0000-0000-000000000017\" alarmid=\"" + Lobby + "\" alarmfiltertext=\"Pop-up\" alarmpopupenabled=\"true\">"
                 + "<scenariomonitorinfo scenariomonitorid=\"b0000000-0000-0000-0000-000000000017\" scenariomonitornumber=\"1\" scenarioviewpointid=\"" + Guid.Empty + "\" scenariosystemviewid=\"60000000-0000-0000-0000-000000000002\" /></scenarioinfo></scenarios>")
             {

@@ -413,10 +413,9 @@ namespace QuadeVik.SmartRCController.Event
                         }
                         else
                         {                            
-                            // The slot count is ViewColumns squared. This is not the 4/9/16 layout
-                            // used when sending, so for ViewColumns 1 there is a single slot while
-                            // a 3x3 grid is sent.
-                            SmartRCAlarmViewStatus s = new SmartRCAlarmViewStatus(rule.ViewColumns * rule.ViewColumns);
+                            // The slot count matches the 4/9/16 layout used when sending:
+                            // ViewColumns 1 gives 9 slots, 2 gives 16, any other value 4.
+                            SmartRCAlarmViewStatus s = new SmartRCAlarmViewStatus(rule.ViewColumns);
                             viewIndex = s.addAlarmLine(alarmLine.Id);
                             this._AlarmQueueShareInView.Add(rule, s);                            
                         }
@@ -471,7 +470,7 @@ namespace QuadeVik.SmartRCController.Event
                 rule.DispatchTypeBehavior == DispatchTypeBehavior.ShareWithMonitorsFixedSequence)
             {
                 string createLiveViewStringXml = createLiveViewXmlCommandAlarm(label, cameras, rule.MonitorIndex, rule, ruleRect, objectRect).InnerXml;
-                Logging.Logging.getLoggingInstance().printOut(createLiveViewStringXml, false);
+                Logging.Logging.getLoggingInstance().printOut(this._useAuthentication ? createLiveViewStringXml.Replace(this.getAuthenticationAttributeValue(), "***") : createLiveViewStringXml, false);
 
                 this.sendCommandthread(serverAddress, createLiveViewStringXml, false);
             }
@@ -591,7 +590,7 @@ namespace QuadeVik.SmartRCController.Event
                 {
                     //NORMALIZE //LIVEVIEW already was not sent as no camera, just update the optional label
                     string createNormalizeStringXml = createNormalizeXmlCommandAlarm(label,cameras, rule, rule.MonitorIndex).InnerXml;
-                    Logging.Logging.getLoggingInstance().printOut(createNormalizeStringXml, false);
+                    Logging.Logging.getLoggingInstance().printOut(this._useAuthentication ? createNormalizeStringXml.Replace(this.getAuthenticationAttributeValue(), "***") : createNormalizeStringXml, false);
 
                     this.sendCommandthread(serverAddress, createNormalizeStringXml, false);
                 }
@@ -2160,7 +2159,7 @@ namespace QuadeVik.SmartRCController.Event
         private void sendCommandAsync(string serverUrl, string commandXml, bool isSSL, bool isObserver)
         {
             if (!isObserver)              
-                Logging.Logging.getLoggingInstance().printOut(commandXml ,false);                
+                Logging.Logging.getLoggingInstance().printOut(this._useAuthentication ? commandXml.Replace(this.getAuthenticationAttributeValue(), "***") : commandXml ,false);                
             
             String response = "NOK";
             Stream stream = null;
