@@ -98,8 +98,8 @@ namespace QuadeVik.SmartRCController.Logging
                     }
                     catch (Exception e)
                     {
-                        printOut(e.Message + " try again...", false);
-                        printOut(toPrint, isLog);
+                        Console.Error.WriteLine(e.Message);
+                        Console.Error.WriteLine(toPrint);
                     }
                 }
             }
