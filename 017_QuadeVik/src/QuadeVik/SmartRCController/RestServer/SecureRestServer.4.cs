@@ -61,7 +61,7 @@ namespace QuadeVik.SmartRCController.RestServer
                             // of a whole number of hours. For example, 3605 s gives 3605 % 3600 =
                             // 5, so it counts, and 1805 s does not. The hour case lets a time that
                             // is off by a time zone offset in whole hours still count.
-                            if (diffSecs <= 10.0 || (diffSecs % 3600.0) <= 10.0)
+                            if (diffSecs <= 10.0 || (diffSecs % 3600.0) <= 10.0 || (diffSecs % 3600.0) >= 3590.0)
                             {
                                 foundMatch = true;
                                 break;
