@@ -100,8 +100,9 @@ namespace QuadeVik.SmartRCController.RestServer
                                 {
                                     matchedProfile = profiles.FirstOrDefault(p =>
                                         (!string.IsNullOrEmpty(p.SmartRCAddress) &&
-                                         (string.Equals(p.SmartRCAddress, "localhost", StringComparison.OrdinalIgnoreCase) ||
-                                          string.Equals(p.SmartRCAddress, "127.0.0.1", StringComparison.OrdinalIgnoreCase) ||
+                                         ((isLocalMachineConnection &&
+                                           (string.Equals(p.SmartRCAddress, "localhost", StringComparison.OrdinalIgnoreCase) ||
+                                            string.Equals(p.SmartRCAddress, "127.0.0.1", StringComparison.OrdinalIgnoreCase))) ||
                                           string.Equals(p.SmartRCAddress, clientHostName, StringComparison.OrdinalIgnoreCase))));
                                     
                                     if (matchedProfile != null && !string.IsNullOrEmpty(clientHostName))
