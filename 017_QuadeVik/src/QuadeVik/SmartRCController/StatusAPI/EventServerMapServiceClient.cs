@@ -148,13 +148,21 @@ namespace QuadeVik.SmartRCController.StatusAPI
             // tick after 12:00:15.
             if (_lastMapConnectionSignalFrom.AddSeconds(15).Ticks < DateTime.Now.Ticks)
             {
-                _mapRequestedId = _mapClient.NextRequestId();
-                _mapClient.BeginGetPlugInItemChanges(_mapRequestedId, DateTime.Now.AddSeconds(-2), 10000);
+                try
+                {
+                    _mapRequestedId = _mapClient.NextRequestId();
+                    _mapClient.BeginGetPlugInItemChanges(_mapRequestedId, DateTime.Now.AddSeconds(-2), 10000);
+                }
+                catch (Exception ex)
+                {
+                    Logging.Logging.getLoggingInstance().printOut("MapServiceClient re-request error: " + ex.Message, false);
+                }
             }
         }
 
         private void _mapClient_GetPlugInItemChangesEvent(int requestId, MapPlugInItems mapPluginItems)
         {
+            if (requestId != _mapRequestedId) return;
             _lastMapConnectionSignalFrom = DateTime.Now;
             _mapRequestedId = _mapClient.NextRequestId();
 
