@@ -503,6 +503,22 @@ namespace FrontEnd.Tests
             }
         }
 
+        [Fact]
+        public void Carousel_entry_left_alone_after_a_remove_is_not_moved_up()
+        {
+            List<CarrousselItem> items = new List<CarrousselItem> { new CarrousselItem(new Guid(Entrance), 10000), new CarrousselItem(new Guid(Entrance), 20000) };
+            using (SmartXDisplayDriver.Configuration.CreateCarrousselForm form = new SmartXDisplayDriver.Configuration.CreateCarrousselForm(items))
+            {
+                form.Show();
+                System.Windows.Forms.TreeView carousel = Field<System.Windows.Forms.TreeView>(form, "carrousselTreeView");
+                carousel.SelectedNode = carousel.Nodes[1];
+                Field<System.Windows.Forms.Button>(form, "removeSelected").PerformClick();
+                carousel.SelectedNode = carousel.Nodes[0];
+                Field<System.Windows.Forms.Button>(form, "button1").PerformClick();
+                Assert.Equal(10000, items.Single().TimeMsSeconds);
+            }
+        }
+
         private const string Entrance = "20000000-0000-0000-0000-000000000001";
 
         /// <summary>The children of that kind under the main node, as the admin tree lists them.</summary>

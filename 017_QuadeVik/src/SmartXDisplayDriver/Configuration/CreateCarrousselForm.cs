@@ -231,6 +231,11 @@ namespace SmartXDisplayDriver.Configuration
                         button2.Enabled = false;
                     }
                 }
+                else
+                {
+                    button1.Enabled = false;
+                    button2.Enabled = false;
+                }
             }
             else
             {
