@@ -688,7 +688,7 @@ namespace SmartXDisplayDriver.Configuration
                             // which has only "No Movement", so it is assigned through that child.
                             // With several presets the node is expanded and message 1 asks for a
                             // preset.
-                            if (selectedNode.Nodes.Count == 1 && !selectedNode.Parent.Text.Equals("Viewpoints"))
+                            if (selectedNode.Nodes.Count == 1 && !selectedNode.Parent.Text.Equals("Viewpoints") && selectedNode.Tag is Guid)
                             {
                                 selectedNode = selectedNode.FirstNode;
                                 checkedIsCameraPresetInView = true;
@@ -1204,7 +1204,7 @@ namespace SmartXDisplayDriver.Configuration
                                 CarrousselViewItem carrousselViewItem = (CarrousselViewItem)monViewPoint.ViewPointItems[i];
                                 foreach (CarrousselItem item in carrousselViewItem.CarrousselItems)
                                 {
-                                    name += VideoOS.Platform.Configuration.Instance.GetItem(item.CamId, Kind.Camera).Name + "\n";
+                                    name += GetCameraOrPlaceholderName(item.CamId) + "\n";
                                 }
                             }
                             else if (monViewPoint.ViewPointItems[i].GetType() == typeof(SpecialViewItem))
