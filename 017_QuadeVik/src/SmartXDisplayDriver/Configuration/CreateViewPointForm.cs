@@ -1356,6 +1356,12 @@ namespace SmartXDisplayDriver.Configuration
             // Without a subscriber, Apply does nothing and the form stays open.
             if (_NewViewPointHandler != null)
             {
+                int secondsToShow;
+                if (!Int32.TryParse(_TxtSecondsToShow.Text, out secondsToShow))
+                {
+                    _TxtSecondsToShow.Focus();
+                    return;
+                }
                 _NewViewPointHandler(this, new NewViewPointEvent(createCurrentViewPoint()));
                 // The form is disposed right after the viewpoint has been handed to the listeners.
                 Dispose(true);
@@ -1383,8 +1389,8 @@ namespace SmartXDisplayDriver.Configuration
                 }
             }
 
-            // Int32.Parse throws FormatException for empty or non-numeric text, and then nothing
-            // is raised. According to the field's label, 0 or less means unlimited.
+            // Apply only calls this with text that Int32.Parse accepts. According to the field's
+            // label, 0 or less means unlimited.
             int effectiveSecondsToShow = Int32.Parse(_TxtSecondsToShow.Text);
             // Forcing index 0 raises SelectedIndexChanged and selects the auto entry.
             if (_CmbMonitorLayout.SelectedIndex == -1)
@@ -1438,6 +1444,7 @@ namespace SmartXDisplayDriver.Configuration
         private void _BtnCarrousselClicked(object sender, EventArgs e)
         {
             // Start a new Carroussel by adding references to all the primary cameras.
+            currentModifiedCarrousselIndex = -1;
             this.carousselForm = new CreateCarrousselForm(null);
             this.carousselForm.Location = this.Location;
             this.carousselForm._NewCarrousselHandler += new NewCarrousselHandler(viewPointForm__NewCarrousselHandler);
@@ -1502,15 +1509,15 @@ namespace SmartXDisplayDriver.Configuration
             {
                 MapPresetCam mapPresetCam = tag as MapPresetCam;
 
-                // Setting Checked raises _ChkLiveVideo_CheckedChanged when the value changes. That
-                // handler writes the checkbox and spinner state back into the selected item.
-                _ChkLiveVideo.Checked = mapPresetCam.IsLiveView;
                 // PlaybackLoopTime is in milliseconds and the spinner in seconds, so 15000 shows
                 // as 15.
                 if (!mapPresetCam.IsLiveView && mapPresetCam.PlaybackLoopTime != 0)
                 {
                     _NumPlaybackLoopTime.Value = (mapPresetCam.PlaybackLoopTime / 1000);
                 }
+                // Setting Checked raises _ChkLiveVideo_CheckedChanged when the value changes. That
+                // handler writes the checkbox and spinner state back into the selected item.
+                _ChkLiveVideo.Checked = mapPresetCam.IsLiveView;
             }
         }
 
