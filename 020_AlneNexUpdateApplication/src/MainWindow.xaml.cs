@@ -47,7 +47,17 @@ namespace AlneNexUpdateApplication
             string productInfoWebPath = args[2];
             appExePath = args[3];
 
-            productInfo = SimpleXmlSerializer.Deserialize(productInfoWebPath);
+            try
+            {
+                productInfo = SimpleXmlSerializer.Deserialize(productInfoWebPath);
+            }
+            catch (Exception ex)
+            {
+                UpdateStatus("Updater failed: " + ex.Message);
+                await Task.Delay(2000);
+                Application.Current.Shutdown();
+                return;
+            }
             await RunUpdate();
         }
 
