@@ -177,7 +177,7 @@ namespace QuadeVik.AbstractItem.Device
                 // Trigger rules: 0 is "on when the counter equals the trigger", 1 is "on while it
                 // differs", 2 is "on at or above", 3 is "on at or below". For any other rule
                 // number the incoming 0/1 value is kept as the output.
-                if (rule.TriggerRule == 0)
+                if (rule.TriggerRule == (int)AI_Action_Counter_EventsAction.TriggerRuleTypes.Equals)
                 {//On Exact Value!
                     // Compared against the counter after this step, e.g. counter 2, trigger 3,
                     // increment gives 3, so the output turns on.
@@ -191,7 +191,7 @@ namespace QuadeVik.AbstractItem.Device
                         value = 0;
                     }
                 }
-                else if (rule.TriggerRule == 1)
+                else if (rule.TriggerRule == (int)AI_Action_Counter_EventsAction.TriggerRuleTypes.NotEqual)
                 {//While value is not!
                     if (output.CounterValue + counterValue == triggerValue)
                     {
@@ -203,7 +203,7 @@ namespace QuadeVik.AbstractItem.Device
                         resetCounterValue = NO_COUNTER_RESET;
                     }
                 }
-                else if (rule.TriggerRule == 2)
+                else if (rule.TriggerRule == (int)AI_Action_Counter_EventsAction.TriggerRuleTypes.GreaterThenOrEqual)
                 {//When value is bigger
                     if (output.CounterValue + counterValue >= triggerValue)
                     {
@@ -215,7 +215,7 @@ namespace QuadeVik.AbstractItem.Device
                         value = 0;
                     }
                 }
-                else if (rule.TriggerRule == 3)
+                else if (rule.TriggerRule == (int)AI_Action_Counter_EventsAction.TriggerRuleTypes.LessThanOrEqual)
                 {//When value is smaller
                     if (output.CounterValue + counterValue <= triggerValue)
                     {
@@ -267,8 +267,8 @@ namespace QuadeVik.AbstractItem.Device
             VirtualCounterRule rule = output.CounterRuleObject;
             int resetCounterValue = rule.ResetValue;
             int value = 0;
-            if ((rule.Triggervalue == rule.ResetValue && rule.TriggerRule != 1) ||
-                (rule.Triggervalue != rule.ResetValue && rule.TriggerRule == 1))
+            if ((rule.Triggervalue == rule.ResetValue && rule.TriggerRule != (int)AI_Action_Counter_EventsAction.TriggerRuleTypes.NotEqual) ||
+                (rule.Triggervalue != rule.ResetValue && rule.TriggerRule == (int)AI_Action_Counter_EventsAction.TriggerRuleTypes.NotEqual))
             {
                 value = 1;
             }
