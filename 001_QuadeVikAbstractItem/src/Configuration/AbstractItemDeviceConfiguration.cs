@@ -260,7 +260,7 @@ namespace QuadeVik.AbstractItem.Configuration {
     Guid id = Guid.NewGuid();
     idAttribute.Value = id.ToString();
     foreach (XmlNode registerItem in deviceNode.SelectNodes("outputregister")) {
-     XmlAttribute registerAttributeID = ((XmlNode)registerItem).Attributes["outputitemid"];
+     XmlAttribute registerAttributeID = registerItem.Attributes["outputitemid"];
      id = Guid.NewGuid();
      registerAttributeID.Value = id.ToString();
     }
