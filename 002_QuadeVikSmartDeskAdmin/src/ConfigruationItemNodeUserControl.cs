@@ -169,7 +169,7 @@ namespace QuadeVik.SmartDesk.Admin
                 return;
             }
 
-            bool newRegistration = false;
+            bool knownRegistration = false;
             SmartDeskMessaging.RegistrationData oldData = null;
             // Stale entries are only collected here. Removing them while the foreach is still
             // enumerating would throw InvalidOperationException.
@@ -181,14 +181,14 @@ namespace QuadeVik.SmartDesk.Admin
                     oldData = regData;
                     // True means an entry with the same ProcessId already exists. The else-if
                     // keeps that entry from also being queued for removal.
-                    newRegistration = true;
+                    knownRegistration = true;
                 }
                 else if (SmartDeskMessaging.RemoveRequired(regData))
                 {
                     removeDatas.Add(regData);
                 }
             }
-            if (!newRegistration)
+            if (!knownRegistration)
             {
                 this.registredUsers.Add(data);
             }
