@@ -40,7 +40,7 @@ namespace QuadeVik.AbstractItem.Admin
             // "Use same for subscribe and publish" (if sub and pub are considered equal)
             var allSameSettings = selectedItems.All(i => i.MqttPacketSettingsPublish == null);
             // The tab titles and publish tab set from this flag are provisional. The blocks
-            // starting at 149 and 161 decide the final state.
+            // further down (mixed selection, shared settings) decide the final state.
             _ChkUseSameForSubAndPub.Checked = allSameSettings;
 
             if (allSameSettings)
@@ -140,7 +140,7 @@ namespace QuadeVik.AbstractItem.Admin
             _lblMqttAttActiveValue_Sub.Text = labelText + " Active Value:";
             _lblMqttAttInactiveValue_Sub.Text = labelText + " Inactive Value:";
 
-            // This runs after the texts at 118 and 119 on purpose. A shared Boolean type replaces
+            // This runs after the value texts above on purpose. A shared Boolean type replaces
             // them with the fixed true/false strings and locks the boxes against editing.
             var isBool = NSSubAttType == AttributeType.Boolean;
             _MqttTxtAttActiveValue_Sub.Enabled = _MqttTxtAttInactiveValue_Sub.Enabled = !isBool;
@@ -269,7 +269,7 @@ namespace QuadeVik.AbstractItem.Admin
             _lblMqttAttActiveValue_Pub.Text = labelText1 + " Active Value:";
             _lblMqttAttInactiveValue_Pub.Text = labelText1 + " Inactive Value:";
 
-            // Comes after the value texts at 225 and 226 so that a shared Boolean type overwrites
+            // Comes after the value texts above so that a shared Boolean type overwrites
             // them with true/false and disables editing.
             var isBool1 = NSAttType == AttributeType.Boolean;
             _MqttTxtAttActiveValue_Pub.Enabled = _MqttTxtAttInactiveValue_Pub.Enabled = !isBool1;
