@@ -632,39 +632,39 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 
             if (mapObjectItem.GetType() == typeof(MapOnMap))
             {
-                viewItemUserControl.replaceMapOnMap((object)mapObjectItem as MapOnMap);
+                viewItemUserControl.replaceMapOnMap(mapObjectItem as MapOnMap);
             }
             else if (mapObjectItem.GetType() == typeof(MapCamera))
             {
-                viewItemUserControl.replaceCameraOnMap((object)mapObjectItem as MapCamera, _mapViewItem.ShowItemLabels);
+                viewItemUserControl.replaceCameraOnMap(mapObjectItem as MapCamera, _mapViewItem.ShowItemLabels);
             }
             else if (mapObjectItem.GetType() == typeof(MapAbstractItem))
             {
-                viewItemUserControl.replaceAbstractItemOnMap((object)mapObjectItem as MapAbstractItem, _mapViewItem.ShowItemLabels);
+                viewItemUserControl.replaceAbstractItemOnMap(mapObjectItem as MapAbstractItem, _mapViewItem.ShowItemLabels);
             }
             else if (mapObjectItem.GetType() == typeof(MapAlert))
             {
-                viewItemUserControl.replaceAlertOnMap((object)mapObjectItem as MapAlert, _mapViewItem.ShowItemLabels);
+                viewItemUserControl.replaceAlertOnMap(mapObjectItem as MapAlert, _mapViewItem.ShowItemLabels);
             }
             else if (mapObjectItem.GetType() == typeof(MapDeviceIOOutput))
             {
-                viewItemUserControl.replaceDeviceIOOnMap((object)mapObjectItem as MapDeviceIOOutput, _mapViewItem.ShowItemLabels);
+                viewItemUserControl.replaceDeviceIOOnMap(mapObjectItem as MapDeviceIOOutput, _mapViewItem.ShowItemLabels);
             }
             else if (mapObjectItem.GetType() == typeof(MapEvent))
             {
-                viewItemUserControl.replaceEventOnMap((object)mapObjectItem as MapEvent, _mapViewItem.ShowItemLabels);
+                viewItemUserControl.replaceEventOnMap(mapObjectItem as MapEvent, _mapViewItem.ShowItemLabels);
             }
             else if (mapObjectItem.GetType() == typeof(MapCMD))
             {
-                viewItemUserControl.replaceMapCommandOnMap((object)mapObjectItem as MapCMD, _mapViewItem.ShowItemLabels);
+                viewItemUserControl.replaceMapCommandOnMap(mapObjectItem as MapCMD, _mapViewItem.ShowItemLabels);
             }
             else if (mapObjectItem.GetType() == typeof(MapOutput))
             {
-                viewItemUserControl.replaceOutputOnMap((object)mapObjectItem as MapOutput, _mapViewItem.ShowItemLabels);
+                viewItemUserControl.replaceOutputOnMap(mapObjectItem as MapOutput, _mapViewItem.ShowItemLabels);
             }
             else if (mapObjectItem.GetType() == typeof(MapViewPoint))
             {
-                viewItemUserControl.replaceViewPointOnMap((object)mapObjectItem as MapViewPoint, _mapViewItem.ShowItemLabels);
+                viewItemUserControl.replaceViewPointOnMap(mapObjectItem as MapViewPoint, _mapViewItem.ShowItemLabels);
             }
 
             SetDeployButtonVisible();

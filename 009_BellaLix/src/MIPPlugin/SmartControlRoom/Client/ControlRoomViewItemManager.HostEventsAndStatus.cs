@@ -346,7 +346,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 					}
 					// When tih.Value is not a ViewAndLayoutItem, the as-cast passes null on to
 					// getItemIsShownInView.
-					viewFound = getItemIsShownInView((object)tih.Value as VideoOS.Platform.Client.ViewAndLayoutItem);
+					viewFound = getItemIsShownInView(tih.Value as VideoOS.Platform.Client.ViewAndLayoutItem);
 				}
 				if (!viewFound)
 				{

@@ -591,7 +591,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 // the combo, with [0] as the name and [1] as the Guid string.
                 if (!toolStripMapCombo.SelectedItem.Equals(emptyCombo))
                 {
-                    MapChangedHandler.Invoke((object)this, new MapChangedEvent(mapComboContent[toolStripMapCombo.SelectedIndex][0], new Guid(mapComboContent[toolStripMapCombo.SelectedIndex][1])));
+                    MapChangedHandler.Invoke(this, new MapChangedEvent(mapComboContent[toolStripMapCombo.SelectedIndex][0], new Guid(mapComboContent[toolStripMapCombo.SelectedIndex][1])));
                 }
             }
         }

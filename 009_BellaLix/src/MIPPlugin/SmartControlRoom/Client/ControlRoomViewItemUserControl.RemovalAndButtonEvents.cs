@@ -366,8 +366,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 {
                     // selectedItem[0] is the tag's string form and selectedItem[1] is the wrapped
                     // map object. The context menu handlers work on whatever these two slots hold.
-                    this.selectedItem[0] = (object)((System.Windows.Forms.Control)sender).Tag.ToString();
-                    this.selectedItem[1] = (object)(((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag);
+                    this.selectedItem[0] = ((System.Windows.Forms.Control)sender).Tag.ToString();
+                    this.selectedItem[1] = ((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag;
                     this.modifyMenuItem.Visible = true;
                     this.changeIconMenuItem.Visible = true;
                     this.changeIconInactiveMenuItem.Visible = false;
@@ -443,8 +443,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             {
                 if (e.Button == System.Windows.Forms.MouseButtons.Right)
                 {
-                    this.selectedItem[0] = (object)((System.Windows.Forms.Control)sender).Tag.ToString();
-                    this.selectedItem[1] = (object)(((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag);
+                    this.selectedItem[0] = ((System.Windows.Forms.Control)sender).Tag.ToString();
+                    this.selectedItem[1] = ((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag;
                     this.modifyMenuItem.Visible = true;
                     this.changeIconMenuItem.Visible = false;
                     this.changeIconInactiveMenuItem.Visible = false;
@@ -470,7 +470,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 // Scenarios can be triggered from a ToolStripButton or from an ordinary Control,
                 // and the two read Tag from different types. Both send a one-item list with no
                 // monitor, which is null.
-                if ((object)sender.GetType() == typeof(System.Windows.Forms.ToolStripButton))
+                if (sender.GetType() == typeof(System.Windows.Forms.ToolStripButton))
                 {
                     List<System.Guid> scenarioId = new List<System.Guid>();
 
@@ -505,8 +505,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 {
                     if (e.Button == System.Windows.Forms.MouseButtons.Right)
                     {
-                        this.selectedItem[0] = (object)((System.Windows.Forms.Control)sender).Tag.ToString();
-                        this.selectedItem[1] = (object)(((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag);
+                        this.selectedItem[0] = ((System.Windows.Forms.Control)sender).Tag.ToString();
+                        this.selectedItem[1] = ((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag;
                         this.modifyMenuItem.Visible = true;
                         // Icon changes are offered only when the alert has no device-IO output.
                         if ((this.selectedItem[1] as MapAlert).DeviceIOOutputObject == null && (this.selectedItem[1] as MapAlert).DeviceIOOutputObject == null)
@@ -565,8 +565,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 {
                     if (e.Button == System.Windows.Forms.MouseButtons.Right)
                     {
-                        this.selectedItem[0] = (object)((System.Windows.Forms.Control)sender).Tag.ToString();
-                        this.selectedItem[1] = (object)(((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag);
+                        this.selectedItem[0] = ((System.Windows.Forms.Control)sender).Tag.ToString();
+                        this.selectedItem[1] = ((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag;
                         // Outputs and events offer no Modify entry, but they do offer a
                         // change-icon entry. Commands and view points offer both.
                         this.modifyMenuItem.Visible = false;
@@ -616,8 +616,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 {
                     if (e.Button == System.Windows.Forms.MouseButtons.Right)
                     {
-                        this.selectedItem[0] = (object)((System.Windows.Forms.Control)sender).Tag.ToString();
-                        this.selectedItem[1] = (object)(((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag);
+                        this.selectedItem[0] = ((System.Windows.Forms.Control)sender).Tag.ToString();
+                        this.selectedItem[1] = ((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag;
                         this.modifyMenuItem.Visible = true;
                         this.changeIconMenuItem.Visible = true;
                         this.changeIconInactiveMenuItem.Visible = false;
@@ -662,8 +662,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 {
                     if (e.Button == System.Windows.Forms.MouseButtons.Right)
                     {
-                        this.selectedItem[0] = (object)((System.Windows.Forms.Control)sender).Tag.ToString();
-                        this.selectedItem[1] = (object)(((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag);
+                        this.selectedItem[0] = ((System.Windows.Forms.Control)sender).Tag.ToString();
+                        this.selectedItem[1] = ((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag;
 
                         // The context menu position is built from the click point, but this stores
                         // the screen position of the button's center, as "X|Y". For example, a
@@ -717,8 +717,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 {
                     if (e.Button == System.Windows.Forms.MouseButtons.Right)
                     {
-                        this.selectedItem[0] = (object)((System.Windows.Forms.Control)sender).Tag.ToString();
-                        this.selectedItem[1] = (object)(((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag);
+                        this.selectedItem[0] = ((System.Windows.Forms.Control)sender).Tag.ToString();
+                        this.selectedItem[1] = ((TaggedItemShared)((System.Windows.Forms.Control)sender).Tag).Tag;
                         this.modifyMenuItem.Visible = false;
                         this.changeIconMenuItem.Visible = true;
                         this.changeIconInactiveMenuItem.Visible = false;
