@@ -31,14 +31,14 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertContent
         /// is never cleared.
         /// </summary>
         private AlarmClientManager alarmClientManagerPlatform = new AlarmClientManager();
-        private AlarmCommandClientManager alarmClientManagquadeVikList = new AlarmCommandClientManager();
+        private AlarmCommandClientManager alarmClientManagerList = new AlarmCommandClientManager();
         /// <summary>
         /// Alarm name excluded by the filter when camera alarms are not wanted.
         /// </summary>
         static private string FILTER_STRING_EXTERNAL_EVENT = "External Event";
 
 
-        private Timer pullTimquadeVik;
+        private Timer pullTimer;
         private TimerCallback timerCallbackDelegateEventServer;
         private int pullInterval;
         private int archivedDaysBefor;
@@ -125,7 +125,7 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertContent
                         // If the platform client cannot be created, all later calls go to the
                         // event server client.
                         isPlatformBug = true;
-                        alarmClientEventServer = alarmClientManagquadeVikList.GetAlarmCommandClient((ServerId)(_info)); //backup plan
+                        alarmClientEventServer = alarmClientManagerList.GetAlarmCommandClient((ServerId)(_info)); //backup plan
                     }
                     
                     bool exitNow = false;
@@ -179,7 +179,7 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertContent
                                 // Any other failure switches permanently to the event server
                                 // client.
                                 isPlatformBug = true;
-                                alarmClientEventServer = alarmClientManagquadeVikList.GetAlarmCommandClient((ServerId)(_info));
+                                alarmClientEventServer = alarmClientManagerList.GetAlarmCommandClient((ServerId)(_info));
                                 _viewItem.AlertContentHolderForm.Invoke(new statusChangedDelegate(statusChanged), new Object[] { false, _ServerId });
                             }
                             if (!hasContacted)
