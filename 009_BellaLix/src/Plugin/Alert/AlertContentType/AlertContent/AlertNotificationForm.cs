@@ -337,14 +337,14 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertContent
         private void handleButton_Click(object sender, EventArgs e)
         {
             BellaLix.MIPPlugin.SmartControlRoom.Logging.Logging.Instance.printOut("Notification Form: handle alarm initialized", false);
-            this.handleAlertItem(this.actualAlerts[this.actualAlertIndex], 0, this._TxtComment.Text);
+            this.handleAlertItem(this.actualAlerts[this.actualAlertIndex], AlertHandleEvent.TYPE_HANDLE, this._TxtComment.Text);
             this.actualAlerts.RemoveAt(this.actualAlertIndex);
             this.updateViewAfterHandle();
         }
 
         private void keepOpenButton_Click(object sender, EventArgs e)
         {
-            this.handleAlertItem(this.actualAlerts[this.actualAlertIndex], 1, this._TxtComment.Text);
+            this.handleAlertItem(this.actualAlerts[this.actualAlertIndex], AlertHandleEvent.TYPE_KEEPOPEN, this._TxtComment.Text);
             this.actualAlerts.RemoveAt(this.actualAlertIndex);
             this.updateViewAfterHandle();
         }
@@ -359,7 +359,7 @@ namespace BellaLix.Plugin.Alert.AlertContentType.AlertContent
 
         private void deleteButton_Click(object sender, EventArgs e)
         {
-            this.handleAlertItem(this.actualAlerts[this.actualAlertIndex], 2, "");
+            this.handleAlertItem(this.actualAlerts[this.actualAlertIndex], AlertHandleEvent.TYPE_DELETE, "");
             this.actualAlerts.RemoveAt(this.actualAlertIndex);
             this.updateViewAfterHandle();
         }
