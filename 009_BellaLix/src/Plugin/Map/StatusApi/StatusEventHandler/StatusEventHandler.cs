@@ -82,18 +82,18 @@ namespace BellaLix.Plugin.Map.StatusApi.StatusEventHandler
     /// </summary>
     public class OutputStatusChangedEvent : EventArgs
     {
-        Guid camera;
+        Guid output;
         bool isActivated;
-        public OutputStatusChangedEvent(Guid camera, bool activated)
+        public OutputStatusChangedEvent(Guid output, bool activated)
         {
-            this.camera = camera;
+            this.output = output;
             this.isActivated = activated;
         }
 
         public System.Guid OutputId
         {
-            get { return camera; }
-            set { camera = value; }
+            get { return output; }
+            set { output = value; }
         }
 
         public bool IsActivated
@@ -181,11 +181,11 @@ namespace BellaLix.Plugin.Map.StatusApi.StatusEventHandler
     public class StartedStatusOnCameraChangedEvent : EventArgs
     {
         Guid camera;
-        bool isLiveRequested;
-        public StartedStatusOnCameraChangedEvent(Guid camera, bool liveRequested)
+        bool isStarted;
+        public StartedStatusOnCameraChangedEvent(Guid camera, bool started)
         {
             this.camera = camera;
-            this.isLiveRequested = liveRequested;
+            this.isStarted = started;
         }
 
         public System.Guid CameraId
@@ -201,8 +201,8 @@ namespace BellaLix.Plugin.Map.StatusApi.StatusEventHandler
         /// </summary>
         public bool LiveRequested
         {
-            get { return isLiveRequested; }
-            set { isLiveRequested = value; }
+            get { return isStarted; }
+            set { isStarted = value; }
         }
     }
 }
