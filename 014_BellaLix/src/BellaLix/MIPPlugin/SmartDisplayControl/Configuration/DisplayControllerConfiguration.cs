@@ -118,7 +118,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Configuration
             {
                 // Save DisplayInstancesConfiguration.
                 _BackGroundPlugin.LoadProperties(true);
-                ((PropertyClass)_BackGroundPlugin).SetProperty("DisplayInstancesConfiguration", Base64Encode( settings.OuterXml));
+                _BackGroundPlugin.SetProperty("DisplayInstancesConfiguration", Base64Encode( settings.OuterXml));
                 // On this path the value is only Base64-encoded, without the machine-bound
                 // encryption used above.
                 _BackGroundPlugin.SaveProperties(true);
@@ -401,7 +401,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Configuration
                     LocalSettings.Instance.LoadLocalSettings();
                     // A failed decryption yields an empty string. LoadXml then throws, and the
                     // catch returns null.
-                    var tmpStrData = Base64Decode(SecureThings.ToInsecureString(SecureThings.DecryptString( ((LocalSettings)LocalSettings.Instance).DisplayInstancesConfiguration)));
+                    var tmpStrData = Base64Decode(SecureThings.ToInsecureString(SecureThings.DecryptString( LocalSettings.Instance.DisplayInstancesConfiguration)));
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.LoadXml(tmpStrData);
                     return xmlDocument;

@@ -287,7 +287,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
                             {
                                 using (SslStream sslStream = new SslStream(stream, false, SmartRCTlsValidator.ValidateServerCertificate))
                                 {
-                                    SslProtocols tlsProtocol = (SslProtocols)(SslProtocols.Tls12 | SslProtocols.Tls13);
+                                    SslProtocols tlsProtocol = SslProtocols.Tls12 | SslProtocols.Tls13;
                                     sslStream.AuthenticateAsClient(uri.Host, null, tlsProtocol, false);
                                     SendDataAndReadResponseSubscribed(sslStream, commandXml);
                                 }
@@ -536,7 +536,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
                         {
                             using (SslStream sslStream = new SslStream(stream, false, SmartRCTlsValidator.ValidateServerCertificate))
                             {
-                                SslProtocols tlsProtocol = (SslProtocols)(SslProtocols.Tls12 | SslProtocols.Tls13);
+                                SslProtocols tlsProtocol = SslProtocols.Tls12 | SslProtocols.Tls13;
                                 sslStream.AuthenticateAsClient(uri.Host, null, tlsProtocol, false);
                                 response = SendDataAndReadResponse(sslStream, commandXml);
                             }

@@ -1080,7 +1080,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
 
             // Only children whose ViewItemId matches the camera, carousel or HTML built-in IDs are
             // sent. Other view items are left out of the command.
-            foreach (Item item in (((VideoOS.Platform.Item)(view))as ViewAndLayoutItem).GetChildren())
+            foreach (Item item in (view as ViewAndLayoutItem).GetChildren())
             {
                 if (item.Properties["ViewItemId"].Equals(ViewAndLayoutItem.CameraBuiltinId.ToString()))
                 {

@@ -255,7 +255,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
             monitorList.Clear();
             monitorList = MonitorList;
 
-            tableGrid.Children.RemoveRange(0, (int) tableGrid.Children.Count);
+            tableGrid.Children.RemoveRange(0, tableGrid.Children.Count);
 
             // _TotalColumns and _TotalRows hold the highest index in use, not a count. Example:
             // monitors in columns 0, 1 and 2 give _TotalColumns 2.
@@ -2242,8 +2242,8 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
             System.Drawing.Rectangle bounds = ControllerManagerExtension.Instance.getPrimaryScreenBounds();
             // Centered horizontally on the primary screen, with the top edge at mid height.
             // Example: 1920 by 1080 bounds and a 300 wide window give Left 810 and Top 540.
-            int x = ((int) bounds.Width / 2) - ((int) this.Width / 2);
-            int y = (int) bounds.Height / 2;
+            int x = (bounds.Width / 2) - ((int) this.Width / 2);
+            int y = bounds.Height / 2;
             Left = x;
             Top = y;
         }
