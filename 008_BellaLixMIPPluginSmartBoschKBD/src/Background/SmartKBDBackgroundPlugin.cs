@@ -1255,7 +1255,7 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
                 if (blinkingTimerHashtable.ContainsKey(sender))
                 {
                     int key = (int)blinkingTimerHashtable[sender];
-                    _KeyboardHandler.SendMessage(KeyMapping.reverseModeKey((int)key, reverseMode).ToString(), 1);
+                    _KeyboardHandler.SendMessage(KeyMapping.reverseModeKey(key, reverseMode).ToString(), 1);
                     blinkingTimerHashtable.Remove(sender);
                 }
                 sender = null;
