@@ -1230,9 +1230,8 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                             {
                                 monitorToolStripMenuItem_BorderStyle.Visibility = Visibility.Visible;
                                 monitorToolStripMenuItem_BorderStyle.IsEnabled = true;
-                                // WinForms FormBorderStyle.None is 0, so the item is checked for
-                                // any border style other than none.
-                                monitorToolStripMenuItem_BorderStyle.IsChecked = x_monitor.CurrentFormBorderStyle != 0;
+                                // The item is checked for any border style other than none.
+                                monitorToolStripMenuItem_BorderStyle.IsChecked = x_monitor.CurrentFormBorderStyle != WFormBorderStyle.None;
                                 showSeperateFullscreen = true;
                             }
                             else
