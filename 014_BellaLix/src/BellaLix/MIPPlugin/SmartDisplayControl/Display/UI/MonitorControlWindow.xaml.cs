@@ -1036,35 +1036,35 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
 
         private void Btn_MouseMove(object sender, MouseEventArgs e)
         {
-            DispatcherTimer timerik = null;
+            DispatcherTimer hoverTimer = null;
             foreach (KeyValuePair<DispatcherTimer, CustomButton> kvp in hoverControlTimerDictionary)
             {
                 if (kvp.Value == (sender as CustomButton))
                 {
-                    timerik = kvp.Key;
+                    hoverTimer = kvp.Key;
                     break;
                 }
             }
 
-            if (timerik != null)
+            if (hoverTimer != null)
             {
                 // Only a running timer is restarted, so the preview opens hoverWait ms after the
                 // pointer stops moving. Once the timer has fired, further movement does not reopen
                 // the preview until the next MouseEnter.
-                if (timerik.IsEnabled)
+                if (hoverTimer.IsEnabled)
                 {
-                    timerik.Stop();
-                    timerik.Interval = new TimeSpan(0, 0, 0, 0, hoverWait);
-                    timerik.Start();
+                    hoverTimer.Stop();
+                    hoverTimer.Interval = new TimeSpan(0, 0, 0, 0, hoverWait);
+                    hoverTimer.Start();
                 }
             }
             else
             {
-                timerik = new DispatcherTimer();
-                timerik.Interval = new TimeSpan(0, 0, 0, 0, hoverWait);
-                timerik.Tick += HoverTimer_Tick;
-                timerik.Start();
-                hoverControlTimerDictionary.Add(timerik, sender as CustomButton);
+                hoverTimer = new DispatcherTimer();
+                hoverTimer.Interval = new TimeSpan(0, 0, 0, 0, hoverWait);
+                hoverTimer.Tick += HoverTimer_Tick;
+                hoverTimer.Start();
+                hoverControlTimerDictionary.Add(hoverTimer, sender as CustomButton);
             }
         }
 
@@ -1073,7 +1073,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
             CustomButton btn = sender as CustomButton;
             Monitor monitor = (sender as CustomButton).Tag as Monitor;
 
-            DispatcherTimer timer2 = null;
+            DispatcherTimer hoverTimer = null;
             // Mouse enter always restarts this button's hover timer, even one that has already
             // fired, so re-entering a button schedules the preview again.
             if (hoverControlTimerDictionary.ContainsValue(btn))
@@ -1082,26 +1082,26 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                 {
                     if (kvp.Value == (sender as CustomButton))
                     {
-                        timer2 = kvp.Key;
+                        hoverTimer = kvp.Key;
                         break;
                     }
                 }
             }
 
-            if (timer2 == null)
+            if (hoverTimer == null)
             {
-                timer2 = new DispatcherTimer();
-                timer2.Interval = new TimeSpan(0, 0, 0, 0, hoverWait);
-                timer2.Tick += HoverTimer_Tick;
-                timer2.Start();
+                hoverTimer = new DispatcherTimer();
+                hoverTimer.Interval = new TimeSpan(0, 0, 0, 0, hoverWait);
+                hoverTimer.Tick += HoverTimer_Tick;
+                hoverTimer.Start();
 
-                hoverControlTimerDictionary.Add(timer2, btn);
+                hoverControlTimerDictionary.Add(hoverTimer, btn);
             }
             else
             {
-                timer2.Stop();
-                timer2.Interval = new TimeSpan(0, 0, 0, 0, hoverWait);
-                timer2.Start();
+                hoverTimer.Stop();
+                hoverTimer.Interval = new TimeSpan(0, 0, 0, 0, hoverWait);
+                hoverTimer.Start();
             }
         }
 
@@ -1547,21 +1547,21 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                     _monitorContextMenu.StaysOpen = false;
                     _monitorContextMenu.PlacementTarget = (sender as CustomButton);
 
-                    DispatcherTimer timer2 = null;
+                    DispatcherTimer hoverTimer = null;
                     foreach (KeyValuePair<DispatcherTimer, CustomButton> kvp in hoverControlTimerDictionary)
                     {
                         if (kvp.Value == (sender as CustomButton))
                         {
-                            timer2 = kvp.Key;
+                            hoverTimer = kvp.Key;
                             break;
                         }
                     }
 
                     // Stopping the hover timer keeps the preview from popping up over the context
                     // menu after a right click.
-                    if (timer2 != null)
+                    if (hoverTimer != null)
                     {
-                        timer2.Stop();
+                        hoverTimer.Stop();
                     }
                 }
             }
