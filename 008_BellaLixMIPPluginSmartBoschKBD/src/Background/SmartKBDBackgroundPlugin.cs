@@ -306,15 +306,15 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
             }
             else if (keyBoardValue.StartsWith("[S"))
             {
-                parseS(keyBoardValue.Replace("S", "").Replace("[", "").Replace("]", ""));
+                parseShuttle(keyBoardValue.Replace("S", "").Replace("[", "").Replace("]", ""));
             }
             else if (keyBoardValue.StartsWith("[D"))
             {
-                parseD(keyBoardValue.Replace("D", "").Replace("[", "").Replace("]", ""));
+                parseDial(keyBoardValue.Replace("D", "").Replace("[", "").Replace("]", ""));
             }
         }
 
-        private void parseD(string v)
+        private void parseDial(string v)
         {
             try
             {
@@ -349,7 +349,7 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
             }
         }
 
-        private void parseS(string v)
+        private void parseShuttle(string v)
         {
             try
             {
