@@ -54,9 +54,6 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD
 
         public SmartKBDDefinition()
 		{
-			Assembly assembly = Assembly.GetExecutingAssembly();
-			string assemblyName = assembly.GetName().Name;
-			
 			// Created before Init, so the options page and the background plugin always receive
 			// the same object.
 			_communicationObject = new SmartKBDConfigUpdate();

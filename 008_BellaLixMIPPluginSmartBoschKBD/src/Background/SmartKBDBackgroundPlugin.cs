@@ -1039,8 +1039,7 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
                                 {
                                     if (selectedScreenNumber != 0) // CR-000107 lösche bestehendes 0-screen
                                     {
-                                        int selNum = selectedScreenNumber;
-                                        _SmartRCController.closeWindowOnScreenByControllerManager(selNum);
+                                        _SmartRCController.closeWindowOnScreenByControllerManager(selectedScreenNumber);
                                         selectedScreenNumber -= 1;
                                         _SmartRCController.SetSelectedScreen(selectedScreenNumber);
                                         updateScreens();
@@ -1056,20 +1055,17 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
                             }
                             else if (insertCameraMode)
                             {
-                                int actualEnteredValue2 = int.Parse(actualEnteredValue);
-                                _SmartRCController.setCameraInViewItemByControllerManager(actualEnteredValue2);
+                                _SmartRCController.setCameraInViewItemByControllerManager(int.Parse(actualEnteredValue));
                                 _KeyboardHandler.SendMessage(KeyMapping.reverseModeKey(49, reverseMode).ToString(), 2);
                             }
                             else if (eventSenderMode)
                             {
-                                int actualEnteredValue2 = int.Parse(actualEnteredValue);
-                                triggerItemsByPressedKey(actualEnteredValue2);
+                                triggerItemsByPressedKey(int.Parse(actualEnteredValue));
                             }
 
                             else if (!isMouseControlMode || ((isMouseControlMode && !actualEnteredValue.Equals(string.Empty))))
                             {
-                                int intValue = int.Parse(actualEnteredValue) - 1;
-                                _SmartRCController.setSelectedViewItemByControllerManager(intValue);
+                                _SmartRCController.setSelectedViewItemByControllerManager(int.Parse(actualEnteredValue) - 1);
                             }
                             else
                             {
