@@ -1526,7 +1526,6 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
         private static XmlDocument getLayoutXmlFromFile()
         {
             System.Reflection.Assembly ts = System.Reflection.Assembly.GetExecutingAssembly();
-            string plugin_name = ts.GetName().Name;
             string plugin_location = ts.Location;
             // VideoLayouts.xml is expected in a Configuration folder next to the plugin assembly.
             // If the file is missing or cannot be read, an empty document is returned.
