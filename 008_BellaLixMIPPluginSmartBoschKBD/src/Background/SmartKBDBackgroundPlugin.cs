@@ -1037,7 +1037,7 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
                                 }
                                 else
                                 {
-                                    if (selectedScreenNumber != 0) // CR-000107 lösche bestehendes 0-screen
+                                    if (selectedScreenNumber != 0) // lösche bestehendes 0-screen
                                     {
                                         _SmartRCController.closeWindowOnScreenByControllerManager(selectedScreenNumber);
                                         selectedScreenNumber -= 1;
