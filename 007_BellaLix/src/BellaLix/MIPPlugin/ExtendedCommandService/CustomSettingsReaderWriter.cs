@@ -51,10 +51,10 @@ namespace BellaLix.MIPPlugin.ExtendedCommandService
                 // The synchronous method is preferred when the client exposes it; otherwise the
                 // Async variant that also takes a CancellationToken is used. If neither exists, mi
                 // is null and Invoke throws, giving null.
-                MethodInfo miAsync = scs.GetType().GetMethod("GetCustomSettingDataGlobal2", new Type[] { typeof(Guid) });
-                if (miAsync != null)
+                MethodInfo miSync = scs.GetType().GetMethod("GetCustomSettingDataGlobal2", new Type[] { typeof(Guid) });
+                if (miSync != null)
                 {
-                    object data = miAsync.Invoke(scs, new object[] { settingsId });
+                    object data = miSync.Invoke(scs, new object[] { settingsId });
                     object cs = GetInstanceProperty(data.GetType(), data, "CustomSettingData");
 
                     return GetInstanceProperty(cs.GetType(), cs, "CustomSettingDataXml") as XmlNode;
@@ -117,12 +117,12 @@ namespace BellaLix.MIPPlugin.ExtendedCommandService
                 object obj = Activator.CreateInstance(csdType);
                 SetInstanceProperty(obj.GetType(), obj, "CustomSettingDataXml", settingsXml);
 
-                MethodInfo miAsync = scs.GetType().GetMethod("SetCustomSettingDataGlobal2", new Type[] { typeof(Guid), obj.GetType(), typeof(bool) });
-                if (miAsync != null)
+                MethodInfo miSync = scs.GetType().GetMethod("SetCustomSettingDataGlobal2", new Type[] { typeof(Guid), obj.GetType(), typeof(bool) });
+                if (miSync != null)
                 {
                     // The call always passes true as the third argument. A result of 1 counts as
                     // success; any other value returns false.
-                    int res = (int)miAsync.Invoke(scs, new object[] { settingsId, obj, true });
+                    int res = (int)miSync.Invoke(scs, new object[] { settingsId, obj, true });
 
                     if (res == 1)
                         return true;
