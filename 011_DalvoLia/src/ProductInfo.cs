@@ -224,11 +224,11 @@ namespace DalvoLia
         {
             get
             {
-                if (Newest.InstallerFunction == -1)
+                if (Newest.InstallerFunction == InstallerFunctionality.UnInstall)
                 {
                     return "Uninstall";
                 }
-                else if (Newest.InstallerFunction == 1)
+                else if (Newest.InstallerFunction == InstallerFunctionality.Install)
                 {
                     return "Install";
                 }

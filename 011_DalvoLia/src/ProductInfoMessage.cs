@@ -591,7 +591,7 @@ namespace DalvoLia
                 smartClientForceUpdateMessage.IsClosable = true;
                 smartClientForceUpdateMessage.MessageId = forceUpdateMessageId;
                 smartClientForceUpdateMessage.ButtonText = "Update";
-                if (pi.InstallerFunction == -1)
+                if (pi.InstallerFunction == InstallerFunctionality.UnInstall)
                 {
                     string wellKnownPlugInName = string.Empty;
                     PluginDefinition pluginDefinition = null;
@@ -622,9 +622,9 @@ namespace DalvoLia
                         return;
                     }
                 }
-                else if (pi.InstallerFunction == 1 && _InstalledProductInfo.Any(p => p.Name == pi.Name))
+                else if (pi.InstallerFunction == InstallerFunctionality.Install && _InstalledProductInfo.Any(p => p.Name == pi.Name))
                 {
-                    pi.InstallerFunction = 0;
+                    pi.InstallerFunction = InstallerFunctionality.Update;
                 }
                 forceUpdateProductInfoList.Add(pi);
                 smartClientForceUpdateMessage.Message = "Update for " + forceUpdateProductInfoList.Count + " BrateVik Products requested by Administrator";
