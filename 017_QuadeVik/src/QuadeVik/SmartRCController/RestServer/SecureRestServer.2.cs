@@ -867,7 +867,8 @@ namespace QuadeVik.SmartRCController.RestServer
                 await stream.WriteAsync(headBytes, 0, headBytes.Length);
                 await stream.FlushAsync();
 
-                // Enlist viewer into the master stream's broadcast group (returns instantly)
+                // Enlist viewer into the master stream's broadcast group; this writes the frames itself and
+                // returns only when the viewer disconnects or the instance's tunnel is lost
                 await SecureRestServer.SmartRCScreenStreamBroadcaster.SubscribeViewerAsync(rcInstance, screenIndex, width, height, framerate, cursor, client, stream);
             }
             catch (Exception ex)
