@@ -618,7 +618,8 @@ namespace QuadeVik.SmartRCController.RestServer
         #endregion
 
         // A reverse-session design whose session class and registration exist nowhere; the
-        // tunnel route serves HandleTunnelHandshakeAsync (.9), which the tunnel client speaks.
+        // tunnel route serves HandleTunnelHandshakeAsync (SecureRestServer.TunnelAndOldEventStream.cs),
+        // which the tunnel client speaks.
 #if SMARTRC_REVERSE_TUNNEL_SESSION
         private async Task HandleSmartRCTunnelUpgradeAsync(TcpClient client, Stream rawStream, StreamWriter writer, SmartRCControllerSecurityManager.CachedUser authenticatedUser)
         {
