@@ -154,7 +154,7 @@ namespace QuadeVik.SmartRCController.Admin
 					// Indices 3 and 5 are the two share behaviors, matching the branch in
 					// _CmbQueueBehavior_SelectedIndexChanged. Other behaviors get an empty shared
 					// list.
-					if (this._CmbDispatchTypeBehavior.SelectedIndex == 3 || this._CmbDispatchTypeBehavior.SelectedIndex == 5)
+					if (this._CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareWithMonitors || this._CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareWithMonitorsFixedSequence)
 					{
 						foreach (object obj2 in this._CheckedListShareWithMonitors.CheckedItems)
 						{
@@ -216,7 +216,7 @@ namespace QuadeVik.SmartRCController.Admin
 		/// </summary>
 		private void _CmbQueueBehavior_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if (this._CmbDispatchTypeBehavior.SelectedIndex == 0)
+			if (this._CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.NONE_SLAVE)
 			{
                 this._LblBehaviorDescription.Text = SmartRCAlarmDispatcherRule.DESC_DISPATCH_SLAVE;
 				this._CheckedListShareWithMonitors.Visible = false;
@@ -234,7 +234,7 @@ namespace QuadeVik.SmartRCController.Admin
                 return;
                 
             }
-			if (this._CmbDispatchTypeBehavior.SelectedIndex == 1)
+			if (this._CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShiftToMonitor)
 			{
                 this._LblBehaviorDescription.Text = SmartRCAlarmDispatcherRule.DESC_DISPATCH_SHIFT_MONITOR;
 				this._NumMaxAlarmsShown.Visible = true;
@@ -252,7 +252,7 @@ namespace QuadeVik.SmartRCController.Admin
                 return;
 				
 			}
-			if (this._CmbDispatchTypeBehavior.SelectedIndex == 2)
+			if (this._CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShiftToRow)
 			{
                 this._LblBehaviorDescription.Text = SmartRCAlarmDispatcherRule.DESC_DISPATCH_SHIFT_ROW;
 				this._CmbSelectNextMonitor.Visible = false;
@@ -285,9 +285,9 @@ namespace QuadeVik.SmartRCController.Admin
 					return;
 				}
             }
-			else if (_CmbDispatchTypeBehavior.SelectedIndex == 3 || _CmbDispatchTypeBehavior.SelectedIndex == 5)
+			else if (_CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareWithMonitors || _CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareWithMonitorsFixedSequence)
 			{
-				if (_CmbDispatchTypeBehavior.SelectedIndex == 3)
+				if (_CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareWithMonitors)
 				{
                     _LblBehaviorDescription.Text = SmartRCAlarmDispatcherRule.DESC_DISPATCH_SHARE_WITH_MONITORS;
                 }
@@ -318,7 +318,7 @@ namespace QuadeVik.SmartRCController.Admin
 					return;
 				}
 			}
-			else if (_CmbDispatchTypeBehavior.SelectedIndex == 4)
+			else if (_CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareInSingleView)
 			{
                 _LblBehaviorDescription.Text = SmartRCAlarmDispatcherRule.DESC_DISPATCH_SHARE_SINGLE_VIEW;
 				this._CmbSelectNextMonitor.Visible = false;
