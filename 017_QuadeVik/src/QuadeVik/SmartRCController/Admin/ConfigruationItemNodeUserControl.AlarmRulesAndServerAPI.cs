@@ -30,7 +30,7 @@ namespace QuadeVik.SmartRCController.Admin
 						this._CmbQueueBehavior.SelectedIndex = (int)smartRCAlarmDispatcherRule.QueueBehavior;
 						this._CmbEventClearMonitor.SelectedItem = new TaggedItem(smartRCAlarmDispatcherRule.ClearMonitorEvent);
 						this._CmbDispatchTypeBehavior.SelectedIndex = (int)smartRCAlarmDispatcherRule.DispatchTypeBehavior;
-						this._NumMaxAlarmsShown.Value = (decimal)smartRCAlarmDispatcherRule.MaxAlarmsToShow;
+						this._NumMaxAlarmsShown.Value = smartRCAlarmDispatcherRule.MaxAlarmsToShow;
 						this._CmbViewColumns.SelectedIndex = smartRCAlarmDispatcherRule.ViewColumns;
 						flag = true;
 					}
@@ -280,7 +280,7 @@ namespace QuadeVik.SmartRCController.Admin
 					SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule = tag as SmartRCAlarmDispatcherRule;
 					this._LblFontPreview.Font = new System.Drawing.Font(smartRCAlarmDispatcherRule.LblFontType, smartRCAlarmDispatcherRule.LblFontSize, this.parseFontStyle(smartRCAlarmDispatcherRule.LblFontStyle));
 					// Only R, G and B are copied, so the preview color is always fully opaque.
-					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb((int)smartRCAlarmDispatcherRule.LblFrontColor.R, (int)smartRCAlarmDispatcherRule.LblFrontColor.G, (int)smartRCAlarmDispatcherRule.LblFrontColor.B);
+					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb(smartRCAlarmDispatcherRule.LblFrontColor.R, smartRCAlarmDispatcherRule.LblFrontColor.G, smartRCAlarmDispatcherRule.LblFrontColor.B);
 					this._ChkShowAlarmInfoInView.Checked = smartRCAlarmDispatcherRule.EnableAlarmInfoInView;
 					return;
 				}
@@ -313,7 +313,7 @@ namespace QuadeVik.SmartRCController.Admin
 				{
 					SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule2 = tag2 as SmartRCAlarmDispatcherRule;
 					this._LblFontPreview.Font = new System.Drawing.Font(smartRCAlarmDispatcherRule2.LblFontType, smartRCAlarmDispatcherRule2.LblFontSize, this.parseFontStyle(smartRCAlarmDispatcherRule2.LblFontStyle));
-					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb((int)smartRCAlarmDispatcherRule2.LblFrontColor.R, (int)smartRCAlarmDispatcherRule2.LblFrontColor.G, (int)smartRCAlarmDispatcherRule2.LblFrontColor.B);
+					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb(smartRCAlarmDispatcherRule2.LblFrontColor.R, smartRCAlarmDispatcherRule2.LblFrontColor.G, smartRCAlarmDispatcherRule2.LblFrontColor.B);
 					this._ChkShowAlarmInfoInView.Checked = smartRCAlarmDispatcherRule2.EnableAlarmInfoInView;
 					return;
 				}
@@ -341,7 +341,7 @@ namespace QuadeVik.SmartRCController.Admin
 				{
 					SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule3 = tag3 as SmartRCAlarmDispatcherRule;
 					this._LblFontPreview.Font = new System.Drawing.Font(smartRCAlarmDispatcherRule3.LblFontType, smartRCAlarmDispatcherRule3.LblFontSize, this.parseFontStyle(smartRCAlarmDispatcherRule3.LblFontStyle));
-					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb((int)smartRCAlarmDispatcherRule3.LblFrontColor.R, (int)smartRCAlarmDispatcherRule3.LblFrontColor.G, (int)smartRCAlarmDispatcherRule3.LblFrontColor.B);
+					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb(smartRCAlarmDispatcherRule3.LblFrontColor.R, smartRCAlarmDispatcherRule3.LblFrontColor.G, smartRCAlarmDispatcherRule3.LblFrontColor.B);
 					this._ChkShowAlarmInfoInView.Checked = smartRCAlarmDispatcherRule3.EnableAlarmInfoInView;
 					return;
 				}
@@ -415,7 +415,7 @@ namespace QuadeVik.SmartRCController.Admin
 		private void UpdateServerAPISettings()
 		{
 			this._ChkServerAPI_Enabled.Checked = this.conf.ServerAPI_Enabled;
-			this._NumServerAPIPort.Value = (decimal)this.conf.ServerAPI_Port;
+			this._NumServerAPIPort.Value = this.conf.ServerAPI_Port;
 			this._TxtServerAPI_SSLCertificationPath.Text = this.conf.ServerAPI_CertPath;
 			this._TxtServerAPI_CertPass.Text = this.conf.ServerAPI_CertPass;
 			this._RadioServerAPI_IndividualUser.Checked = this.conf.ServerAPI_IsIndividualUser;
