@@ -19,7 +19,7 @@ namespace QuadeVik.SmartRCController.Admin
 		{
 			if (this.selected_AlarmRCControllerInstance != null)
 			{
-				bool flag = false;
+				bool ruleFound = false;
 				foreach (SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule in this.selected_AlarmRCControllerInstance.AlarmDispatcherRules)
 				{
 					// The numeric control is one-based and MonitorIndex is zero-based, so the
@@ -32,13 +32,13 @@ namespace QuadeVik.SmartRCController.Admin
 						this._CmbDispatchTypeBehavior.SelectedIndex = (int)smartRCAlarmDispatcherRule.DispatchTypeBehavior;
 						this._NumMaxAlarmsShown.Value = smartRCAlarmDispatcherRule.MaxAlarmsToShow;
 						this._CmbViewColumns.SelectedIndex = smartRCAlarmDispatcherRule.ViewColumns;
-						flag = true;
+						ruleFound = true;
 					}
 				}
 				// No rule exists for this monitor yet, so show defaults: behavior index 0, the
 				// first clear-monitor event, one alarm shown and view layout index 1. The queue
 				// behavior is left as it was.
-				if (!flag)
+				if (!ruleFound)
 				{
 					this._CmbDispatchTypeBehavior.SelectedIndex = 0;
 					this._CmbEventClearMonitor.SelectedIndex = 0;
@@ -76,7 +76,7 @@ namespace QuadeVik.SmartRCController.Admin
 		{
 			if (this.selected_AlarmRCControllerInstance != null && this._ChkIsAlarmReceiver.Checked)
 			{
-				bool flag = false;
+				bool ruleFound = false;
 				// Reset first so a stale id is never kept. It is set again from the matched or
 				// newly created rule.
 				this._selectedAlarmDispatcherRuleId = Guid.Empty;
@@ -139,11 +139,11 @@ namespace QuadeVik.SmartRCController.Admin
 							smartRCAlarmDispatcherRule.NextMonitor = Guid.Empty;
 							smartRCAlarmDispatcherRule.SharedMonitors.Clear();
 						}
-						flag = true;
+						ruleFound = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!ruleFound)
 				{
 					Guid nextMonitor = Guid.Empty;
 					if (this._CmbSelectNextMonitor.SelectedItem != null && this._CmbSelectNextMonitor.SelectedItem.GetType() == typeof(SmartRCAlarmDispatcherRule))
@@ -495,15 +495,15 @@ namespace QuadeVik.SmartRCController.Admin
 			{
 				string directoryName = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 				string fileName = "SmartRCServerAPI.yaml";
-				string text = System.IO.Path.Combine(directoryName, "OpenAPI");
-				string text2 = System.IO.Path.Combine(text, fileName);
-				if (System.IO.File.Exists(text2))
+				string openApiFolder = System.IO.Path.Combine(directoryName, "OpenAPI");
+				string yamlPath = System.IO.Path.Combine(openApiFolder, fileName);
+				if (System.IO.File.Exists(yamlPath))
 				{
 					try
 					{
 						// Overwrite is allowed because the user already confirmed the target in
 						// the save dialog.
-						System.IO.File.Copy(text2, this.saveFileDialogOpenAPIYaml.FileName, true);
+						System.IO.File.Copy(yamlPath, this.saveFileDialogOpenAPIYaml.FileName, true);
 						Process.Start("explorer.exe", "/select,\"" + this.saveFileDialogOpenAPIYaml.FileName + "\"");
 					}
 					catch (System.Exception ex)
