@@ -569,14 +569,14 @@ namespace QuadeVik.SmartRCController.RestServer
                 }
 
                 // An empty or missing id selects the master panel.
-                if (string.IsNullOrEmpty(panelId)) panelId = "00000000-0000-0000-0000-000000000000";
+                if (string.IsNullOrEmpty(panelId)) panelId = MASTER_PANEL_ID;
 
                 string filePath = System.IO.Path.Combine(PANEL_CONFIG_DIR, panelId + ".json");
 
                 if (!System.IO.File.Exists(filePath))
                 {
                     // SAFELY Bootstrap the master.json if it doesn't exist
-                    if (panelId.Equals("00000000-0000-0000-0000-000000000000", StringComparison.OrdinalIgnoreCase))
+                    if (panelId.Equals(MASTER_PANEL_ID, StringComparison.OrdinalIgnoreCase))
                     {
                         string defaultMaster = @"{ ""panelName"": ""Master Scenarios"", ""groundPanels"": [], ""virtualWalls"": [], ""allowedRoles"": [], ""allowedUsers"": [] }";
                         if (!System.IO.Directory.Exists(PANEL_CONFIG_DIR)) System.IO.Directory.CreateDirectory(PANEL_CONFIG_DIR);
@@ -596,7 +596,7 @@ namespace QuadeVik.SmartRCController.RestServer
                 string jsonContent = System.IO.File.ReadAllText(filePath);
                 List<Guid> userRoleIds = _SmartRCControllerBackground.SecurityManager.GetRolesForUser(authenticatedUser.SID);
 
-                if (panelId.Equals("00000000-0000-0000-0000-000000000000", StringComparison.OrdinalIgnoreCase))
+                if (panelId.Equals(MASTER_PANEL_ID, StringComparison.OrdinalIgnoreCase))
                 {
                     // THE MASTER SCENARIO Logic
                     if (authenticatedUser.IsAdmin)
@@ -615,7 +615,7 @@ namespace QuadeVik.SmartRCController.RestServer
                     foreach (var file in panelFiles)
                     {
                         // The master file itself grants nothing, so it is skipped.
-                        if (System.IO.Path.GetFileNameWithoutExtension(file).Equals("00000000-0000-0000-0000-000000000000", StringComparison.OrdinalIgnoreCase)) continue;
+                        if (System.IO.Path.GetFileNameWithoutExtension(file).Equals(MASTER_PANEL_ID, StringComparison.OrdinalIgnoreCase)) continue;
 
                         JObject pJson = JObject.Parse(System.IO.File.ReadAllText(file));
                         var allowedUsers = pJson["allowedUsers"]?.ToObject<List<string>>() ?? new List<string>();
