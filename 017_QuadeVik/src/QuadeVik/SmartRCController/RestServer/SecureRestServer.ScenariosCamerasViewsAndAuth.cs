@@ -523,8 +523,8 @@ namespace QuadeVik.SmartRCController.RestServer
             // Each failure extends the expiry to five minutes from now, so repeated attempts keep
             // the record alive.
             _failedLogins.AddOrUpdate(ipAddress,
-                                      (1, DateTime.UtcNow.AddMinutes(5)),
-                                      (key, oldValue) => (oldValue.FailCount + 1, DateTime.UtcNow.AddMinutes(5)));
+                                      (1, DateTime.UtcNow.AddMinutes(LOCKOUT_MINUTES)),
+                                      (key, oldValue) => (oldValue.FailCount + 1, DateTime.UtcNow.AddMinutes(LOCKOUT_MINUTES)));
         }
 
         /// <summary>
