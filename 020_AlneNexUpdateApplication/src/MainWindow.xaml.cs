@@ -77,7 +77,7 @@ namespace AlneNexUpdateApplication
                     currentProductIndex++;
                     double productBase = (currentProductIndex - 1) / (double)totalProducts * 100.0;
 
-                    if (updateProduct.InstallerFunction == -1)
+                    if (updateProduct.InstallerFunction == InstallerFunctionality.UnInstall)
                     {
                         // --- UNINSTALL FLOW ---
                         try
@@ -190,12 +190,12 @@ namespace AlneNexUpdateApplication
                                 installDuration = 1;
 
                             if (installDuration > 1)
-                                if (updateProduct.InstallerFunction == 0)
+                                if (updateProduct.InstallerFunction == InstallerFunctionality.Update)
                                     UpdateStatus($"Updating \n{updateProduct.Name}\nThis update may take a bit longer...");
                                 else
                                     UpdateStatus($"Installing \n{updateProduct.Name}\nThis installation may take a bit longer...");
                             else
-                            if (updateProduct.InstallerFunction == 0)
+                            if (updateProduct.InstallerFunction == InstallerFunctionality.Update)
                                 UpdateStatus($"Updating \n{updateProduct.Name}... ");
                             else
                                 UpdateStatus($"Installing \n{updateProduct.Name}... ");
@@ -225,7 +225,7 @@ namespace AlneNexUpdateApplication
 
                             installer.WaitForExit();
                             Dispatcher.Invoke(() => DonutBar.Value = productBase + productSlice);
-                            if (updateProduct.InstallerFunction == 0)
+                            if (updateProduct.InstallerFunction == InstallerFunctionality.Update)
                                 UpdateStatus(updateProduct.Name + " updated.");
                             else
                                 UpdateStatus(updateProduct.Name + " installed.");
