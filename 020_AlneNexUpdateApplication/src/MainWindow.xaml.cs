@@ -174,12 +174,12 @@ namespace AlneNexUpdateApplication
                         try
                         {
                             string fileName = Path.GetFileName(new Uri(updateProduct.Url).LocalPath);
-                            string installDir = Path.Combine(Path.GetTempPath(),
+                            string installerPath = Path.Combine(Path.GetTempPath(),
                                 $"{Path.GetFileNameWithoutExtension(fileName)}_{Guid.NewGuid():N}{Path.GetExtension(fileName)}");
 
                             UpdateStatus($"[{currentProductIndex}/{totalProducts}] Downloading \n{updateProduct.Name} v{updateProduct.Version} {updateProduct.RVersion}");
 
-                            await DownloadFileAsync(updateProduct.Url, installDir, productBase, halfSlice);
+                            await DownloadFileAsync(updateProduct.Url, installerPath, productBase, halfSlice);
 
                             string installArgs = "/S";
                             if (!ProductInfo.InstallArguments.TryGetValue(updateProduct.Name, out installArgs))
@@ -202,7 +202,7 @@ namespace AlneNexUpdateApplication
 
                             ProcessStartInfo psi = new ProcessStartInfo
                             {
-                                FileName = installDir,
+                                FileName = installerPath,
                                 Arguments = installArgs,
                                 UseShellExecute = true
                             };
@@ -232,8 +232,8 @@ namespace AlneNexUpdateApplication
                             await Task.Delay(500); // Let user see it happened
                             try
                             {
-                                if (File.Exists(installDir))
-                                    File.Delete(installDir);
+                                if (File.Exists(installerPath))
+                                    File.Delete(installerPath);
                             }
                             catch { }
                         }
