@@ -278,8 +278,8 @@ namespace BellaLix.SmartAbstractItemOverlay
           
           // The sliders run 0..255, so any alpha fits. The ValueChanged handlers rebuild each
           // colour with the same alpha, so the colour itself does not change.
-          _TrackOpacity_Text_Name.Value = (int)forColor_Name.A;
-          _TrackOpacity_Background_Name.Value = (int)bgColor_Name.A;
+          _TrackOpacity_Text_Name.Value = forColor_Name.A;
+          _TrackOpacity_Background_Name.Value = bgColor_Name.A;
 
           _PanelPreviewName.BackColor = BackColor;
           updatePreviewLabelName();
