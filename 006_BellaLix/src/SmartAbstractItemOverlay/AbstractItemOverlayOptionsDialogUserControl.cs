@@ -116,8 +116,7 @@ namespace BellaLix.SmartAbstractItemOverlay
         Color c = forColor_Name;
         // Serialised as alpha, red, green, blue, joined by '|'. The default colour gives
         // "150|255|255|255".
-        string str = c.A.ToString() + "|" + c.R.ToString() + "|" + c.G.ToString() + "|" + c.B.ToString();
-        return str;
+        return c.A.ToString() + "|" + c.R.ToString() + "|" + c.G.ToString() + "|" + c.B.ToString();
       }
       set
       {
@@ -140,8 +139,7 @@ namespace BellaLix.SmartAbstractItemOverlay
       get
       {
         Color c = bgColor_Name;
-        string str = c.A.ToString() + "|" + c.R.ToString() + "|" + c.G.ToString() + "|" + c.B.ToString();
-        return str;
+        return c.A.ToString() + "|" + c.R.ToString() + "|" + c.G.ToString() + "|" + c.B.ToString();
       }
       set
       {
