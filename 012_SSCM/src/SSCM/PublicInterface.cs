@@ -132,8 +132,7 @@ namespace SSCM
             {
                 var resfileLocator = new ResourcesFolderLocator("logo-48x48.ico");
                 var resfilePath = resfileLocator.GetResourceFilePath;
-                var icon = new Icon(resfilePath);
-                return icon;
+                return new Icon(resfilePath);
             }
         }
 
