@@ -415,11 +415,11 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 		}
 
 		/// <summary>
-		/// The camera's started state is read from LiveRequested and stored as IsLiveRequest.
+		/// The camera's started state is read from Started and stored as IsLiveRequest.
 		/// </summary>
 		private void systemStatusRequest_startedStatusOnCameraChanged(object sender, StatusEventHandler.StartedStatusOnCameraChangedEvent e)
 		{
-			updateCameraStartedState(e.CameraId, e.LiveRequested);
+			updateCameraStartedState(e.CameraId, e.Started);
 		}
 
 		private void systemStatusRequest_recordingStatusOnCameraChanged(object sender, StatusEventHandler.RecordingStatusOnCameraChangedEvent e)

@@ -215,7 +215,7 @@ namespace QuadeVik.SmartRCController.RestServer
 
                 camStartedHandler = (sender, e) =>
                 {
-                    var data = new { deviceType = "Camera_Started", id = e.CameraId, isActivated = e.LiveRequested ? 1 : 0 };
+                    var data = new { deviceType = "Camera_Started", id = e.CameraId, isActivated = e.Started ? 1 : 0 };
                     messageQueue.Enqueue(JsonConvert.SerializeObject(data));
                 };
                 watcher.startedStatusOnCameraChanged += camStartedHandler;

@@ -120,7 +120,7 @@ namespace QuadeVik.SmartRCController.RestServer
                     camLiveHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Live\",\"id\":\"" + status.CameraId + "\",\"val\":" + status.LiveRequested.ToString().ToLower() + "}\n");
                     camMotHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Motion\",\"id\":\"" + status.CameraId + "\",\"val\":\"" + status.MotionStarted + "\"}\n");
                     camPtzHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"PTZ\",\"id\":\"" + status.CameraId + "\",\"val\":" + status.PTZSessionStarted.ToString().ToLower() + "}\n");
-                    camStartedHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Started\",\"id\":\"" + status.CameraId + "\",\"val\":" + status.LiveRequested.ToString().ToLower() + "}\n");
+                    camStartedHandler = (id, status) => messageQueue.Enqueue("{\"type\":\"Started\",\"id\":\"" + status.CameraId + "\",\"val\":" + status.Started.ToString().ToLower() + "}\n");
 
                     // The map client raises these with the item's id string as sender. The value
                     // is the item's activation state as the map service reports it (-1 when the

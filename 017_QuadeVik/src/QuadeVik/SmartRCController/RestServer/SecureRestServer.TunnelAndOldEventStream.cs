@@ -269,7 +269,7 @@ namespace QuadeVik.SmartRCController.RestServer
         {
             if (!ItemStatusSubscriptionBroker.IsItemSubscribed(e.CameraId))
                 return;
-            SaveStreamMessage("itemstatus", new { type = "Camera_Started", id = e.CameraId, value = e.LiveRequested ? 1 : 0 }, messageQueue);
+            SaveStreamMessage("itemstatus", new { type = "Camera_Started", id = e.CameraId, value = e.Started ? 1 : 0 }, messageQueue);
         }
         private void OnStatusAbstractItemStateChanged(object sender, EventArgs e, ConcurrentQueue<string> messageQueue)
         {

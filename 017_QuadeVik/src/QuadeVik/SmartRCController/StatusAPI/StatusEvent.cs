@@ -179,19 +179,18 @@ namespace QuadeVik.SmartRCController.StatusAPI
             /// Raised a event which to fire camera gets show (started is true) or not (started is false)
             /// </summary>
             /// <param name="camera">To get the camera GUID</param>
-            /// <param name="liveRequested">Gets to report whether the camera started to display the live 
+            /// <param name="started">Gets to report whether the camera started to display the live 
             /// contents or not</param>
-            public StartedStatusOnCameraChangedEvent(Guid camera, bool liveRequested)
+            public StartedStatusOnCameraChangedEvent(Guid camera, bool started)
             {
                 this.camera = camera;
-                // Despite the parameter and property names, this carries the camera's Started flag
-                // from status reports, and false when its recorder connection fails. Live-feed
-                // requests use LiveRequestOnCameraChangedEvent.
-                this.isLiveRequested = liveRequested;
+                // This carries the camera's Started flag from status reports, and false when its
+                // recorder connection fails. Live-feed requests use LiveRequestOnCameraChangedEvent.
+                this.isStarted = started;
             }
 
             private Guid camera;
-            private bool isLiveRequested;
+            private bool isStarted;
             /// <summary>
             /// To fetch camera GUID
             /// </summary>
@@ -203,10 +202,10 @@ namespace QuadeVik.SmartRCController.StatusAPI
             /// <summary>
             /// Gets status of the camera either at show or not.
             /// </summary>
-            public bool LiveRequested
+            public bool Started
             {
-                get { return isLiveRequested; }
-                set { isLiveRequested = value; }
+                get { return isStarted; }
+                set { isStarted = value; }
             }
         }
 

@@ -175,8 +175,7 @@ namespace BellaLix.Plugin.Map.StatusApi.StatusEventHandler
     }
 
     /// <summary>
-    /// Carries the camera's Started flag from the status poll, exposed under the name
-    /// LiveRequested.
+    /// Carries the camera's Started flag from the status poll.
     /// </summary>
     public class StartedStatusOnCameraChangedEvent : EventArgs
     {
@@ -199,7 +198,7 @@ namespace BellaLix.Plugin.Map.StatusApi.StatusEventHandler
         /// Holds the camera's Started state, not a live-feed request; live requests arrive through
         /// LiveRequestOnCameraChangedEvent.
         /// </summary>
-        public bool LiveRequested
+        public bool Started
         {
             get { return isStarted; }
             set { isStarted = value; }
