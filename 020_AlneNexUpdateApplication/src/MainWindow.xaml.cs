@@ -47,7 +47,17 @@ namespace AlneNexUpdateApplication
             string productInfoWebPath = args[2];
             appExePath = args[3];
 
-            productInfo = SimpleXmlSerializer.Deserialize(productInfoWebPath);
+            try
+            {
+                productInfo = SimpleXmlSerializer.Deserialize(productInfoWebPath);
+            }
+            catch (Exception ex)
+            {
+                UpdateStatus("Updater failed: " + ex.Message);
+                await Task.Delay(2000);
+                Application.Current.Shutdown();
+                return;
+            }
             await RunUpdate();
         }
 
@@ -67,7 +77,7 @@ namespace AlneNexUpdateApplication
                     currentProductIndex++;
                     double productBase = (currentProductIndex - 1) / (double)totalProducts * 100.0;
 
-                    if (updateProduct.InstallerFunction == -1)
+                    if (updateProduct.InstallerFunction == InstallerFunctionality.UnInstall)
                     {
                         // --- UNINSTALL FLOW ---
                         try
@@ -164,12 +174,12 @@ namespace AlneNexUpdateApplication
                         try
                         {
                             string fileName = Path.GetFileName(new Uri(updateProduct.Url).LocalPath);
-                            string installDir = Path.Combine(Path.GetTempPath(),
+                            string installerPath = Path.Combine(Path.GetTempPath(),
                                 $"{Path.GetFileNameWithoutExtension(fileName)}_{Guid.NewGuid():N}{Path.GetExtension(fileName)}");
 
                             UpdateStatus($"[{currentProductIndex}/{totalProducts}] Downloading \n{updateProduct.Name} v{updateProduct.Version} {updateProduct.RVersion}");
 
-                            await DownloadFileAsync(updateProduct.Url, installDir, productBase, halfSlice);
+                            await DownloadFileAsync(updateProduct.Url, installerPath, productBase, halfSlice);
 
                             string installArgs = "/S";
                             if (!ProductInfo.InstallArguments.TryGetValue(updateProduct.Name, out installArgs))
@@ -180,19 +190,19 @@ namespace AlneNexUpdateApplication
                                 installDuration = 1;
 
                             if (installDuration > 1)
-                                if (updateProduct.InstallerFunction == 0)
+                                if (updateProduct.InstallerFunction == InstallerFunctionality.Update)
                                     UpdateStatus($"Updating \n{updateProduct.Name}\nThis update may take a bit longer...");
                                 else
                                     UpdateStatus($"Installing \n{updateProduct.Name}\nThis installation may take a bit longer...");
                             else
-                            if (updateProduct.InstallerFunction == 0)
+                            if (updateProduct.InstallerFunction == InstallerFunctionality.Update)
                                 UpdateStatus($"Updating \n{updateProduct.Name}... ");
                             else
                                 UpdateStatus($"Installing \n{updateProduct.Name}... ");
 
                             ProcessStartInfo psi = new ProcessStartInfo
                             {
-                                FileName = installDir,
+                                FileName = installerPath,
                                 Arguments = installArgs,
                                 UseShellExecute = true
                             };
@@ -215,15 +225,15 @@ namespace AlneNexUpdateApplication
 
                             installer.WaitForExit();
                             Dispatcher.Invoke(() => DonutBar.Value = productBase + productSlice);
-                            if (updateProduct.InstallerFunction == 0)
+                            if (updateProduct.InstallerFunction == InstallerFunctionality.Update)
                                 UpdateStatus(updateProduct.Name + " updated.");
                             else
                                 UpdateStatus(updateProduct.Name + " installed.");
                             await Task.Delay(500); // Let user see it happened
                             try
                             {
-                                if (File.Exists(installDir))
-                                    File.Delete(installDir);
+                                if (File.Exists(installerPath))
+                                    File.Delete(installerPath);
                             }
                             catch { }
                         }

@@ -158,6 +158,19 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Dialog_shows_subscribe_and_publish_as_undecided_for_items_that_differ()
+        {
+            using (ImportExportInputs form = Dialog(ConfigruationItemNodeUserControl.NewDevice()))
+            {
+                form.SetNumberOfItems(2);
+                CheckBox subscribe = (CheckBox)form.Controls.Find("_ChkSubscribe", true)[0], publish = (CheckBox)form.Controls.Find("_ChkPublish", true)[0];
+                subscribe.Checked = publish.Checked = false;
+                ((ListView)form.Controls.Find("_ListOutput", true)[0]).Items[1].Selected = true;
+                Assert.Equal(new[] { CheckState.Indeterminate, CheckState.Indeterminate }, new[] { subscribe.CheckState, publish.CheckState });
+            }
+        }
+
+        [Fact]
         public void Rule_actions_events_and_map_commands_switch_the_items_of_a_running_device()
         {
             AbstractDevice device;
@@ -255,6 +268,20 @@ namespace FrontEnd.Tests
                 ComboBox layouts = (ComboBox)form.Controls.Find("_CmbLayoutSelection", true)[0];
                 Assert.Equal(new[] { "1x1", "1x2", "2x2" }, layouts.Items.OfType<QuadeVik.AbstractItem.SmartRC.CustomViewLayout>().Select(l => l.Name));
                 Assert.Equal(new Guid("93000000-0000-0000-0000-000000000001"), form.SmartRCLayoutItem.LayoutId);
+            }
+        }
+
+        [Fact]
+        public void SmartRC_layout_editor_keeps_the_layout_of_a_preset_whose_view_layout_is_gone()
+        {
+            Guid gone = Guid.NewGuid();
+            var preset = new QuadeVik.AbstractItem.SmartRC.SmartRCLayout("Wall", Guid.NewGuid(), gone, new[] { new Rectangle(0, 0, 1000, 1000) },
+                new[] { new QuadeVik.AbstractItem.SmartRC.ViewItemRepType(0, QuadeVik.AbstractItem.SmartRC.RepTypeMode.live) }, false);
+            using (SmartRCLayoutForm form = new SmartRCLayoutForm(preset))
+            {
+                form.Show();
+                form.Controls.Find("_TxtLayoutName", true)[0].Text = "Wall 2";
+                Assert.Equal(new object[] { "Wall 2", gone }, new object[] { form.SmartRCLayoutItem.RCLayoutName, form.SmartRCLayoutItem.LayoutId });
             }
         }
     }

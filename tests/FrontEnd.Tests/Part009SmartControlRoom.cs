@@ -124,6 +124,14 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void ViewpointLayoutStacksItsSquaredRowsWithoutOverlap()
+        {
+            // 10 cameras: 4 x 3 tiles of 250 x 250, the rows stacked and centred in the 1000 high grid.
+            Rectangle[] layout = CustomViewLayout.getAutoCalculatedLayout(10).Rectangles;
+            Assert.Equal(new[] { 124, 374, 624 }, layout.Select(r => r.Y).Distinct());
+        }
+
+        [Fact]
         public void IoDeviceOutputIsFoundByIdAndItsActionGoesToTheMapService()
         {
             Item server = Configuration.Instance.GetItem(EnvironmentManager.Instance.MasterSite);
@@ -214,6 +222,43 @@ namespace FrontEnd.Tests
             Assert.Equal(new[] { "Camera Entrance FIX", "Camera Parking FIX" }, viewpoint.ViewPointItem.Cast<MapPresetCam>()
                 .Select(c => Configuration.Instance.GetItem(c.CameraGuid, Kind.Camera).Name + " " + c.PresetName).OrderBy(n => n));
             Assert.Equal(0.25f, viewpoint.PositionY);
+        }
+
+        [Fact]
+        public void CarouselLeftWithOneCameraOffersNoMove()
+        {
+            var items = new List<CarrousselItem> { new CarrousselItem(new Guid("20000000-0000-0000-0000-000000000001"), 10000), new CarrousselItem(new Guid("20000000-0000-0000-0000-000000000002"), 10000) };
+            using (var form = new CreateCarrousselForm(items))
+            {
+                form.Show();
+                var tree = (TreeView)Field(form, "carrousselTreeView");
+                tree.SelectedNode = tree.Nodes[1];
+                Assert.True(((Button)Field(form, "button1")).Enabled);
+                Invoke(form, "removeSelectedClicked", form, EventArgs.Empty);
+                tree.SelectedNode = tree.Nodes[0];
+                // Moving the one camera left up or down would insert it out of range.
+                Assert.False(((Button)Field(form, "button1")).Enabled);
+                Assert.False(((Button)Field(form, "button2")).Enabled);
+            }
+            SynchronizationContext.SetSynchronizationContext(null);
+        }
+
+        [Fact]
+        public void SelectingAPlaybackCameraOfAViewpointKeepsItsLoopTime()
+        {
+            var live = new MapPresetCam(new Guid("20000000-0000-0000-0000-000000000001"), "FIX", 0, Color.Black, true, DateTime.MinValue, 0);
+            var playback = new MapPresetCam(new Guid("20000000-0000-0000-0000-000000000002"), "FIX", 0, Color.Black, false, DateTime.MinValue, 30000);
+            var viewpoint = new MapViewPoint(Guid.NewGuid(), "Gate", new List<object> { live, playback }, Guid.Empty, null, null, -1, 0.5f, 0.5f, new Size(25, 25), "", "");
+            using (var form = new CreateViewPointForm(Map(), viewpoint, 0.5f, 0.5f, new Size(25, 25)))
+            {
+                form.Show();
+                var tree = (TreeView)Field(form, "viewPointTreeView");
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                tree.SelectedNode = tree.Nodes[0].Nodes[1];
+                Assert.Equal(30000, playback.PlaybackLoopTime);
+                Assert.Equal(30, ((NumericUpDown)Field(form, "_NumPlaybackLoopTime")).Value);
+            }
+            SynchronizationContext.SetSynchronizationContext(null);
         }
 
         [Fact]

@@ -121,6 +121,25 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void SettingsSaveKeepsTheFramerateIndicatorAndKeepAspectOptions()
+        {
+            DisplayControllerConfiguration config = DisplayControllerConfiguration.Instance(null);
+            X_Display wall = Display("Wall A", 4040, true);
+            wall.AllowShowFramerate = false;
+            wall.AllowShowIndcator = false;
+            wall.AllowSwitchKeepAspect = false;
+            config.MonitorInstances = new List<Monitor> { wall };
+            config.Save(true);
+
+            DisplayControllerConfiguration.Close();
+            config = DisplayControllerConfiguration.Instance(null);
+            config.Load(true);
+
+            X_Display a = (X_Display)Assert.Single(config.MonitorInstances);
+            Assert.Equal(new[] { false, false, false, true }, new[] { a.AllowShowFramerate, a.AllowShowIndcator, a.AllowSwitchKeepAspect, a.AllowShowHeader });
+        }
+
+        [Fact]
         public void AStoredConfigurationThatCannotBeReadGivesNoDisplays()
         {
             LocalSettings.Instance.MachineDependent = true;
@@ -152,6 +171,22 @@ namespace FrontEnd.Tests
                 Assert.Equal(new object[] { true, "Overview 2x2", Overview, 4, true, 2.5f, System.Windows.Forms.FormBorderStyle.None, true },
                     new object[] { d.Initialized, d.CurrentDisplayedViewName, d.CurrentViewId, d.CurrentLayoutRectangles.Count, d.IsFullScreen, d.ProtocolVersion, d.CurrentFormBorderStyle, d.CurrentGenericAudioStatus });
                 Assert.StartsWith("Connected to http://127.0.0.1:" + display.Port, d.StatusMessage);
+            }
+        }
+
+        [Fact]
+        public void TheStatusSubscriptionKeepsEveryFrameOfAReadAndReconnectsWhenTheDisplayCloses()
+        {
+            // Two status frames in one reply, then the display closes the connection.
+            string later = StatusReply.Replace("Overview 2x2", "Overview later");
+            using (Peer display = Peer.Raw(r => r.Contains("\"displaystatus\"") ? StatusReply + later : "OK"))
+            {
+                X_Display d = Display("Wall A", display.Port, false);
+                d.InitializeObserver(true);
+
+                display.Next(r => r.Contains("\"displaystatus\""));
+                WaitFor(() => d.CurrentDisplayedViewName == "Overview later");
+                display.Next(r => r.Contains("\"displaystatus\""));
             }
         }
 

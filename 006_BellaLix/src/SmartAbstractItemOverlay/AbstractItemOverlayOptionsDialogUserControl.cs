@@ -116,8 +116,7 @@ namespace BellaLix.SmartAbstractItemOverlay
         Color c = forColor_Name;
         // Serialised as alpha, red, green, blue, joined by '|'. The default colour gives
         // "150|255|255|255".
-        string str = c.A.ToString() + "|" + c.R.ToString() + "|" + c.G.ToString() + "|" + c.B.ToString();
-        return str;
+        return c.A.ToString() + "|" + c.R.ToString() + "|" + c.G.ToString() + "|" + c.B.ToString();
       }
       set
       {
@@ -140,8 +139,7 @@ namespace BellaLix.SmartAbstractItemOverlay
       get
       {
         Color c = bgColor_Name;
-        string str = c.A.ToString() + "|" + c.R.ToString() + "|" + c.G.ToString() + "|" + c.B.ToString();
-        return str;
+        return c.A.ToString() + "|" + c.R.ToString() + "|" + c.G.ToString() + "|" + c.B.ToString();
       }
       set
       {
@@ -278,8 +276,8 @@ namespace BellaLix.SmartAbstractItemOverlay
           
           // The sliders run 0..255, so any alpha fits. The ValueChanged handlers rebuild each
           // colour with the same alpha, so the colour itself does not change.
-          _TrackOpacity_Text_Name.Value = (int)forColor_Name.A;
-          _TrackOpacity_Background_Name.Value = (int)bgColor_Name.A;
+          _TrackOpacity_Text_Name.Value = forColor_Name.A;
+          _TrackOpacity_Background_Name.Value = bgColor_Name.A;
 
           _PanelPreviewName.BackColor = BackColor;
           updatePreviewLabelName();

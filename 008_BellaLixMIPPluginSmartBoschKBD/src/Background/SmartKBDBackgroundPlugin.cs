@@ -306,15 +306,15 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
             }
             else if (keyBoardValue.StartsWith("[S"))
             {
-                parseS(keyBoardValue.Replace("S", "").Replace("[", "").Replace("]", ""));
+                parseShuttle(keyBoardValue.Replace("S", "").Replace("[", "").Replace("]", ""));
             }
             else if (keyBoardValue.StartsWith("[D"))
             {
-                parseD(keyBoardValue.Replace("D", "").Replace("[", "").Replace("]", ""));
+                parseDial(keyBoardValue.Replace("D", "").Replace("[", "").Replace("]", ""));
             }
         }
 
-        private void parseD(string v)
+        private void parseDial(string v)
         {
             try
             {
@@ -349,7 +349,7 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
             }
         }
 
-        private void parseS(string v)
+        private void parseShuttle(string v)
         {
             try
             {
@@ -1037,10 +1037,9 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
                                 }
                                 else
                                 {
-                                    if (selectedScreenNumber != 0) // CR-000107 lösche bestehendes 0-screen
+                                    if (selectedScreenNumber != 0) // lösche bestehendes 0-screen
                                     {
-                                        int selNum = selectedScreenNumber;
-                                        _SmartRCController.closeWindowOnScreenByControllerManager(selNum);
+                                        _SmartRCController.closeWindowOnScreenByControllerManager(selectedScreenNumber);
                                         selectedScreenNumber -= 1;
                                         _SmartRCController.SetSelectedScreen(selectedScreenNumber);
                                         updateScreens();
@@ -1056,20 +1055,17 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
                             }
                             else if (insertCameraMode)
                             {
-                                int actualEnteredValue2 = int.Parse(actualEnteredValue);
-                                _SmartRCController.setCameraInViewItemByControllerManager(actualEnteredValue2);
+                                _SmartRCController.setCameraInViewItemByControllerManager(int.Parse(actualEnteredValue));
                                 _KeyboardHandler.SendMessage(KeyMapping.reverseModeKey(49, reverseMode).ToString(), 2);
                             }
                             else if (eventSenderMode)
                             {
-                                int actualEnteredValue2 = int.Parse(actualEnteredValue);
-                                triggerItemsByPressedKey(actualEnteredValue2);
+                                triggerItemsByPressedKey(int.Parse(actualEnteredValue));
                             }
 
                             else if (!isMouseControlMode || ((isMouseControlMode && !actualEnteredValue.Equals(string.Empty))))
                             {
-                                int intValue = int.Parse(actualEnteredValue) - 1;
-                                _SmartRCController.setSelectedViewItemByControllerManager(intValue);
+                                _SmartRCController.setSelectedViewItemByControllerManager(int.Parse(actualEnteredValue) - 1);
                             }
                             else
                             {
@@ -1255,7 +1251,7 @@ namespace BellaLix.MIPPlugin.SmartBoschKBD.Background
                 if (blinkingTimerHashtable.ContainsKey(sender))
                 {
                     int key = (int)blinkingTimerHashtable[sender];
-                    _KeyboardHandler.SendMessage(KeyMapping.reverseModeKey((int)key, reverseMode).ToString(), 1);
+                    _KeyboardHandler.SendMessage(KeyMapping.reverseModeKey(key, reverseMode).ToString(), 1);
                     blinkingTimerHashtable.Remove(sender);
                 }
                 sender = null;

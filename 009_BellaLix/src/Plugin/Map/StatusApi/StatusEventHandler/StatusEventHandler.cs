@@ -82,18 +82,18 @@ namespace BellaLix.Plugin.Map.StatusApi.StatusEventHandler
     /// </summary>
     public class OutputStatusChangedEvent : EventArgs
     {
-        Guid camera;
+        Guid output;
         bool isActivated;
-        public OutputStatusChangedEvent(Guid camera, bool activated)
+        public OutputStatusChangedEvent(Guid output, bool activated)
         {
-            this.camera = camera;
+            this.output = output;
             this.isActivated = activated;
         }
 
         public System.Guid OutputId
         {
-            get { return camera; }
-            set { camera = value; }
+            get { return output; }
+            set { output = value; }
         }
 
         public bool IsActivated
@@ -175,17 +175,16 @@ namespace BellaLix.Plugin.Map.StatusApi.StatusEventHandler
     }
 
     /// <summary>
-    /// Carries the camera's Started flag from the status poll, exposed under the name
-    /// LiveRequested.
+    /// Carries the camera's Started flag from the status poll.
     /// </summary>
     public class StartedStatusOnCameraChangedEvent : EventArgs
     {
         Guid camera;
-        bool isLiveRequested;
-        public StartedStatusOnCameraChangedEvent(Guid camera, bool liveRequested)
+        bool isStarted;
+        public StartedStatusOnCameraChangedEvent(Guid camera, bool started)
         {
             this.camera = camera;
-            this.isLiveRequested = liveRequested;
+            this.isStarted = started;
         }
 
         public System.Guid CameraId
@@ -199,10 +198,10 @@ namespace BellaLix.Plugin.Map.StatusApi.StatusEventHandler
         /// Holds the camera's Started state, not a live-feed request; live requests arrive through
         /// LiveRequestOnCameraChangedEvent.
         /// </summary>
-        public bool LiveRequested
+        public bool Started
         {
-            get { return isLiveRequested; }
-            set { isLiveRequested = value; }
+            get { return isStarted; }
+            set { isStarted = value; }
         }
     }
 }

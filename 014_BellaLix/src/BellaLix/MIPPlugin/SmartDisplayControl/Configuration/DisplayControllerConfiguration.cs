@@ -118,7 +118,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Configuration
             {
                 // Save DisplayInstancesConfiguration.
                 _BackGroundPlugin.LoadProperties(true);
-                ((PropertyClass)_BackGroundPlugin).SetProperty("DisplayInstancesConfiguration", Base64Encode( settings.OuterXml));
+                _BackGroundPlugin.SetProperty("DisplayInstancesConfiguration", Base64Encode( settings.OuterXml));
                 // On this path the value is only Base64-encoded, without the machine-bound
                 // encryption used above.
                 _BackGroundPlugin.SaveProperties(true);
@@ -179,11 +179,14 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Configuration
                     displayNode.SetAttribute("useauth", (xDisplay.UseControllerProxy || xDisplay.UseAuthentication).ToString());
                     displayNode.SetAttribute("user", effectiveUser);
                     displayNode.SetAttribute("pass", effectivePass);
-                    // The framerate, indicator and keep-aspect flags are not written, so Load
-                    // restores each of them as true.
+                    // The framerate, indicator and keep-aspect flags are written as well, so Load
+                    // restores each of them as saved.
                     displayNode.SetAttribute("showHeader", xDisplay.AllowShowHeader.ToString());
                     displayNode.SetAttribute("showCameraName", xDisplay.AllowShowCameraName.ToString());
+                    displayNode.SetAttribute("showFPS", xDisplay.AllowShowFramerate.ToString());
+                    displayNode.SetAttribute("showIndicator", xDisplay.AllowShowIndcator.ToString());
                     displayNode.SetAttribute("switchFullscreen", xDisplay.AllowSwitchFullScreen.ToString());
+                    displayNode.SetAttribute("keepAspect", xDisplay.AllowSwitchKeepAspect.ToString());
                     displayNode.SetAttribute("switchBorder", xDisplay.AllowSwitchBorder.ToString());
                     displayNode.SetAttribute("audioOnOff", xDisplay.AllowAudioOnOff.ToString());
                     displayNode.SetAttribute("changeViews", xDisplay.AllowChangeViews.ToString());
@@ -398,7 +401,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Configuration
                     LocalSettings.Instance.LoadLocalSettings();
                     // A failed decryption yields an empty string. LoadXml then throws, and the
                     // catch returns null.
-                    var tmpStrData = Base64Decode(SecureThings.ToInsecureString(SecureThings.DecryptString( ((LocalSettings)LocalSettings.Instance).DisplayInstancesConfiguration)));
+                    var tmpStrData = Base64Decode(SecureThings.ToInsecureString(SecureThings.DecryptString( LocalSettings.Instance.DisplayInstancesConfiguration)));
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.LoadXml(tmpStrData);
                     return xmlDocument;

@@ -669,8 +669,8 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
             systeminit.SetAttribute("request", "control");
             systeminit.SetAttribute("monitorid", this.SystemScreenIndex.ToString());
             systeminit.SetAttribute("function", command);
-            systeminit.SetAttribute("x", relativeX.ToString());
-            systeminit.SetAttribute("y", relativeY.ToString());
+            systeminit.SetAttribute("x", relativeX.ToString(CultureInfo.InvariantCulture));
+            systeminit.SetAttribute("y", relativeY.ToString(CultureInfo.InvariantCulture));
             systeminit.SetAttribute("isrelative", isRelative.ToString());
             videowallcommand.AppendChild(systeminit);
             return cmd;
@@ -1080,7 +1080,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
 
             // Only children whose ViewItemId matches the camera, carousel or HTML built-in IDs are
             // sent. Other view items are left out of the command.
-            foreach (Item item in (((VideoOS.Platform.Item)(view))as ViewAndLayoutItem).GetChildren())
+            foreach (Item item in (view as ViewAndLayoutItem).GetChildren())
             {
                 if (item.Properties["ViewItemId"].Equals(ViewAndLayoutItem.CameraBuiltinId.ToString()))
                 {
@@ -1526,7 +1526,6 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
         private static XmlDocument getLayoutXmlFromFile()
         {
             System.Reflection.Assembly ts = System.Reflection.Assembly.GetExecutingAssembly();
-            string plugin_name = ts.GetName().Name;
             string plugin_location = ts.Location;
             // VideoLayouts.xml is expected in a Configuration folder next to the plugin assembly.
             // If the file is missing or cannot be read, an empty document is returned.
@@ -1904,7 +1903,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display
                                     Item camItem = VideoOS.Platform.Configuration.Instance.GetItem(camId, Kind.Camera);
                                     // Playback entries are shown as text labels built from the
                                     // camera name plus an optional play time.
-                                    label = label + "Playback loop:\n" + camItem.Name;
+                                    label = label + "Playback loop:\n" + camItem?.Name;
 
                                     if (viewItem.Attributes["playtime"] != null)
                                     {

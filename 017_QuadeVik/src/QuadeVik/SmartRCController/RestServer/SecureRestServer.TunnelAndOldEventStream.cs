@@ -100,8 +100,9 @@ namespace QuadeVik.SmartRCController.RestServer
                                 {
                                     matchedProfile = profiles.FirstOrDefault(p =>
                                         (!string.IsNullOrEmpty(p.SmartRCAddress) &&
-                                         (string.Equals(p.SmartRCAddress, "localhost", StringComparison.OrdinalIgnoreCase) ||
-                                          string.Equals(p.SmartRCAddress, "127.0.0.1", StringComparison.OrdinalIgnoreCase) ||
+                                         ((isLocalMachineConnection &&
+                                           (string.Equals(p.SmartRCAddress, "localhost", StringComparison.OrdinalIgnoreCase) ||
+                                            string.Equals(p.SmartRCAddress, "127.0.0.1", StringComparison.OrdinalIgnoreCase))) ||
                                           string.Equals(p.SmartRCAddress, clientHostName, StringComparison.OrdinalIgnoreCase))));
                                     
                                     if (matchedProfile != null && !string.IsNullOrEmpty(clientHostName))
@@ -268,7 +269,7 @@ namespace QuadeVik.SmartRCController.RestServer
         {
             if (!ItemStatusSubscriptionBroker.IsItemSubscribed(e.CameraId))
                 return;
-            SaveStreamMessage("itemstatus", new { type = "Camera_Started", id = e.CameraId, value = e.LiveRequested ? 1 : 0 }, messageQueue);
+            SaveStreamMessage("itemstatus", new { type = "Camera_Started", id = e.CameraId, value = e.Started ? 1 : 0 }, messageQueue);
         }
         private void OnStatusAbstractItemStateChanged(object sender, EventArgs e, ConcurrentQueue<string> messageQueue)
         {

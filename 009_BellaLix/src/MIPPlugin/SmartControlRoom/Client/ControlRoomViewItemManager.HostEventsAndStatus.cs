@@ -346,7 +346,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 					}
 					// When tih.Value is not a ViewAndLayoutItem, the as-cast passes null on to
 					// getItemIsShownInView.
-					viewFound = getItemIsShownInView((object)tih.Value as VideoOS.Platform.Client.ViewAndLayoutItem);
+					viewFound = getItemIsShownInView(tih.Value as VideoOS.Platform.Client.ViewAndLayoutItem);
 				}
 				if (!viewFound)
 				{
@@ -415,11 +415,11 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
 		}
 
 		/// <summary>
-		/// The camera's started state is read from LiveRequested and stored as IsLiveRequest.
+		/// The camera's started state is read from Started and stored as IsLiveRequest.
 		/// </summary>
 		private void systemStatusRequest_startedStatusOnCameraChanged(object sender, StatusEventHandler.StartedStatusOnCameraChangedEvent e)
 		{
-			updateCameraStartedState(e.CameraId, e.LiveRequested);
+			updateCameraStartedState(e.CameraId, e.Started);
 		}
 
 		private void systemStatusRequest_recordingStatusOnCameraChanged(object sender, StatusEventHandler.RecordingStatusOnCameraChangedEvent e)

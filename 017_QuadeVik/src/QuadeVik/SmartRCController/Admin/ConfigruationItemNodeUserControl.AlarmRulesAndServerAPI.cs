@@ -19,7 +19,7 @@ namespace QuadeVik.SmartRCController.Admin
 		{
 			if (this.selected_AlarmRCControllerInstance != null)
 			{
-				bool flag = false;
+				bool ruleFound = false;
 				foreach (SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule in this.selected_AlarmRCControllerInstance.AlarmDispatcherRules)
 				{
 					// The numeric control is one-based and MonitorIndex is zero-based, so the
@@ -30,15 +30,15 @@ namespace QuadeVik.SmartRCController.Admin
 						this._CmbQueueBehavior.SelectedIndex = (int)smartRCAlarmDispatcherRule.QueueBehavior;
 						this._CmbEventClearMonitor.SelectedItem = new TaggedItem(smartRCAlarmDispatcherRule.ClearMonitorEvent);
 						this._CmbDispatchTypeBehavior.SelectedIndex = (int)smartRCAlarmDispatcherRule.DispatchTypeBehavior;
-						this._NumMaxAlarmsShown.Value = (decimal)smartRCAlarmDispatcherRule.MaxAlarmsToShow;
+						this._NumMaxAlarmsShown.Value = smartRCAlarmDispatcherRule.MaxAlarmsToShow;
 						this._CmbViewColumns.SelectedIndex = smartRCAlarmDispatcherRule.ViewColumns;
-						flag = true;
+						ruleFound = true;
 					}
 				}
 				// No rule exists for this monitor yet, so show defaults: behavior index 0, the
 				// first clear-monitor event, one alarm shown and view layout index 1. The queue
 				// behavior is left as it was.
-				if (!flag)
+				if (!ruleFound)
 				{
 					this._CmbDispatchTypeBehavior.SelectedIndex = 0;
 					this._CmbEventClearMonitor.SelectedIndex = 0;
@@ -76,7 +76,7 @@ namespace QuadeVik.SmartRCController.Admin
 		{
 			if (this.selected_AlarmRCControllerInstance != null && this._ChkIsAlarmReceiver.Checked)
 			{
-				bool flag = false;
+				bool ruleFound = false;
 				// Reset first so a stale id is never kept. It is set again from the matched or
 				// newly created rule.
 				this._selectedAlarmDispatcherRuleId = Guid.Empty;
@@ -139,11 +139,11 @@ namespace QuadeVik.SmartRCController.Admin
 							smartRCAlarmDispatcherRule.NextMonitor = Guid.Empty;
 							smartRCAlarmDispatcherRule.SharedMonitors.Clear();
 						}
-						flag = true;
+						ruleFound = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!ruleFound)
 				{
 					Guid nextMonitor = Guid.Empty;
 					if (this._CmbSelectNextMonitor.SelectedItem != null && this._CmbSelectNextMonitor.SelectedItem.GetType() == typeof(SmartRCAlarmDispatcherRule))
@@ -154,7 +154,7 @@ namespace QuadeVik.SmartRCController.Admin
 					// Indices 3 and 5 are the two share behaviors, matching the branch in
 					// _CmbQueueBehavior_SelectedIndexChanged. Other behaviors get an empty shared
 					// list.
-					if (this._CmbDispatchTypeBehavior.SelectedIndex == 3 || this._CmbDispatchTypeBehavior.SelectedIndex == 5)
+					if (this._CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareWithMonitors || this._CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareWithMonitorsFixedSequence)
 					{
 						foreach (object obj2 in this._CheckedListShareWithMonitors.CheckedItems)
 						{
@@ -216,7 +216,7 @@ namespace QuadeVik.SmartRCController.Admin
 		/// </summary>
 		private void _CmbQueueBehavior_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if (this._CmbDispatchTypeBehavior.SelectedIndex == 0)
+			if (this._CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.NONE_SLAVE)
 			{
                 this._LblBehaviorDescription.Text = SmartRCAlarmDispatcherRule.DESC_DISPATCH_SLAVE;
 				this._CheckedListShareWithMonitors.Visible = false;
@@ -234,7 +234,7 @@ namespace QuadeVik.SmartRCController.Admin
                 return;
                 
             }
-			if (this._CmbDispatchTypeBehavior.SelectedIndex == 1)
+			if (this._CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShiftToMonitor)
 			{
                 this._LblBehaviorDescription.Text = SmartRCAlarmDispatcherRule.DESC_DISPATCH_SHIFT_MONITOR;
 				this._NumMaxAlarmsShown.Visible = true;
@@ -252,7 +252,7 @@ namespace QuadeVik.SmartRCController.Admin
                 return;
 				
 			}
-			if (this._CmbDispatchTypeBehavior.SelectedIndex == 2)
+			if (this._CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShiftToRow)
 			{
                 this._LblBehaviorDescription.Text = SmartRCAlarmDispatcherRule.DESC_DISPATCH_SHIFT_ROW;
 				this._CmbSelectNextMonitor.Visible = false;
@@ -280,14 +280,14 @@ namespace QuadeVik.SmartRCController.Admin
 					SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule = tag as SmartRCAlarmDispatcherRule;
 					this._LblFontPreview.Font = new System.Drawing.Font(smartRCAlarmDispatcherRule.LblFontType, smartRCAlarmDispatcherRule.LblFontSize, this.parseFontStyle(smartRCAlarmDispatcherRule.LblFontStyle));
 					// Only R, G and B are copied, so the preview color is always fully opaque.
-					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb((int)smartRCAlarmDispatcherRule.LblFrontColor.R, (int)smartRCAlarmDispatcherRule.LblFrontColor.G, (int)smartRCAlarmDispatcherRule.LblFrontColor.B);
+					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb(smartRCAlarmDispatcherRule.LblFrontColor.R, smartRCAlarmDispatcherRule.LblFrontColor.G, smartRCAlarmDispatcherRule.LblFrontColor.B);
 					this._ChkShowAlarmInfoInView.Checked = smartRCAlarmDispatcherRule.EnableAlarmInfoInView;
 					return;
 				}
             }
-			else if (_CmbDispatchTypeBehavior.SelectedIndex == 3 || _CmbDispatchTypeBehavior.SelectedIndex == 5)
+			else if (_CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareWithMonitors || _CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareWithMonitorsFixedSequence)
 			{
-				if (_CmbDispatchTypeBehavior.SelectedIndex == 3)
+				if (_CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareWithMonitors)
 				{
                     _LblBehaviorDescription.Text = SmartRCAlarmDispatcherRule.DESC_DISPATCH_SHARE_WITH_MONITORS;
                 }
@@ -313,12 +313,12 @@ namespace QuadeVik.SmartRCController.Admin
 				{
 					SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule2 = tag2 as SmartRCAlarmDispatcherRule;
 					this._LblFontPreview.Font = new System.Drawing.Font(smartRCAlarmDispatcherRule2.LblFontType, smartRCAlarmDispatcherRule2.LblFontSize, this.parseFontStyle(smartRCAlarmDispatcherRule2.LblFontStyle));
-					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb((int)smartRCAlarmDispatcherRule2.LblFrontColor.R, (int)smartRCAlarmDispatcherRule2.LblFrontColor.G, (int)smartRCAlarmDispatcherRule2.LblFrontColor.B);
+					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb(smartRCAlarmDispatcherRule2.LblFrontColor.R, smartRCAlarmDispatcherRule2.LblFrontColor.G, smartRCAlarmDispatcherRule2.LblFrontColor.B);
 					this._ChkShowAlarmInfoInView.Checked = smartRCAlarmDispatcherRule2.EnableAlarmInfoInView;
 					return;
 				}
 			}
-			else if (_CmbDispatchTypeBehavior.SelectedIndex == 4)
+			else if (_CmbDispatchTypeBehavior.SelectedIndex == (int)DispatchTypeBehavior.ShareInSingleView)
 			{
                 _LblBehaviorDescription.Text = SmartRCAlarmDispatcherRule.DESC_DISPATCH_SHARE_SINGLE_VIEW;
 				this._CmbSelectNextMonitor.Visible = false;
@@ -341,7 +341,7 @@ namespace QuadeVik.SmartRCController.Admin
 				{
 					SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule3 = tag3 as SmartRCAlarmDispatcherRule;
 					this._LblFontPreview.Font = new System.Drawing.Font(smartRCAlarmDispatcherRule3.LblFontType, smartRCAlarmDispatcherRule3.LblFontSize, this.parseFontStyle(smartRCAlarmDispatcherRule3.LblFontStyle));
-					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb((int)smartRCAlarmDispatcherRule3.LblFrontColor.R, (int)smartRCAlarmDispatcherRule3.LblFrontColor.G, (int)smartRCAlarmDispatcherRule3.LblFrontColor.B);
+					this._LblFontPreview.ForeColor = System.Drawing.Color.FromArgb(smartRCAlarmDispatcherRule3.LblFrontColor.R, smartRCAlarmDispatcherRule3.LblFrontColor.G, smartRCAlarmDispatcherRule3.LblFrontColor.B);
 					this._ChkShowAlarmInfoInView.Checked = smartRCAlarmDispatcherRule3.EnableAlarmInfoInView;
 					return;
 				}
@@ -351,9 +351,9 @@ namespace QuadeVik.SmartRCController.Admin
 		/// <summary>
 		/// Reads a style string stored as tokens joined by "|" and looks at only the first two
 		/// tokens. Each token starts as Bold and becomes Italic or Regular only on a
-		/// case-insensitive match, so an unknown or missing token counts as Bold. Examples:
-		/// "Italic" gives Bold|Italic, "Regular|Italic" gives Italic, "Bold|Italic" gives
-		/// Bold|Italic.
+		/// case-insensitive match, so an unknown token counts as Bold; a single token gives its own
+		/// style. Examples: "Italic" gives Italic, "Regular|Italic" gives Italic, "Bold|Italic"
+		/// gives Bold|Italic.
 		/// </summary>
 		private System.Drawing.FontStyle parseFontStyle(string fontStyle)
 		{
@@ -382,9 +382,8 @@ namespace QuadeVik.SmartRCController.Admin
 					fontStyle3 = System.Drawing.FontStyle.Regular;
 				}
 			}
-			// Regular is zero in FontStyle, so ORing it adds nothing. A value other than Bold only
-			// comes out when both parts avoid Bold.
-			return fontStyle2 | fontStyle3;
+			// Regular is zero in FontStyle, so ORing it adds nothing.
+			return array.Length > 1 ? fontStyle2 | fontStyle3 : fontStyle2;
 		}
 
 		/// <summary>
@@ -416,7 +415,7 @@ namespace QuadeVik.SmartRCController.Admin
 		private void UpdateServerAPISettings()
 		{
 			this._ChkServerAPI_Enabled.Checked = this.conf.ServerAPI_Enabled;
-			this._NumServerAPIPort.Value = (decimal)this.conf.ServerAPI_Port;
+			this._NumServerAPIPort.Value = this.conf.ServerAPI_Port;
 			this._TxtServerAPI_SSLCertificationPath.Text = this.conf.ServerAPI_CertPath;
 			this._TxtServerAPI_CertPass.Text = this.conf.ServerAPI_CertPass;
 			this._RadioServerAPI_IndividualUser.Checked = this.conf.ServerAPI_IsIndividualUser;
@@ -496,15 +495,15 @@ namespace QuadeVik.SmartRCController.Admin
 			{
 				string directoryName = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 				string fileName = "SmartRCServerAPI.yaml";
-				string text = System.IO.Path.Combine(directoryName, "OpenAPI");
-				string text2 = System.IO.Path.Combine(text, fileName);
-				if (System.IO.File.Exists(text2))
+				string openApiFolder = System.IO.Path.Combine(directoryName, "OpenAPI");
+				string yamlPath = System.IO.Path.Combine(openApiFolder, fileName);
+				if (System.IO.File.Exists(yamlPath))
 				{
 					try
 					{
 						// Overwrite is allowed because the user already confirmed the target in
 						// the save dialog.
-						System.IO.File.Copy(text2, this.saveFileDialogOpenAPIYaml.FileName, true);
+						System.IO.File.Copy(yamlPath, this.saveFileDialogOpenAPIYaml.FileName, true);
 						Process.Start("explorer.exe", "/select,\"" + this.saveFileDialogOpenAPIYaml.FileName + "\"");
 					}
 					catch (System.Exception ex)

@@ -618,7 +618,8 @@ namespace QuadeVik.SmartRCController.RestServer
         #endregion
 
         // A reverse-session design whose session class and registration exist nowhere; the
-        // tunnel route serves HandleTunnelHandshakeAsync (.9), which the tunnel client speaks.
+        // tunnel route serves HandleTunnelHandshakeAsync (SecureRestServer.TunnelAndOldEventStream.cs),
+        // which the tunnel client speaks.
 #if SMARTRC_REVERSE_TUNNEL_SESSION
         private async Task HandleSmartRCTunnelUpgradeAsync(TcpClient client, Stream rawStream, StreamWriter writer, SmartRCControllerSecurityManager.CachedUser authenticatedUser)
         {
@@ -867,7 +868,8 @@ namespace QuadeVik.SmartRCController.RestServer
                 await stream.WriteAsync(headBytes, 0, headBytes.Length);
                 await stream.FlushAsync();
 
-                // Enlist viewer into the master stream's broadcast group (returns instantly)
+                // Enlist viewer into the master stream's broadcast group; this writes the frames itself and
+                // returns only when the viewer disconnects or the instance's tunnel is lost
                 await SecureRestServer.SmartRCScreenStreamBroadcaster.SubscribeViewerAsync(rcInstance, screenIndex, width, height, framerate, cursor, client, stream);
             }
             catch (Exception ex)

@@ -28,19 +28,19 @@ namespace QuadeVik.AbstractItem.Admin
             // Publish
             var publishSettingsList = selectedItems.Select(i => i.MqttPacketSettingsPublish).ToList();
 
-            _ChkSubscribe.Checked = AllEqual(subscribeSettingsList.Select(s => s.DoSubscribe)) ? subscribeSettingsList.First().DoSubscribe : false;
+            _ChkSubscribe.CheckState = AllEqual(subscribeSettingsList.Select(s => s.DoSubscribe)) ? (subscribeSettingsList.First().DoSubscribe ? CheckState.Checked : CheckState.Unchecked) : CheckState.Indeterminate;
 
            
             // Publish tab
             var publishDoList = selectedItems.Select(i => i.MqttPacketSettingsPublish != null ? i.MqttPacketSettingsPublish.DoPublish : i.MqttPacketSettingsSubscribe.DoPublish);
             // Inputs without their own publish settings take the publish flag from their subscribe
             // settings, so both kinds of input can be compared in one list.
-            _ChkPublish.Checked = AllEqual(publishDoList) ? publishDoList.First() : false;
+            _ChkPublish.CheckState = AllEqual(publishDoList) ? (publishDoList.First() ? CheckState.Checked : CheckState.Unchecked) : CheckState.Indeterminate;
 
             // "Use same for subscribe and publish" (if sub and pub are considered equal)
             var allSameSettings = selectedItems.All(i => i.MqttPacketSettingsPublish == null);
             // The tab titles and publish tab set from this flag are provisional. The blocks
-            // starting at 149 and 161 decide the final state.
+            // further down (mixed selection, shared settings) decide the final state.
             _ChkUseSameForSubAndPub.Checked = allSameSettings;
 
             if (allSameSettings)
@@ -140,7 +140,7 @@ namespace QuadeVik.AbstractItem.Admin
             _lblMqttAttActiveValue_Sub.Text = labelText + " Active Value:";
             _lblMqttAttInactiveValue_Sub.Text = labelText + " Inactive Value:";
 
-            // This runs after the texts at 118 and 119 on purpose. A shared Boolean type replaces
+            // This runs after the value texts above on purpose. A shared Boolean type replaces
             // them with the fixed true/false strings and locks the boxes against editing.
             var isBool = NSSubAttType == AttributeType.Boolean;
             _MqttTxtAttActiveValue_Sub.Enabled = _MqttTxtAttInactiveValue_Sub.Enabled = !isBool;
@@ -269,7 +269,7 @@ namespace QuadeVik.AbstractItem.Admin
             _lblMqttAttActiveValue_Pub.Text = labelText1 + " Active Value:";
             _lblMqttAttInactiveValue_Pub.Text = labelText1 + " Inactive Value:";
 
-            // Comes after the value texts at 225 and 226 so that a shared Boolean type overwrites
+            // Comes after the value texts above so that a shared Boolean type overwrites
             // them with true/false and disables editing.
             var isBool1 = NSAttType == AttributeType.Boolean;
             _MqttTxtAttActiveValue_Pub.Enabled = _MqttTxtAttInactiveValue_Pub.Enabled = !isBool1;
