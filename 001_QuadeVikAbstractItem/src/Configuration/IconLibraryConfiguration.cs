@@ -112,10 +112,7 @@ namespace QuadeVik.AbstractItem.Configuration
                         if (iconSetNode.Attributes["normalimagedata"] != null)
                         {
                             // The stream stays open for the lifetime of the image, as Image.FromStream requires.
-                            var normalImage = new System.IO.MemoryStream(System.Convert.FromBase64String(iconSetNode.Attributes["normalimagedata"].InnerText));
-                            {
-                                imageNormal = System.Drawing.Image.FromStream(normalImage);
-                            }
+                            imageNormal = System.Drawing.Image.FromStream(new System.IO.MemoryStream(System.Convert.FromBase64String(iconSetNode.Attributes["normalimagedata"].InnerText)));
                         }
 
                         if (iconSetNode.Attributes["activatedguid"] != null)
@@ -126,10 +123,7 @@ namespace QuadeVik.AbstractItem.Configuration
                         if (iconSetNode.Attributes["activatedimagedata"] != null)
                         {
                             // The stream stays open for the lifetime of the image, as Image.FromStream requires.
-                            var activatedImage = new System.IO.MemoryStream(System.Convert.FromBase64String(iconSetNode.Attributes["activatedimagedata"].InnerText));
-                            {
-                                imageActivated = System.Drawing.Image.FromStream(activatedImage);
-                            }
+                            imageActivated = System.Drawing.Image.FromStream(new System.IO.MemoryStream(System.Convert.FromBase64String(iconSetNode.Attributes["activatedimagedata"].InnerText)));
                         }
                     }
                     catch (Exception)
