@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using SELRANO.Milestone.SmartXDisplay.Carroussel;
 using SELRANO.Milestone.SmartXDisplay.CommandListener;
@@ -64,12 +64,7 @@ namespace SELRANO.Milestone.SmartXDisplay.CurrentDisplayedControl
             // SelectNodes returns a list that stays tied to the document, so replacing children
             // while looping can shift what the loop sees; the loop runs over a snapshot list.
             XmlNodeList viewItems = matrixCommandNode.SelectNodes("viewItem");
-            List<XmlNode> viewItemSnapshot = new List<XmlNode>();
-            foreach (XmlNode node in viewItems)
-            {
-                viewItemSnapshot.Add(node);
-            }
-            foreach (XmlNode itemNode in viewItemSnapshot)
+            foreach (XmlNode itemNode in viewItems.Cast<XmlNode>().ToList())
             {
                 // Only camera and carroussel items are rewritten; label and html items pass
                 // through unchanged.
