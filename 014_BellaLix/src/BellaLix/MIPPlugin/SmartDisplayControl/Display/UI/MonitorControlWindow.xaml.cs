@@ -253,7 +253,10 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
             this.hideUnauthorizedMonitors = hideUnauthorized;
             this.sizeFactor = sizeFact;
             monitorList.Clear();
-            monitorList = MonitorList;
+            monitorButtonDictionary.Clear();
+            // A copy, so the Clear above on the next call never empties the caller's list (the
+            // background plug-in passes the configuration's own list each time).
+            monitorList = new List<Monitor>(MonitorList);
 
             tableGrid.Children.RemoveRange(0, tableGrid.Children.Count);
 
