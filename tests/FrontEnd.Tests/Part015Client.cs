@@ -167,6 +167,21 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Shared_settings_without_this_machines_host_filter_leave_all_hosts_allowed()
+        {
+            // Shared settings saved on another client: no allowAllHosts_/hostlist_ keys for this machine.
+            SmartRCConfigUpdate update = new SmartRCConfigUpdate();
+            SmartRCOptionsDialogPlugin dialog = new SmartRCOptionsDialogPlugin(update);
+            dialog.SetProperty("Port", "47135");
+            dialog.SetProperty("allowAllHosts_other-client", "False");
+            dialog.SaveProperties(true);
+
+            HTTPServer server = StartPlugin(update);
+            Assert.Equal(47135, server.ServerPort);
+            Assert.True(server.AllowAllHosts);
+        }
+
+        [Fact]
         public void Options_dialog_switches_between_machine_and_shared_settings()
         {
             SmartRCConfigUpdate update = new SmartRCConfigUpdate();

@@ -452,9 +452,10 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
 
                         try
                         {
-                            // A failed TryParse sets allowAllHosts to false, so a missing key
-                            // turns host filtering on.
-                            bool.TryParse(GetProperty("allowAllHosts_" + hostname), out allowAllHosts);
+                            // Read only when the key is there: TryParse would set allowAllHosts to
+                            // false for a missing key and turn host filtering on.
+                            if (GetProperty("allowAllHosts_" + hostname) != null)
+                                bool.TryParse(GetProperty("allowAllHosts_" + hostname), out allowAllHosts);
                         }
                         catch
                         {
