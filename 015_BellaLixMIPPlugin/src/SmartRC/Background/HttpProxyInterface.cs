@@ -35,13 +35,6 @@ namespace BellaLix.MIPPlugin.SmartRC.Background
                 }
                 else
                 {
-                    if (cert != null && cert.Issuer.Contains("CN=Smart RC Client"))
-                    {
-                        if (cert.Subject.Contains("CN=" + uri.Host))
-                        {
-                            return true;
-                        }
-                    }
                     Logging.Logging.getLoggingInstance().printOut("Http Proxy interface connection failed with certification validation issue.", false, true);
                     return false;
                 }
