@@ -19,6 +19,7 @@ using QuadeVik.AbstractItem.Configuration;
 using QuadeVik.AbstractItem.Device;
 using QuadeVik.AbstractItem.Device.Event;
 using QuadeVik.AbstractItem.Device.MQTT;
+using QuadeVik.AbstractItem.Device.VirtualDeviceServer;
 using QuadeVik.AbstractItem.SmartRC;
 using VideoOS.Platform;
 using VideoOS.Platform.Data;
@@ -303,6 +304,36 @@ namespace FrontEnd.Tests
             Assert.Equal(1, Item(1).IsActiveState);
             Assert.Contains("Virtual Output Device:  " + _name, get("administrator:admin-pw", ""));
             Assert.Contains("function doEvent", get("administrator:admin-pw", "script.js"));
+        }
+
+        [Fact]
+        public void Https_server_started_again_while_running_answers_on_its_port()
+        {
+            StartDevice(0, 0, null, new List<SmartRCCommands>());
+            int webPort = FreePort();
+            Func<bool> answers = () =>
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://127.0.0.1:" + webPort + "/script.js");
+                request.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+                request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("administrator:admin-pw"));
+                request.Timeout = 3000;
+                try
+                {
+                    using (WebResponse response = request.GetResponse())
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                        return reader.ReadToEnd().Contains("function doEvent");
+                }
+                catch (WebException)
+                {
+                    return false;
+                }
+            };
+            HTTPRequestServer server = new HTTPRequestServer(webPort, true, false, (AbstractDevice)Running);
+            server.startWebServer();
+            WaitFor(answers);
+            server.startWebServer();
+            WaitFor(answers);
+            server.stopWebRequestServer();
         }
 
         [Fact]

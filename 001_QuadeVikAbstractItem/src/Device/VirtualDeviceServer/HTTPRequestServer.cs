@@ -80,12 +80,19 @@ namespace QuadeVik.AbstractItem.Device.VirtualDeviceServer {
                 }
             }
 
-            // A running accept thread is aborted before a new one is created, so only one listener
-            // thread is tracked at a time.
+            // A running accept thread is aborted and its listener closed before a new one is
+            // created, so only one listener thread is tracked at a time and the port is free again.
             if (threadWebRequestServer != null)
             {
                 threadWebRequestServer.Abort();
                 threadWebRequestServer = null;
+                try
+                {
+                    this.listener.Close();
+                }
+                catch (Exception)
+                {
+                }
             }
 
             try
