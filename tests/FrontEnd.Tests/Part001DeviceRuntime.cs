@@ -337,6 +337,30 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Items_above_the_2000_seeded_rows_keep_their_state_in_a_new_and_in_a_grown_SQLite_file()
+        {
+            Func<int, AbstractDevice> device = count => new AbstractDevice(Guid.NewGuid(), "127.0.0.1", 0, false, "", "", false, false, "", "", "", "", _name, null, null,
+                Enumerable.Range(1, count).Select(a => Register(a, "Item " + a, new MQTTPacketSettings(a.ToString()) { DoSubscribe = false, DoPublish = false }, null, "", null, new List<SmartRCCommands>())).ToList(),
+                false, 0, "", "", false, "", false, 1, "", 1, true, 30, "offline", "online", false);
+            // 2001 items on a new file, then the device grown to 2002 items on that file: the last item is switched on and read back.
+            foreach (int count in new[] { 2001, 2002 })
+            {
+                AbstractDevice running = device(count);
+                AbstractDeviceConnector connector = new AbstractDeviceConnector(running);
+                connector.Connect();
+                connector.readOutputs(running.OutputRegisterList);
+                connector.TriggerOutput(running.OutputRegisterList[count - 1], 1, "test");
+                connector.readOutputs(running.OutputRegisterList);
+
+                AbstractDevice restarted = device(count);
+                AbstractDeviceConnector reopened = new AbstractDeviceConnector(restarted);
+                reopened.Connect();
+                reopened.readOutputs(restarted.OutputRegisterList);
+                Assert.Equal(1, restarted.OutputRegisterList[count - 1].IsActiveState);
+            }
+        }
+
+        [Fact]
         public void Events_count_up_a_counter_item_which_sends_its_event_and_switches_its_rule_and_alarm_definition()
         {
             List<AnalyticsEvent> sent = new List<AnalyticsEvent>();

@@ -45,8 +45,9 @@ namespace QuadeVik.AbstractItem.Device
         private Dictionary<int, long[]> outputWriteList = new Dictionary<int, long[]>();
 
         /// <summary>
-        /// Number of rows seeded into a new database, with ids 0 to 1999. CheckIfTableNeedsUpdate
-        /// only looks for missing rows when the device has more channels than this.
+        /// Number of rows seeded into a new database, with ids 0 to 1999 (or one per channel where
+        /// the device has more). CheckIfTableNeedsUpdate only looks for missing rows when the
+        /// device has more channels than this.
         /// </summary>
         int _MaxCountInDatabase = 2000;
 
@@ -420,14 +421,14 @@ namespace QuadeVik.AbstractItem.Device
             if (_MaxCountInDatabase < virtualDevice.ChannelCount)
             {
                 //Found out if we have at least enough channels in database...
-                long[,] outputs_from_database = db_ReadOutput(virtualDevice.ChannelCount);
-
-                // Length of a 2D array counts all elements, i.e. rows × 3.
-                if (virtualDevice.ChannelCount > outputs_from_database.Length)
+                ds = ExecuteQuery("select " + _dbVirtualDigitalOutputIDColumn + " from " + _dbVirtualDigitalOutputTable + ";", false);
+                // Rows hold ids 0 to count-1. A failed query counts as enough rows, so none is added twice.
+                int outputs_in_database = ds.Tables.Count > 0 ? ds.Tables[0].Rows.Count : virtualDevice.ChannelCount;
+                if (virtualDevice.ChannelCount > outputs_in_database)
                 {
-                    int num_new_channels = virtualDevice.ChannelCount - outputs_from_database.Length;
-                    QuadeVik.AbstractItem.Logging.Logging.getLoggingInstance().printOut("We need to add some Database channels... from " + outputs_from_database.Length.ToString() + " adding " + num_new_channels + " channels");
-                    db_AddDefaultOutputEntries(outputs_from_database.Length, num_new_channels);
+                    int num_new_channels = virtualDevice.ChannelCount - outputs_in_database;
+                    QuadeVik.AbstractItem.Logging.Logging.getLoggingInstance().printOut("We need to add some Database channels... from " + outputs_in_database.ToString() + " adding " + num_new_channels + " channels");
+                    db_AddDefaultOutputEntries(outputs_in_database, virtualDevice.ChannelCount);
                 }
             }
         }
@@ -444,7 +445,7 @@ namespace QuadeVik.AbstractItem.Device
             string query = "CREATE  TABLE '" + _dbVirtualDigitalOutputTable + "' ('" + _dbVirtualDigitalOutputIDColumn + "' INTEGER NOT NULL, '" + _dbVirtualDigitalOutputValueColumn + "' INTEGER DEFAULT '0', '" + _dbVirtualDigitalOutputCounterColumn + "' INTEGER DEFAULT '0', '" + _dbVirtualDigitalOutputLastChange + "' INTEGER DEFAULT '" + (0).ToString() + "');\n";
             ExecuteQuery(query, true);
 
-            db_AddDefaultOutputEntries(0, _MaxCountInDatabase);
+            db_AddDefaultOutputEntries(0, Math.Max(_MaxCountInDatabase, virtualDevice.ChannelCount));
         }
 
         /// <summary>
