@@ -69,11 +69,12 @@ namespace BellaLix.Plugin.Alert
                 this.maxArchivedEntries = maxArchivedEntries;
                 this.includeCameraAlarm = includeCameraAlarm;
 
-                // A discovery pass still running from an earlier call is aborted before the new
-                // one starts, so only one pass adds to alarmClientList at a time.
+                // A discovery pass still running from an earlier call is waited for before the new
+                // one starts, so only one pass adds to alarmClientList at a time and none is cut off
+                // between listing a client and initializing it.
                 if (threadSetCommand != null)
                 {
-                    threadSetCommand.Abort();
+                    threadSetCommand.Join();
                     threadSetCommand = null;
                 }
                 try
@@ -104,7 +105,10 @@ namespace BellaLix.Plugin.Alert
                     if (!this.hasClientForServer(server))
                     {
                         SpecificAlarmServerClient alarmClient = new SpecificAlarmServerClient(_viewItem, pullInterval, archivedDaysBefor, maxArchivedEntries, includeCameraAlarm, server);
-                        alarmClientList.Add(alarmClient);
+                        lock (alarmClientList)
+                        {
+                            alarmClientList.Add(alarmClient);
+                        }
                         // Handlers are attached before initializeClient so that alerts raised
                         // while the client starts up are not lost.
                         alarmClient.alertOccurenceHandler += new AlertHandler.AlertOccurenceHandler(SpecificAlarmServerClient_alertOccurenceHandler);
@@ -156,9 +160,12 @@ namespace BellaLix.Plugin.Alert
                 {
                     if (_viewItem != null && _viewItem.IsEventServerVersion)
                     {
-                        foreach (SpecificAlarmServerClient client in alarmClientList)
+                        lock (alarmClientList)
                         {
-                            client.stopAlarmPuller();
+                            foreach (SpecificAlarmServerClient client in alarmClientList)
+                            {
+                                client.stopAlarmPuller();
+                            }
                         }
                     }
                 }
@@ -175,9 +182,12 @@ namespace BellaLix.Plugin.Alert
             {
                 if (_viewItem.IsEventServerVersion)
                 {
-                    foreach (SpecificAlarmServerClient client in alarmClientList)
+                    lock (alarmClientList)
                     {
-                        client.startAlarmPuller(pullInterval);
+                        foreach (SpecificAlarmServerClient client in alarmClientList)
+                        {
+                            client.startAlarmPuller(pullInterval);
+                        }
                     }
                 }
             }
@@ -214,12 +224,15 @@ namespace BellaLix.Plugin.Alert
             internal bool updateAlertOnEventServer(Guid alarmId, ServerId serverId, int alarmState, string text)
             {
                 bool _result = false;
-                foreach (SpecificAlarmServerClient client in alarmClientList)
+                lock (alarmClientList)
                 {
-                    if (client.ServerId.Equals(serverId))
+                    foreach (SpecificAlarmServerClient client in alarmClientList)
                     {
-                        _result = client.updateAlertOnEventServer(alarmId, alarmState, text);
-                        if (_result) return true;
+                        if (client.ServerId.Equals(serverId))
+                        {
+                            _result = client.updateAlertOnEventServer(alarmId, alarmState, text);
+                            if (_result) return true;
+                        }
                     }
                 }
                 return _result;
