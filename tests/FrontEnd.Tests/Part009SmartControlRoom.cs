@@ -456,6 +456,36 @@ namespace FrontEnd.Tests
             Assert.Equal(new[] { added[1] }, manager.MapViewItem.Maps.Select(m => m.MapIndex));
         }
 
+        [Fact]
+        public void PropertiesPanelShowsTheMapTreeWhenAnAlertsIoDeviceIsGone()
+        {
+            ControlRoomViewItemManager manager = Manager(new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty));
+            // An alert on an IO device's input, whose device is no longer configured.
+            Item server = Configuration.Instance.GetItem(EnvironmentManager.Instance.MasterSite);
+            var input = new Item(new FQID(server.FQID.ServerId, Guid.NewGuid(), Guid.NewGuid(), FolderType.No, SmartControlRoomDefinition.SmartIODeviceInputKind), "Door contact");
+            Configuration.Instance.SaveItemConfiguration(SmartControlRoomDefinition.SmartIODevicePluginID, input);
+            MapItem map = Map();
+            var alert = new MapAlert(input.FQID.ObjectId, 0.5f, 0.5f, new Size(30, 30), 0, "DEFAULT", "DEFAULT");
+            alert.DeviceIOInputObject = SmartControlRoomDefinition.GetDeviceIObyId(SmartControlRoomDefinition.SmartIODeviceInputKind, input.FQID.ObjectId);
+            map.MapAlerts.Add(alert);
+            manager.MapViewItem.Maps.Add(map);
+            manager.MapViewItem.addAlertConfigGuid(input.FQID.ObjectId);
+            EnvironmentManager.Instance.Mode = Mode.ClientSetup;
+            var settings = BellaLix.MIPPlugin.SmartControlRoom.Properties.Settings.Default;
+            settings.MonitorLocalConfig = settings.MonitorLocalConfig;
+            try
+            {
+                var panel = (ControlRoomViewPropertiesUserControl)manager.GeneratePropertiesUserControl();
+                var tree = (TreeView)Field(panel, "mapTreeView");
+                Assert.Equal(new object[] { "ALERTS", "CAMERAS", "OUTPUTS", "EVENTS" }, tree.Nodes.Cast<TreeNode>().Single().Nodes.Cast<TreeNode>().Select(n => n.Tag));
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(null);
+                EnvironmentManager.Instance.Mode = Mode.ClientLive;
+            }
+        }
+
         /// <summary>
         /// The map view item's manager as the definition's view item plug-in makes it for the view item at that place,
         /// with the licence taken as valid (the check refuses here, see above), and its properties loaded as the host does.

@@ -397,10 +397,14 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                         if (anDeviceInputAlert != null)
                                         {
                                             // The parent device is looked up in the plugin
-                                            // configuration by the alert object's ParentId. A null
-                                            // result would throw on .Name, and this block has no
-                                            // try/catch around it.
+                                            // configuration by the alert object's ParentId. An
+                                            // alert whose parent device no longer resolves is left
+                                            // out, like the map entries above.
                                             Item ioDevice = Configuration.Instance.GetItemConfiguration(anDeviceInputAlert.FQID.ServerId, SmartControlRoomDefinition.SmartIODevicePluginID, SmartControlRoomDefinition.SmartIODeviceKind, anDeviceInputAlert.FQID.ParentId);
+                                            if (ioDevice == null)
+                                            {
+                                                continue;
+                                            }
 
                                             TreeNode ioDeviceParentNode = new TreeNode();
                                             ioDeviceParentNode.Text = ioDevice.Name;
@@ -440,6 +444,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                         else if (anDeviceOutputAlert != null)
                                         {
                                             Item ioDevice = Configuration.Instance.GetItemConfiguration(anDeviceOutputAlert.FQID.ServerId, SmartControlRoomDefinition.SmartIODevicePluginID, SmartControlRoomDefinition.SmartIODeviceKind, anDeviceOutputAlert.FQID.ParentId);
+                                            if (ioDevice == null)
+                                            {
+                                                continue;
+                                            }
 
                                             TreeNode ioDeviceParentNode = new TreeNode();
                                             ioDeviceParentNode.Text = ioDevice.Name;
@@ -480,6 +488,10 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                             if (anAbstractAlert != null)
                                             {
                                                 Item abstractItemDevice = Configuration.Instance.GetItemConfiguration(anAbstractAlert.FQID.ServerId, SmartControlRoomDefinition.SmartAbstractItemPluginID, SmartControlRoomDefinition.SmartAbstractDeviceKind, anAbstractAlert.FQID.ParentId);
+                                                if (abstractItemDevice == null)
+                                                {
+                                                    continue;
+                                                }
 
                                                 TreeNode abstractItemDeviceParentNode = new TreeNode();
                                                 abstractItemDeviceParentNode.Text = abstractItemDevice.Name;
