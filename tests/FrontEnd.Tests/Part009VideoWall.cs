@@ -261,6 +261,37 @@ namespace FrontEnd.Tests
             }
         }
 
+        [Fact]
+        public void DisplayKeepsItsIndicatorAndBorderSwitchFlagsWhenLoadedAndImported()
+        {
+            using (var viewItem = new ViewItem())
+            {
+                // An X-Display (port 1, where nothing listens) showing its indicator, with the frame border switch off.
+                var wall = new X_Display(Monitor.DisplayType.Smart_X_Display, "Wall", Guid.NewGuid(), 0, 0, 0, true, "127.0.0.1", 1, false, false, false, "", "");
+                wall.AllowShowIndcator = true;
+                wall.AllowSwitchBorder = false;
+                wall.shutDown();
+                viewItem.Map.DisplayMonitors.Add(wall);
+                string saved = viewItem.Map.SerializeViewItemConfig();
+                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+                Call(viewItem.Map, "writeCurrentConfigToFile", file);
+
+                // Loading the view item's configuration subscribes it once more.
+                viewItem.Map.DeserializeViewItemConfig(saved);
+                viewItem.Dispose();
+                var loaded = (X_Display)viewItem.Map.DisplayMonitors.Single();
+                loaded.shutDown();
+                Call(viewItem.Map, "readConfigFromFile", file, true);
+                var imported = (X_Display)viewItem.Map.DisplayMonitors.Single();
+                imported.shutDown();
+                foreach (X_Display display in new[] { loaded, imported })
+                {
+                    Assert.True(display.AllowShowIndcator);
+                    Assert.False(display.AllowSwitchBorder);
+                }
+            }
+        }
+
         /// <summary>
         /// The map view item the monitor list belongs to (without its manager, which does not load
         /// here). It listens to the alarm configurations its constructor subscribes it to until

@@ -921,7 +921,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                             xdisplay.AllowShowIndcator = bool.Parse(monitorconfignode.Attributes["allowshowindicator"].InnerText);
                                             xdisplay.AllowSwitchFullScreen = bool.Parse(monitorconfignode.Attributes["allowswitchfullscreen"].InnerText);
                                             xdisplay.AllowSwitchKeepAspect = bool.Parse(monitorconfignode.Attributes["allowswitchaspect"].InnerText);
-                                            xdisplay.AllowShowIndcator = bool.Parse(monitorconfignode.Attributes["allowswitchborder"].InnerText);
+                                            xdisplay.AllowSwitchBorder = bool.Parse(monitorconfignode.Attributes["allowswitchborder"].InnerText);
                                             xdisplay.AllowAudioOnOff = bool.Parse(monitorconfignode.Attributes["allowswitchaudio"].InnerText);
                                             xdisplay.PlaybackShiftDefault = int.Parse(monitorconfignode.Attributes["allowshiftplayback"].InnerText);
                                             // allowmousecontrol and allowremoteview are checked
@@ -2861,7 +2861,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                                         xdisplay.AllowShowIndcator = bool.Parse(monitorconfignode.Attributes["allowshowindicator"].InnerText);
                                         xdisplay.AllowSwitchFullScreen = bool.Parse(monitorconfignode.Attributes["allowswitchfullscreen"].InnerText);
                                         xdisplay.AllowSwitchKeepAspect = bool.Parse(monitorconfignode.Attributes["allowswitchaspect"].InnerText);
-                                        xdisplay.AllowShowIndcator = bool.Parse(monitorconfignode.Attributes["allowswitchborder"].InnerText);
+                                        xdisplay.AllowSwitchBorder = bool.Parse(monitorconfignode.Attributes["allowswitchborder"].InnerText);
                                         xdisplay.AllowAudioOnOff = bool.Parse(monitorconfignode.Attributes["allowswitchaudio"].InnerText);
                                         xdisplay.PlaybackShiftDefault = int.Parse(monitorconfignode.Attributes["allowshiftplayback"].InnerText);
                                         if (monitorconfignode.Attributes["allowmousecontrol"] != null)
