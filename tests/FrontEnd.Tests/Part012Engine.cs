@@ -188,5 +188,15 @@ namespace FrontEnd.Tests
             Done(engine, suppress, "silent");
             Assert.Equal(new[] { "0" }, File.ReadAllLines(messages));
         }
+
+        [Fact]
+        public void CancelledSuppressLetsLaterMessagesThrough()
+        {
+            var engine = Install();
+            string messages = Path.Combine(Installed, "messages.dat");
+            Done(engine, engine.StartSuppress(), "failure");
+            AddElement(engine, "Tools", "Tool", "tool.exe");
+            Assert.Equal(new[] { "0" }, File.ReadAllLines(messages));
+        }
     }
 }

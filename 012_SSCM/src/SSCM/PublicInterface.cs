@@ -580,10 +580,10 @@ namespace SSCM
 
             string Command = doc2.DocumentElement.SelectSingleNode("__command__").InnerText;
             // Any status other than "ok" cancels the change. Because RetrieveCommand has already
-            // deleted the stored command, cancelling only discards it. "silent" counts as a
-            // confirm only for a Suppress command.
-            if (Status.Equals("ok", StringComparison.OrdinalIgnoreCase) ||
-                ((Status.Equals("silent", StringComparison.OrdinalIgnoreCase)) && (Command == "Suppress")))
+            // deleted the stored command, cancelling only discards it. A Suppress command is ended
+            // by any status, so its count is always lowered: "silent" also drops the held
+            // messages, any other status shows them.
+            if (Status.Equals("ok", StringComparison.OrdinalIgnoreCase) || (Command == "Suppress"))
             {
                 if (Command == "AddElement")
                 {
