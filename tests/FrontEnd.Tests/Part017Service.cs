@@ -62,6 +62,16 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Instance_item_missing_from_the_configuration_shows_not_found_details_and_an_error_state()
+        {
+            Item wall1 = _s.Item(Service.Wall1);
+            Item missing = new Item(new FQID(wall1.FQID.ServerId, wall1.FQID.ParentId, Guid.NewGuid(), FolderType.No, wall1.FQID.Kind), "Wall3");
+            System.Xml.Linq.XElement details = System.Xml.Linq.XElement.Parse(_s.InstanceManager.GetItemStatusDetails(missing, "en-US"));
+            Assert.Equal("SmartRC Item entry not found!", details.Elements("detail").First(d => (string)d.Attribute("detailname") == "Connection State").Value);
+            Assert.Equal(OperationalState.Error, _s.InstanceManager.GetOperationalState(missing));
+        }
+
+        [Fact]
         public void Dynamic_scenario_rule_action_shows_the_camera_in_the_placeholder_moves_the_preset_and_runs_the_scenario_actions()
         {
             _s.Wall.Clear();

@@ -179,9 +179,11 @@ namespace QuadeVik.SmartRCController.SystemItems
 
                 writer.WriteStartElement("detail");
                 writer.WriteAttributeString("detailname", "Connection State");
-                // Unlike the fields around it, this reads myIns without a null check, so a missing
-                // configuration entry throws here instead of printing the not-found text.
-                if (myIns.ConnectionOK)
+                if (myIns == null)
+                {
+                    writer.WriteElementString("detail_string", "SmartRC Item entry not found!");
+                }
+                else if (myIns.ConnectionOK)
                 {
                     writer.WriteElementString("detail_string", "Online");
                 }
@@ -260,8 +262,8 @@ namespace QuadeVik.SmartRCController.SystemItems
 
                 var myConfiguration = SmartRCControllerConfiguration.Instance(_BackGroundPlugin);
                 var myInstance = myConfiguration.GetSmartRCInstanceFromItem(item);
-                // This throws if GetSmartRCInstanceFromItem finds no instance for the item.
-                if (myInstance.ConnectionOK)
+                // An item with no instance in the configuration is reported as Error.
+                if (myInstance != null && myInstance.ConnectionOK)
                 {
                     return OperationalState.Ok;
                 }
