@@ -104,6 +104,26 @@ namespace FrontEnd.Tests
             return free;
         }
 
+        /// <summary>
+        /// A page of the device's HTTPS server, fetched as the user ("name:password"); an HTTP error gives its status code.
+        /// </summary>
+        private static string HttpsGet(int webPort, string user, string page)
+        {
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://127.0.0.1:" + webPort + "/" + page);
+            request.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user));
+            try
+            {
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                    return reader.ReadToEnd();
+            }
+            catch (WebException ex) when (ex.Response != null)
+            {
+                return ((HttpWebResponse)ex.Response).StatusCode.ToString();
+            }
+        }
+
         private static void WaitFor(Func<bool> condition)
         {
             Stopwatch watch = Stopwatch.StartNew();
@@ -276,22 +296,7 @@ namespace FrontEnd.Tests
             int webPort = FreePort();
             StartDevice(0, webPort, null, new List<SmartRCCommands>());
             Func<string, string> body = html => html.Substring(html.IndexOf("<body>") + 6, html.IndexOf("</body>") - html.IndexOf("<body>") - 6).Trim();
-            Func<string, string, string> get = (user, page) =>
-            {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://127.0.0.1:" + webPort + "/" + page);
-                request.ServerCertificateValidationCallback = (s, c, ch, e) => true;
-                request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user));
-                try
-                {
-                    using (WebResponse response = request.GetResponse())
-                    using (StreamReader reader = new StreamReader(response.GetResponseStream()))
-                        return reader.ReadToEnd();
-                }
-                catch (WebException ex) when (ex.Response != null)
-                {
-                    return ((HttpWebResponse)ex.Response).StatusCode.ToString();
-                }
-            };
+            Func<string, string, string> get = (user, page) => HttpsGet(webPort, user, page);
             WaitFor(() => get("administrator:admin-pw", "info?out=1").Contains("name=\"Door\""));
 
             Assert.Equal("OK", body(get("administrator:admin-pw", "activate?out=1")));
@@ -313,15 +318,9 @@ namespace FrontEnd.Tests
             int webPort = FreePort();
             Func<bool> answers = () =>
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://127.0.0.1:" + webPort + "/script.js");
-                request.ServerCertificateValidationCallback = (s, c, ch, e) => true;
-                request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("administrator:admin-pw"));
-                request.Timeout = 3000;
                 try
                 {
-                    using (WebResponse response = request.GetResponse())
-                    using (StreamReader reader = new StreamReader(response.GetResponseStream()))
-                        return reader.ReadToEnd().Contains("function doEvent");
+                    return HttpsGet(webPort, "administrator:admin-pw", "script.js").Contains("function doEvent");
                 }
                 catch (WebException)
                 {
