@@ -291,6 +291,22 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Mqtt_publishes_the_state_of_an_inverted_item_when_it_changes()
+        {
+            int port = BrokerPort();
+            using (IMqttClient peer = Peer(port))
+            {
+                StartDevice(port, 0, null, new List<SmartRCCommands>(), d => d.OutputRegisterList[0].IsInverted = true);
+                string topic = _name.Replace(' ', '/');
+                // The stored 0 shows as active on the inverted item; "on":false stores 1 and shows it inactive.
+                WaitFor(() => Received(topic + "/door/state {\"data\":{\"id\":\"door\",\"on\":true}}"));
+                Publish(peer, topic + "/door/set", "{\"data\":{\"id\":\"door\",\"on\":false}}");
+                WaitFor(() => Received(topic + "/door/state {\"data\":{\"id\":\"door\",\"on\":false}}"));
+                Assert.Equal(0, Item(1).IsActiveState);
+            }
+        }
+
+        [Fact]
         public void Https_server_switches_items_for_users_with_the_right_and_refuses_others()
         {
             int webPort = FreePort();
@@ -336,6 +352,33 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Https_server_on_a_port_in_use_stays_off_and_the_process_runs_on_until_it_is_started_on_the_free_port()
+        {
+            StartDevice(0, 0, null, new List<SmartRCCommands>());
+            TcpListener holder = new TcpListener(IPAddress.Any, 0);
+            holder.Start();
+            int webPort = ((IPEndPoint)holder.LocalEndpoint).Port;
+            HTTPRequestServer server = new HTTPRequestServer(webPort, true, false, (AbstractDevice)Running);
+            // The bind fails on the server's thread (a failed bind used to end this process with exit code 0).
+            server.startWebServer();
+            Thread.Sleep(1000);
+            holder.Stop();
+            server.startWebServer();
+            WaitFor(() =>
+            {
+                try
+                {
+                    return HttpsGet(webPort, "administrator:admin-pw", "script.js").Contains("function doEvent");
+                }
+                catch (WebException)
+                {
+                    return false;
+                }
+            });
+            server.stopWebRequestServer();
+        }
+
+        [Fact]
         public void Items_above_the_2000_seeded_rows_keep_their_state_in_a_new_and_in_a_grown_SQLite_file()
         {
             Func<int, AbstractDevice> device = count => new AbstractDevice(Guid.NewGuid(), "127.0.0.1", 0, false, "", "", false, false, "", "", "", "", _name, null, null,
@@ -357,6 +400,44 @@ namespace FrontEnd.Tests
                 reopened.readOutputs(restarted.OutputRegisterList);
                 Assert.Equal(1, restarted.OutputRegisterList[count - 1].IsActiveState);
             }
+        }
+
+        [Fact]
+        public void Counter_steps_and_a_reset_queued_before_one_flush_all_reach_the_SQLite_file()
+        {
+            // A counter (+1 on 1, reset to 1, limits 0 and 10) and a plain item, whose counter counts activations.
+            Func<AbstractDevice> device = () => new AbstractDevice(Guid.NewGuid(), "127.0.0.1", 0, false, "", "", false, false, "", "", "", "", _name, null, null,
+                new List<AbstractItemRegister> { Register(1, "Visitors", new MQTTPacketSettings("1") { DoSubscribe = false, DoPublish = false }, null, "2;3;0;10;1;" + AlarmOff, null, new List<SmartRCCommands>()),
+                    Register(2, "Door", new MQTTPacketSettings("2") { DoSubscribe = false, DoPublish = false }, null, "", null, new List<SmartRCCommands>()) },
+                false, 0, "", "", false, "", false, 1, "", 1, true, 30, "offline", "online", false);
+            Func<int[]> stored = () =>
+            {
+                AbstractDevice reopened = device();
+                AbstractDeviceConnector reader = new AbstractDeviceConnector(reopened);
+                reader.Connect();
+                reader.readOutputs(reopened.OutputRegisterList);
+                return reopened.OutputRegisterList.Select(r => r.CounterValue).ToArray();
+            };
+            AbstractDevice running = device();
+            AbstractDeviceConnector connector = new AbstractDeviceConnector(running);
+            connector.Connect();
+            connector.readOutputs(running.OutputRegisterList);
+            AbstractItemRegister visitors = running.OutputRegisterList[0], door = running.OutputRegisterList[1];
+
+            // Each group of changes below comes before one flush (readOutputs).
+            connector.TriggerOutput(visitors, 1, "test");
+            connector.TriggerOutput(visitors, 1, "test");
+            connector.TriggerOutput(door, 1, "test");
+            connector.TriggerOutput(door, 0, "test");
+            connector.TriggerOutput(door, 1, "test");
+            connector.readOutputs(running.OutputRegisterList);
+            Assert.Equal(new[] { 2, 2 }, stored());
+
+            connector.ResetCounter(visitors, "test");
+            connector.TriggerOutput(visitors, 1, "test");
+            connector.TriggerOutput(visitors, 1, "test");
+            connector.readOutputs(running.OutputRegisterList);
+            Assert.Equal(new[] { 3, 1 }, new[] { stored()[0], visitors.IsActiveState });
         }
 
         [Fact]

@@ -39,8 +39,9 @@ namespace QuadeVik.AbstractItem.Device
         /// <summary>
         /// Pending database writes keyed by output address, holding {value, counter delta, absolute
         /// reset value or NO_COUNTER_RESET, unix seconds}. There is only one entry per address, so
-        /// a later change before the next flush replaces the earlier one and its delta rather than
-        /// adding to it. It is also the lock object for every change path.
+        /// a later change before the next flush replaces the earlier value and time, while its
+        /// delta is added to the queued delta, or to the queued reset value if there is one. It is
+        /// also the lock object for every change path.
         /// </summary>
         private Dictionary<int, long[]> outputWriteList = new Dictionary<int, long[]>();
 
@@ -97,8 +98,9 @@ namespace QuadeVik.AbstractItem.Device
                 // their value from the counter in evaluateCounter.
                 if (output.OutputCounterRule.Equals(string.Empty))
                 {
-                    // Without a rule the stored delta is 1 for "on" and 0 otherwise. It is added
-                    // to the counter column on flush, so the counter counts activations.
+                    // Without a rule the delta is 1 for "on" and 0 otherwise. It is added to the
+                    // pending delta and then to the counter column on flush, so the counter counts
+                    // activations.
                     int counterValue = 1;
                     if (value != 1)
                         counterValue = 0;
@@ -115,7 +117,7 @@ namespace QuadeVik.AbstractItem.Device
                         if (outputWriteList.ContainsKey(output.OutputAddress))
                         {
                             outputWriteList[output.OutputAddress][0] = value;
-                            outputWriteList[output.OutputAddress][1] = counterValue;
+                            outputWriteList[output.OutputAddress][1] += counterValue;
                             outputWriteList[output.OutputAddress][2] = NO_COUNTER_RESET;
                             outputWriteList[output.OutputAddress][3] = unixTimestampSeconds;
                             setOutputRegister(output, value, counterValue, DateTime.Now, user);
@@ -229,8 +231,9 @@ namespace QuadeVik.AbstractItem.Device
                     }
                 }
                 // Only the delta goes to the pending write, because resetCounterValue is always
-                // NO_COUNTER_RESET here. The database adds it to its own counter, while the
-                // register gets the in-memory counter plus the delta.
+                // NO_COUNTER_RESET here. It is added to the pending delta, or to a reset value still
+                // queued, so the database counter gets every step, while the register gets the
+                // in-memory counter plus the delta.
                 lock (outputWriteList)
                 {
                     DateTimeOffset dateTimeOffset = new DateTimeOffset(DateTime.Now);
@@ -239,8 +242,10 @@ namespace QuadeVik.AbstractItem.Device
                     if (outputWriteList.ContainsKey(output.OutputAddress))
                     {
                         outputWriteList[output.OutputAddress][0] = value;
-                        outputWriteList[output.OutputAddress][1] = counterValue;
-                        outputWriteList[output.OutputAddress][2] = resetCounterValue;
+                        if (outputWriteList[output.OutputAddress][2] == NO_COUNTER_RESET)
+                            outputWriteList[output.OutputAddress][1] += counterValue;
+                        else
+                            outputWriteList[output.OutputAddress][2] += counterValue;
                         outputWriteList[output.OutputAddress][3] = unixTimestampSeconds;
                         setOutputRegister(output, value, output.CounterValue + counterValue, DateTime.Now, user);
                     }
@@ -669,9 +674,9 @@ namespace QuadeVik.AbstractItem.Device
             {
 
 
-                // MQTT is published only when the raw value differs from the current state as
-                // well.
-                bool wasInitialized = !(registerToSet.IsActiveState == outputValue);
+                // MQTT is published when the displayed state (the value after inversion) differs
+                // from the current one, which holds in this branch for inverted outputs too.
+                bool wasInitialized = !(registerToSet.IsActiveState == tmpValue);
 
 
                 registerToSet.setIsActiveState(outputValue, user, oldChangedTime);

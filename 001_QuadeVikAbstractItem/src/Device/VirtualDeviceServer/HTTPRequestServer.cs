@@ -163,9 +163,8 @@ namespace QuadeVik.AbstractItem.Device.VirtualDeviceServer {
                 {
                 }
 
-                // A failed bind, for example when the port is already in use, ends the whole
-                // process with exit code 0.
-                System.Environment.Exit(0);
+                // A failed bind, for example when the port is already in use, leaves this
+                // device's server off; the hosting process and the device's other work go on.
                 return;
             }
 
