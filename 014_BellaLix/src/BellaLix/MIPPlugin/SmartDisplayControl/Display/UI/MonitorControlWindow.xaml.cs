@@ -1850,7 +1850,7 @@ namespace BellaLix.MIPPlugin.SmartDisplayControl.Display.UI
                 (sender as MenuItem).IsChecked = !(sender as MenuItem).IsChecked;
                 if ((sender as MenuItem).IsChecked)
                 {
-                    (monitor as X_Display).sendRpcCommand_PlaybackShift(20);
+                    (monitor as X_Display).sendRpcCommand_PlaybackShift((monitor as X_Display).PlaybackShiftDefault);
                 }
                 else
                 {
