@@ -214,6 +214,44 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void HandleAllOfSeveralTypesTellsTheMapThatEachTypeIsHandled()
+        {
+            DateTime now = DateTime.UtcNow;
+            Guid door = Raise("Door forced", "Door Contact", 2, now.AddMinutes(-2));
+            Guid manual = Raise("Manual alarm", "Alarm On", 1, now.AddMinutes(-1));
+            StartManager(false);
+            _manager.AlertViewItem.MapPluginEnabled = true;
+            StartPulling();
+            Assert.True(Pump(() => Row(door) != null && Row(manual) != null));
+            Guid[] types = { (Guid)Row(door).Tag, (Guid)Row(manual).Tag };
+            var handledAll = new List<Guid>();
+            BellaLix.Plugin.Map.MapHandler.IncomingAlertHandler onMap = (s, e) => { if (e.State == 0) handledAll.Add(e.AlertTyp); };
+            BellaLix.MIPPlugin.SmartControlRoom.MapAction.AlertMessages.Instance.incomingAlertHandler += onMap;
+            try
+            {
+                Row(door).Selected = true;
+                Row(manual).Selected = true;
+                typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(_list.AlertDataList, new object[] { new KeyEventArgs(Keys.H | Keys.Shift | Keys.Control) });
+                Assert.True(Pump(() => _alarms.Get(door).State == 11 && _alarms.Get(manual).State == 11));
+                Assert.Equal(types.OrderBy(t => t), handledAll.Distinct().OrderBy(t => t));
+            }
+            finally
+            {
+                BellaLix.MIPPlugin.SmartControlRoom.MapAction.AlertMessages.Instance.incomingAlertHandler -= onMap;
+            }
+        }
+
+        [Fact]
+        public void CloseDownUnregistersTheListsReceiversAndClosesASettingsPanelMadeAfterIt()
+        {
+            StartManager(false);
+            _manager.CloseDown();
+            Assert.DoesNotContain(Get<List<KeyValuePair<VideoOS.Platform.Messaging.MessageIdFilter, VideoOS.Platform.Messaging.MessageReceiver>>>(EnvironmentManager.Instance, "_receivers"), r => r.Value.Target == _manager);
+            _manager.GeneratePropertiesUserControl();
+            _manager.CloseDown();
+        }
+
+        [Fact]
         public void SuspendFromTheMenuHoldsNewAlarmsBackUntilTheSuspendBoxResumes()
         {
             StartManager(true);

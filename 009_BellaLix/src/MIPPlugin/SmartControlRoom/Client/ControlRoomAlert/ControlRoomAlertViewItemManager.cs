@@ -531,22 +531,21 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
 
 
         /// <summary>
-        /// Disposes the settings and view controls. Note that it calls unregisterAllHolderEvents
-        /// under the settings-control check, and unregisterAllPropertiesEvents under the
-        /// view-control check.
+        /// Disposes the settings and view controls. Each control's events are unregistered under
+        /// that control's own check.
         /// </summary>
         public void CloseDown()
         {
             if (viewPropertiesUserControl != null)
             {
-                unregisterAllHolderEvents();
+                unregisterAllPropertiesEvents();
                 viewPropertiesUserControl.Close();
                 viewPropertiesUserControl.Dispose();
                 viewPropertiesUserControl = null;
             }
             if (_viewItemUserControl != null)
             {
-                unregisterAllPropertiesEvents();
+                unregisterAllHolderEvents();
                 _viewItemUserControl.Close();
                 _viewItemUserControl.Dispose();
                 _viewItemUserControl = null;
@@ -2020,8 +2019,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
 							}
 						}
 					}
-					// Once a type is fully handled, a single "handle all" is sent and the loop
-					// stops. Any remaining affected types are then not reported to the map.
+					// Each affected row is reported to the map: "handle all" once its type is
+					// fully handled, otherwise a refresh as still active.
 					foreach (Guid[] alertTypeId in affectedAlerts)
 					{
 						if (_alertViewItem.MapPluginEnabled)
@@ -2031,7 +2030,6 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client.ControlRoomAlert
 								// The payload carries the bulk alertState constant, not the
 								// event-server code (4 or 11) that was written to the row.
 								MIPPlugin.SmartControlRoom.MapAction.AlertMessages.sendAlertAction(alertTypeId[0], MAP_SEND_HANDLE_ALL, alertState.ToString() + "|" + alertTypeId[1].ToString().ToLower());
-								break;
 							}
 							else
 							{
