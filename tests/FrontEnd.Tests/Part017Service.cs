@@ -514,6 +514,60 @@ namespace FrontEnd.Tests
         }
 
         [Fact]
+        public void Alarm_rule_form_keeps_the_rule_clear_event_on_apply_and_takes_a_behaviour_with_no_monitor_selected()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "part017a-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("VIDEOOS_DATA", dir);
+            EnvironmentType environment = EnvironmentManager.Instance.EnvironmentType;
+            EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
+            Guid main = Guid.NewGuid();
+            Guid alarmOff = new Guid("50000000-0000-0000-0000-000000000002");
+            string config = "<SmartRCControllerPluginConfiguration mainControllerId=\"" + main + "\"><SmartRCController rcinstanceid=\"" + Guid.NewGuid() + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"4040\" monitorAmount=\"2\">"
+                + "<DispatcherRules><rule ruleId=\"" + Guid.NewGuid() + "\" enabled=\"true\" monitorindex=\"0\" behavior=\"1\" dispatchbehavior=\"0\" categoryfilter=\"7;\" clearmonitoreventid=\"" + alarmOff + "\" /></DispatcherRules></SmartRCController></SmartRCControllerPluginConfiguration>";
+            Item mainItem = new Item(new FQID(EnvironmentManager.Instance.MasterSite.ServerId, Guid.Empty, main, FolderType.No, new Guid("3362050d-22DD-4226-8691-8cc48d8425af")), "Smart RC Controller");
+            mainItem.Properties["LastConfigTick"] = "1";
+            mainItem.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
+            VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, mainItem);
+            SmartRCControllerDefinition definition = new SmartRCControllerDefinition();
+            try
+            {
+                definition.Init();
+                ItemNodeUserControl control = definition.ItemNodes[0].ItemManager.GenerateOverviewUserControl();
+                SynchronizationContext.SetSynchronizationContext(null);
+                Field<System.Windows.Forms.TabControl>(control, "tabControl1").SelectedIndex = 3;
+                control.CreateControl();
+                // No monitor is selected in the tree yet: each behaviour shows its description.
+                System.Windows.Forms.ComboBox behaviour = Field<System.Windows.Forms.ComboBox>(control, "_CmbDispatchTypeBehavior");
+                System.Windows.Forms.Label description = Field<System.Windows.Forms.Label>(control, "_LblBehaviorDescription");
+                foreach (int index in new[] { 2, 3, 4 })
+                {
+                    behaviour.SelectedIndex = index;
+                    Assert.False(string.IsNullOrEmpty(description.Text));
+                }
+                // The saved rule of monitor 1 shows its clear event and keeps it on Apply.
+                System.Windows.Forms.TreeView walls = Field<System.Windows.Forms.TreeView>(control, "_TreeViewSmartRCControllers");
+                walls.SelectedNode = walls.Nodes[0].Nodes[0];
+                Assert.Equal("Alarm Off", Field<System.Windows.Forms.ComboBox>(control, "_CmbEventClearMonitor").Text);
+                QuadeVik.SmartRCController.AlarmDispatcher.SmartRCAlarmDispatcherRule rule = Field<List<QuadeVik.SmartRCController.AlarmDispatcher.SmartRCAlarmDispatcherRule>>(SmartRCControllerConfiguration.Instance((SmartRCControllerBackgroundPlugin)definition.BackgroundPlugins[0]).SmartRCControllerDefinitionList[0], "_AlarmDispatcherRules").Single();
+                Click(control, "_BtnApplyAlarmDispatchRule_Click");
+                Assert.Equal(alarmOff, rule.ClearMonitorEvent.FQID.ObjectId);
+                // With no clear event selected, Apply stores none, as for a new rule.
+                Field<System.Windows.Forms.ComboBox>(control, "_CmbEventClearMonitor").SelectedIndex = -1;
+                Field<System.Windows.Forms.NumericUpDown>(control, "_NumMaxAlarmsShown").Value = 3;
+                Click(control, "_BtnApplyAlarmDispatchRule_Click");
+                Assert.Null(rule.ClearMonitorEvent);
+                Assert.Equal(3, rule.MaxAlarmsToShow);
+                control.Close();
+            }
+            finally
+            {
+                definition.Close();
+                EnvironmentManager.Instance.EnvironmentType = environment;
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        [Fact]
         public void Carousel_entry_left_alone_after_a_remove_is_not_moved_up()
         {
             List<CarrousselItem> items = new List<CarrousselItem> { new CarrousselItem(new Guid(Entrance), 10000), new CarrousselItem(new Guid(Entrance), 20000) };

@@ -4,6 +4,7 @@ using QuadeVik.SmartRCController.Event;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -28,7 +29,7 @@ namespace QuadeVik.SmartRCController.Admin
 					if (smartRCAlarmDispatcherRule.MonitorIndex == (int)this._NumMonitor.Value - 1)
 					{
 						this._CmbQueueBehavior.SelectedIndex = (int)smartRCAlarmDispatcherRule.QueueBehavior;
-						this._CmbEventClearMonitor.SelectedItem = new TaggedItem(smartRCAlarmDispatcherRule.ClearMonitorEvent);
+						this._CmbEventClearMonitor.SelectedItem = this._CmbEventClearMonitor.Items.Cast<TaggedItem>().FirstOrDefault(t => t.Value?.FQID.ObjectId == smartRCAlarmDispatcherRule.ClearMonitorEvent?.FQID.ObjectId);
 						this._CmbDispatchTypeBehavior.SelectedIndex = (int)smartRCAlarmDispatcherRule.DispatchTypeBehavior;
 						this._NumMaxAlarmsShown.Value = smartRCAlarmDispatcherRule.MaxAlarmsToShow;
 						this._CmbViewColumns.SelectedIndex = smartRCAlarmDispatcherRule.ViewColumns;
@@ -88,7 +89,8 @@ namespace QuadeVik.SmartRCController.Admin
 						this._selectedAlarmDispatcherRuleId = smartRCAlarmDispatcherRule.AlarmDispatcherRuleId;
 						smartRCAlarmDispatcherRule.Enabled = this._ChkEnabled.Checked;
 						smartRCAlarmDispatcherRule.QueueBehavior = (QueueBehavior)this._CmbQueueBehavior.SelectedIndex;
-						smartRCAlarmDispatcherRule.ClearMonitorEvent = (this._CmbEventClearMonitor.SelectedItem as TaggedItem).Value;
+						// With no clear-monitor event selected, the rule gets null, as a new rule does.
+						smartRCAlarmDispatcherRule.ClearMonitorEvent = (this._CmbEventClearMonitor.SelectedItem as TaggedItem)?.Value;
 						smartRCAlarmDispatcherRule.DispatchTypeBehavior = (DispatchTypeBehavior)this._CmbDispatchTypeBehavior.SelectedIndex;
 						smartRCAlarmDispatcherRule.MaxAlarmsToShow = (int)this._NumMaxAlarmsShown.Value;
 						smartRCAlarmDispatcherRule.ViewColumns = this._CmbViewColumns.SelectedIndex;
@@ -272,10 +274,10 @@ namespace QuadeVik.SmartRCController.Admin
 				this._LblFontPreview.Visible = true;
                 this._LblIndex.Visible = false;
                 this._NumIndex.Visible = false;
-                // This assumes a tree node is selected. The preview is loaded only when that node
-                // holds a dispatcher rule.
-                object tag = this._TreeViewSmartRCControllers.SelectedNode.Tag;
-				if (tag.GetType() == typeof(SmartRCAlarmDispatcherRule))
+                // The preview is loaded only when a tree node is selected and holds a dispatcher
+                // rule.
+                object tag = this._TreeViewSmartRCControllers.SelectedNode?.Tag;
+				if (tag?.GetType() == typeof(SmartRCAlarmDispatcherRule))
 				{
 					SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule = tag as SmartRCAlarmDispatcherRule;
 					this._LblFontPreview.Font = new System.Drawing.Font(smartRCAlarmDispatcherRule.LblFontType, smartRCAlarmDispatcherRule.LblFontSize, this.parseFontStyle(smartRCAlarmDispatcherRule.LblFontStyle));
@@ -308,8 +310,8 @@ namespace QuadeVik.SmartRCController.Admin
 				this._LblFontPreview.Visible = true;
 				this._LblIndex.Visible = true;
 				this._NumIndex.Visible = true;
-				object tag2 = this._TreeViewSmartRCControllers.SelectedNode.Tag;
-				if (tag2.GetType() == typeof(SmartRCAlarmDispatcherRule))
+				object tag2 = this._TreeViewSmartRCControllers.SelectedNode?.Tag;
+				if (tag2?.GetType() == typeof(SmartRCAlarmDispatcherRule))
 				{
 					SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule2 = tag2 as SmartRCAlarmDispatcherRule;
 					this._LblFontPreview.Font = new System.Drawing.Font(smartRCAlarmDispatcherRule2.LblFontType, smartRCAlarmDispatcherRule2.LblFontSize, this.parseFontStyle(smartRCAlarmDispatcherRule2.LblFontStyle));
@@ -336,8 +338,8 @@ namespace QuadeVik.SmartRCController.Admin
 				this._LblFontPreview.Visible = true;
                 this._LblIndex.Visible = false;
                 this._NumIndex.Visible = false;
-                object tag3 = this._TreeViewSmartRCControllers.SelectedNode.Tag;
-				if (tag3.GetType() == typeof(SmartRCAlarmDispatcherRule))
+                object tag3 = this._TreeViewSmartRCControllers.SelectedNode?.Tag;
+				if (tag3?.GetType() == typeof(SmartRCAlarmDispatcherRule))
 				{
 					SmartRCAlarmDispatcherRule smartRCAlarmDispatcherRule3 = tag3 as SmartRCAlarmDispatcherRule;
 					this._LblFontPreview.Font = new System.Drawing.Font(smartRCAlarmDispatcherRule3.LblFontType, smartRCAlarmDispatcherRule3.LblFontSize, this.parseFontStyle(smartRCAlarmDispatcherRule3.LblFontStyle));
