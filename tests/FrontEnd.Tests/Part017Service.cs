@@ -583,6 +583,26 @@ namespace FrontEnd.Tests
             }
         }
 
+        [Fact]
+        public void Playback_loop_time_set_in_the_view_point_form_is_kept_in_the_camera()
+        {
+            MapPresetCam live = new MapPresetCam(new Guid(Entrance), "FIX");
+            MapPresetCam playback = new MapPresetCam(new Guid(Entrance), "FIX") { IsLiveView = false, PlaybackLoopTime = 20000 };
+            using (SmartXDisplayDriver.Configuration.CreateViewPointForm form = new SmartXDisplayDriver.Configuration.CreateViewPointForm(new MapViewPoint(Guid.Empty, "", new List<object> { live, playback }, null, -1)))
+            {
+                form.Show();
+                System.Windows.Forms.TreeView tree = Field<System.Windows.Forms.TreeView>(form, "viewPointTreeView");
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                tree.SelectedNode = tree.Nodes[0].Nodes[1];
+                Assert.Equal(20000, playback.PlaybackLoopTime);
+                Field<System.Windows.Forms.NumericUpDown>(form, "_NumPlaybackLoopTime").Value = 45;
+                Assert.Equal(45000, playback.PlaybackLoopTime);
+                Assert.EndsWith("Playloop 45 sec.", tree.Nodes[0].Nodes[1].Text);
+                Assert.True(live.IsLiveView);
+            }
+            SynchronizationContext.SetSynchronizationContext(null);
+        }
+
         private const string Entrance = "20000000-0000-0000-0000-000000000001";
 
         /// <summary>The children of that kind under the main node, as the admin tree lists them.</summary>

@@ -1576,8 +1576,9 @@ namespace SmartXDisplayDriver.Configuration
                 if (mapPresetCam != null)
                 {
                     mapPresetCam.IsLiveView = false;
-                    // The loop time is stored only here, when the checkbox changes. The spinner's
-                    // minimum of 10 gives playback items at least 10000 ms.
+                    // The loop time is stored here, when the checkbox or, for a playback item, the
+                    // spinner changes. The spinner's minimum of 10 gives playback items at least
+                    // 10000 ms.
                     mapPresetCam.PlaybackLoopTime = (int)_NumPlaybackLoopTime.Value * 1000;
                     parentCheck.Text = (getNameOfCamera(mapPresetCam.CameraGuid) + " -> Playloop " + (mapPresetCam.PlaybackLoopTime / 1000).ToString() + " sec.");
 
@@ -1587,6 +1588,18 @@ namespace SmartXDisplayDriver.Configuration
 
             // The preview shows the playback loop text, so it is redrawn.
             updatePreviewDraw();
+        }
+
+        /// <summary>
+        /// eventer for the playback loop time inside the settings
+        /// </summary>
+        private void _NumPlaybackLoopTime_ValueChanged(object sender, EventArgs e)
+        {
+            // Only a playback item keeps a loop time; a live item's state is left as it is.
+            if (!_ChkLiveVideo.Checked)
+            {
+                _ChkLiveVideo_CheckedChanged(sender, e);
+            }
         }
 
         /// <summary>
@@ -1939,6 +1952,7 @@ namespace SmartXDisplayDriver.Configuration
             0,
             0});
             this._NumPlaybackLoopTime.Visible = false;
+            this._NumPlaybackLoopTime.ValueChanged += new System.EventHandler(this._NumPlaybackLoopTime_ValueChanged);
             // 
             // _ChkLiveVideo
             // 
