@@ -486,6 +486,88 @@ namespace FrontEnd.Tests
             }
         }
 
+        [Fact]
+        public void PropertiesPanelSelectsAMapAddedWhileACameraOfAMapIsSelected()
+        {
+            ControlRoomViewItemManager manager = Manager(new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty));
+            manager.MapViewItem.Maps.Add(Map());
+            EnvironmentManager.Instance.Mode = Mode.ClientSetup;
+            var settings = BellaLix.MIPPlugin.SmartControlRoom.Properties.Settings.Default;
+            settings.MonitorLocalConfig = settings.MonitorLocalConfig;
+            string image = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+            using (var bitmap = new Bitmap(80, 60))
+                bitmap.Save(image, System.Drawing.Imaging.ImageFormat.Png);
+            try
+            {
+                var panel = (ControlRoomViewPropertiesUserControl)manager.GeneratePropertiesUserControl();
+                var tree = (TreeView)Field(panel, "mapTreeView");
+                // A camera is selected two levels below its map (map, its cameras, the camera), then a map is added.
+                tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => "CAMERAS".Equals(n.Tag)).Nodes[0];
+                Answer("Open", image);
+                Invoke(panel, "_AddNewMap", panel, EventArgs.Empty);
+                Assert.Equal(2, tree.Nodes.Count);
+                Assert.Same(tree.Nodes[1], tree.SelectedNode);
+                Assert.Equal(manager.MapViewItem.Maps[1].MapIndex, manager.MapViewItem.SelectedMap);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(null);
+                EnvironmentManager.Instance.Mode = Mode.ClientLive;
+            }
+        }
+
+        [Fact]
+        public void MapConfigurationImportOfAFileThatFailsKeepsTheMaps()
+        {
+            ControlRoomViewItemManager manager = Manager(new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty));
+            MapItem map = Map();
+            manager.MapViewItem.Maps.Add(map);
+            string folder = Environment.CurrentDirectory;
+            // Another root element, and a map whose camera id is no guid.
+            foreach (string xml in new[] { "<mapconfig><mapinfo/></mapconfig>",
+                "<iteminfo><mapinfo mapindex='" + Guid.NewGuid() + "' mapname='Roof' mapdirectory=''><mapcaminfo camid='camera 1' posx='0.5' posy='0.5' orientation='0'/></mapinfo></iteminfo>" })
+            {
+                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+                File.WriteAllText(file, xml);
+                Answer("Open", file);
+                Answer("Yes");
+                try
+                {
+                    manager.MapViewItem.doImportConfiguration();
+                }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(null);
+                    Environment.CurrentDirectory = folder;
+                }
+                Assert.Equal(new[] { map.MapIndex }, manager.MapViewItem.Maps.Select(m => m.MapIndex));
+            }
+        }
+
+        [Fact]
+        public void MapViewItemMadeAgainTakesOverItsMapAlsoBesideAViewItemNotYetSaved()
+        {
+            var definition = new SmartControlRoomDefinition();
+            definition.Init();
+            var plugin = definition.ViewItemPlugins.OfType<ControlRoomViewItemPlugin>().Single();
+            FQID place = new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty);
+            var stored = new VideoOS.Platform.Client.ViewItemManager("ControlRoomViewItemManager") { FQID = place };
+            stored.SetProperty("ControlRoomSettings", "<iteminfo/>");
+            stored.SaveProperties();
+            // A view item just placed has no settings stored yet; another is shown, then made again as the host does on a view switch.
+            List<ControlRoomViewItemManager> managers = new[] { new FQID(place.ServerId, Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty), place, place }.Select(p =>
+            {
+                var manager = (ControlRoomViewItemManager)plugin.GenerateViewItemManager();
+                manager.FQID = p;
+                manager.IsLicenseOkey = true;
+                try { manager.PropertiesLoaded(); } catch (Exception e) when (e is TypeLoadException || e is BadImageFormatException) { }
+                return manager;
+            }).ToList();
+            SynchronizationContext.SetSynchronizationContext(null);
+            Assert.Same(managers[1].MapViewItem, managers[2].MapViewItem);
+            Assert.Equal(new[] { managers[0], managers[2] }, (List<ControlRoomViewItemManager>)Field(plugin, "_managerList"));
+        }
+
         /// <summary>
         /// The map view item's manager as the definition's view item plug-in makes it for the view item at that place,
         /// with the licence taken as valid (the check refuses here, see above), and its properties loaded as the host does.

@@ -40,20 +40,25 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                 try
                 {
                     #region Track selected Node
-                    // Only the root map node counts for selection. If a child group node is
-                    // selected, its parent map is recorded instead. This works because group nodes
-                    // sit exactly one level below the map.
+                    // Only the root map node counts for selection. If a node below it is selected
+                    // (a group node, or an item one or two levels further down), the map node it
+                    // sits under is recorded instead.
                     if (viewPropertiesUserControl.MapTreeView.Nodes.Count > 0)
                     {
                         if (viewPropertiesUserControl.MapTreeView.SelectedNode != null)
                         {
                             if (viewPropertiesUserControl.MapTreeView.SelectedNode.Parent != null)
                             {
-                                selectedMapIndex = viewPropertiesUserControl.MapTreeView.SelectedNode.Parent.Index;
+                                TreeNode selectedMapNode = viewPropertiesUserControl.MapTreeView.SelectedNode.Parent;
+                                while (selectedMapNode.Parent != null)
+                                {
+                                    selectedMapNode = selectedMapNode.Parent;
+                                }
+                                selectedMapIndex = selectedMapNode.Index;
                                 // Map node Tags hold a MapIndex that must parse as a Guid. A parse
-                                // failure falls into the empty catch below, leaving index -1 and
-                                // the change flags false.
-                                selectedMapGuid = new Guid(viewPropertiesUserControl.MapTreeView.SelectedNode.Parent.Tag.ToString());
+                                // failure falls into the empty catch below, leaving the change
+                                // flags false.
+                                selectedMapGuid = new Guid(selectedMapNode.Tag.ToString());
                             }
                             else if (viewPropertiesUserControl.MapTreeView.SelectedNode != null)
                             {

@@ -78,8 +78,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
         /// Looks for another manager whose settings XML equals configXml exactly. If one is found,
         /// its map view item and user control are handed to the given manager, and the old manager
         /// is removed and closed down. The method returns the shared map view item, or null if
-        /// there is no match. This assumes every listed manager has a non-null
-        /// ControlRoomSettingsXmlString, because Equals is called on it.
+        /// there is no match. A listed manager whose settings were never loaded (a view item with
+        /// none stored yet) has a null ControlRoomSettingsXmlString and matches nothing.
         /// </summary>
         internal MapViewItem CheckIfExists(ControlRoomViewItemManager manager, string configXml)
         {
@@ -88,7 +88,7 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             ControlRoomViewItemManager matchingManager = null;
             foreach (var ret in _managerList)
             {
-                if (ret.ControlRoomSettingsXmlString.Equals(configXml))
+                if (configXml.Equals(ret.ControlRoomSettingsXmlString))
                 {
                     manager.MapViewItem = ret.MapViewItem;
                     manager.ViewItemUserControl = ret.ViewItemUserControl;

@@ -2115,6 +2115,22 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
                     "Overload Monitor/Scenario configuration?", MessageBoxButtons.YesNoCancel);
                 if (resdialog != System.Windows.Forms.DialogResult.Cancel)
                 {
+                    // The file is read into a scratch item first. A file that fails part way
+                    // (another root element, a required attribute missing or malformed) then
+                    // leaves the current configuration as it is, as an unreadable file does.
+                    MapViewItem scratch = new MapViewItem(null, null);
+                    try
+                    {
+                        scratch.readConfigFromFile(filename, false);
+                    }
+                    catch (Exception e)
+                    {
+                        return;
+                    }
+                    finally
+                    {
+                        AlertMessages.Instance.incomingAlertConfigHandler -= new BellaLix.Plugin.Map.MapHandler.IncomingAlertConfigHandler(scratch.incomingAlertConfig);
+                    }
                     if (resdialog == System.Windows.Forms.DialogResult.Yes)
                     {
                         readConfigFromFile(filename, true);
@@ -2154,7 +2170,8 @@ namespace BellaLix.MIPPlugin.SmartControlRoom.Client
             }            
 
             // From here on the current maps are gone. If the root element is not iteminfo, the
-            // SelectNodes call below throws out of this method with the maps already cleared.
+            // SelectNodes call below throws out of this method with the maps already cleared;
+            // doImportConfiguration therefore reads the file into a scratch item first.
             if (maps == null)
             {
                 maps = new List<MapItem>();
