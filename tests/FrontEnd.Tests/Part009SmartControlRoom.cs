@@ -413,12 +413,7 @@ namespace FrontEnd.Tests
         public void PropertiesPanelAddsOrdersAndDeletesMapsAndSetsIconSizeLabelsAndStatusInterval()
         {
             ControlRoomViewItemManager manager = Manager(new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty));
-            // The client shows the properties panel in its setup mode. The panel saves the monitor size setting; Mono's
-            // settings store writes a setting still at its default as empty, so the monitors' XML setting is set first.
-            EnvironmentManager.Instance.Mode = Mode.ClientSetup;
-            var settings = BellaLix.MIPPlugin.SmartControlRoom.Properties.Settings.Default;
-            settings.MonitorLocalConfig = settings.MonitorLocalConfig;
-            var panel = (ControlRoomViewPropertiesUserControl)manager.GeneratePropertiesUserControl();
+            var panel = SetupPanel(manager);
             string image = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
             using (var bitmap = new Bitmap(80, 60))
                 bitmap.Save(image, System.Drawing.Imaging.ImageFormat.Png);
@@ -470,12 +465,9 @@ namespace FrontEnd.Tests
             map.MapAlerts.Add(alert);
             manager.MapViewItem.Maps.Add(map);
             manager.MapViewItem.addAlertConfigGuid(input.FQID.ObjectId);
-            EnvironmentManager.Instance.Mode = Mode.ClientSetup;
-            var settings = BellaLix.MIPPlugin.SmartControlRoom.Properties.Settings.Default;
-            settings.MonitorLocalConfig = settings.MonitorLocalConfig;
             try
             {
-                var panel = (ControlRoomViewPropertiesUserControl)manager.GeneratePropertiesUserControl();
+                var panel = SetupPanel(manager);
                 var tree = (TreeView)Field(panel, "mapTreeView");
                 Assert.Equal(new object[] { "ALERTS", "CAMERAS", "OUTPUTS", "EVENTS" }, tree.Nodes.Cast<TreeNode>().Single().Nodes.Cast<TreeNode>().Select(n => n.Tag));
             }
@@ -491,15 +483,12 @@ namespace FrontEnd.Tests
         {
             ControlRoomViewItemManager manager = Manager(new FQID(new ServerId("SC", "localhost", 0, Guid.Empty), Guid.Empty, Guid.NewGuid(), FolderType.No, Guid.Empty));
             manager.MapViewItem.Maps.Add(Map());
-            EnvironmentManager.Instance.Mode = Mode.ClientSetup;
-            var settings = BellaLix.MIPPlugin.SmartControlRoom.Properties.Settings.Default;
-            settings.MonitorLocalConfig = settings.MonitorLocalConfig;
             string image = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
             using (var bitmap = new Bitmap(80, 60))
                 bitmap.Save(image, System.Drawing.Imaging.ImageFormat.Png);
             try
             {
-                var panel = (ControlRoomViewPropertiesUserControl)manager.GeneratePropertiesUserControl();
+                var panel = SetupPanel(manager);
                 var tree = (TreeView)Field(panel, "mapTreeView");
                 // A camera is selected two levels below its map (map, its cameras, the camera), then a map is added.
                 tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => "CAMERAS".Equals(n.Tag)).Nodes[0];
@@ -566,6 +555,18 @@ namespace FrontEnd.Tests
             SynchronizationContext.SetSynchronizationContext(null);
             Assert.Same(managers[1].MapViewItem, managers[2].MapViewItem);
             Assert.Equal(new[] { managers[0], managers[2] }, (List<ControlRoomViewItemManager>)Field(plugin, "_managerList"));
+        }
+
+        /// <summary>
+        /// The properties panel, as the client shows it in its setup mode. The panel saves the monitor size setting; Mono's
+        /// settings store writes a setting still at its default as empty, so the monitors' XML setting is set first.
+        /// </summary>
+        private static ControlRoomViewPropertiesUserControl SetupPanel(ControlRoomViewItemManager manager)
+        {
+            EnvironmentManager.Instance.Mode = Mode.ClientSetup;
+            var settings = BellaLix.MIPPlugin.SmartControlRoom.Properties.Settings.Default;
+            settings.MonitorLocalConfig = settings.MonitorLocalConfig;
+            return (ControlRoomViewPropertiesUserControl)manager.GeneratePropertiesUserControl();
         }
 
         /// <summary>

@@ -423,16 +423,9 @@ namespace FrontEnd.Tests
         [Fact]
         public void Admin_screen_is_locked_without_licence_and_behind_it_saves_instances_and_scenarios_as_items()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "part017a-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("VIDEOOS_DATA", dir);
+            string dir = StoreMainController("");
             EnvironmentType environment = EnvironmentManager.Instance.EnvironmentType;
             EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
-            Guid main = Guid.NewGuid();
-            string config = "<SmartRCControllerPluginConfiguration mainControllerId=\"" + main + "\"><SmartRCController rcinstanceid=\"" + Guid.NewGuid() + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"4040\" monitorAmount=\"2\" /></SmartRCControllerPluginConfiguration>";
-            Item mainItem = new Item(new FQID(EnvironmentManager.Instance.MasterSite.ServerId, Guid.Empty, main, FolderType.No, new Guid("3362050d-22DD-4226-8691-8cc48d8425af")), "Smart RC Controller");
-            mainItem.Properties["LastConfigTick"] = "1";
-            mainItem.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
-            VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, mainItem);
             SmartRCControllerDefinition definition = new SmartRCControllerDefinition();
             try
             {
@@ -516,18 +509,10 @@ namespace FrontEnd.Tests
         [Fact]
         public void Alarm_rule_form_keeps_the_rule_clear_event_on_apply_and_takes_a_behaviour_with_no_monitor_selected()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "part017a-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("VIDEOOS_DATA", dir);
+            Guid alarmOff = new Guid("50000000-0000-0000-0000-000000000002");
+            string dir = StoreMainController("<DispatcherRules><rule ruleId=\"" + Guid.NewGuid() + "\" enabled=\"true\" monitorindex=\"0\" behavior=\"1\" dispatchbehavior=\"0\" categoryfilter=\"7;\" clearmonitoreventid=\"" + alarmOff + "\" /></DispatcherRules>");
             EnvironmentType environment = EnvironmentManager.Instance.EnvironmentType;
             EnvironmentManager.Instance.EnvironmentType = EnvironmentType.Administration;
-            Guid main = Guid.NewGuid();
-            Guid alarmOff = new Guid("50000000-0000-0000-0000-000000000002");
-            string config = "<SmartRCControllerPluginConfiguration mainControllerId=\"" + main + "\"><SmartRCController rcinstanceid=\"" + Guid.NewGuid() + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"4040\" monitorAmount=\"2\">"
-                + "<DispatcherRules><rule ruleId=\"" + Guid.NewGuid() + "\" enabled=\"true\" monitorindex=\"0\" behavior=\"1\" dispatchbehavior=\"0\" categoryfilter=\"7;\" clearmonitoreventid=\"" + alarmOff + "\" /></DispatcherRules></SmartRCController></SmartRCControllerPluginConfiguration>";
-            Item mainItem = new Item(new FQID(EnvironmentManager.Instance.MasterSite.ServerId, Guid.Empty, main, FolderType.No, new Guid("3362050d-22DD-4226-8691-8cc48d8425af")), "Smart RC Controller");
-            mainItem.Properties["LastConfigTick"] = "1";
-            mainItem.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
-            VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, mainItem);
             SmartRCControllerDefinition definition = new SmartRCControllerDefinition();
             try
             {
@@ -604,6 +589,24 @@ namespace FrontEnd.Tests
         }
 
         private const string Entrance = "20000000-0000-0000-0000-000000000001";
+
+        /// <summary>
+        /// Points the host stand-in at a new data folder (returned) and stores there the main controller item whose
+        /// configuration holds one instance, Wall1 with two monitors, with that inner XML.
+        /// </summary>
+        private static string StoreMainController(string instanceXml)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "part017a-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("VIDEOOS_DATA", dir);
+            Guid main = Guid.NewGuid();
+            string config = "<SmartRCControllerPluginConfiguration mainControllerId=\"" + main + "\"><SmartRCController rcinstanceid=\"" + Guid.NewGuid() + "\" name=\"Wall1\" address=\"127.0.0.1\" port=\"4040\" monitorAmount=\"2\">"
+                + instanceXml + "</SmartRCController></SmartRCControllerPluginConfiguration>";
+            Item mainItem = new Item(new FQID(EnvironmentManager.Instance.MasterSite.ServerId, Guid.Empty, main, FolderType.No, new Guid("3362050d-22DD-4226-8691-8cc48d8425af")), "Smart RC Controller");
+            mainItem.Properties["LastConfigTick"] = "1";
+            mainItem.Properties["displayControllerDefinition"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(config));
+            VideoOS.Platform.Configuration.Instance.SaveItemConfiguration(PluginId, mainItem);
+            return dir;
+        }
 
         /// <summary>The children of that kind under the main node, as the admin tree lists them.</summary>
         private static string[] Names(ItemManager main, Guid kind)
